@@ -1,0 +1,53 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Opens the player-change board while the player stands in this trigger and closes it on exit;
+/// entry 8 in OpenedObjects marks the board as open.
+/// </summary>
+public class ChangePlayerTrigger : MonoBehaviour
+{
+	void OnTriggerEnter(Collider other)
+	{
+		if (other.CompareTag("Player"))
+		{
+			GTA2GameManager.instance.canvasController.ChangePlayerBoard.SetActive(true);
+			GTA2GameManager.instance.ChangeCusorState(false);
+			GTA2GameManager.instance.OpenedObjects.Add(8);
+		}
+	}
+
+	void OnTriggerExit(Collider other)
+	{
+		if (other.CompareTag("Player"))
+		{
+			GTA2GameManager.instance.canvasController.ChangePlayerBoard.SetActive(false);
+			GTA2GameManager.instance.ChangeCusorState(true);
+			// Remove only if present, so a stray exit without a matching enter leaves the list
+			// untouched.
+			if (GTA2GameManager.instance.OpenedObjects.Contains(8))
+			{
+				GTA2GameManager.instance.OpenedObjects.Remove(8);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Disable screen to the player not move the camera over ui by pressing keys
+	/// </summary>
+	/// <returns></returns>
+	IEnumerator DelayUnlock()
+	{
+		// Waits one frame after the player change before hiding the board and restoring the cursor
+		// state.
+		yield return null;
+		GTA2GameManager.instance.canvasController.ChangePlayerBoard.SetActive(false);
+		GTA2GameManager.instance.ChangeCusorState(true);
+	}
+
+	public void ButtonYesPressed()
+	{
+		GTA2GameManager.instance.ChangePlayerWhileInGame();
+		StartCoroutine(DelayUnlock());
+	}
+}

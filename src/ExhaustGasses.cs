@@ -1,0 +1,34 @@
+using UnityEngine;
+
+[RequireComponent(typeof(ChopperController))]
+public class ExhaustGasses : MonoBehaviour
+{
+    ChopperController chopperScript;
+    public float motorInput;
+    public ParticleSystem[] ExhaustGas;
+
+    // Use this for initialization
+    void Start()
+    {
+        chopperScript = GetComponent<ChopperController>();
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        motorInput = chopperScript.motorInput;
+
+        // Plays exhaust only while running, slower than 15 and under quarter throttle; nothing
+        // here stops it again.
+        if (chopperScript.engineRunning && ExhaustGas.Length > 0)
+        {
+            for (int i = 0; i < ExhaustGas.Length; i++)
+            {
+                if (chopperScript.myBody.velocity.magnitude < 15 && motorInput < 0.25f)
+                {
+                    ExhaustGas[i].Play();
+                }
+            }
+        }
+    }
+}

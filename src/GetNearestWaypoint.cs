@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class GetNearestWaypoint : MonoBehaviour
+{
+    PedestrianController NearestTarget;
+
+    PedestrianController MyChar;
+
+    /// <summary>
+    /// Shared static buffers, so a query returns at most 25 colliders.
+    /// </summary>
+    static Collider[] Collided = new Collider[25];
+    static PedestrianController[] potentialTargets = new PedestrianController[25];
+    // Start is called before the first frame update
+    void Start()
+    {
+        MyChar = GetComponent<PedestrianController>();
+        GetNearCharacter();
+
+    }
+    void GetNearCharacter()
+    {
+        // The search radius is 25 units around this object.
+        int count = Physics.OverlapSphereNonAlloc(transform.position, 25, Collided);
+
+        for (int i = 0; i < count; i++)
+        {
+            potentialTargets[i] = Collided[i].GetComponent<PedestrianController>();
+        }
+        MyChar.targetWaypoint = NearestTarget.targetWaypoint;
+    }
+}

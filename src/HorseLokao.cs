@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// An empty component with no behaviour of its own.
+/// </summary>
+public class HorseLokao : MonoBehaviour {
+
+    
+}

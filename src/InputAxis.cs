@@ -1,0 +1,41 @@
+public enum InputAxis
+{
+    Horizontal,
+    Vertical,
+    Fire1,
+    Fire2,
+    Fire3,
+    Jump,
+    Crouch,
+    Camera,
+    Mouse_ScrollWheel,
+    Walk,
+    Enter_Cover,
+    Melee,
+    Mouse_X,
+    Mouse_Y,
+    Enter_Vehicle,
+    HandBrake,
+    ThrowGrenade,
+    ChangeRadio,
+    Throttle,
+    Nitro,
+    Map,
+    OpenGunStore,
+    MousePosition_X,
+    MousePosition_Y,
+    Rudder,
+    Start_Mission,
+    ChangeGear,
+    Parachute,
+    Missile,
+    Reload,
+    ActivateC4,
+    OpenKeyboardInfo,
+    Escape,
+    Options,
+    /// <summary>
+    /// Length must stay last: it equals the number of actions, so add new actions before it.
+    /// </summary>
+    Length
+}

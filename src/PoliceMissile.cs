@@ -1,0 +1,62 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Police missile that aims at the player once, one frame after enable, then flies straight for up
+/// to 5 s.
+/// </summary>
+public class PoliceMissile : MonoBehaviour
+{
+    public PooledObjectType explosion;
+    public float speed;
+
+    AudioSource MyAudio;
+    Transform transform;
+
+    void Awake()
+    {
+        transform = GetComponent<Transform>();
+        MyAudio = GetComponent<AudioSource>();
+    }
+
+    void OnEnable()
+    {
+        StartCoroutine(FirstFrame());
+    }
+
+    IEnumerator FirstFrame()
+    {
+        yield return null;
+        MyAudio.Play();
+        transform.LookAt(ThirdPersonPlayerController.PlayerTransform.position);
+        StartCoroutine(TurnOff(new WaitForSeconds(5)));
+    }
+
+    IEnumerator TurnOff(WaitForSeconds time)
+    {
+        yield return time;
+
+        gameObject.SetActive(false);
+    }
+
+    Transform explosionTform;
+
+    void Update()
+    {
+        
+        // transform.forward is passed in Space.World, so the speed is applied along the current
+        // facing.
+        transform.Translate( transform.forward * speed * Time.deltaTime,Space.World);
+    }
+
+    void OnCollisionEnter()
+    {
+
+		// If the pool returns null here, the .transform access throws.
+		explosionTform = PoolingManager.Instantiate (PooledObjectType.Explosion).transform;
+
+		explosionTform.position = transform.position;
+
+		gameObject.SetActive (false);
+    }
+}
