@@ -25,7 +25,7 @@ public class AISniper : MonoBehaviour
 	{
 		shotElapsed = 0;
         GetComponent<Animator>().SetBool(-1287227878, true);
-		GetComponent<Animator>().SetInteger(988155343, (int)AnimationActionsController.PreferredIdle.Guard);
+		GetComponent<Animator>().SetInteger(988155343, 2); // Guard: the armed stance that PoliceBehaviour sets on the same parameter
 	}
 
 	void Update()

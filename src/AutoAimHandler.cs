@@ -541,7 +541,7 @@ public class AutoAimHandler : MonoBehaviour
         {
             ViewModeManager.ChangeMode(ViewModeManager.ViewModeType.VehicleView);
         }
-        else if (!ThirdPersonPlayerController.UserControl.InCover && ViewModeManager.ActiveMode != ViewModeManager.ViewModeType.RocketLauncher)
+        else if (!ThirdPersonPlayerController.UserControl.InCover && ViewModeManager.ActiveMode != (int)ViewModeManager.ViewModeType.FirstPersonView)
         {
             ViewModeManager.ChangeMode(ViewModeManager.ViewModeType.ThirdPersonView);
         }

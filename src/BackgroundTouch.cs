@@ -81,13 +81,13 @@ public class BackgroundTouch : MonoBehaviour, IPointerDownHandler, IDragHandler,
 
         // A release within 0.1 seconds of the press, with no target, counts as a tap and fires one
         // brief shot.
-        if (ViewModeManager.ActiveMode != ViewMode.TextOnly && !AutoAimHandler.TargetAquired && timeUp - timeDown < 0.1f)
+        if (ViewModeManager.ActiveMode != (int)ViewModeManager.ViewModeType.Inactive && !AutoAimHandler.TargetAquired && timeUp - timeDown < 0.1f)
         {
              InputController.SetAxis(InputAxis.Fire1, 1);
              // Fire is held for the cached 0.1 second delay, then released.
              StartCoroutine(RemoveTargetLock(delay));
         }
-        else if (ViewModeManager.ActiveMode != ViewMode.TextOnly)
+        else if (ViewModeManager.ActiveMode != (int)ViewModeManager.ViewModeType.Inactive)
         {
             // Any other release ends firing, except in text-only view mode where neither branch
             // runs.

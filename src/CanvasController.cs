@@ -944,7 +944,7 @@ public class CanvasController : MonoBehaviour
 
         //Faz a Animação parar um pouco antes de entra na loja para impedir problemas de IK
         ThirdPersonPlayerController .ThirdPersonAnimator .updateMode = AnimatorUpdateMode .UnscaledTime;
-        GTA2GameManager .instance .PlayerCharacter .GetComponent<AIStateMachine>() .ChangeState(AIStateType .Inactive);
+        GTA2GameManager .instance .PlayerCharacter .GetComponent<AIStateMachine>() .ChangeState((int)PlayerAIStates .Menu);
 
         //Desenta o personagem caso esteja
         AutoAimHandler .ReleaseTarget(true);
@@ -980,7 +980,7 @@ public class CanvasController : MonoBehaviour
 
         if (!GTA2GameManager .instance .PlayerInsideVehicle)
         {
-          GTA2GameManager .instance .PlayerCharacter .GetComponent<AIStateMachine>() .ChangeState(AIStateType .Normal);
+          GTA2GameManager .instance .PlayerCharacter .GetComponent<AIStateMachine>() .ChangeState((int)PlayerAIStates .UserControlled);
         }
         else
         {
@@ -1008,8 +1008,8 @@ public class CanvasController : MonoBehaviour
     if (StoreIsOpen)
     {
       //Força o jogador a entrar na câmera de loja
-      if (ViewModeManager .ActiveMode != ViewModeManager .ViewModeType .StoreCameraView)
-        ViewModeManager .ChangeMode(ViewModeManager .ViewModeType .StoreCameraView);
+      if (ViewModeManager .ActiveMode != (int)ViewModeManager .ViewModeType .MenuStore)
+        ViewModeManager .ChangeMode(ViewModeManager .ViewModeType .MenuStore);
     }
     else
     {

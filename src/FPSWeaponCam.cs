@@ -20,7 +20,7 @@ public class FPSWeaponCam : MonoBehaviour
     {
         // Copies the main camera pose every frame in FPS mode, so the weapon view never drifts
         // from the main view.
-        if (ViewModeManager.ActiveMode == ViewMode.FPS)
+        if (ViewModeManager.ActiveMode == (int)ViewModeManager.ViewModeType.FirstPersonView)
         {
             transform.position = ViewModeManager.MainCameraTransform.position;
             transform.rotation = ViewModeManager.MainCameraTransform.rotation;
@@ -33,7 +33,7 @@ public class FPSWeaponCam : MonoBehaviour
     public static void Show()
     {
         if(instance != null) 
-            if(ViewModeManager.ActiveMode == ViewMode.FPS)
+            if(ViewModeManager.ActiveMode == (int)ViewModeManager.ViewModeType.FirstPersonView)
             instance.cam.enabled = true;
     }
 

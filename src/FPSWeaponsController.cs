@@ -379,7 +379,7 @@ public class FPSWeaponsController : MonoBehaviour{
                 }
 
                 GTA2GameManager.instance.pedestrianManager.ScareActivePedestrians();
-                if (GlobalMissionsManager.IsMissionActive && GlobalMissionsManager.ActiveMissionType == MissionType.Hitman && MissionsManager.IsMissionStarted)
+                if (GlobalMissionsManager.IsMissionActive && GlobalMissionsManager.ActiveMissionType == GlobalMissionsManager.MissionType.Assassination && MissionsManager.IsMissionStarted)
                 {
                     NotorietyManager.RaiseNotorietyAction(NotorietyManager.NotorietyActions.MissionShot);
                 }
@@ -421,7 +421,7 @@ public class FPSWeaponsController : MonoBehaviour{
                     // The auto-aim path scares pedestrians and raises notoriety a second time, on
                     // top of the calls above.
                     GTA2GameManager.instance.pedestrianManager.ScareActivePedestrians();
-                    if (GlobalMissionsManager.IsMissionActive && GlobalMissionsManager.ActiveMissionType == MissionType.Hitman && MissionsManager.IsMissionStarted)
+                    if (GlobalMissionsManager.IsMissionActive && GlobalMissionsManager.ActiveMissionType == GlobalMissionsManager.MissionType.Assassination && MissionsManager.IsMissionStarted)
                     {
                         NotorietyManager.RaiseNotorietyAction(NotorietyManager.NotorietyActions.MissionShot);
                     }
@@ -444,7 +444,7 @@ public class FPSWeaponsController : MonoBehaviour{
                 break;
             case WeaponType.Flamethrower:
                 GTA2GameManager.instance.pedestrianManager.ScareActivePedestrians();
-                if (GlobalMissionsManager.IsMissionActive && GlobalMissionsManager.ActiveMissionType == MissionType.Hitman && MissionsManager.IsMissionStarted)
+                if (GlobalMissionsManager.IsMissionActive && GlobalMissionsManager.ActiveMissionType == GlobalMissionsManager.MissionType.Assassination && MissionsManager.IsMissionStarted)
                 {
                     NotorietyManager.RaiseNotorietyAction(NotorietyManager.NotorietyActions.MissionShot);
                 }
@@ -484,7 +484,7 @@ public class FPSWeaponsController : MonoBehaviour{
                 else
                 {
                     GTA2GameManager.instance.pedestrianManager.ScareActivePedestrians();
-                    if (GlobalMissionsManager.IsMissionActive && GlobalMissionsManager.ActiveMissionType == MissionType.Hitman && MissionsManager.IsMissionStarted)
+                    if (GlobalMissionsManager.IsMissionActive && GlobalMissionsManager.ActiveMissionType == GlobalMissionsManager.MissionType.Assassination && MissionsManager.IsMissionStarted)
                     {
                         NotorietyManager.RaiseNotorietyAction(NotorietyManager.NotorietyActions.MissionShot);
                     }
@@ -574,7 +574,7 @@ public class FPSWeaponsController : MonoBehaviour{
     /// </summary>
     private void InstatiateParticle()
     {
-        if (ViewModeManager.ActiveMode == ViewMode.FPS)
+        if (ViewModeManager.ActiveMode == (int)ViewModeManager.ViewModeType.FirstPersonView)
         {
             // Gunshot
             if (weaponAttributes[selectedWeapon].type == WeaponType.Shotgun)

@@ -135,7 +135,7 @@ public class GameIntroCinematic : MonoBehaviour
         GTA2GameManager.instance.PlayerCharacter.transform.position = GTA2GameManager.instance.SafeHousePlayerPos.position;
         GTA2GameManager.instance.PlayerCharacter.transform.rotation = GTA2GameManager.instance.SafeHousePlayerPos.rotation;
         ViewModeManager.UndoMode();
-        GTA2GameManager.instance.PlayerCharacter.GetComponent<AIStateMachine>().ChangeState(AIStates.FreeWalk);
+        GTA2GameManager.instance.PlayerCharacter.GetComponent<AIStateMachine>().ChangeState((int)PlayerAIStates.UserControlled);
 
         // Turns back on the objects that DisableThings switched off.
         for (int i = 0; i < ToDisable.Length; i++)
@@ -159,7 +159,7 @@ public class GameIntroCinematic : MonoBehaviour
         yield return null;//hack to synchronize another scripts
 
         ViewModeManager.ChangeMode(ViewModeManager.ViewModeType.Inactive);
-        GTA2GameManager.instance.PlayerCharacter.GetComponent<AIStateMachine>().ChangeState(AIStates.Cinematic);
+        GTA2GameManager.instance.PlayerCharacter.GetComponent<AIStateMachine>().ChangeState((int)PlayerAIStates.Menu);
         // The camera is taken from the game manager only after this 1 second delay; until then the
         // inspector-assigned CameraTR is driven.
         yield return new WaitForSeconds(1);

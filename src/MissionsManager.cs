@@ -363,7 +363,7 @@ public class MissionsManager : MonoBehaviour
                 // Patrollers are not repositioned here; AIPatrol is given the route and the enemy
                 // is assumed to move along it.
                 enemy.GetComponent<AIPatrol>().Route = ActiveMission.patrolRoutes[position];
-                enemy.GetComponent<AIStateMachine>().ChangeState(AIStateType.Patrol);
+                enemy.GetComponent<AIStateMachine>().ChangeState((int)AIStateMachineStates.Patrolling);
                 enemy.GetComponent<EnemyController>().designatedCover = ActiveMission.patrolRoutes[position].designatedCover;
                 enemy.GetComponent<AIStateAssistant>().VantagePointAssigned = false;
                 break;
@@ -372,7 +372,7 @@ public class MissionsManager : MonoBehaviour
                 // Posted enemies are placed at the point directly and left idle.
                 enemy.position = ActiveMission.vantagePoints[position].position;
                 enemy.rotation = ActiveMission.vantagePoints[position].rotation;
-                enemy.GetComponent<AIStateMachine>().ChangeState(AIStateType.Idle);
+                enemy.GetComponent<AIStateMachine>().ChangeState((int)AIStateMachineStates.Idle);
                 enemy.GetComponent<AIStateAssistant>().VantagePointAssigned = true;
                 break;
 
@@ -392,11 +392,11 @@ public class MissionsManager : MonoBehaviour
 
         switch (mode) {
             case EnemySpawnMode.PatrolPoint:
-                enemy.GetComponent<AIStateMachine>().ChangeState(AIStateType.Patrol);
+                enemy.GetComponent<AIStateMachine>().ChangeState((int)AIStateMachineStates.Patrolling);
                 break;
 
             case EnemySpawnMode.VantagePoint:
-                enemy.GetComponent<AIStateMachine>().ChangeState(AIStateType.Idle);
+                enemy.GetComponent<AIStateMachine>().ChangeState((int)AIStateMachineStates.Idle);
                 break;
         }
     }

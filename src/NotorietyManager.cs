@@ -297,7 +297,7 @@ public class NotorietyManager : MonoBehaviour
                     int sectorid = UnityEngine.Random.Range(0, TrafficPoolManager.ActiveSectors.Count);
                     int wpid = UnityEngine.Random.Range(0, TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray.Length);
                     //if W is a walk waypoint and outside the player visibility range.
-                    if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].wayPointType == WaypointListItem.WayPointType.Walk)
+                    if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].wayPointType == WaypointListItem.WayPointType.People)
                     {
                         float mydist = MathfUtils.ChebyshevDistance(PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].position,
                             ThirdPersonPlayerController.PlayerTransform.position);
@@ -338,7 +338,7 @@ public class NotorietyManager : MonoBehaviour
                     int sectorid = UnityEngine.Random.Range(0, TrafficPoolManager.ActiveSectors.Count);
                     int wpid = UnityEngine.Random.Range(0, TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray.Length);
                     //if W is a walk waypoint and outside the player visibility range.
-                    if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].wayPointType == WaypointListItem.WayPointType.Walk)
+                    if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].wayPointType == WaypointListItem.WayPointType.People)
                     {
                         float mydist = MathfUtils.ChebyshevDistance(PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].position,
                             ThirdPersonPlayerController.PlayerTransform.position);

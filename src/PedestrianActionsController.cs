@@ -59,9 +59,9 @@ public class PedestrianActionsController : MonoBehaviour
     {
         healthHandler.Renew();
         if (!healthHandler.isNotAGoodCop)
-            aiStateMachine.ChangeState(AIStates.FollowWayPoints);
+            aiStateMachine.ChangeState((int)PedestrianAIStates.Walking);
         else
-            aiStateMachine.ChangeState(AIStates.RandomNavigation);
+            aiStateMachine.ChangeState((int)PoliceBehaviourStates.Walking);
         
         Mymat.SetColor("_Color", new Color(UnityEngine.Random.Range(0f, 1f),
             UnityEngine.Random.Range(0f, 1f), UnityEngine.Random.Range(0f, 1f),1));

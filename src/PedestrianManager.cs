@@ -119,11 +119,11 @@ public class PedestrianManager : MonoBehaviour {
 			if(poolPedestrianObject[i].actionController.healthHandler.IsAlive) {
 				if(!poolPedestrianObject[i].actionController.healthHandler.isNotAGoodCop) {
 					//Scares pedestrian
-					poolPedestrianObject[i].actionController.aiStateMachine.ChangeState((int)NPCStateType.Scared);
+					poolPedestrianObject[i].actionController.aiStateMachine.ChangeState((int)PedestrianAIStates.Scared);
 					poolPedestrianObject[i].actionController.StartAction
 						(PedestrianActionsController.PedestrianActions.Scared, UnityEngine.Random.Range(0f, 0.5f));
 				} else if(poolPedestrianObject[i].actionController.healthHandler.isNotAGoodCop) {
-					poolPedestrianObject[i].actionController.aiStateMachine.ChangeState((int)NPCStateType.KnockedBack);
+					poolPedestrianObject[i].actionController.aiStateMachine.ChangeState((int)PoliceBehaviourStates.None);
 				}
 			}
 		}
@@ -145,7 +145,7 @@ public class PedestrianManager : MonoBehaviour {
 			if(poolPedestrianObject[i].i != -1 && poolPedestrianObject[i].j != -1)
 			{
 				if(poolPedestrianObject[i].actionController.healthHandler.IsAlive && !poolPedestrianObject[i].actionController.healthHandler.isNotAGoodCop) {
-					poolPedestrianObject[i].actionController.aiStateMachine.ChangeState((int)NPCStateType.Normal);
+					poolPedestrianObject[i].actionController.aiStateMachine.ChangeState((int)PedestrianAIStates.Walking);
 					poolPedestrianObject[i].actionController.StartAction(
 						poolPedestrianObject[i].actionController.LastAction);
 				}
@@ -380,10 +380,10 @@ public class PedestrianManager : MonoBehaviour {
 
 		int action = UnityEngine.Random.Range(0,4);
 		poolPedestrianObject[indiceOnPool].BeginAnimation(
-			(action == 0 ? PedestrianPoolObject.PedestrianPoolActions.Idle :
-				(action == 1 ? PedestrianPoolObject.PedestrianPoolActions.Inspecting : 
-					(action == 2? PedestrianPoolObject.PedestrianPoolActions.Conversing :
-						PedestrianPoolObject.PedestrianPoolActions.ConversingLooking))));
+			(action == 0 ? PedestrianPoolObject.PedestrianPoolActions.Idle0 :
+				(action == 1 ? PedestrianPoolObject.PedestrianPoolActions.Idle1 : 
+					(action == 2? PedestrianPoolObject.PedestrianPoolActions.TalkAngry :
+						PedestrianPoolObject.PedestrianPoolActions.Idle2))));
 
 
 		int newIndex = getFromPool();
@@ -411,10 +411,10 @@ public class PedestrianManager : MonoBehaviour {
 
 			action = UnityEngine.Random.Range(0,4);
 			poolPedestrianObject[newIndex].BeginAnimation(
-				(action == 0 ? PedestrianPoolObject.PedestrianPoolActions.Idle :
-					(action == 1 ? PedestrianPoolObject.PedestrianPoolActions.Inspecting : 
-						(action == 2? PedestrianPoolObject.PedestrianPoolActions.ConversingLooking :
-							PedestrianPoolObject.PedestrianPoolActions.Conversing))));
+				(action == 0 ? PedestrianPoolObject.PedestrianPoolActions.Idle0 :
+					(action == 1 ? PedestrianPoolObject.PedestrianPoolActions.Idle1 : 
+						(action == 2? PedestrianPoolObject.PedestrianPoolActions.Idle2 :
+							PedestrianPoolObject.PedestrianPoolActions.TalkAngry))));
 		}
 
 		newIndex = getFromPool();
@@ -439,10 +439,10 @@ public class PedestrianManager : MonoBehaviour {
 
 			action = UnityEngine.Random.Range(0,4);
 			poolPedestrianObject[newIndex].BeginAnimation(
-				(action == 0 ? PedestrianPoolObject.PedestrianPoolActions.Inspecting :
-					(action == 1 ? PedestrianPoolObject.PedestrianPoolActions.Conversing : 
-						(action == 2? PedestrianPoolObject.PedestrianPoolActions.Idle :
-							PedestrianPoolObject.PedestrianPoolActions.ConversingLooking))));
+				(action == 0 ? PedestrianPoolObject.PedestrianPoolActions.Idle1 :
+					(action == 1 ? PedestrianPoolObject.PedestrianPoolActions.TalkAngry : 
+						(action == 2? PedestrianPoolObject.PedestrianPoolActions.Idle0 :
+							PedestrianPoolObject.PedestrianPoolActions.Idle2))));
 		}
 	}
 
@@ -458,10 +458,10 @@ public class PedestrianManager : MonoBehaviour {
 		poolTransforms[indiceOnPool].eulerAngles = deslocRotation;
 		int action = UnityEngine.Random.Range(0,4);
 		poolPedestrianObject[indiceOnPool].BeginAnimation(
-			(action == 0 ? PedestrianPoolObject.PedestrianPoolActions.Idle :
-				(action == 1 ? PedestrianPoolObject.PedestrianPoolActions.Inspecting : 
-					(action == 2? PedestrianPoolObject.PedestrianPoolActions.Conversing :
-						PedestrianPoolObject.PedestrianPoolActions.ConversingLooking))));
+			(action == 0 ? PedestrianPoolObject.PedestrianPoolActions.Idle0 :
+				(action == 1 ? PedestrianPoolObject.PedestrianPoolActions.Idle1 : 
+					(action == 2? PedestrianPoolObject.PedestrianPoolActions.TalkAngry :
+						PedestrianPoolObject.PedestrianPoolActions.Idle2))));
 
 
 		int newIndex = getFromPool();
@@ -480,10 +480,10 @@ public class PedestrianManager : MonoBehaviour {
 			poolTransforms[newIndex].SetParent(poolTransforms[indiceOnPool].parent, true);
 			action = UnityEngine.Random.Range(0,4);
 			poolPedestrianObject[newIndex].BeginAnimation(
-				(action == 0 ? PedestrianPoolObject.PedestrianPoolActions.Conversing :
-					(action == 1 ? PedestrianPoolObject.PedestrianPoolActions.Inspecting : 
-						(action == 2? PedestrianPoolObject.PedestrianPoolActions.ConversingLooking :
-							PedestrianPoolObject.PedestrianPoolActions.Idle))));
+				(action == 0 ? PedestrianPoolObject.PedestrianPoolActions.TalkAngry :
+					(action == 1 ? PedestrianPoolObject.PedestrianPoolActions.Idle1 : 
+						(action == 2? PedestrianPoolObject.PedestrianPoolActions.Idle2 :
+							PedestrianPoolObject.PedestrianPoolActions.Idle0))));
 		}
 	}
 
@@ -502,13 +502,13 @@ public class PedestrianManager : MonoBehaviour {
 		int action = UnityEngine.Random.Range(0,8);
 
 		poolPedestrianObject[indiceOnPool].BeginAnimation(
-			(action == 0 ? PedestrianPoolObject.PedestrianPoolActions.Idle :
-				(action == 1 ? PedestrianPoolObject.PedestrianPoolActions.Inspecting : 
-					(action == 2? PedestrianPoolObject.PedestrianPoolActions.Reading : 
-						(action == 3? PedestrianPoolObject.PedestrianPoolActions.Idle : 
-							(action == 4? PedestrianPoolObject.PedestrianPoolActions.Inspecting : 
-								(action == 5? PedestrianPoolObject.PedestrianPoolActions.Reading : 
-									(action == 6? PedestrianPoolObject.PedestrianPoolActions.Idle : PedestrianPoolObject.PedestrianPoolActions.Talking))))))));
+			(action == 0 ? PedestrianPoolObject.PedestrianPoolActions.Idle0 :
+				(action == 1 ? PedestrianPoolObject.PedestrianPoolActions.Idle1 : 
+					(action == 2? PedestrianPoolObject.PedestrianPoolActions.LookingAroundAlone : 
+						(action == 3? PedestrianPoolObject.PedestrianPoolActions.Idle0 : 
+							(action == 4? PedestrianPoolObject.PedestrianPoolActions.Idle1 : 
+								(action == 5? PedestrianPoolObject.PedestrianPoolActions.LookingAroundAlone : 
+									(action == 6? PedestrianPoolObject.PedestrianPoolActions.Idle0 : PedestrianPoolObject.PedestrianPoolActions.TalkingCellphone))))))));
 	}
 	public void animacaoPessoaAndando(int indiceOnPool, int indiceI, int indiceJ, PedestrianWaypointData data, Vector3 targetWaypoint) {
 		configurePedestrian(indiceOnPool, indiceI, indiceJ);

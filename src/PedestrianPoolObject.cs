@@ -244,8 +244,8 @@ public class PedestrianPoolObject : MonoBehaviour
                         timeStopWalking = 0;
                         actionController.StartAction(
                             stop == 0 ? PedestrianActionsController.PedestrianActions.StandingIdle :
-                            stop == 1 ? PedestrianActionsController.PedestrianActions.Talking1Idle :
-                            PedestrianActionsController.PedestrianActions.Talking2Idle, 0);
+                            stop == 1 ? PedestrianActionsController.PedestrianActions.TalkingWhat :
+                            PedestrianActionsController.PedestrianActions.TalkingCellphone, 0);
                         // Swaps the target between the two ends so the next leg goes back the
                         // other way.
                         if (walkingTowardsTarget)

@@ -257,7 +257,7 @@ public class PoliceBehaviour : MonoBehaviour {
     }
 
     public void ForceAgressiveState() {
-        GetComponent<AIStateMachine>().ChangeState(AIState.PolicePursue);
+        GetComponent<AIStateMachine>().ChangeState((int)PoliceBehaviourStates.Angered);
     }
 
     static void NotifyCops() {
@@ -270,7 +270,7 @@ public class PoliceBehaviour : MonoBehaviour {
                 if (CopStates[i].currentState == AIState.PoliceSearch) {
                     continue;
                 }
-                CopStates[i].ChangeState(AIState.PolicePursue);
+                CopStates[i].ChangeState((int)PoliceBehaviourStates.Angered);
                 // Notoriety rises once per alert, and only if at least one pursuing officer is
                 // within 30 units Manhattan distance of the player.
                 if (MathfUtils.ManhattanDistance(CopStates[i].transform.position, playerPos) < 30.0f) {
@@ -286,7 +286,7 @@ public class PoliceBehaviour : MonoBehaviour {
     static void PacifyCops() {
         for (int i = 0; i < CopStates.Count; i++) {
             if (CopStates[i].isActiveAndEnabled) {
-                CopStates[i].ChangeState(AIState.Wander);
+                CopStates[i].ChangeState((int)PoliceBehaviourStates.Walking);
             }
         }
     }

@@ -201,6 +201,6 @@ public class PoliceTank : MonoBehaviour
     {
         yield return delay;
 
-        aiStates.ChangeState(AIState.SELF_DESTRUCT);
+        aiStates.ChangeState((int)PoliceCarStates.Dead);
     }
 }

@@ -391,7 +391,7 @@ public class ThirdPersonUserControl : MonoBehaviour
         {
             LockCamera();
             GetComponent<AnimatedKnockableObject>().StartKnock();
-            GetComponent<AIStateMachine>().ChangeState(AIStateType.Stun);
+            GetComponent<AIStateMachine>().ChangeState((int)PlayerAIStates.Knocked);
         }
     }
 
@@ -402,7 +402,7 @@ public class ThirdPersonUserControl : MonoBehaviour
 
         if (healthHandler.IsAlive)
         {
-            GetComponent<AIStateMachine>().ChangeState(AIStateType.Idle);
+            GetComponent<AIStateMachine>().ChangeState((int)PlayerAIStates.UserControlled);
             GetComponent<AnimatedKnockableObject>().RestoreMovement();
             GetComponent<AnimatedKnockableObject>().SetIsGrounded(true);
         }
@@ -759,7 +759,7 @@ public class ThirdPersonUserControl : MonoBehaviour
                                 // OnActionEnded.
                                 InputController.LockAllAxis = true;
 
-                                ViewModeManager.ChangeMode(ViewModeManager.ViewModeType.VehicleEntering);
+                                ViewModeManager.ChangeMode(ViewModeManager.ViewModeType.VehicleView);
 
                                 // Rebinding resets the victim's animator and the zeroed movement
                                 // parameters stop it walking or turning while it is paused for the
@@ -867,7 +867,7 @@ public class ThirdPersonUserControl : MonoBehaviour
 
                                     InputController.LockAllAxis = true;
 
-                                    ViewModeManager.ChangeMode(ViewModeManager.ViewModeType.VehicleEntering);
+                                    ViewModeManager.ChangeMode(ViewModeManager.ViewModeType.VehicleView);
 
                                     actionRunning = true;
 
@@ -1498,7 +1498,7 @@ public class ThirdPersonUserControl : MonoBehaviour
 
         UnlockCamera();
 
-        GetComponent<AIStateMachine>().ChangeState(AIStateType.Idle);
+        GetComponent<AIStateMachine>().ChangeState((int)PlayerAIStates.UserControlled);
 
         if (GTA2GameManager.instance.canvasController.scaleUI.State)
         {

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Marks a blimp; ChopperController flies it as one.
+public class TGBlimp : MonoBehaviour
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TGHidePilot : MonoBehaviour
+{
+	public static bool isHidden = false;
+}

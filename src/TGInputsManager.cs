@@ -1,0 +1,4 @@
+public class TGInputsManager
+{
+	public static float sensivityJoystick = 1f;
+}

@@ -1,0 +1,12 @@
+// Stand-in for Unity: TextMeshPro (namespace TMPro); text components keep their text, nothing is drawn.
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public abstract class TMP_Text : MaskableGraphic
+    {
+        public virtual string text { get; set; } = "";
+    }
+
+    public class TextMeshProUGUI : TMP_Text { }
+}
