@@ -144,7 +144,11 @@ namespace UnityEngine
             public Vector3 rootVelocity;   // local m/s at speed 1, times the float rootVelocityParameter when it is named
             public string rootVelocityParameter;
             public List<Curve> curves = new List<Curve>();   // clip curves that drive float parameters
+            public List<Event> events = new List<Event>();   // clip events: functions called on the object's scripts
         }
+
+        // An animation event: at this normalized time of the state, `function` is called on the object's scripts.
+        public class Event { public float time; public string function; public object parameter; }
 
         // Writes curve.Evaluate(normalized time of the state within 0..1) into the float parameter while the state plays.
         public class Curve { public string parameter; public AnimationCurve curve; }
@@ -332,8 +336,10 @@ namespace UnityEngine
                 LayerRun l = m_Layers[i];
                 var state = l.state;
                 if (state == null) continue;
+                float before = l.time / state.length;
                 l.time += dt * state.speed;
                 float t = l.time / state.length;
+                if (i == 0 || l.weight > 0f) FireEvents(state, before, t);
                 if (i == 0 || l.weight > 0f)
                     foreach (var c in state.curves) m_Params[StringToHash(c.parameter)] = c.curve.Evaluate(state.loop ? t - Mathf.Floor(t) : Mathf.Clamp01(t));
                 if (i == 0 || state.rootVelocity != Vector3.zero)
@@ -349,6 +355,18 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && !mb.m_Destroyed && mb.enabled && Engine.FindMethod(mb.GetType(), "OnAnimatorMove", 0) != null) handled = true;
             if (handled) Engine.SendMessageTo(gameObject, "OnAnimatorMove", null);
             else if (applyRootMotion) transform.position += deltaPosition;
+        }
+
+        // Events whose time the state passed this frame (each loop of a looping state fires them again).
+        void FireEvents(RuntimeAnimatorController.State state, float before, float after)
+        {
+            foreach (var e in state.events)
+            {
+                bool passed = state.loop
+                    ? Mathf.Floor(after - e.time) > Mathf.Floor(before - e.time)
+                    : before <= e.time && after > e.time || before >= e.time && after < e.time;
+                if (passed) Engine.SendMessageTo(gameObject, e.function, e.parameter);
+            }
         }
 
         // Any-state transitions first, then the current state's, in list order.

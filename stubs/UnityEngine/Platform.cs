@@ -239,7 +239,12 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) { Write(message, LogType.Warning); }
         public static void LogError(object message) { Write(message, LogType.Error); }
         public static void LogError(object message, Object context) { Write(message, LogType.Error); }
-        public static void LogException(Exception exception) { Write(exception.GetType().Name + ": " + exception.Message, LogType.Exception, exception.StackTrace); }
+        public static void LogException(Exception exception)
+        {
+            string stack = exception.StackTrace ?? "";
+            string top = stack.Split('\n')[0].Trim();
+            Write(exception.GetType().Name + ": " + exception.Message + " " + top, LogType.Exception, stack);
+        }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
         public static void Assert(bool condition) { if (!condition) Write("Assertion failed", LogType.Assert); }
         public static void Assert(bool condition, object message) { if (!condition) Write(message, LogType.Assert); }

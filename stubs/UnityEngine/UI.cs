@@ -33,7 +33,10 @@ namespace UnityEngine.UI
     {
         float m_FillAmount = 1f;
 
+        public enum Type { Simple, Sliced, Tiled, Filled }
+
         public Sprite sprite { get; set; }
+        public Type type { get; set; }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
     }
 

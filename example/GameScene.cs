@@ -1,0 +1,79 @@
+// The game's one scene, built in code as a designer builds it in the Unity editor (the engine's scene and prefab
+// files are not in the repository): one of each thing that the jobs need, with the inspector fields set.
+// Each part of the scene is in a file of its own (GameScene.*.cs).
+using System;
+using System.Globalization;
+using System.Text;
+using UnityEngine;
+using static Designer;
+
+public static partial class GameScene
+{
+    // The city lies at this height: the playable area starts at 150 (GTA2GameManager) and the sea is near 210 (BoatExtras).
+    public const float Ground = 212f;
+
+    public static GameObject Manager, MainCamera, Player, Canvas;
+    public static Transform SpawnPoint;
+
+    public static void Build()
+    {
+        Engine.BeginScene();
+        Resources.Clear();
+        UnityEngine.Random.InitState(1);
+        foreach (Layers l in Enum.GetValues(typeof(Layers))) LayerMask.SetLayerName((int)l, l.ToString().Replace('_', ' '));
+        RegisterData();
+        BuildWorld();
+        BuildCamera();
+        BuildPlayer();
+        BuildCanvas();
+        BuildManager();
+        BuildWeapons();
+        BuildProps();
+        Engine.EndScene();
+    }
+
+    // The data files under src/Resources, as Unity's Resources folder holds them: TextAssets by path.
+    static void RegisterData()
+    {
+        System.Reflection.Assembly game = typeof(GTA2GameManager).Assembly;
+        foreach (string name in game.GetManifestResourceNames())
+        {
+            if (!name.StartsWith("Resources/")) continue;
+            using (System.IO.Stream s = game.GetManifestResourceStream(name))
+            using (System.IO.MemoryStream m = new System.IO.MemoryStream())
+            {
+                s.CopyTo(m);
+                Resources.Register(name.Substring("Resources/".Length).Replace('\\', '/'), new TextAsset(m.ToArray()));
+            }
+        }
+    }
+
+    static void BuildWorld()
+    {
+        GameObject city = Obj("City", null, new Vector3(0f, Ground - 0.5f, 0f)).Layer(Layers.Terrain).Tag("Road");
+        city.AddComponent<BoxCollider>().size = new Vector3(5000f, 1f, 5000f);
+        SpawnPoint = Obj("SpawnPoint", null, new Vector3(0f, Ground, 0f)).transform;
+    }
+
+    // The player's state, printed under the screen.
+    public static string PlayerState()
+    {
+        StringBuilder sb = new StringBuilder();
+        GTA2GameManager gm = GTA2GameManager.instance;
+        GameObject p = gm != null ? gm.PlayerCharacter : Player;
+        Vector3 pos = p.transform.position;
+        HealthHandler h = p.GetComponent<HealthHandler>();
+        sb.AppendFormat(CultureInfo.InvariantCulture, "player: {0} at ({1:0.0}, {2:0.0}, {3:0.0}) health {4:0}/{5:0} armor {6:0}/{7:0}",
+            p.name, pos.x, pos.y, pos.z, h.currentHealth, h.maxHealth, h.currentArmor, h.maxArmor);
+        if (gm != null && gm.PlayerInsideVehicle && gm.PlayerCar != null)
+        {
+            EVP.VehicleController vc = gm.PlayerCar.GetComponent<EVP.VehicleController>();
+            sb.AppendFormat(CultureInfo.InvariantCulture, " in {0} speed {1:0.0}", gm.PlayerCar.name, vc != null ? vc.speed : 0f);
+        }
+        AIStateMachine sm = p.GetComponent<AIStateMachine>();
+        if (sm != null && sm.currentState >= 0) sb.Append(" state ").Append((PlayerAIStates)sm.currentState);
+        if (ViewModeManager.instance != null && ViewModeManager.ActiveMode >= 0) sb.Append(" view ").Append((ViewModeManager.ViewModeType)ViewModeManager.ActiveMode);
+        sb.AppendFormat(CultureInfo.InvariantCulture, " money {0:0}", TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC));
+        return sb.ToString();
+    }
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void FirstRunShowsTheHudAndTurnsOnTheIntro()
+    {
+        Game.Start();
+        string screen = Game.Do("wait 60", "screen");
+        Assert.Empty(Game.Exceptions);
+        Assert.Contains("HealthBar: fill 1", screen);
+        Assert.Contains("health 100/100", screen);
+        Assert.Contains("money 0", screen);
+        Assert.True(GTA2GameManager.instance.Cinematics.activeSelf);
+    }
+
+    [Fact]
+    public void LaterRunSkipsTheIntro()
+    {
+        Game.Start(() => PlayerPrefs.SetInt("CinematicsDone", 1));
+        Game.Do("wait 1");
+        Assert.False(GTA2GameManager.instance.Cinematics.activeSelf);
+    }
+}
