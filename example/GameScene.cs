@@ -29,7 +29,48 @@ public static partial class GameScene
         BuildManager();
         BuildWeapons();
         BuildProps();
+        BuildOnFoot();
+        BuildVehicles();
+        BuildCombat();
+        BuildPolice();
+        BuildStreets();
+        BuildMissions();
+        BuildScreens();
+        BuildCinematics();
+        BuildAircraft();
+        BuildEditorTools();
+        BuildPools();
         Engine.EndScene();
+    }
+
+    // Each part of the scene that a group of jobs needs, in its own file.
+    static partial void BuildOnFoot();
+    static partial void BuildVehicles();
+    static partial void BuildCombat();
+    static partial void BuildPolice();
+    static partial void BuildStreets();
+    static partial void BuildMissions();
+    static partial void BuildScreens();
+    static partial void BuildCinematics();
+    static partial void BuildAircraft();
+    static partial void BuildEditorTools();
+
+    static readonly PoolingManager.PooledObject[] Pools = new PoolingManager.PooledObject[System.Enum.GetValues(typeof(PooledObjectType)).Length];
+
+    // Gives PoolingManager a pool of this prefab (made a prefab asset here), at its PooledObjectType index.
+    public static GameObject Pool(PooledObjectType type, GameObject prefab, int count)
+    {
+        Pools[(int)type] = new PoolingManager.PooledObject { prefab = Engine.MakePrefab(prefab), maxInstances = count };
+        return prefab;
+    }
+
+    // PoolingManager's pools in PooledObjectType order; a type that no part of the scene pools stays empty.
+    static void BuildPools()
+    {
+        for (int i = 0; i < Pools.Length; i++)
+            if (Pools[i] == null) Pools[i] = new PoolingManager.PooledObject { instances = new GameObject[0] };
+        Manager.AddComponent<PoolingManager>().objects = (PoolingManager.PooledObject[])Pools.Clone();
+        System.Array.Clear(Pools, 0, Pools.Length);
     }
 
     // The data files under src/Resources, as Unity's Resources folder holds them: TextAssets by path.
