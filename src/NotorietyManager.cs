@@ -248,7 +248,7 @@ public class NotorietyManager : MonoBehaviour
 
     public void HideForcedSpawnedCops()
     {
-        for (int i = 0; i < PoliceBehaviour.ForcedSpawnedCops.Count; i++)
+        for (int i = PoliceBehaviour.ForcedSpawnedCops.Count - 1; i >= 0; i--)
         {
             PoliceBehaviour.ForcedSpawnedCops[i].Despawn();
         }
@@ -256,7 +256,7 @@ public class NotorietyManager : MonoBehaviour
 
     public void HidePoliceCars()
     {
-        for (int i = 0; i < AIPoliceCar.ForcedSpawnedCopCars.Count; i++)
+        for (int i = AIPoliceCar.ForcedSpawnedCopCars.Count - 1; i >= 0; i--)
         {
             AIPoliceCar.ForcedSpawnedCopCars[i].Despawn();
         }

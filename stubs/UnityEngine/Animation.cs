@@ -143,6 +143,7 @@ namespace UnityEngine
             public float speed = 1f;
             public Vector3 rootVelocity;   // local m/s at speed 1, times the float rootVelocityParameter when it is named
             public string rootVelocityParameter;
+            public string rootVelocityParameterX;   // a 2D blend tree: the sideways part times this float parameter instead
             public List<Curve> curves = new List<Curve>();   // clip curves that drive float parameters
             public List<Event> events = new List<Event>();   // clip events: functions called on the object's scripts
         }
@@ -345,6 +346,7 @@ namespace UnityEngine
                 if (i == 0 || state.rootVelocity != Vector3.zero)
                 {
                     Vector3 v = state.rootVelocity * state.speed * (string.IsNullOrEmpty(state.rootVelocityParameter) ? 1f : Get(StringToHash(state.rootVelocityParameter)));
+                    if (!string.IsNullOrEmpty(state.rootVelocityParameterX)) v.x = state.rootVelocity.x * state.speed * Get(StringToHash(state.rootVelocityParameterX));
                     root = i == 0 ? v : Vector3.Lerp(root, v, l.weight);
                 }
                 TakeTransition(l, t);

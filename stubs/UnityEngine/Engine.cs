@@ -558,7 +558,7 @@ namespace UnityEngine
             if (t.IsPrimitive || t.IsEnum || v is string || v is decimal) return v;
             if (t.IsValueType)
             {
-                if (IsEngineType(t) && t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(f => typeof(Object).IsAssignableFrom(f.FieldType)))
+                if ((IsEngineType(t) || t.IsDefined(typeof(SerializableAttribute), false)) && t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Any(f => typeof(Object).IsAssignableFrom(f.FieldType)))
                 {
                     object boxed = RuntimeHelpers.GetUninitializedObject(t);
                     CopyFields(v, boxed, map, t, depth + 1);

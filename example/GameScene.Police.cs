@@ -1,0 +1,352 @@
+// The scene: the wanted level and the police. NotorietyManager with its crimes, its levels and their events wired to
+// the Summon* methods, the HUD stars, the traffic waypoints (TrafficPoolManager sector, PathFinder list) that the
+// police spawn on, and the pools of cops, SWAT, police cars, the tank, the chopper and their missiles.
+using System.Collections;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using UnityEngine;
+using UnityEngine.UI;
+using static Designer;
+using static Animators;
+using N = NotorietyManager;
+
+public static partial class GameScene
+{
+    public static N Notoriety;
+
+    // Crime values in NotorietyActions order; the wanted value runs 0..100, 20 a star.
+    static readonly float[] CrimeValues = { 6f, 15f, 25f, 10f, 5f, 10f, 30f, 10f, 15f, 1f, 20f, 30f };
+
+    static partial void BuildPolice()
+    {
+        GameObject stars = InGame.Child("PoliceStars");
+        Hud.PoliceStars = new Image[5];
+        for (int i = 0; i < 5; i++)
+        {
+            Image star = stars.Child("Star" + (i + 1), typeof(Image)).GetComponent<Image>();
+            star.type = Image.Type.Filled;
+            star.fillAmount = 1f;
+            star.enabled = false;
+            Hud.PoliceStars[i] = star;
+        }
+
+        GameObject police = Obj("NotorietyManager");
+        police.Child("WorldCenter").At(1000f, Ground, 0f);
+        Notoriety = police.AddComponent<N>();
+        Notoriety.notorietyConfigs = new N.NotorietyConfigs { min = 0f, max = 100f, notorietyCurve = AnimationCurve.Linear(0f, 0f, 1f, 5f), decaySpeed = 2f, decayDelay = 10f };
+        Notoriety.notorietyActions = new N.NotorietyAction[CrimeValues.Length];
+        for (int i = 0; i < CrimeValues.Length; i++)
+            Notoriety.notorietyActions[i] = new N.NotorietyAction { label = ((N.NotorietyActions)i).ToString(), value = CrimeValues[i] };
+        string[] alert = { "TriggerPoliceAlert" };
+        Notoriety.notorietyLevels = new[]
+        {
+            Level("Clean", new string[0], new string[0]),
+            Level("1 Star", new[] { "SummonPolice" }, alert),
+            Level("2 Stars", new[] { "SummonPolice", "SummonPoliceCar" }, alert),
+            Level("3 Stars", new[] { "SummonPolice", "SummonSWAT", "SummonPoliceCar" }, alert),
+            Level("4 Stars", new[] { "SummonSWAT", "SummonPoliceCar" }, new[] { "TriggerPoliceAlert", "SummonPoliceChopper" }),
+            Level("5 Stars", new[] { "SummonSWAT", "SummonPoliceCar", "SummonPoliceTank" }, alert),
+        };
+        Notoriety.notorietyLevels[0].OnLoweredTo.AddPersistentListener(Notoriety, "ResetPoliceAlert");
+
+        PoliceWaypoints();
+        PartsTheCrimesMeet();
+
+        Pool(PooledObjectType.Cop, Cop("Cop", 1f, 5f, 0, 0f), 6);
+        Pool(PooledObjectType.SWAT, Cop("SWAT", 0.6f, 8f, 1, 50f), 4);
+        Pool(PooledObjectType.PoliceCar, PoliceCar(), 3);
+        Pool(PooledObjectType.PoliceTank, PoliceTank(), 1);
+        Pool(PooledObjectType.PoliceChopper, PoliceChopper(), 1);
+        Pool(PooledObjectType.PoliceMissile, PoliceMissile(), 4);
+    }
+
+    // Every level decays; entering a level (up or down) starts its summons again, since a level change stops them all.
+    static N.NotorietyLevel Level(string label, string[] onEntered, string[] onRaised)
+    {
+        N.NotorietyLevel level = new N.NotorietyLevel { label = label, decays = true, OnLevelEntered = new UnityEngine.Events.UnityEvent(), OnRaisedTo = new UnityEngine.Events.UnityEvent(), OnLoweredTo = new UnityEngine.Events.UnityEvent() };
+        foreach (string method in onEntered) level.OnLevelEntered.AddPersistentListener(Notoriety, method);
+        foreach (string method in onRaised) level.OnRaisedTo.AddPersistentListener(Notoriety, method);
+        return level;
+    }
+
+    // The road around the spawn point: a loop of car waypoints 60 units out and a loop of sidewalk waypoints 45 units
+    // out, all in one sector whose trigger holds the player.
+    static void PoliceWaypoints()
+    {
+        GameObject traffic = Obj("TrafficSystem", null, SpawnPoint.position);
+        traffic.AddComponent<TrafficPoolManager>();
+        PathFinder finder = traffic.AddComponent<PathFinder>();
+        traffic.Child("LineRenderer", typeof(LineRenderer));
+        // PathFinder.path is static: in one process it still holds the waypoints of a scene built before.
+        int first = PathFinder.path.Count;
+        Vector3[] road = { new Vector3(60f, 0f, 60f), new Vector3(0f, 0f, 60f), new Vector3(-60f, 0f, 60f), new Vector3(-60f, 0f, 0f),
+            new Vector3(-60f, 0f, -60f), new Vector3(0f, 0f, -60f), new Vector3(60f, 0f, -60f), new Vector3(60f, 0f, 0f) };
+        Vector3[] walk = { new Vector3(45f, 0f, 0f), new Vector3(0f, 0f, 45f), new Vector3(-45f, 0f, 0f), new Vector3(0f, 0f, -45f) };
+        int[] attached = new int[road.Length + walk.Length];
+        for (int i = 0; i < road.Length; i++)
+        {
+            Vector3 next = road[(i + 1) % road.Length];
+            finder.waypointList.Add(Waypoint(first + i, road[i], next, first + (i + 1) % road.Length, WaypointListItem.WayPointType.Car));
+            attached[i] = first + i;
+        }
+        for (int i = 0; i < walk.Length; i++)
+        {
+            int index = first + road.Length + i;
+            finder.waypointList.Add(Waypoint(index, walk[i], walk[(i + 1) % walk.Length], first + road.Length + (i + 1) % walk.Length, WaypointListItem.WayPointType.People));
+            attached[road.Length + i] = index;
+        }
+        GameObject sector = traffic.Child("Sector0", typeof(BoxCollider), typeof(WayPointSector));
+        sector.GetComponent<BoxCollider>().isTrigger = true;
+        sector.GetComponent<BoxCollider>().size = new Vector3(300f, 50f, 300f);
+        sector.GetComponent<WayPointSector>().WayPointsAttachedArray = attached;
+    }
+
+    static WaypointListItem Waypoint(int index, Vector3 offset, Vector3 nextOffset, int next, WaypointListItem.WayPointType type)
+    {
+        Vector3 position = SpawnPoint.position + offset;
+        Vector3 rotation = Quaternion.LookRotation(nextOffset - offset).eulerAngles;
+        return new WaypointListItem(10f, position, rotation, next, -1, -1, 1, 3f, false, false, false, false, false, false, new Vector3[0], index,
+            type, false, false, (nextOffset - offset).magnitude, 0);
+    }
+
+    // What the crimes and the cops' shots pass through that other parts of the scene build too, in their plainest form:
+    // the PedestrianManager that every crime scares (its pool and data files, no pedestrians), the GlobalMissionsManager
+    // that a shot asks (no missions), the HUD's aim reticle and damage signs, the blood that a hit leaves.
+    static void PartsTheCrimesMeet()
+    {
+        InGame.Child("AimReticle", typeof(AimReticle));
+        UIDamageBorder border = InGame.Child("DamageBorder", typeof(UIDamageBorder)).GetComponent<UIDamageBorder>();
+        border.MyImage = new[] { border.gameObject.Child("Border", typeof(RawImage)).GetComponent<RawImage>() };
+        Hud.uidamageBorder = border;
+        IconDamage icon = InGame.Child("IconDamage", typeof(IconDamage)).GetComponent<IconDamage>();
+        icon.color = new IconDamage.FadeOptions { speed = 2f, colorOff = new Color(1f, 0f, 0f, 0f), colorOn = Color.red, targetImage = icon.gameObject.Child("Arrow", typeof(Image)).GetComponent<Image>() };
+        icon.duration = 1f;
+        Manager.GetComponent<EffectsManager>().BloodParticle.Add<OnlyDisableAfterSeconds>();
+
+        GameObject missions = Obj("GlobalMissionsManager");
+        missions.Child("ObjectivePoint");
+        GlobalMissionsManager mm = missions.AddComponent<GlobalMissionsManager>();
+        mm.MissionCompleteScreen = InGame.Child("MissionCompleted", typeof(MissionCompletedScreen)).Off().GetComponent<MissionCompletedScreen>();
+
+        GameObject pedestrian = Obj("Pedestrian", null, null, typeof(Animator), typeof(HealthHandler), typeof(PedestrianPoolObject));
+        pedestrian.GetComponent<PedestrianPoolObject>().MyAnim = pedestrian.GetComponent<Animator>();
+        PedestrianManager peds = Obj("PedestrianManager").AddComponent<PedestrianManager>();
+        peds.prefabInstances = new[] { Engine.MakePrefab(pedestrian) };
+        Manager.GetComponent<GTA2GameManager>().pedestrianManager = peds;
+        WaypointsListData grid = new WaypointsListData { ijQuantidade = new int[1, 1, 2], matrixFar = PedestrianManager.PEDESTRIAN_MATRIX_FAR, biggerI = 1, biggerJ = 1 };
+        RegisterList(SavePedestriansToFile.PEDESTRIAN_DATA, new ArrayList());
+        RegisterList(SavePedestriansToFile.WAYPOINT_LIST_DATA, new ArrayList { grid });
+    }
+
+    static void RegisterList(string name, ArrayList list)
+    {
+        if (Resources.Load<TextAsset>(name) != null) return;
+        MemoryStream m = new MemoryStream();
+#pragma warning disable SYSLIB0011
+        new BinaryFormatter().Serialize(m, list);
+#pragma warning restore SYSLIB0011
+        Resources.Register(name, new TextAsset(m.ToArray()));
+    }
+
+    // A cop (NavmeshPoliceBehaviourPack): states in PoliceBehaviourStates order, the guns in the right hand, death
+    // wired to the Dead state and to the police-kill crime.
+    static GameObject Cop(string name, float shotInterval, float shotPower, int weapon, float armor)
+    {
+        GameObject cop = Obj(name).Tag("Person").Layer(Layers.Characters);
+        cop.AddComponent<NavmeshPoliceBehaviourPack>();
+        cop.GetComponent<Rigidbody>().mass = 70f;
+        CapsuleCollider capsule = cop.GetComponent<CapsuleCollider>();
+        capsule.center = new Vector3(0f, 0.9f, 0f);
+        capsule.height = 1.8f;
+        capsule.radius = 0.3f;
+        Animator animator = cop.GetComponent<Animator>();
+        animator.runtimeAnimatorController = CopController(name + "Controller");
+        animator.applyRootMotion = true;
+        Skeleton(cop, animator);
+        GameObject guns = animator.GetBoneTransform(HumanBodyBones.RightHand).gameObject.Child("PedestrianWeapons(Clone)");
+        guns.Child("Pistol").Off();
+        guns.Child("Rifle").Off();
+        PoliceBehaviour police = cop.GetComponent<PoliceBehaviour>();
+        police.mode = PoliceBehaviour.Mode.Navmesh;
+        police.ShotInterval = shotInterval;
+        police.ShotPower = shotPower;
+        police.WeaponIndex = weapon;
+        HealthHandler health = cop.GetComponent<HealthHandler>().Set("isMan", true).Set("IsPolice", true);
+        health.maxHealth = health.currentHealth = 50f;
+        health.maxArmor = health.currentArmor = armor;
+        cop.GetComponent<KnockableObject>().colliders = new Collider[] { capsule };
+        cop.GetComponent<UnityEngine.AI.NavMeshAgent>().speed = 3f;
+        AIStateMachine machine = cop.GetComponent<AIStateMachine>();
+        machine.machineName = "Police";
+        machine.states = new[]
+        {
+            PlayerState("Walking", cop.GetComponent<NavmeshPedestrianController>()),
+            PlayerState("Angered", police),
+            PlayerState("Dead", cop.GetComponent<DeadAIState>()),
+            PlayerState("RecentSpawn"),
+            PlayerState("None"),
+            PlayerState("VehicleCop", cop.GetComponent<VehicleCop>()),
+        };
+        machine.states[(int)PoliceBehaviourStates.Angered].onStateEntered.AddPersistentListener(police, "OnEnableScript");
+        health.onDeath = new UnityEngine.Events.UnityEvent();
+        health.onDeath.AddPersistentListener(machine, "ChangeState", (int)PoliceBehaviourStates.Dead);
+        health.onDeath.AddPersistentListener(police, "OnDeath");
+        return cop;
+    }
+
+    // The humanoid controller, strafing in combat, with the cover states that VehicleCop waits for ("Crouching Cover",
+    // "Combat Grounded") and the aim curve it reads while the cop emerges to shoot.
+    static RuntimeAnimatorController CopController(string name)
+    {
+        RuntimeAnimatorController c = Humanoid(name, 4f);
+        RuntimeAnimatorController.Layer baseLayer = c.layers[0];
+        RuntimeAnimatorController.State combat = baseLayer.states.Find(st => st.name == "Combat Grounded");
+        combat.rootVelocity.x = combat.rootVelocity.z;
+        combat.rootVelocityParameterX = "Lateral";
+        baseLayer.states.Add(State("Crouch Down", 0.5f, false));
+        baseLayer.states.Add(State("Crouching Cover", 1f, true, default(Vector3), null, Curve("AimCurve", 0f, 0f)));
+        baseLayer.states.Add(State("Cover Aim", 0.3f, false, default(Vector3), null, Curve("AimCurve", 0f, 1f)));
+        baseLayer.transitions.AddRange(new[]
+        {
+            Go("Grounded", "Crouch Down", If("Crouch")), Go("Combat Grounded", "Crouch Down", If("Crouch")), After("Crouch Down", "Crouching Cover", 1f),
+            Go("Crouching Cover", "Cover Aim", If("CoverEmerge")), Go("Cover Aim", "Crouching Cover", IfNot("CoverEmerge")),
+            Go("Crouching Cover", "Combat Grounded", IfNot("Crouch")), Go("Cover Aim", "Combat Grounded", IfNot("Crouch")),
+        });
+        return c;
+    }
+
+    // The body that TrafficSystemCar drives: Model/Car wheels, Triggers, Colliders/BodyCollider with its health, a shadow.
+    static TrafficSystemCar TrafficBody(GameObject car, string carName, float health)
+    {
+        Rigidbody body = car.AddComponent<Rigidbody>();
+        body.mass = 1500f;
+        GameObject model = car.Child("Model");
+        GameObject wheels = model.Child("Car");
+        float[] x = { -0.9f, 0.9f, -0.9f, 0.9f }, z = { 1.3f, 1.3f, -1.3f, -1.3f };
+        for (int i = 0; i < 4; i++) wheels.Child("Wheel" + i).At(x[i], 0.35f, z[i]).Child("Mesh");
+        GameObject triggers = car.Child("Triggers");
+        GameObject front = triggers.Child("FrontSensor", typeof(CapsuleCollider), typeof(TFCFrontSensor)).At(0f, 0.8f, 3f);
+        front.GetComponent<CapsuleCollider>().isTrigger = true;
+        front.GetComponent<CapsuleCollider>().enabled = false;
+        GameObject lane = triggers.Child("LaneChangeSensor", typeof(BoxCollider), typeof(TFCLaneChangeSensor)).Tag("LaneChange");
+        lane.GetComponent<BoxCollider>().isTrigger = true;
+        GameObject bodyCollider = car.Child("Colliders").Child("BodyCollider", typeof(BoxCollider), typeof(HealthHandler)).Tag("Vehicle").Layer(Layers.Vehicles);
+        bodyCollider.GetComponent<BoxCollider>().center = new Vector3(0f, 0.9f, 0f);
+        bodyCollider.GetComponent<BoxCollider>().size = new Vector3(2f, 1.5f, 4.4f);
+        HealthHandler hp = bodyCollider.GetComponent<HealthHandler>().Set("IsVehicle", true).Set("hasBlood", false);
+        hp.maxHealth = hp.currentHealth = health;
+        hp.maxArmor = hp.currentArmor = 0f;
+        TrafficSystemCar traffic = car.AddComponent<TrafficSystemCar>();
+        car.AddComponent<AudioSource>();
+        traffic.myBody = body;
+        traffic.CarName = carName;
+        traffic.colorPresets = car.AddComponent<VehicleColorPresets>();
+        traffic.colorPresets.PresetColors = new[] { Color.white, Color.black };
+        traffic.carMeshRenderer = model.Child("Body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
+        traffic.carMeshRenderer.material = Asset<Material>(carName + "Paint");
+        traffic.opacityMeshRenderer = model.Child("Glass", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
+        traffic.Shadow = car.Child("Shadow").transform;
+        traffic.PositionToPlaceHuman = car.Child("DriverSeat").At(-0.4f, 0.5f, 0.2f).transform;
+        traffic.CenterOfMass = car.Child("CenterOfMass").At(0f, 0.5f, 0f).transform;
+        traffic.Fill();
+        hp.onDeath = new UnityEngine.Events.UnityEvent();
+        hp.onDeath.AddPersistentListener(traffic, "OnDeath");
+        return traffic;
+    }
+
+    static AIStateMachine CarStates(GameObject car, MonoBehaviour aggressive)
+    {
+        AIStateMachine machine = car.AddComponent<AIStateMachine>();
+        machine.machineName = "PoliceCar";
+        machine.defaultState = (int)PoliceCarStates.Aggressive;
+        machine.states = new[] { PlayerState("Traffic"), PlayerState("Aggressive", aggressive), PlayerState("Dead"), PlayerState("RecentSpawn"), PlayerState("Parked") };
+        return machine;
+    }
+
+    // A police car: AIPoliceCar chases the player, parks side-on and lets two cops out by its doors into the cover
+    // positions around it.
+    static GameObject PoliceCar()
+    {
+        GameObject car = Obj("PoliceCar").Tag("Vehicle").Layer(Layers.Vehicles);
+        TrafficSystemCar traffic = TrafficBody(car, "PoliceCar", 150f);
+        traffic.IsPolice = true;
+        GameObject lights = car.Child("PoliceLights", typeof(AudioSource), typeof(PoliceEffects)).At(0f, 1.7f, 0f);
+        PoliceEffects effects = lights.GetComponent<PoliceEffects>();
+        effects.GyroLights = new MeshRenderer[4];
+        for (int i = 0; i < 4; i++) effects.GyroLights[i] = lights.Child("Gyro" + i, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        traffic.policeEffects = effects;
+        AIPoliceCar ai = car.AddComponent<AIPoliceCar>();
+        ai.trCar = traffic;
+        ai.policeEffects = effects;
+        ai.LeftDoor = car.Child("LeftDoor").At(-1.5f, 0f, 0.3f).transform;
+        ai.RightDoor = car.Child("RightDoor").At(1.5f, 0f, 0.3f).transform;
+        ai.LeftDoorAnimation = ai.LeftDoor.gameObject.AddComponent<Animation>();
+        ai.RightDoorAnimation = ai.RightDoor.gameObject.AddComponent<Animation>();
+        GameObject cover = car.Child("Cover", typeof(BoxCollider), typeof(CoverSurface)).Layer(Layers.Covers);
+        cover.GetComponent<BoxCollider>().center = new Vector3(0f, 0.9f, 0f);
+        cover.GetComponent<BoxCollider>().size = new Vector3(2f, 1.5f, 4.4f);
+        CoverSurface surface = cover.GetComponent<CoverSurface>();
+        surface.mode = CoverSurface.Mode.Movable;
+        surface.rigidbody = car.GetComponent<Rigidbody>();
+        surface.positions = new CoverPosition[4];
+        for (int i = 0; i < 4; i++)
+        {
+            float side = i < 2 ? -1f : 1f;
+            GameObject spot = cover.Child("CoverSpot" + i).At(1.8f * side, 0f, i % 2 == 0 ? 1.8f : -1.8f);
+            spot.transform.rotation = Quaternion.LookRotation(new Vector3(-side, 0f, 0f));
+            surface.positions[i] = new CoverPosition { editorLabel = spot.name, side = i % 2 == 0 ? 1 : -1, referenceTransform = spot.transform, next = (i + 1) % 4, prev = (i + 3) % 4, siblings = new int[0], siblingDistances = new float[0] };
+        }
+        CarStates(car, ai);
+        return car;
+    }
+
+    // The police tank: PoliceTank chases and fires police missiles from its cannon while the level is above 3.
+    static GameObject PoliceTank()
+    {
+        GameObject tank = Obj("PoliceTank").Tag("Vehicle").Layer(Layers.Vehicles);
+        TrafficSystemCar traffic = TrafficBody(tank, "PoliceTank", 1000f);
+        PoliceTank ai = tank.AddComponent<PoliceTank>();
+        ai.trcar = traffic;
+        ai.projectile = PooledObjectType.PoliceMissile;
+        ai.cannonRoot = tank.Child("CannonRoot").At(0f, 2f, 0f).transform;
+        ai.muzzle = ai.cannonRoot.gameObject.Child("Muzzle").At(0f, 0f, 4f).transform;
+        ai.maxSpeed = 8f;
+        ai.shotInterval = 5f;
+        ai.shotingDistance = 20f;
+        CarStates(tank, ai);
+        return tank;
+    }
+
+    // The police chopper: it keeps 10 to 30 units from the player and fires police missiles from its gun.
+    static GameObject PoliceChopper()
+    {
+        GameObject chopper = Obj("PoliceChopper").Tag("Helicopter").Layer(Layers.Aircraft);
+        PoliceChopper ai = chopper.AddComponent<PoliceChopper>();
+        ai.myBody = chopper.AddComponent<Rigidbody>();
+        ai.myBody.isKinematic = true;
+        chopper.AddComponent<BoxCollider>().size = new Vector3(3f, 3f, 10f);
+        ai.myHealth = chopper.AddComponent<HealthHandler>().Set("IsVehicle", true).Set("hasBlood", false);
+        ai.myHealth.maxHealth = ai.myHealth.currentHealth = 500f;
+        ai.myHealth.maxArmor = ai.myHealth.currentArmor = 0f;
+        ai.myHealth.onDeath = new UnityEngine.Events.UnityEvent();
+        ai.myHealth.onDeath.AddPersistentListener(ai, "OnDeath");
+        ai.myHealth.onRenew = new UnityEngine.Events.UnityEvent();
+        ai.myHealth.onRenew.AddPersistentListener(ai, "OnRenew");
+        ai.myAudios = new[] { chopper.AddComponent<AudioSource>(), chopper.Child("Rotor", typeof(AudioSource)).GetComponent<AudioSource>() };
+        ai.myMesh = chopper.Child("Body", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        ai.animator = chopper.AddComponent<Animator>();
+        ai.gun = chopper.Child("Gun").At(0f, -1f, 3f).transform;
+        ai.shot = PooledObjectType.PoliceMissile;
+        return chopper;
+    }
+
+    static GameObject PoliceMissile()
+    {
+        GameObject missile = Obj("PoliceMissile", null, null, typeof(AudioSource), typeof(SphereCollider), typeof(PoliceMissile)).Layer(Layers.Bullets);
+        Rigidbody body = missile.AddComponent<Rigidbody>();
+        body.isKinematic = true;
+        missile.GetComponent<SphereCollider>().radius = 0.3f;
+        missile.GetComponent<PoliceMissile>().explosion = PooledObjectType.Explosion;
+        return missile;
+    }
+}
