@@ -107,6 +107,11 @@ public static class Commands
         if (!string.IsNullOrEmpty(text)) parts.Add("\"" + text.Replace("\n", " ") + "\"");
         if (slider != null) parts.Add("value " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
         else if (image != null && image.enabled && image.type == Image.Type.Filled) parts.Add("fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
+        if (t.GetComponent<Toggle>() != null) parts.Add(t.GetComponent<Toggle>().isOn ? "on" : "off");
+        if (image != null && image.enabled && image.sprite != null) parts.Add("icon " + image.sprite.name);
+        if (t.GetComponent<MinimapItemOnMap>() != null) parts.Add("at " + ((RectTransform)t).anchoredPosition);
+        MinimapPathCalculator route = t.GetComponent<MinimapPathCalculator>();
+        if (route != null) parts.Add("route " + string.Join(" ", route.lstImagens.Where(i => i.sizeDelta.y > 0).Select(i => i.anchoredPosition)));
         if (button) parts.Add("[button]");
         bool shown = parts.Count > 0;
         if (shown || t.childCount > 0 && (image != null || t.GetComponent<Canvas>() != null))

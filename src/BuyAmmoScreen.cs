@@ -35,8 +35,8 @@ public class BuyAmmoScreen : MonoBehaviour
 
     void UpdatePrice()
     {
-        // Cash is truncated to int for display, so fractional amounts are dropped.
-        PlayerMoney.text = ((int)TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.Cash)).ToString("N0");
+        // The money (GC) is truncated to int for display, so fractional amounts are dropped.
+        PlayerMoney.text = ((int)TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC)).ToString("N0");
         InappPrice.text = TGTools.Billing.GetInApp(InappBundle).priceText;
         // Price is read from the consumable's custom data and reused by BuyWithVirtualMoney as the
         // cost check.
@@ -69,7 +69,7 @@ public class BuyAmmoScreen : MonoBehaviour
     public void BuyWithVirtualMoney()
     {
         // Equal cash is enough; with less, only the warning shows and nothing is granted.
-        if (TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.Cash) >= Price)
+        if (TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC) >= Price)
         {
             GTA2GameManager.instance.canvasController.UpdatePlayerMoney(Price, true);
             TGTools.Billing.SetPurchasedInApp(TGTools.Billing.GetInApp(ConsumableInappName));

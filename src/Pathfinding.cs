@@ -60,9 +60,9 @@ public class PFPathFinder : MonoBehaviour {
         instance = this;
         pathFinder = new WaypointPathfinder();
 
-        // The waypoint list is static and gathered once, so waypoints added after the first init
-        // are not seen.
-        if(listOfWaypoints == null)
+        // The waypoint list is static and gathered once per loaded scene, so waypoints added after
+        // the first init are not seen; a list left from an unloaded scene (destroyed) is gathered again.
+        if(listOfWaypoints == null || listOfWaypoints.Length == 0 || listOfWaypoints[0] == null)
             listOfWaypoints = FindObjectsOfType<PFWaypoint>();
 
         pathFinder.Initialize(listOfWaypoints.ToList());

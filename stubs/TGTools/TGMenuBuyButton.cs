@@ -1,4 +1,4 @@
-// Stand-in for TGTools' store buy/play button (the maker's platform kit): plays (uses) a paid item, else starts its purchase, which the billing stand-in answers unpaid.
+// Stand-in for TGTools' store buy/play button (the maker's platform kit): plays (uses) a paid item, pays a coin item (COINPRICE) in GC first, else starts its purchase, which the billing stand-in answers unpaid.
 using System;
 using UnityEngine;
 
@@ -8,10 +8,20 @@ public class TGMenuBuyButton : MonoBehaviour
 
 	public string bundle;
 
-	// Called by the button's click.
+	// Called by the button's click. A coin item is paid in GC each time it is bought, and refused with too few.
 	public void OnClick()
 	{
-		if (!TGTools.Billing.IsPurchased(bundle))
+		int coins = TGTools.Billing.GetInApp(bundle).customData.COINPRICE;
+		if (!TGTools.Billing.IsPurchased(bundle) && coins > 0)
+		{
+			if (TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC) < coins)
+			{
+				Debug.Log("TGTools.Billing: " + bundle + " costs " + coins + " GC, not enough");
+				return;
+			}
+			TGTools.Billing.ExpendCurrencyAmount(TGInAppsCurrencyName.GC, coins);
+		}
+		else if (!TGTools.Billing.IsPurchased(bundle))
 		{
 			TGTools.Billing.StartItemPurchase(bundle);
 			return;

@@ -127,7 +127,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IPointerDownHandler, IDragHandler
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
@@ -149,6 +149,18 @@ namespace UnityEngine.UI
                 m_Value = clamped;
                 onValueChanged.Invoke(clamped);
             }
+        }
+
+        // A press or drag sets the value by the pointer's x across the slider's rect, min at the left, max at the
+        // right (the start's pointer positions are in the slider's own rect).
+        public virtual void OnPointerDown(PointerEventData eventData) { UpdateDrag(eventData); }
+        public virtual void OnDrag(PointerEventData eventData) { UpdateDrag(eventData); }
+
+        void UpdateDrag(PointerEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            Rect r = ((RectTransform)transform).rect;
+            value = Mathf.Lerp(m_MinValue, m_MaxValue, (eventData.position.x - r.x) / r.width);
         }
     }
 
