@@ -78,6 +78,8 @@ public static partial class GameScene
         roads[2, 0].left = null;
         bounds.AddComponent<PFPathFinder>();
 
+        // A plain mission loop only where the missions' part has none.
+        if (Object.FindObjectOfType<GlobalMissionsManager>() != null) return;
         GameObject missions = Obj("GlobalMissions", null, null, typeof(GlobalMissionsManager));
         GlobalMissionsManager global = missions.GetComponent<GlobalMissionsManager>();
         global.missions = new GlobalMissionsManager.GlobalMission[0];
