@@ -19,8 +19,8 @@ public static partial class GameScene
     // (200, 0) is closed.
     const float MapRoadStep = 100f;
     const int MapRoads = 4;
-    public static readonly Vector3 TelephonePosition = new Vector3(300f, Ground, 300f);
-    public static readonly Vector3 GunStorePosition = new Vector3(0f, Ground, 10f);
+    static readonly Vector3 TelephonePosition = new Vector3(300f, Ground, 300f);
+    static readonly Vector3 GunStorePosition = new Vector3(0f, Ground, 10f);
 
     static partial void BuildScreens()
     {
@@ -35,10 +35,12 @@ public static partial class GameScene
             gm.ambienceAudio.ClipDuration = new[] { 120f };
             gm.ambienceAudio.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
         }
-        FadeInOut fade = scaler.Child("Fade", typeof(Image), typeof(FadeInOut)).GetComponent<FadeInOut>();
-        fade.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        fade.GetComponent<Image>().enabled = false;
-        Hud.fadeInOut = fade;
+        if (Hud.fadeInOut == null)
+        {
+            Hud.fadeInOut = scaler.Child("Fade", typeof(Image), typeof(FadeInOut)).GetComponent<FadeInOut>();
+            Hud.fadeInOut.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            Hud.fadeInOut.GetComponent<Image>().enabled = false;
+        }
 
         BuildMapWorld();
         BuildMap(scaler, gm);
