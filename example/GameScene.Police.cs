@@ -110,8 +110,8 @@ public static partial class GameScene
     }
 
     // What the crimes and the cops' shots pass through that other parts of the scene build too, in their plainest form:
-    // the PedestrianManager that every crime scares (its pool and data files, no pedestrians), the GlobalMissionsManager
-    // that a shot asks (no missions), the HUD's aim reticle and damage signs, the blood that a hit leaves.
+    // the PedestrianManager that every crime scares (its pool and data files, no pedestrians), the HUD's aim reticle
+    // and damage signs, the blood that a hit leaves.
     static void PartsTheCrimesMeet()
     {
         InGame.Child("AimReticle", typeof(AimReticle));
@@ -122,11 +122,6 @@ public static partial class GameScene
         icon.color = new IconDamage.FadeOptions { speed = 2f, colorOff = new Color(1f, 0f, 0f, 0f), colorOn = Color.red, targetImage = icon.gameObject.Child("Arrow", typeof(Image)).GetComponent<Image>() };
         icon.duration = 1f;
         Manager.GetComponent<EffectsManager>().BloodParticle.Add<OnlyDisableAfterSeconds>();
-
-        GameObject missions = Obj("GlobalMissionsManager");
-        missions.Child("ObjectivePoint");
-        GlobalMissionsManager mm = missions.AddComponent<GlobalMissionsManager>();
-        mm.MissionCompleteScreen = InGame.Child("MissionCompleted", typeof(MissionCompletedScreen)).Off().GetComponent<MissionCompletedScreen>();
 
         GameObject pedestrian = Obj("Pedestrian", null, null, typeof(Animator), typeof(HealthHandler), typeof(PedestrianPoolObject));
         pedestrian.GetComponent<PedestrianPoolObject>().MyAnim = pedestrian.GetComponent<Animator>();
