@@ -115,6 +115,7 @@ public static partial class GameScene
         if (sm != null && sm.currentState >= 0) sb.Append(" state ").Append((PlayerAIStates)sm.currentState);
         if (ViewModeManager.instance != null && ViewModeManager.ActiveMode >= 0) sb.Append(" view ").Append((ViewModeManager.ViewModeType)ViewModeManager.ActiveMode);
         sb.AppendFormat(CultureInfo.InvariantCulture, " money {0:0}", TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC));
+        StreetsState(sb);
         return sb.ToString();
     }
 }

@@ -138,6 +138,7 @@ namespace UnityEngine
         public class State
         {
             public string name;
+            public int nameHash;   // Unity's hash of the name; set for a state that src knows only by its hash
             public float length = 1f;   // seconds
             public bool loop;
             public float speed = 1f;
@@ -219,6 +220,8 @@ namespace UnityEngine
             return s_Hashes[name] = (int)~crc;
         }
 
+        static int HashOf(RuntimeAnimatorController.State s) { return s.nameHash != 0 ? s.nameHash : StringToHash(s.name); }
+
         static uint[] MakeCrcTable()
         {
             uint[] table = new uint[256];
@@ -281,7 +284,7 @@ namespace UnityEngine
             Bind();
             if (layerIndex >= m_Layers.Count || m_Layers[layerIndex].state == null) return new AnimatorStateInfo();
             LayerRun l = m_Layers[layerIndex];
-            return new AnimatorStateInfo { m_Hash = StringToHash(l.state.name), m_NormalizedTime = l.time / l.state.length, m_Speed = l.state.speed };
+            return new AnimatorStateInfo { m_Hash = HashOf(l.state), m_NormalizedTime = l.time / l.state.length, m_Speed = l.state.speed };
         }
 
         public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, float.NegativeInfinity); }
@@ -294,7 +297,7 @@ namespace UnityEngine
             {
                 if (layer >= 0 && i != layer) continue;
                 LayerRun l = m_Layers[i];
-                var state = l.data.states.Find(s => StringToHash(s.name) == stateNameHash || StringToHash(l.data.name + "." + s.name) == stateNameHash);
+                var state = l.data.states.Find(s => HashOf(s) == stateNameHash || StringToHash(l.data.name + "." + s.name) == stateNameHash);
                 if (state == null) continue;
                 if (!float.IsNegativeInfinity(normalizedTime)) l.time = normalizedTime * state.length;
                 else if (state != l.state) l.time = 0f;

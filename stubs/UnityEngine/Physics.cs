@@ -334,6 +334,7 @@ namespace UnityEngine
             {
                 float first = 1;
                 Vector3 normal = Vector3.zero;
+                Rigidbody against = null;
                 foreach (Entry e in mine)
                 {
                     if (e.c.isTrigger) continue;
@@ -345,12 +346,19 @@ namespace UnityEngine
                     {
                         if (o.c.isTrigger || o.rb == body || ignored.Contains((e.c, o.c)) || Within(o.c.transform, root)) continue;
                         float t = TimeOfImpact(s, o.s, move, out Vector3 n);
-                        if (t < first) { first = t; normal = n; }
+                        if (t < first) { first = t; normal = n; against = o.rb; }
                     }
                 }
                 done += move * first;
                 if (first >= 1) break;
-                v -= normal * Math.Min(0, Vector3.Dot(v, normal));
+                if (against != null && !against.isKinematic)
+                {
+                    // A body that can move is pushed: both go on at one speed along the normal, momentum kept.
+                    float closing = Math.Min(0, Vector3.Dot(v - against.velocity, normal)), total = body.mass + against.mass;
+                    against.velocity += normal * (closing * body.mass / total);
+                    v -= normal * (closing * against.mass / total);
+                }
+                else v -= normal * Math.Min(0, Vector3.Dot(v, normal));
                 move *= 1 - first;
                 move -= normal * Math.Min(0, Vector3.Dot(move, normal));
             }
