@@ -4,6 +4,7 @@
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
+using UnityEngine.UI;
 using static Designer;
 using static Animators;
 using C = UnityEngine.RuntimeAnimatorController;
@@ -26,12 +27,15 @@ public static partial class GameScene
 
         GameObject manager = Obj("PedestrianManager");
         Pedestrians = manager.AddComponent<PedestrianManager>();
-        C controller = PedestrianController();
+        C controller = PedestrianAnimator();
         string[] names = System.Enum.GetNames(typeof(GTA2GameManager.DriverTypes));
         Pedestrians.prefabInstances = new GameObject[names.Length];
         for (int i = 0; i < names.Length; i++) Pedestrians.prefabInstances[i] = Engine.MakePrefab(Pedestrian(names[i], controller, i % 2 == 0));
         Manager.GetComponent<GTA2GameManager>().pedestrianManager = Pedestrians;
         Manager.GetComponent<EffectsManager>().BloodParticle.Add<OnlyDisableAfterSeconds>();
+
+        Hud.LeavingAreaWarning.Add<Image>();
+        Hud.LeavingAreaWarning.Child("WarningText", typeof(Text)).GetComponent<Text>().text = "You are leaving the city! Turn back";
 
         Van = Obj("RunawayVan", null, new Vector3(StreetX, Ground, -150f)).Tag("Vehicle").Layer(Layers.Vehicles);
         Rigidbody body = Van.AddComponent<Rigidbody>();
@@ -91,7 +95,7 @@ public static partial class GameScene
     }
 
     // The pedestrians' animator: one state per PedestrianActions (Animator.Play by the enum's hash).
-    static C PedestrianController()
+    static C PedestrianAnimator()
     {
         C.State[] states =
         {
@@ -125,7 +129,10 @@ public static partial class GameScene
             Count(states, ((PedestrianAIStates)p.actionController.aiStateMachine.currentState).ToString());
             Count(playing, ((A)p.actionController.animator.GetCurrentAnimatorStateInfo(0).shortNameHash).ToString());
         }
-        sb.Append("\npedestrians: ").Append(List(states)).Append("; playing ").Append(List(playing));
+        int around = 0;
+        foreach (int n in states.Values) around += n;
+        sb.Append("\npedestrians: ").Append(around).Append(" around");
+        if (around > 0) sb.Append(" (").Append(List(states)).Append("), playing ").Append(List(playing));
         int props = 0, knocked = 0, spraying = 0;
         foreach (GTA2Props p in Object.FindObjectsOfType<GTA2Props>())
         {
@@ -140,10 +147,8 @@ public static partial class GameScene
 
     static string List(SortedDictionary<string, int> counts)
     {
-        int total = 0;
-        foreach (int n in counts.Values) total += n;
-        StringBuilder sb = new StringBuilder().Append(total).Append(" around");
-        foreach (KeyValuePair<string, int> c in counts) sb.Append(", ").Append(c.Value).Append(' ').Append(c.Key);
+        StringBuilder sb = new StringBuilder();
+        foreach (KeyValuePair<string, int> c in counts) sb.Append(sb.Length == 0 ? "" : ", ").Append(c.Value).Append(' ').Append(c.Key);
         return sb.ToString();
     }
 
