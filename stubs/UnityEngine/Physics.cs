@@ -1,4 +1,4 @@
-// Stand-in for Unity: Physics queries, Rigidbody, contacts; real queries and trigger/collision messages, rigidbodies moved by their velocity and stopped at surfaces (no solver, no bounce).
+// Stand-in for Unity: Physics queries, Rigidbody, contacts; real queries and trigger/collision messages, rigidbodies moved by their velocity and stopped at surfaces (no solver, no bounce; a movable body in the way is pushed, momentum kept).
 using System;
 using System.Collections.Generic;
 
