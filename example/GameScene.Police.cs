@@ -109,9 +109,7 @@ public static partial class GameScene
             type, false, false, (nextOffset - offset).magnitude, 0);
     }
 
-    // What the crimes and the cops' shots pass through that other parts of the scene build too, in their plainest form:
-    // the PedestrianManager that every crime scares (its pool and data files, no pedestrians), the HUD's aim reticle
-    // and damage signs, the blood that a hit leaves.
+    // What the cops' shots pass through: the HUD's aim reticle and damage signs, the blood that a hit leaves.
     static void PartsTheCrimesMeet()
     {
         InGame.Child("AimReticle", typeof(AimReticle));
@@ -122,25 +120,6 @@ public static partial class GameScene
         icon.color = new IconDamage.FadeOptions { speed = 2f, colorOff = new Color(1f, 0f, 0f, 0f), colorOn = Color.red, targetImage = icon.gameObject.Child("Arrow", typeof(Image)).GetComponent<Image>() };
         icon.duration = 1f;
         Manager.GetComponent<EffectsManager>().BloodParticle.Add<OnlyDisableAfterSeconds>();
-
-        GameObject pedestrian = Obj("Pedestrian", null, null, typeof(Animator), typeof(HealthHandler), typeof(PedestrianPoolObject));
-        pedestrian.GetComponent<PedestrianPoolObject>().MyAnim = pedestrian.GetComponent<Animator>();
-        PedestrianManager peds = Obj("PedestrianManager").AddComponent<PedestrianManager>();
-        peds.prefabInstances = new[] { Engine.MakePrefab(pedestrian) };
-        Manager.GetComponent<GTA2GameManager>().pedestrianManager = peds;
-        WaypointsListData grid = new WaypointsListData { ijQuantidade = new int[1, 1, 2], matrixFar = PedestrianManager.PEDESTRIAN_MATRIX_FAR, biggerI = 1, biggerJ = 1 };
-        RegisterList(SavePedestriansToFile.PEDESTRIAN_DATA, new ArrayList());
-        RegisterList(SavePedestriansToFile.WAYPOINT_LIST_DATA, new ArrayList { grid });
-    }
-
-    static void RegisterList(string name, ArrayList list)
-    {
-        if (Resources.Load<TextAsset>(name) != null) return;
-        MemoryStream m = new MemoryStream();
-#pragma warning disable SYSLIB0011
-        new BinaryFormatter().Serialize(m, list);
-#pragma warning restore SYSLIB0011
-        Resources.Register(name, new TextAsset(m.ToArray()));
     }
 
     // A cop (NavmeshPoliceBehaviourPack): states in PoliceBehaviourStates order, the guns in the right hand, death
