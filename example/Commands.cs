@@ -98,7 +98,7 @@ public static class Commands
 
     static void Describe(Transform t, string indent, StringBuilder sb)
     {
-        if (!t.gameObject.activeInHierarchy) return;
+        if (!t.gameObject.activeInHierarchy || Mathf.Abs(t.localScale.x) < 0.05f) return;   // scaled to (almost) nothing: not seen
         string text = t.GetComponent<Text>()?.text ?? t.GetComponent<TMPro.TMP_Text>()?.text;
         Image image = t.GetComponent<Image>();
         Slider slider = t.GetComponent<Slider>();

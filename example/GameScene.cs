@@ -113,6 +113,9 @@ public static partial class GameScene
         }
         AIStateMachine sm = p.GetComponent<AIStateMachine>();
         if (sm != null && sm.currentState >= 0) sb.Append(" state ").Append((PlayerAIStates)sm.currentState);
+        ThirdPersonUserControl control = p.GetComponent<ThirdPersonUserControl>();
+        if (control != null && control.isSwimming) sb.Append(" swimming");
+        if (control != null && control.InCover) sb.Append(" in cover");
         if (ViewModeManager.instance != null && ViewModeManager.ActiveMode >= 0) sb.Append(" view ").Append((ViewModeManager.ViewModeType)ViewModeManager.ActiveMode);
         sb.AppendFormat(CultureInfo.InvariantCulture, " money {0:0}", TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC));
         return sb.ToString();
