@@ -25,7 +25,7 @@ public static partial class GameScene
             locomotion.states.Add(Animators.State("Cover"));
             locomotion.transitions.Add(Animators.Go("Any", "Cover", Animators.If("InCover")));
             locomotion.transitions.Add(Animators.Go("Cover", "Grounded", Animators.IfNot("InCover")));
-            SphereCollider detector = p.Child("CoverDetector", typeof(SphereCollider)).Tag("CoverDetector").GetComponent<SphereCollider>();
+            SphereCollider detector = p.Child("CoverDetector", typeof(SphereCollider)).Tag("CoverDetector").Layer(Layers.Ignore_Raycast).GetComponent<SphereCollider>();
             detector.isTrigger = true;
             detector.radius = 5f;
         }
@@ -42,15 +42,12 @@ public static partial class GameScene
         money.GetComponent<MoneyScript>().myTransform = money.transform;
         Pool(PooledObjectType.Money, money, 10);
 
-        // The respawn lowers the wanted level (NotorietyManager.ReduceNotoriety): the manager is on the game manager.
+        // The respawn clears the wanted level (NotorietyManager.ReduceNotoriety): the manager with its levels 0 to 5.
         NotorietyManager notoriety = Manager.Add<NotorietyManager>();
-        if (Manager.transform.Find("WorldCenter") == null) Manager.Child("WorldCenter");
-        if (notoriety.notorietyLevels == null)
-        {
-            notoriety.notorietyConfigs = new NotorietyManager.NotorietyConfigs { min = 0f, max = 100f, notorietyCurve = AnimationCurve.Linear(0f, 0f, 1f, 5f) };
-            notoriety.notorietyLevels = new NotorietyManager.NotorietyLevel[6];
-            notoriety.notorietyActions = new NotorietyManager.NotorietyAction[0];
-        }
+        Manager.Child("WorldCenter");
+        notoriety.notorietyConfigs = new NotorietyManager.NotorietyConfigs { min = 0f, max = 100f, notorietyCurve = AnimationCurve.Linear(0f, 0f, 1f, 5f) };
+        notoriety.notorietyLevels = new NotorietyManager.NotorietyLevel[6];
+        notoriety.notorietyActions = new NotorietyManager.NotorietyAction[0];
 
         Roof("Rooftop", new Vector3(-25f, Ground, 0f), new Vector3(-33.5f, Ground + 30f, 0f), new Vector3(23f, 1f, 12f));
         Roof("Tower", new Vector3(0f, Ground, -25f), new Vector3(0f, Ground + 400f, -33.5f), new Vector3(12f, 1f, 23f));
@@ -106,7 +103,7 @@ public static partial class GameScene
     {
         GameObject roof = Obj(name, null, roofTop - new Vector3(0f, size.y / 2f, 0f), typeof(BoxCollider)).Layer(Layers.Terrain);
         roof.GetComponent<BoxCollider>().size = size;
-        GameObject lift = Obj(name + "Lift", null, pad, typeof(BoxCollider), typeof(TeleportToLocal));
+        GameObject lift = Obj(name + "Lift", null, pad, typeof(BoxCollider), typeof(TeleportToLocal)).Layer(Layers.Ignore_Raycast);
         BoxCollider trigger = lift.GetComponent<BoxCollider>();
         trigger.isTrigger = true;
         trigger.center = new Vector3(0f, 1f, 0f);
