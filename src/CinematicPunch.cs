@@ -164,7 +164,7 @@ public class CinematicPunch : MonoBehaviour
 
         for (int i = 0; i < cinematiccar.ToDisable.Length; i++)
         {
-            if(i != 0 || i != 2)
+            if(i != 0 && i != 2)
             {
                 cinematiccar.ToDisable[i].SetActive(false);
             }

@@ -1502,7 +1502,7 @@ public class GTA2GameManager : MonoBehaviour
 
         if (TimerCheckPlayerPos > 3f)
         {
-            playerpos = ThirdPersonPlayerController.PlayerTransform.position;
+            playerpos = PlayerCharacter.transform.position;
 
             // The floor is y = 150, not -MaxPos, so anything below height 150 counts as outside
             // the playable area. Example: a player at y = 140 gets the warning even when x and z
