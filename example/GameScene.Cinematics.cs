@@ -12,7 +12,7 @@ public static partial class GameScene
     static readonly Vector3 MustangSpawn = CrashSite + new Vector3(0f, 0f, 32f);
     static readonly Vector3 SafeHouseDoor = new Vector3(5f, Ground, -8f);
 
-    public static GameObject Story, GameIntro;
+    static GameObject Story, GameIntro;
 
     static partial void BuildCinematics()
     {
@@ -313,17 +313,14 @@ public static partial class GameScene
         damage.RightDoorPosition = car.Child("RightDoorPosition").At(0.95f, 1.2f, 0.3f).transform;
         damage.RightDoorPosition.localRotation = Quaternion.Euler(0f, 180f, 0f);
         car.AddComponent<EVP.VehicleStandardInput>().enabled = false;
-        car.AddComponent<VehicleID>();
         return car;
     }
 
     static GameObject Door(GameObject car, EVP.VehicleController controller, PartCategory side, float x)
     {
         GameObject door = car.Child(side.ToString(), typeof(Animation)).At(x, 0.7f, 0.3f);
-        AnimationClip clip = Asset<AnimationClip>(side.ToString());
         door.GetComponent<Animation>().playAutomatically = false;
-        door.GetComponent<Animation>().AddClip(clip, side.ToString());
-        door.GetComponent<Animation>().clip = clip;
+        door.GetComponent<Animation>().clip = Asset<AnimationClip>(side.ToString());
         DamageAnimationManager part = door.AddComponent<DamageAnimationManager>();
         part.partCategory = side;
         part.vehicleController = controller;
@@ -333,7 +330,7 @@ public static partial class GameScene
     // The man the story's punch knocks down, from the Enemy pool: he waits in a fighting idle (AI state None).
     static GameObject PlainEnemy()
     {
-        GameObject enemy = Obj("Enemy").Tag("Enemy").Layer(Layers.Enemies);
+        GameObject enemy = Obj("Enemy").Layer(Layers.Enemies);
         enemy.AddComponent<Rigidbody>().isKinematic = true;
         CapsuleCollider capsule = enemy.AddComponent<CapsuleCollider>();
         capsule.center = new Vector3(0f, 0.9f, 0f);
