@@ -11,8 +11,31 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         protected List<Delegate> listeners = new List<Delegate>();
+        List<PersistentCall> persistentCalls = new List<PersistentCall>();
 
         public void RemoveAllListeners() { listeners.Clear(); }
+
+        // A listener set in the inspector: the target object, the method's name and its argument, kept as data, so that
+        // Instantiate points the copy's listener at the copied target, as Unity does. Unity calls these before the others.
+        public void AddPersistentListener(Object target, string methodName, object argument = null)
+        {
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
+        }
+
+        protected void InvokePersistent()
+        {
+            foreach (PersistentCall call in persistentCalls.ToArray())
+                call.target.GetType().GetMethod(call.methodName, call.argument == null ? Type.EmptyTypes : new[] { call.argument.GetType() })
+                    .Invoke(call.target, call.argument == null ? null : new[] { call.argument });
+        }
+    }
+
+    [Serializable]
+    class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+        public object argument;
     }
 
     [Serializable]
@@ -23,6 +46,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (UnityAction call in listeners.ToArray()) call();
         }
     }

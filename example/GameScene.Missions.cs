@@ -1,0 +1,358 @@
+// The scene: the missions (J16 to J22). GlobalMissionsManager with its missions (main ones in story order, the race
+// at index 17), the mission screens on the canvas, a telephone, MissionsManager's raid with its enemies and intro,
+// the assassination target, the bank, the military, vehicle and race missions, a playable car and a garage.
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+using static Designer;
+using G = GlobalMissionsManager;
+
+public static partial class GameScene
+{
+    public static GlobalMissionsManager Missions;
+    public static GameObject MissionCar;
+
+    // Where the missions' places are, around the spawn point.
+    static readonly Vector3 PhonePos = new Vector3(20f, Ground, 0f), RaidPos = new Vector3(0f, Ground, 60f), GaragePos = new Vector3(-40f, Ground, 0f),
+        BankPos = new Vector3(0f, Ground, -60f), TargetPos = new Vector3(40f, Ground, 40f), BasePos = new Vector3(60f, Ground, -40f), RacePos = new Vector3(-60f, Ground, 60f);
+
+    static partial void BuildMissions()
+    {
+        GTA2GameManager gm = Manager.GetComponent<GTA2GameManager>();
+        // The managers that starting a mission and entering a car talk to.
+        AmbienceAudioManager ambience = Manager.Add<AmbienceAudioManager>();
+        ambience.Clips = new[] { Asset<AudioClip>("Ambience") };
+        ambience.ClipDuration = new[] { 120f };
+        ambience.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        gm.ambienceAudio = ambience;
+        gm.calibrationManager = Manager.Add<CalibrationManager>();
+        gm.hud = new GTA2GameManager.GMHud { sprites = new[] { Asset<Sprite>("RewardIconMoney"), Asset<Sprite>("RewardIconAmmo"), Asset<Sprite>("RewardIconGrenade") } };
+        // The GPS route on the minimap is the minimap's part (J23); without it the objective shows on the screen marker only.
+        if (gm.minimapManager == null) gm.GPSMinimapPoint = null;
+        if (gm.uiWeaponDisplay == null) gm.uiWeaponDisplay = WeaponDisplay();
+        if (Object.FindObjectOfType<NotorietyManager>() == null) Notoriety();
+        // The pedestrians are the streets' part (J12): without it the manager is there but off, with no pedestrian to scare.
+        if (gm.pedestrianManager == null && Object.FindObjectOfType<PedestrianManager>() == null)
+        {
+            gm.pedestrianManager = Obj("Pedestrians").AddComponent<PedestrianManager>();
+            gm.pedestrianManager.poolPedestrianObject = new[] { gm.pedestrianManager.gameObject.Child("FreeSlot").Off().AddComponent<PedestrianPoolObject>() };
+            gm.pedestrianManager.enabled = false;
+        }
+        DrivingHud();
+        // The sparks of a car's scrape and the blood of a hit, each put away after a while.
+        gm.effectsM.CarSparkle.Add<OnlyDisableAfterSeconds>();
+        gm.effectsM.NewCarSparkle.Add<OnlyDisableAfterSeconds>();
+        gm.effectsM.BloodParticle.Add<OnlyDisableAfterSeconds>();
+        MainCamera.Add<CinematicCam>().Fill("OtherAnim");
+        MissionMarker();
+        MissionScreens();
+
+        GameObject root = Obj("Missions");
+        root.Child("ObjectivePoint").Off();
+        Missions = root.AddComponent<GlobalMissionsManager>();
+        Missions.MissionCompleteScreen = Hud.MissionCompletedScreen;
+        MissionsManager raids = root.AddComponent<MissionsManager>();
+        GameObject raid = Raid(raids, root);
+
+        Resources.Register("PlayableVehicles/MissionSedan", Car("MissionSedan", Vector3.zero));
+        MissionCar = Car("MissionSedan", RaidPos + new Vector3(4f, 0f, -2f));
+
+        GameObject phone = Obj("Telephone", null, PhonePos, typeof(AudioSource), typeof(SphereCollider), typeof(Telephone));
+        phone.GetComponent<SphereCollider>().isTrigger = true;
+        phone.GetComponent<SphereCollider>().radius = 3f;
+
+        // The missions: the main story first (mainIndex in order), then the side missions the phone offers by type.
+        Missions.missions = new[]
+        {
+            Mission("Raid", G.MissionType.Raid, raid, true, 0, "Go to the warehouse", "Kill the gang"),
+        };
+    }
+
+    // What the HUD does when the player gets in or out of a car (the vehicles' part, J3, has the full HUD).
+    static void DrivingHud()
+    {
+        if (Hud.scaleUI == null) Hud.scaleUI = InGame.Child("ScaleUI", typeof(ScaleUI)).GetComponent<ScaleUI>().Set("myrect", InGame.transform);
+        if (Hud.fadeInOut == null)
+        {
+            Hud.fadeInOut = Canvas.Child("Fade", typeof(Image), typeof(FadeInOut)).GetComponent<FadeInOut>();
+            Hud.fadeInOut.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            Hud.fadeInOut.GetComponent<Image>().enabled = false;
+        }
+        if (Hud.targetMarker == null) Hud.targetMarker = InGame.Child("TargetMarker", typeof(Image), typeof(TargetMarker)).GetComponent<TargetMarker>();
+    }
+
+    // A playable car (as Resources "PlayableVehicles/<name>" holds them): the EVP controller and damage, its doors, seats
+    // and bumper, VehicleFindScript, VehicleID and a HealthHandler.
+    public static GameObject Car(string name, Vector3 position)
+    {
+        GameObject car = Obj(name, null, position).Tag("Vehicle").Layer(Layers.Vehicles);
+        Rigidbody body = car.AddComponent<Rigidbody>();
+        body.mass = 1200f;
+        BoxCollider box = car.AddComponent<BoxCollider>();
+        box.size = new Vector3(2f, 1.4f, 4.5f);
+        box.center = new Vector3(0f, 0.75f, 0f);
+        car.AddComponent<AudioSource>();
+        EVP.VehicleController vc = car.AddComponent<EVP.VehicleController>();
+        car.AddComponent<VehicleColorPresets>().PresetColors = new[] { Color.red, Color.blue, Color.black };
+        car.AddComponent<VehicleID>();
+        HealthHandler health = car.AddComponent<HealthHandler>().Set("IsVehicle", true).Set("hasBlood", false).Set("maxHealth", 100f).Set("currentHealth", 100f).Set("maxArmor", 0f).Set("currentArmor", 0f);
+        health.onDeath = new UnityEngine.Events.UnityEvent();
+        health.onRenew = new UnityEngine.Events.UnityEvent();
+        EVP.VehicleDamage damage = car.AddComponent<EVP.VehicleDamage>();
+        damage.CarRenderers = car.Child("Body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
+        damage.CarRenderers.material = Asset<Material>("CarPaint");
+        damage.GlassRenderer = car.Child("Glass", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
+        damage.GlassRenderer.material = Asset<Material>("Glass");
+        damage.CarDestroyedMat = Asset<Material>("Burnt");
+        damage.GlassObjects = new System.Collections.Generic.List<GameObject>();
+        damage.PilotPosition = car.Child("Pilot").At(-0.4f, 0.5f, 0f).transform;
+        damage.PassengerPosition = car.Child("Passenger").At(0.4f, 0.5f, 0f).transform;
+        damage.LeftDoorPosition = car.Child("LeftDoorPos").At(-1f, 1.2f, 0.2f).transform;
+        damage.RightDoorPosition = car.Child("RightDoorPos").At(1f, 1.2f, 0.2f).transform;
+        damage.CarFather = car.transform;
+        damage.DropParts = new[] { Door(car, vc, PartCategory.LeftDoor, -1f), Door(car, vc, PartCategory.RightDoor, 1f) };
+        damage.nodes = new Transform[0];
+        damage.colliders = new MeshCollider[0];
+        EVP.VehicleStandardInput input = car.AddComponent<EVP.VehicleStandardInput>();
+        input.target = vc;
+        input.enabled = false;
+        VehicleFindScript find = car.AddComponent<VehicleFindScript>();
+        find.vehicleCategory = VehicleCategory.Car;
+        find.MaxHealth = 100f;
+        find.healthHandler = health;
+        find.Name = find.UIName = name;
+        find.Fill();
+        GameObject bumper = car.Child("Bumper", typeof(BoxCollider), typeof(Bumper)).At(0f, 0.8f, 2.4f);
+        bumper.GetComponent<BoxCollider>().isTrigger = true;
+        bumper.GetComponent<BoxCollider>().size = new Vector3(2.2f, 1.2f, 0.6f);
+        bumper.GetComponent<Bumper>().bptag = Bumper.BumperTag.Player;
+        return car;
+    }
+
+    static GameObject Door(GameObject car, EVP.VehicleController vc, PartCategory part, float side)
+    {
+        GameObject door = car.Child(part.ToString()).At(0.9f * side, 0.8f, 0.2f);
+        Animation anim = door.AddComponent<Animation>();
+        anim.AddClip(Asset<AnimationClip>(part.ToString()), part.ToString());
+        DamageAnimationManager d = door.AddComponent<DamageAnimationManager>();
+        d.partCategory = part;
+        d.vehicleController = vc;
+        return door;
+    }
+
+    // A plain wanted level (the police's part, J11, wires the levels to the police): the crimes the missions raise and
+    // lower, the stars on the HUD.
+    static void Notoriety()
+    {
+        GameObject go = Obj("NotorietyManager");
+        go.Child("WorldCenter");
+        NotorietyManager n = go.AddComponent<NotorietyManager>();
+        n.notorietyConfigs = new NotorietyManager.NotorietyConfigs { min = 0f, max = 600f, notorietyCurve = AnimationCurve.Linear(0f, 0f, 1f, 5.99f), decaySpeed = 5f, decayDelay = 10f };
+        n.notorietyLevels = new NotorietyManager.NotorietyLevel[6];
+        for (int i = 0; i < 6; i++)
+            n.notorietyLevels[i] = new NotorietyManager.NotorietyLevel { label = i + " stars", decays = true, OnLevelEntered = new UnityEngine.Events.UnityEvent(),
+                OnRaisedTo = new UnityEngine.Events.UnityEvent(), OnLoweredTo = new UnityEngine.Events.UnityEvent() };
+        string[] actions = System.Enum.GetNames(typeof(NotorietyManager.NotorietyActions));
+        float[] values = { 10f, 40f, 80f, 60f, 20f, 60f, 150f, 10f, 40f, 10f, 30f, 100f };
+        n.notorietyActions = new NotorietyManager.NotorietyAction[actions.Length];
+        for (int i = 0; i < actions.Length; i++) n.notorietyActions[i] = new NotorietyManager.NotorietyAction { label = actions[i], value = values[i] };
+        if (Hud.PoliceStars == null || Hud.PoliceStars.Length == 0)
+        {
+            GameObject stars = InGame.Child("PoliceStars");
+            Hud.PoliceStars = new Image[5];
+            for (int i = 0; i < 5; i++)
+            {
+                Hud.PoliceStars[i] = stars.Child("Star" + (i + 1), typeof(Image)).GetComponent<Image>();
+                Hud.PoliceStars[i].type = Image.Type.Filled;
+                Hud.PoliceStars[i].enabled = false;
+            }
+        }
+    }
+
+    static G.GlobalMission Mission(string label, G.MissionType type, GameObject go, bool main, int mainIndex, params string[] tasks)
+    {
+        return new G.GlobalMission
+        {
+            label = label, type = type, gameObject = go, isMainMission = main, mainIndex = mainIndex, tasks = tasks,
+            rank3Time = 120f, rank2Time = 240f, rank1Time = 600f,
+            rank1Rewards = new[] { Reward(G.MissionRewardType.Money, 500f) },
+            rank2Rewards = new[] { Reward(G.MissionRewardType.Money, 1000f), Reward(G.MissionRewardType.Ammo, 100f) },
+            rank3Rewards = new[] { Reward(G.MissionRewardType.Money, 2000f), Reward(G.MissionRewardType.Ammo, 200f), Reward(G.MissionRewardType.Grenades, 3f) },
+        };
+    }
+
+    static G.MissionReward Reward(G.MissionRewardType type, float amount)
+    {
+        return new G.MissionReward { type = type, amount = amount, sprite = (GTA2GameManager.GMHud.SpriteType)(int)type };
+    }
+
+    // The ammo box and bar of the HUD.
+    static UIWeaponDisplay WeaponDisplay()
+    {
+        GameObject box = InGame.Child("WeaponDisplay");
+        UIWeaponDisplay display = box.AddComponent<UIWeaponDisplay>();
+        display.BoxAmmo = box.Child("BoxAmmo");
+        display.totalAmmoText = display.BoxAmmo.Child("TotalAmmoText", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+        display.AmmoBar = box.Child("AmmoBar", typeof(Image)).GetComponent<Image>();
+        display.AmmoBar.type = Image.Type.Filled;
+        display.AmmoConsumiptionViwer = new Image[3];
+        for (int i = 0; i < 3; i++) display.AmmoConsumiptionViwer[i] = box.Child("AmmoCost" + i, typeof(Image)).GetComponent<Image>();
+        return display;
+    }
+
+    // The objective marker on the screen.
+    static void MissionMarker()
+    {
+        GameObject marker = InGame.Child("ObjectiveMarker", typeof(ObjectiveMarker)).Off();
+        marker.Child("Distance", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = "Objective";
+    }
+
+    // The mission screens: the completed screen (InGame/MissionCompleted), the offer of a side mission (the same
+    // screen with MissionStartScreen, Accept and Decline) and the box that offers a raid.
+    static void MissionScreens()
+    {
+        Hud.MissionCompletedScreen = MissionScreen("MissionCompleted", "Mission Completed", true);
+        Hud.MissionAvailableScreen = MissionScreen("MissionAvailable", "New Mission", false);
+        GameObject offer = Hud.MissionAvailableScreen.gameObject;
+        MissionStartScreen start = offer.AddComponent<MissionStartScreen>();
+        start.screen = Hud.MissionAvailableScreen;
+        start.TasksText = offer.Child("TasksText", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+        start.Fill();
+        offer.Child("AcceptButton", typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(start.AcceptMission);
+        offer.Child("DeclineButton", typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddListener(start.DeclineMission);
+
+        // Awake registers the box, so it is active in the scene; the raid start points hide it when they are set up.
+        GameObject box = InGame.Child("MissionAvailableBox", typeof(Image), typeof(MissionAvailablePopup));
+        box.GetComponent<MissionAvailablePopup>().TextMission = box.Child("TextMission", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+    }
+
+    static MissionCompletedScreen MissionScreen(string name, string title, bool completed)
+    {
+        GameObject go = InGame.Child(name, typeof(Image)).Off();
+        MissionCompletedScreen s = go.AddComponent<MissionCompletedScreen>();
+        s.IsCompletedScreen = completed;
+        s.Curves = new[] { AnimationCurve.Linear(0f, 0f, 1f, 1f) };
+        s.CompletedText = go.Child("CompletedText", typeof(TextMeshProUGUI));
+        s.CompletedText.GetComponent<TextMeshProUGUI>().text = title;
+        s.PlayerAvatarRect = go.Child("PlayerAvatarRect");
+        s.PlayerAvatar = s.PlayerAvatarRect.Child("PlayerAvatar", typeof(RawImage)).GetComponent<RawImage>();
+        s.BoxStars = go.Child("BoxStars", typeof(Image));
+        s.starsInsideBox = new Image[3];
+        for (int i = 0; i < 3; i++)
+        {
+            s.starsInsideBox[i] = s.BoxStars.Child("Star" + (i + 1), typeof(Image)).GetComponent<Image>();
+            s.starsInsideBox[i].type = Image.Type.Filled;
+            s.starsInsideBox[i].enabled = false;
+        }
+        s.CompletedTime = go.Child("CompletedTime", typeof(TextMeshProUGUI));
+        // Rank part i shows its time in child i + 1.
+        s.RankParts = new GameObject[3];
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject part = go.Child("Rank" + (i + 1), typeof(Image)).Off();
+            part.Child("Medal", typeof(Image));
+            for (int j = 0; j < i; j++) part.Child("Frame" + j);
+            part.Child("Time", typeof(TextMeshProUGUI));
+            s.RankParts[i] = part;
+        }
+        s.rewardText = go.Child("RewardText", typeof(TextMeshProUGUI)).Off();
+        s.rewardText.GetComponent<TextMeshProUGUI>().text = "Rewards";
+        s.RewardContent = (RectTransform)go.Child("RewardContent", typeof(Image)).transform;
+        s.RewardsIcons = new GameObject[3];
+        string[] rewards = { "RewardMoney", "RewardAmmo", "RewardGrenades" };
+        for (int i = 0; i < 3; i++)
+        {
+            s.RewardsIcons[i] = go.Child("RewardIcon" + i).Off();
+            s.RewardsIcons[i].Child("Icon", typeof(Image));
+        }
+        s.ContinueButton = go.Child("ContinueButton", typeof(Image), typeof(Button)).Off();
+        if (completed) s.ContinueButton.GetComponent<Button>().onClick.AddListener(s.Hide);
+        return s;
+    }
+
+    // MissionsManager's raid: its start point, the "PatrolRoutes" and "VantagePoints" under its source object (read by
+    // the editor's Parse Source Transforms), the intro clip whose end hands control back, and the enemies' pool.
+    static GameObject Raid(MissionsManager raids, GameObject root)
+    {
+        GameObject source = Obj("Warehouse", null, RaidPos);
+        GameObject routes = source.Child("PatrolRoutes");
+        GameObject route = routes.Child("Route0");
+        route.Child("P0").At(4f, 0f, 10f);
+        route.Child("P1").At(-4f, 0f, 10f);
+        GameObject vantage = source.Child("VantagePoints");
+        vantage.Child("V0").At(4f, 0f, 16f);
+        vantage.Child("V1").At(4f, 0f, 22f);
+        GameObject start = source.Child("StartPoint").At(0f, 0f, 0f);
+        GameObject camStart = source.Child("IntroCamera").At(8f, 6f, 0f);
+        CinematicCam.CinematicClip clip = new CinematicCam.CinematicClip { target = vantage.transform, startPoint = camStart.transform, duration = 3f, onClipEnded = new UnityEngine.Events.UnityEvent() };
+        clip.onClipEnded.AddPersistentListener(raids, "OnIntroEnded");
+        raids.missions = new[]
+        {
+            new MissionsManager.Mission { editorLabel = "Warehouse", startingPosition = start.transform, sourceTransform = source.transform,
+                coverSurfaces = new CoverSurface[0], introSequence = new[] { clip } },
+        };
+        raids.onMissionSucceded = new UnityEngine.Events.UnityEvent();
+        raids.ParseSourceTransforms();
+        raids.ConfigMissionStartTriggers();
+        start.GetComponent<SphereCollider>().radius = 5f;
+        Pool(PooledObjectType.Enemy, Enemy(), 4);
+        GameObject mission = root.Child("RaidMission").Off();
+        mission.AddComponent<RaidMission>().RaidMissionIndex = 0;
+        return mission;
+    }
+
+    // A mission enemy (EnemyBehaviourPack), its AI states in AIStateMachineStates order; its death counts for the raid.
+    static GameObject Enemy()
+    {
+        GameObject e = Obj("Enemy").Layer(Layers.Enemies).Tag("Enemy");
+        e.AddComponent<EnemyBehaviourPack>();
+        e.GetComponent<Rigidbody>().mass = 70f;
+        CapsuleCollider capsule = e.GetComponent<CapsuleCollider>();
+        capsule.center = new Vector3(0f, 0.9f, 0f);
+        capsule.height = 1.8f;
+        capsule.radius = 0.3f;
+        Animator animator = e.GetComponent<Animator>();
+        animator.runtimeAnimatorController = Animators.Humanoid("EnemyController");
+        animator.applyRootMotion = true;
+        Skeleton(e, animator);
+        HealthHandler health = e.GetComponent<HealthHandler>().Set("isMan", true).Set("maxHealth", 50f).Set("currentHealth", 50f).Set("maxArmor", 0f).Set("currentArmor", 0f);
+        health.onDeath = new UnityEngine.Events.UnityEvent();
+        health.onRenew = new UnityEngine.Events.UnityEvent();
+        EnemyController enemy = e.GetComponent<EnemyController>();
+        enemy.damage = new DamageSource { power = 5f, type = DamageType.Normal, source = e.transform };
+        AIStateMachine machine = e.GetComponent<AIStateMachine>();
+        machine.machineName = "Enemy";
+        machine.defaultState = (int)AIStateMachineStates.Idle;
+        machine.states = new[]
+        {
+            PlayerState("Idle", e.GetComponent<AISenses>()),
+            PlayerState("Aggressive", enemy),
+            PlayerState("Dead", e.GetComponent<DeadAIState>() ?? e.AddComponent<DeadAIState>()),
+            PlayerState("Patrolling", e.GetComponent<AIPatrol>(), e.GetComponent<AISenses>()),
+            PlayerState("Sniping", e.GetComponent<AISniper>()),
+            PlayerState("None"),
+        };
+        health.onDeath.AddPersistentListener(enemy, "OnDeath");
+        health.onDeath.AddPersistentListener(machine, "ChangeState", (int)AIStateMachineStates.Dead);
+        AISenses senses = e.GetComponent<AISenses>();
+        senses.sight = new AISenses.Sight { range = 30f, fieldOfView = 120f, targetTag = "Player" };
+        senses.hearing = new AISenses.Hearing { range = 10f, layerMask = 1 << (int)Layers.Player, targetTag = "Player" };
+        senses.root = e.transform;
+        senses.onTargetSeen = new UnityEngine.Events.UnityEvent();
+        senses.onTargetHeard = new UnityEngine.Events.UnityEvent();
+        senses.onTargetLost = new UnityEngine.Events.UnityEvent();
+        // A car that runs an enemy over hurts it.
+        KnockableObject knock = e.GetComponent<KnockableObject>();
+        knock.isDamageable = true;
+        knock.damageConfigs = new KnockableObject.KnockdownDamageConfigs { minSqrSpeed = 4f, maxSqrSpeed = 400f, damageCurve = AnimationCurve.Linear(0f, 0.5f, 1f, 1f), damagePerUnit = 200f };
+        knock.onKnockdownStarted = new UnityEngine.Events.UnityEvent();
+        knock.onDescentStarted = new UnityEngine.Events.UnityEvent();
+        knock.onKnockdownEnded = new UnityEngine.Events.UnityEvent();
+        // The raid has no cover surfaces: the enemies fight in the open (EnemyController), the cover search is off.
+        e.GetComponent<CoverSearcher>().enabled = false;
+        AIStateAssistant assistant = e.GetComponent<AIStateAssistant>();
+        senses.onTargetSeen.AddPersistentListener(assistant, "GoToAttackState");
+        senses.onTargetHeard.AddPersistentListener(assistant, "GoToAttackState");
+        return e;
+    }
+}
