@@ -13,8 +13,10 @@ public static partial class GameScene
     public static GameObject MissionCar;
 
     // Where the missions' places are, around the spawn point.
-    static readonly Vector3 PhonePos = new Vector3(20f, Ground, 0f), RaidPos = new Vector3(0f, Ground, 60f), GaragePos = new Vector3(-40f, Ground, 0f),
-        BankPos = new Vector3(0f, Ground, -60f), TargetPos = new Vector3(40f, Ground, 40f), BasePos = new Vector3(60f, Ground, -40f), RacePos = new Vector3(-60f, Ground, 60f);
+    // Each street runs north (+z) from a parked car near the spawn point: the race's on x = -20, the bank's on x = 20
+    // (its garage at the end), the witness's on x = 40 (its garage at the end); the raid is at the north end of x = 0.
+    static readonly Vector3 PhonePos = new Vector3(-8f, Ground, -8f), RaidPos = new Vector3(0f, Ground, 60f), RacePos = new Vector3(-20f, Ground, 30f),
+        BankPos = new Vector3(20f, Ground, 45f), TargetPos = new Vector3(40f, Ground, 40f);
 
     static partial void BuildMissions()
     {
@@ -61,11 +63,141 @@ public static partial class GameScene
         phone.GetComponent<SphereCollider>().isTrigger = true;
         phone.GetComponent<SphereCollider>().radius = 3f;
 
-        // The missions: the main story first (mainIndex in order), then the side missions the phone offers by type.
-        Missions.missions = new[]
+        if (Object.FindObjectOfType<UnityStandardAssets.Cameras.AutoCam>() == null)
+            Obj("CarCameraRig", null, null, typeof(UnityStandardAssets.Cameras.AutoCam)).Child("Pivot");
+        GarageAt(new Vector3(20f, Ground, 110f));
+        GarageAt(new Vector3(40f, Ground, 100f));
+        foreach (float x in new[] { -20f, 20f, 40f }) Car("MissionSedan", new Vector3(x, Ground, 3f));
+        GameObject assassination = Assassination(root);
+        GameObject bank = BankHeist(root);
+        GameObject race = Race(root);
+        Missions.racemissionManager = race.GetComponent<RaceMissionManager>();
+
+        // The missions: the main story (mainIndex in order: the raid, the witness, the bank, then the race), side missions
+        // that the phone offers by type; the race is the 18th.
+        G.GlobalMission[] list = new G.GlobalMission[18];
+        list[0] = Mission("The Warehouse", G.MissionType.Raid, raid, true, 0, "Go to the warehouse", "Kill the gang");
+        list[1] = Mission("The Witness", G.MissionType.Assassination, assassination, true, 1, "Find the witness", "Kill the witness", "Get to a garage");
+        list[2] = Mission("The Bank", G.MissionType.BankHeist, bank, true, 2, "Go to the bank", "Rob the ATMs and the safe", "Now rob the safe", "Get to a garage");
+        for (int i = 3; i < 17; i++)
+            list[i] = i % 3 == 0 ? Mission("Warehouse again", G.MissionType.Raid, raid, false, 0, "Go to the warehouse", "Kill the gang")
+                : i % 3 == 1 ? Mission("Another witness", G.MissionType.Assassination, assassination, false, 0, "Find the witness", "Kill the witness", "Get to a garage")
+                : Mission("Bank again", G.MissionType.BankHeist, bank, false, 0, "Go to the bank", "Rob the ATMs and the safe", "Now rob the safe", "Get to a garage");
+        list[17] = Mission("Street Race", G.MissionType.Race, race, true, 3, "Drive to the start", "Pass every ring");
+        list[17].rank3Time = 20f;
+        list[17].rank2Time = 30f;
+        list[17].rank1Time = 45f;
+        Missions.missions = list;
+    }
+
+    // A garage: driving in ends a mission that waits for it (Garage.FinishMissionOnClear), or resprays the car.
+    static GameObject GarageAt(Vector3 position)
+    {
+        GameObject garage = Obj("Garage", null, position, typeof(AudioSource));
+        BoxCollider box = garage.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(6f, 3f, 6f);
+        box.center = new Vector3(0f, 1.5f, 0f);
+        Garage g = garage.AddComponent<Garage>();
+        g.Door = garage.Child("Door").transform;
+        g.Curve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        return garage;
+    }
+
+    // The assassination: the targets' pool (a man who stands looking around), the points where one appears.
+    static GameObject Assassination(GameObject root)
+    {
+        GameObject points = Obj("AssassinationPoints");
+        Missions.AssassinationPoints = new[] { points.Child("Point0").At(TargetPos.x, TargetPos.y, TargetPos.z).transform };
+        GameObject t = Obj("Witness").Layer(Layers.Characters);
+        t.AddComponent<AssassinationTargetPack>();
+        t.GetComponent<Rigidbody>().mass = 70f;
+        CapsuleCollider capsule = t.GetComponent<CapsuleCollider>();
+        capsule.center = new Vector3(0f, 0.9f, 0f);
+        capsule.height = 1.8f;
+        capsule.radius = 0.3f;
+        Animator animator = t.GetComponent<Animator>();
+        animator.runtimeAnimatorController = Animators.Humanoid("WitnessController");
+        Skeleton(t, animator);
+        t.Child("Body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>().material = Asset<Material>("Witness");
+        t.AddComponent<PedestrianActionsController>().animator = animator;
+        HealthHandler health = t.GetComponent<HealthHandler>().Set("isMan", true).Set("maxHealth", 50f).Set("currentHealth", 50f).Set("maxArmor", 0f).Set("currentArmor", 0f);
+        health.onDeath = new UnityEngine.Events.UnityEvent();
+        health.onRenew = new UnityEngine.Events.UnityEvent();
+        AIStateMachine machine = t.GetComponent<AIStateMachine>();
+        machine.states = new[] { PlayerState("Idle"), PlayerState("Dead", t.GetComponent<DeadAIState>()) };
+        health.onDeath.AddPersistentListener(machine, "ChangeState", 1);
+        KnockableObject knock = t.GetComponent<KnockableObject>();
+        knock.isDamageable = true;
+        knock.damageConfigs = new KnockableObject.KnockdownDamageConfigs { minSqrSpeed = 4f, maxSqrSpeed = 400f, damageCurve = AnimationCurve.Linear(0f, 0.5f, 1f, 1f), damagePerUnit = 200f };
+        Pool(PooledObjectType.AssassinationTarget1, t, 1);
+        GameObject mission = root.Child("AssassinationMission").Off();
+        mission.AddComponent<AssassinationMission>().targetTypes = new[] { PooledObjectType.AssassinationTarget1 };
+        return mission;
+    }
+
+    // The bank: ATMs and a safe whose HealthHandler's death the designer wires to Bank.DestroyATM / DestroySafeBox.
+    static GameObject BankHeist(GameObject root)
+    {
+        GameObject bankGo = Obj("Bank", null, BankPos, typeof(AudioSource));
+        BoxCollider hall = bankGo.AddComponent<BoxCollider>();
+        hall.isTrigger = true;
+        hall.size = new Vector3(10f, 4f, 50f);
+        hall.center = new Vector3(0f, 2f, 0f);
+        Bank bank = bankGo.AddComponent<Bank>();
+        GameObject money = Obj("MoneyParticle", null, null, typeof(ParticleSystem));
+        bank.MoneyP = Engine.MakePrefab(money);
+        for (int i = 0; i < 3; i++) Vault(bank, "ATM" + i, new Vector3(0f, 0f, -15f + 12f * i), false);
+        Vault(bank, "Safe", new Vector3(0f, 0f, 21f), true);
+        GameObject mission = root.Child("BankHeistMission").Off();
+        BankHeistMission heist = mission.AddComponent<BankHeistMission>();
+        heist.bank = bank;
+        heist.ATMToRobCount = 3;
+        return mission;
+    }
+
+    static void Vault(Bank bank, string name, Vector3 local, bool safe)
+    {
+        GameObject go = bank.gameObject.Child(name).At(local.x, local.y, local.z).Layer(Layers.PhysicsObjects);
+        go.AddComponent<BoxCollider>().size = new Vector3(1f, 2f, 1f);
+        Rigidbody body = go.AddComponent<Rigidbody>();
+        body.isKinematic = true;
+        HealthHandler health = go.AddComponent<HealthHandler>().Set("hasBlood", false).Set("maxHealth", safe ? 60f : 20f).Set("currentHealth", safe ? 60f : 20f).Set("maxArmor", 0f).Set("currentArmor", 0f);
+        health.onDeath = new UnityEngine.Events.UnityEvent();
+        health.onRenew = new UnityEngine.Events.UnityEvent();
+        health.onDeath.AddPersistentListener(bank, safe ? "DestroySafeBox" : "DestroyATM", go.transform);
+        KnockableObject knock = go.AddComponent<KnockableObject>();
+        knock.isDamageable = true;
+        knock.damageConfigs = new KnockableObject.KnockdownDamageConfigs { minSqrSpeed = 4f, maxSqrSpeed = 400f, damageCurve = AnimationCurve.Linear(0f, 0.5f, 1f, 1f), damagePerUnit = 200f };
+    }
+
+    // The race: RaceMissionManager with one race (its start arrow holds the start trigger), and the rings' pool.
+    static GameObject Race(GameObject root)
+    {
+        GameObject mission = root.Child("RaceMission", typeof(AudioSource)).Off();
+        RaceMissionManager race = mission.AddComponent<RaceMissionManager>();
+        race.audioSource = mission.GetComponent<AudioSource>();
+        race.globalMissionmanager = Missions;
+        GameObject arrow = Obj("RaceStartArrow", null, RacePos).Off();
+        SphereCollider start = arrow.AddComponent<SphereCollider>();
+        start.isTrigger = true;
+        start.radius = 4f;
+        arrow.AddComponent<RaceTriggerStart>();
+        race.ObjectiveArrow = arrow;
+        Vector3[] rings = { RacePos + new Vector3(0f, 0f, 40f), RacePos + new Vector3(0f, 0f, 80f), RacePos + new Vector3(0f, 0f, 120f) };
+        race.races = new[]
         {
-            Mission("Raid", G.MissionType.Raid, raid, true, 0, "Go to the warehouse", "Kill the gang"),
+            new RaceMissionManager.Races { raceIndex = 0, StartPos = RacePos, StartRot = Vector3.zero, RaceRingsPos = rings,
+                RaceRingsRot = new[] { Quaternion.identity, Quaternion.identity, Quaternion.identity }, NumberOfRings = rings.Length, RaceRingsPoint = new Transform[0],
+                RaceTimeGold = 20f, RaceTimeSilver = 30f, RaceTimeBronze = 45f },
         };
+        GameObject ring = Obj("Ring");
+        SphereCollider r = ring.AddComponent<SphereCollider>();
+        r.isTrigger = true;
+        r.radius = 5f;
+        ring.AddComponent<RingRace>();
+        Pool(PooledObjectType.RingRace, ring, 2);
+        return mission;
     }
 
     // What the HUD does when the player gets in or out of a car (the vehicles' part, J3, has the full HUD).
@@ -280,8 +412,8 @@ public static partial class GameScene
         route.Child("P0").At(4f, 0f, 10f);
         route.Child("P1").At(-4f, 0f, 10f);
         GameObject vantage = source.Child("VantagePoints");
-        vantage.Child("V0").At(4f, 0f, 16f);
-        vantage.Child("V1").At(4f, 0f, 22f);
+        vantage.Child("V0").At(4f, 0f, 22f);
+        vantage.Child("V1").At(4f, 0f, 34f);
         GameObject start = source.Child("StartPoint").At(0f, 0f, 0f);
         GameObject camStart = source.Child("IntroCamera").At(8f, 6f, 0f);
         CinematicCam.CinematicClip clip = new CinematicCam.CinematicClip { target = vantage.transform, startPoint = camStart.transform, duration = 3f, onClipEnded = new UnityEngine.Events.UnityEvent() };

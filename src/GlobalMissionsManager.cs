@@ -390,9 +390,9 @@ public class GlobalMissionsManager : MonoBehaviour {
                         case MissionRewardType.Ammo:
                             // Ammo is added to the stored currency first, and the weapon total is
                             // then read back from it so both match.
-                            TGTools.Billing.AddCurrencyAmount(TGInAppsCurrencyName.Ammunition, mission.rank1Rewards[i].amount);
-                            FPSWeaponsController.CurrentAmmoTotal = (int)TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.Ammunition);
-                            GTA2GameManager.instance.uiWeaponDisplay.ForceUpdate();
+                            TGTools.Billing.AddCurrencyAmount(TGInAppsCurrencyName.AIR_SUPPORT, mission.rank1Rewards[i].amount);
+                            FPSWeaponsController.CurrentAmmoTotal = (int)TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.AIR_SUPPORT);
+                            GTA2GameManager.instance.uiWeaponDisplay.UpdateTexts();
                             break;
                         case MissionRewardType.Grenades:
                             CanvasController.AddGrenades((int)mission.rank1Rewards[i].amount);
@@ -412,9 +412,9 @@ public class GlobalMissionsManager : MonoBehaviour {
                             GTA2GameManager.instance.canvasController.UpdatePlayerMoney(rewardMoney, false);
                             break;
                         case MissionRewardType.Ammo:
-                            TGTools.Billing.AddCurrencyAmount(TGInAppsCurrencyName.Ammunition, mission.rank2Rewards[i].amount);
-                            FPSWeaponsController.CurrentAmmoTotal = (int)TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.Ammunition);
-                            GTA2GameManager.instance.uiWeaponDisplay.ForceUpdate();
+                            TGTools.Billing.AddCurrencyAmount(TGInAppsCurrencyName.AIR_SUPPORT, mission.rank2Rewards[i].amount);
+                            FPSWeaponsController.CurrentAmmoTotal = (int)TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.AIR_SUPPORT);
+                            GTA2GameManager.instance.uiWeaponDisplay.UpdateTexts();
                             break;
                         case MissionRewardType.Grenades:
                             CanvasController.AddGrenades((int)mission.rank2Rewards[i].amount);
@@ -434,9 +434,9 @@ public class GlobalMissionsManager : MonoBehaviour {
                             GTA2GameManager.instance.canvasController.UpdatePlayerMoney(rewardMoney, false);
                             break;
                         case MissionRewardType.Ammo:
-                            TGTools.Billing.AddCurrencyAmount(TGInAppsCurrencyName.Ammunition, mission.rank3Rewards[i].amount);
-                            FPSWeaponsController.CurrentAmmoTotal = (int)TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.Ammunition);
-                            GTA2GameManager.instance.uiWeaponDisplay.ForceUpdate();
+                            TGTools.Billing.AddCurrencyAmount(TGInAppsCurrencyName.AIR_SUPPORT, mission.rank3Rewards[i].amount);
+                            FPSWeaponsController.CurrentAmmoTotal = (int)TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.AIR_SUPPORT);
+                            GTA2GameManager.instance.uiWeaponDisplay.UpdateTexts();
                             break;
                         case MissionRewardType.Grenades:
                             CanvasController.AddGrenades((int)mission.rank3Rewards[i].amount);
