@@ -1,0 +1,115 @@
+using UnityEngine;
+using Xunit;
+
+public class MissionTests
+{
+    // An earlier run got this far in the story; the static flags start as in a fresh launch of the game.
+    static void Story(int mainMission)
+    {
+        GlobalMissionsManager.MainMissionActive = false;
+        GlobalMissionsManager.LockChangeObjective = false;
+        MissionStarter.MissionTriggered = -1;
+        Garage.FinishMissionOnClear = false;
+        InputController.LockAllAxis = false;
+        PlayerPrefs.SetInt("CurrentMainMission", mainMission);
+        PlayerPrefs.SetFloat("TGCurrency_AIR_SUPPORT", 500f);
+    }
+
+    // Walks to the phone south-west of the spawn point.
+    static string ToThePhone() { return Game.Do("wait 2", "axis Vertical -1", "wait 1.4", "axis Vertical 0", "axis Horizontal -1", "wait 1.4", "axis Horizontal 0", "wait 1", "screen"); }
+
+    [Fact]
+    public void J16_TheNextMainMissionStartsAndThePhoneOffersASideMission()
+    {
+        Game.Start(() => Story(0));
+        Game.Do("wait 2");
+        Assert.True(GlobalMissionsManager.IsMissionActive && GlobalMissionsManager.MainMissionActive);
+        Assert.Equal(GlobalMissionsManager.MissionType.Raid, GlobalMissionsManager.ActiveMissionType);
+        Assert.True(Game.Find("Warehouse/StartPoint").activeSelf);
+
+        string offer = ToThePhone();
+        Assert.Contains("MissionAvailable", offer);
+        Assert.Contains("TasksText: \"- ", offer);
+        Game.Do("click DeclineButton", "wait 1");
+        Assert.DoesNotContain("MissionAvailable", Game.Do("screen"));
+        Assert.Equal(GlobalMissionsManager.MissionType.Raid, GlobalMissionsManager.ActiveMissionType);
+
+        Assert.Contains("TasksText", Game.Do("axis Vertical 1", "wait 1.5", "axis Vertical 0", "axis Vertical -1", "wait 1.8", "axis Vertical 0", "wait 1", "screen"));
+        Game.Do("click AcceptButton", "wait 1");
+        Assert.True(GlobalMissionsManager.IsMissionActive);
+        Assert.False(GlobalMissionsManager.CurrentActiveMission().isMainMission);
+        Assert.Empty(Game.Exceptions);
+    }
+
+    [Fact]
+    public void J17_TheRaidIsOfferedAtItsStartAndWonByKillingTheGang()
+    {
+        Game.Start(() => Story(0));
+        string arrived = Game.Do("wait 2", "axis Vertical 1", "wait 10", "axis Vertical 0", "wait 1", "screen");
+        Assert.Contains("Start Raid ?", arrived);
+        Game.Do("press Start_Mission", "wait 1");
+        Assert.Equal(3, MissionsManager.instance.enemyInstances.Count);
+        Assert.Equal((int)ViewModeManager.ViewModeType.Inactive, ViewModeManager.ActiveMode);
+        Game.Do("wait 4");
+        Assert.Equal((int)ViewModeManager.ViewModeType.ThirdPersonView, ViewModeManager.ActiveMode);
+
+        // The gang stands on the street north of the raid's car: run them over one by one.
+        Game.Do("press Enter_Vehicle", "wait 5", "axis Vertical 1", "wait 3", "axis Vertical 0", "wait 8",
+            "axis Vertical 1", "wait 3", "axis Vertical 0", "wait 8", "axis Vertical -1", "wait 2.5", "axis Vertical 0", "wait 1",
+            "axis Vertical 1", "wait 3", "axis Vertical 0", "wait 6");
+        string done = Game.Do("screen");
+        Assert.Contains("CompletedText: \"Mission Completed\"", done);
+        Assert.Contains("Star3: fill 1", done);
+        Assert.Contains("ContinueButton: [button]", done);
+        Assert.Equal(1, PlayerPrefs.GetInt("CurrentMainMission"));
+        Assert.Equal(GlobalMissionsManager.MissionType.Assassination, GlobalMissionsManager.ActiveMissionType);
+        Assert.InRange(TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC), 1800f, 2200f);
+        Assert.Equal(3, GTA2GameManager.instance.canvasController.PlayerGrenadeCount);
+        Game.Do("click ContinueButton", "wait 1");
+        Assert.DoesNotContain("MissionCompleted", Game.Do("screen"));
+    }
+
+    [Fact]
+    public void J22_TheRaceStartsInACarAndIsWonWithItsTime()
+    {
+        Game.Start(() => Story(3));
+        Game.Do("wait 2", "axis Horizontal -1", "wait 3.2", "axis Horizontal 0", "wait 0.5", "press Enter_Vehicle", "wait 5", "axis Vertical 1", "wait 3", "axis Vertical 0", "wait 1");
+        Assert.Contains("LargadaText: \"3\"", Game.Do("screen"));
+        string done = Game.Do("wait 4", "axis Vertical 1", "wait 6", "axis Vertical 0", "wait 2", "screen");
+        Assert.Contains("CompletedText: \"Mission Completed\"", done);
+        Assert.Contains("Rank3", done);
+        Assert.Contains("Time: \"00:20\"", done);
+        Assert.Equal(4, PlayerPrefs.GetInt("CurrentMainMission"));
+        Assert.Empty(Game.Exceptions);
+    }
+
+    [Fact]
+    public void TheRaceFailsWhenThePlayerLeavesTheCar()
+    {
+        Game.Start(() => Story(3));
+        Game.Do("wait 2", "axis Horizontal -1", "wait 3.2", "axis Horizontal 0", "wait 0.5", "press Enter_Vehicle", "wait 5", "axis Vertical 1", "wait 3", "axis Vertical 0", "wait 5");
+        string failed = Game.Do("press Enter_Vehicle", "wait 4", "screen");
+        Assert.Contains("Mission Failed!", failed);
+        Assert.DoesNotContain("RaceText", failed);
+    }
+
+    // The ammo reward goes to the weapons' ammo (the AIR_SUPPORT currency) and is kept, not reset to a full refill.
+    [Theory]
+    [InlineData(120f, 2, 600)]
+    [InlineData(300f, 1, 500)]
+    public void TheRankFollowsTheTimeAndPaysItsRewards(float time, int rank, int ammo)
+    {
+        Game.Start(() => Story(3));
+        Game.Do("wait 2");
+        GlobalMissionsManager.GlobalMission m = GlobalMissionsManager.CurrentActiveMission();
+        Assert.Equal(GlobalMissionsManager.MissionType.Race, m.type);
+        m.rank3Time = 60f; m.rank2Time = 200f; m.rank1Time = 400f;
+        Game.Find("Missions").GetComponent<GlobalMissionsManager>().missions[17] = m;
+        GlobalMissionsManager.WinMission(time);
+        string done = Game.Do("wait 3", "screen");
+        Assert.Contains("Star" + rank + ": fill 1", done);
+        Assert.DoesNotContain("Star" + (rank + 1) + ": fill 1", done);
+        Assert.Equal(ammo, FPSWeaponsController.CurrentAmmoTotal);
+        Assert.Equal(ammo, (int)TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.AIR_SUPPORT));
+    }
+}
