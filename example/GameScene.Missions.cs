@@ -294,7 +294,7 @@ public static partial class GameScene
             Hud.PoliceStars = new Image[5];
             for (int i = 0; i < 5; i++)
             {
-                Hud.PoliceStars[i] = stars.Child("Star" + (i + 1), typeof(Image)).GetComponent<Image>();
+                Hud.PoliceStars[i] = stars.Child("PoliceStar" + (i + 1), typeof(Image)).GetComponent<Image>();
                 Hud.PoliceStars[i].type = Image.Type.Filled;
                 Hud.PoliceStars[i].enabled = false;
             }

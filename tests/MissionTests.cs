@@ -70,6 +70,39 @@ public class MissionTests
     }
 
     [Fact]
+    public void J18_TheWitnessIsKilledAndTheGarageEndsTheMission()
+    {
+        Game.Start(() => Story(1));
+        Game.Do("wait 2");
+        GameObject witness = Game.Find("Witness(Clone)(0)");
+        Assert.True(witness.activeSelf);
+        Assert.Equal(new Vector3(40f, GameScene.Ground, 40f), witness.transform.position);
+        Game.Do("wait 1", "axis Horizontal 1", "wait 7", "axis Horizontal 0", "wait 0.5", "press Enter_Vehicle", "wait 5", "axis Vertical 1", "wait 4", "axis Vertical 0", "wait 1");
+        Assert.False(witness.GetComponent<HealthHandler>().IsAlive);
+        Assert.True(AssassinationMission.TargetEliminated);
+        Assert.Contains("NpcText: \"Get to a garage\"", Game.Do("screen"));
+        string done = Game.Do("wait 8", "axis Vertical 1", "wait 5", "axis Vertical 0", "wait 2", "screen");
+        Assert.Contains("CompletedText: \"Mission Completed\"", done);
+        Assert.Equal(2, PlayerPrefs.GetInt("CurrentMainMission"));
+    }
+
+    [Fact]
+    public void J19_TheBankPaysForItsAtmsAndSafeAndTheGarageEndsTheHeist()
+    {
+        Game.Start(() => Story(2));
+        Game.Do("wait 2", "axis Horizontal 1", "wait 3.2", "axis Horizontal 0", "wait 0.5", "press Enter_Vehicle", "wait 5");
+        string robbed = Game.Do("axis Vertical 1", "wait 5", "axis Vertical 0", "wait 2", "screen");
+        Assert.Contains("money 8000", robbed);
+        Assert.Contains("NpcText: \"Get to a garage\"", robbed);
+        Assert.True(Garage.FinishMissionOnClear);
+        string done = Game.Do("axis Vertical 1", "wait 5", "axis Vertical 0", "wait 1", "screen");
+        Assert.Contains("CompletedText: \"Mission Completed\"", done);
+        Assert.Contains("Star3: fill 1", done);
+        Assert.InRange(TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC), 9800f, 10200f);
+        Assert.Equal(3, PlayerPrefs.GetInt("CurrentMainMission"));
+    }
+
+    [Fact]
     public void J22_TheRaceStartsInACarAndIsWonWithItsTime()
     {
         Game.Start(() => Story(3));
