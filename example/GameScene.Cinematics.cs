@@ -60,7 +60,7 @@ public static partial class GameScene
             Line(introT, "Line3", CinematicController.TextTypes.Female, 5f, "Thanks!") };
         intro.Audios = Clips("IntroLine", 7);
         intro.myAudio = introT.gameObject.AddComponent<AudioSource>();
-        intro.ToDisable = new[] { Player, controls, Hud.PlayerGroup };
+        intro.ToDisable = new[] { Player, controls, Hud.PlayerGroup, InGame.transform.Find("MinimapFrame").gameObject };
         intro.CinematicIntroCity = introT.gameObject.Child("IntroCityProps");
         intro.ToDestroyIfCinematicIsDone = new GameObject[0];
 

@@ -32,7 +32,6 @@ public static partial class GameScene
         // The GPS route on the minimap is the minimap's part (J23); without it the objective shows on the screen marker only.
         if (gm.minimapManager == null) gm.GPSMinimapPoint = null;
         if (gm.uiWeaponDisplay == null) gm.uiWeaponDisplay = WeaponDisplay();
-        if (Object.FindObjectOfType<NotorietyManager>() == null) Notoriety();
         // The pedestrians are the streets' part (J12): without it the manager is there but off, with no pedestrian to scare.
         if (gm.pedestrianManager == null && Object.FindObjectOfType<PedestrianManager>() == null)
         {
@@ -242,7 +241,7 @@ public static partial class GameScene
         damage.LeftDoorPosition = car.Child("LeftDoorPos").At(-1f, 1.2f, 0.2f).transform;
         damage.RightDoorPosition = car.Child("RightDoorPos").At(1f, 1.2f, 0.2f).transform;
         damage.CarFather = car.transform;
-        damage.DropParts = new[] { Door(car, vc, PartCategory.LeftDoor, -1f), Door(car, vc, PartCategory.RightDoor, 1f) };
+        damage.DropParts = new[] { MissionDoor(car, vc, PartCategory.LeftDoor, -1f), MissionDoor(car, vc, PartCategory.RightDoor, 1f) };
         damage.nodes = new Transform[0];
         damage.colliders = new MeshCollider[0];
         EVP.VehicleStandardInput input = car.AddComponent<EVP.VehicleStandardInput>();
@@ -261,7 +260,7 @@ public static partial class GameScene
         return car;
     }
 
-    static GameObject Door(GameObject car, EVP.VehicleController vc, PartCategory part, float side)
+    static GameObject MissionDoor(GameObject car, EVP.VehicleController vc, PartCategory part, float side)
     {
         GameObject door = car.Child(part.ToString()).At(0.9f * side, 0.8f, 0.2f);
         Animation anim = door.AddComponent<Animation>();
@@ -270,35 +269,6 @@ public static partial class GameScene
         d.partCategory = part;
         d.vehicleController = vc;
         return door;
-    }
-
-    // A plain wanted level (the police's part, J11, wires the levels to the police): the crimes the missions raise and
-    // lower, the stars on the HUD.
-    static void Notoriety()
-    {
-        GameObject go = Obj("NotorietyManager");
-        go.Child("WorldCenter");
-        NotorietyManager n = go.AddComponent<NotorietyManager>();
-        n.notorietyConfigs = new NotorietyManager.NotorietyConfigs { min = 0f, max = 600f, notorietyCurve = AnimationCurve.Linear(0f, 0f, 1f, 5.99f), decaySpeed = 5f, decayDelay = 10f };
-        n.notorietyLevels = new NotorietyManager.NotorietyLevel[6];
-        for (int i = 0; i < 6; i++)
-            n.notorietyLevels[i] = new NotorietyManager.NotorietyLevel { label = i + " stars", decays = true, OnLevelEntered = new UnityEngine.Events.UnityEvent(),
-                OnRaisedTo = new UnityEngine.Events.UnityEvent(), OnLoweredTo = new UnityEngine.Events.UnityEvent() };
-        string[] actions = System.Enum.GetNames(typeof(NotorietyManager.NotorietyActions));
-        float[] values = { 10f, 40f, 80f, 60f, 20f, 60f, 150f, 10f, 40f, 10f, 30f, 100f };
-        n.notorietyActions = new NotorietyManager.NotorietyAction[actions.Length];
-        for (int i = 0; i < actions.Length; i++) n.notorietyActions[i] = new NotorietyManager.NotorietyAction { label = actions[i], value = values[i] };
-        if (Hud.PoliceStars == null || Hud.PoliceStars.Length == 0)
-        {
-            GameObject stars = InGame.Child("PoliceStars");
-            Hud.PoliceStars = new Image[5];
-            for (int i = 0; i < 5; i++)
-            {
-                Hud.PoliceStars[i] = stars.Child("PoliceStar" + (i + 1), typeof(Image)).GetComponent<Image>();
-                Hud.PoliceStars[i].type = Image.Type.Filled;
-                Hud.PoliceStars[i].enabled = false;
-            }
-        }
     }
 
     static G.GlobalMission Mission(string label, G.MissionType type, GameObject go, bool main, int mainIndex, params string[] tasks)

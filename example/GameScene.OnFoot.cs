@@ -42,13 +42,6 @@ public static partial class GameScene
         money.GetComponent<MoneyScript>().myTransform = money.transform;
         Pool(PooledObjectType.Money, money, 10);
 
-        // The respawn clears the wanted level (NotorietyManager.ReduceNotoriety): the manager with its levels 0 to 5.
-        NotorietyManager notoriety = Manager.Add<NotorietyManager>();
-        Manager.Child("WorldCenter");
-        notoriety.notorietyConfigs = new NotorietyManager.NotorietyConfigs { min = 0f, max = 100f, notorietyCurve = AnimationCurve.Linear(0f, 0f, 1f, 5f) };
-        notoriety.notorietyLevels = new NotorietyManager.NotorietyLevel[6];
-        notoriety.notorietyActions = new NotorietyManager.NotorietyAction[0];
-
         Roof("Rooftop", new Vector3(-25f, Ground, 0f), new Vector3(-33.5f, Ground + 30f, 0f), new Vector3(23f, 1f, 12f));
         Roof("Tower", new Vector3(0f, Ground, -25f), new Vector3(0f, Ground + 400f, -33.5f), new Vector3(12f, 1f, 23f));
 
