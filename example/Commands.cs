@@ -13,7 +13,7 @@ public static class Commands
 {
     const string Help = "commands: wait <seconds> | axis <name> <value> | press <axis> | key <KeyCode> [down|up] | button <name> [down|up]"
         + " | click <object> | hold <object> | release <object> | drag <object> <dx> <dy> | tilt <x> <y> <z> | mouse <x> <y>"
-        + " | screen | menu <object> <menu name> | quit";
+        + " | screen | vehicles | menu <object> <menu name> | quit";
 
     static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
@@ -49,6 +49,7 @@ public static class Commands
                 case "release": return Ui(w[1], go => { UIInput.Release(go); return true; }, "released");
                 case "drag": return Ui(w[1], go => { UIInput.Press(go, Vector2.zero); UIInput.Drag(go, new Vector2(F(w[2]), F(w[3]))); UIInput.Release(go); return true; }, "dragged");
                 case "screen": return Screen();
+                case "vehicles": return GameScene.VehiclesState();
                 case "menu": return Menu(w[1], string.Join(" ", w.Skip(2)));
                 default: return "unknown command: " + w[0] + "\n" + Help;
             }

@@ -33,7 +33,7 @@ public class PlayerGarage : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if (other.CompareTag("Car"))
+        if (other.CompareTag("Vehicle"))
         {
             // Only the car the player is driving counts; other cars can pass through the trigger
             // without changing any state.
@@ -49,17 +49,13 @@ public class PlayerGarage : MonoBehaviour
         {
             if (!carIsHere)
             {
-                // GetString returns an empty string rather than null when the key is missing, so
-                // this check passes even when nothing was saved.
                 string LastCarSaved = PlayerPrefs.GetString("CarSaved");
-                if (LastCarSaved != null)
+                if (!string.IsNullOrEmpty(LastCarSaved))
                 {
-                    // Vehicle is only set when a driven car enters, so arriving on foot with no
-                    // remembered car logs and stops here.
+                    // Arriving on foot, the saved car is brought back from its prefab.
                     if (Vehicle == null)
                     {
-                        Debug.LogError("Veiculo nulo : " + LastCarSaved);
-                        return;
+                        Vehicle = Instantiate(Resources.Load<GameObject>("PlayableVehicles/" + LastCarSaved), transform.position, transform.rotation);
                     }
                     Color ColorCar = new Color(PlayerPrefs.GetFloat("ColorCarR"), PlayerPrefs.GetFloat("ColorCarG"), PlayerPrefs.GetFloat("ColorCarB"));
                     Vehicle.GetComponent<EVP.VehicleDamage>().CarRenderers.material.SetColor("_Color", ColorCar);
@@ -78,7 +74,7 @@ public class PlayerGarage : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        if (other.CompareTag("Car"))
+        if (other.CompareTag("Vehicle"))
         {
             if (other.GetComponent<VehicleFindScript>().PlayerInsideThisVehicle)
             {

@@ -57,7 +57,7 @@ public class RepairShopController : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        if (other.CompareTag("Car"))
+        if (other.CompareTag("Vehicle"))
         {
             if (other.GetComponent<VehicleFindScript>().PlayerInsideThisVehicle)
             {
@@ -76,7 +76,7 @@ public class RepairShopController : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        if (other.CompareTag("Car"))
+        if (other.CompareTag("Vehicle"))
         {
             if (other.GetComponent<VehicleFindScript>().PlayerInsideThisVehicle)
             {

@@ -1,0 +1,468 @@
+// The scene: cars. The traffic car and its playable twin (Resources "PlayableVehicles/<CarName>"), the road waypoints
+// (PathFinder) with their sectors, pool and traffic lights, the vehicle camera, the repair shop, the respray
+// garage and the player's garage, and the effects a car's damage shows.
+using UnityEngine;
+using UnityEngine.UI;
+using static Designer;
+using V = WaypointListItem;
+
+public static partial class GameScene
+{
+    public static PathFinder Roads;
+    public static TrafficPoolManager Traffic;
+
+    // Where the parked cars stand (their ParkWaypoint) and the places around them (x, z on the ground).
+    public static readonly Vector3 ParkNorth = new Vector3(3f, Ground, 60f), ParkSouth = new Vector3(-3f, Ground, 50f);
+    public static readonly Vector3 ResprayGaragePos = new Vector3(3f, Ground, 85f), PlayerGaragePos = new Vector3(3f, Ground, 110f);
+    public static readonly Vector3 RepairShopPos = new Vector3(-3f, Ground, -5f), WallPos = new Vector3(-3f, Ground, -25f);
+
+    // The road loop around the city: its corner and the step between waypoints.
+    const float Loop = 150f, Step = 12.5f;
+
+    static readonly Color[] CarColors = { Color.red, Color.blue, Color.white, Color.black, Color.yellow, Color.green };
+
+    static partial void BuildVehicles()
+    {
+        PathFinder.path.Clear();
+        Resources.Register("PlayableVehicles/DefaultCar", PlayableCar("DefaultCar"));
+        Resources.Register("TrafficLight", TrafficLightPole());
+        VehicleCamera();
+        VehicleEffects();
+        Hud.scaleUI = InGame.Child("ScaleUI", typeof(ScaleUI)).GetComponent<ScaleUI>();
+        Hud.scaleUI.myrect = (RectTransform)Hud.scaleUI.transform;
+        Hud.fadeInOut = InGame.Child("Fade", typeof(Image), typeof(FadeInOut)).GetComponent<FadeInOut>();
+        Hud.fadeInOut.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        Hud.fadeInOut.GetComponent<Image>().enabled = false;
+        Hud.targetMarker = InGame.Child("TargetMarker", typeof(Image), typeof(TargetMarker)).GetComponent<TargetMarker>();
+        // The hurt player's border and the icon of where the hit came from (a burning car's blast).
+        Hud.uidamageBorder = InGame.Child("DamageBorder", typeof(UIDamageBorder)).GetComponent<UIDamageBorder>();
+        Hud.uidamageBorder.MyImage = new[] { Hud.uidamageBorder.gameObject.Child("Border", typeof(RawImage)).GetComponent<RawImage>() };
+        IconDamage icon = InGame.Child("IconDamage", typeof(Image), typeof(IconDamage)).GetComponent<IconDamage>();
+        icon.color = new IconDamage.FadeOptions { speed = 4f, colorOff = new Color(1f, 0f, 0f, 0f), colorOn = Color.red, targetImage = icon.GetComponent<Image>() };
+        icon.duration = 1f;
+        Hud.DrivingGroup.AddComponent<Image>();
+        Hud.ExitVehicle = Hud.DrivingGroup.Child("ExitVehicle", typeof(Image)).GetComponent<Image>();
+        GTA2GameManager gm = Manager.GetComponent<GTA2GameManager>();
+        // The player's car (and the HUD's last one) is the game's own state: empty until the player gets in one.
+        UnityEngine.Object.DestroyImmediate(gm.PlayerCar);
+        UnityEngine.Object.DestroyImmediate(Hud.LastCarSpawned);
+        gm.PlayerCar = Hud.LastCarSpawned = null;
+        gm.calibrationManager = Manager.Add<CalibrationManager>();
+        gm.ambienceAudio = Manager.Add<AmbienceAudioManager>();
+        gm.ambienceAudio.Clips = new[] { Asset<AudioClip>("CityAmbience") };
+        gm.ambienceAudio.ClipDuration = new[] { 180f };
+        gm.ambienceAudio.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        gm.cameraShake = MainCamera.Add<CameraShake>();
+        gm.cameraShake.enabled = false;
+        gm.GenericDriver = Engine.MakePrefab(Driver());
+        gm.DriverMainColor = new Color[14];
+        for (int i = 0; i < gm.DriverMainColor.Length; i++) gm.DriverMainColor[i] = new Color(i / 14f, 0.5f, 1f - i / 14f);
+        gm.rendering = new GTA2GameManager.GMRendering { materials = new[] { Asset<Material>("VehicleDestroyed"), Asset<Material>("SemaphoreRed"), Asset<Material>("SemaphoreYellow"), Asset<Material>("SemaphoreGreen"), Asset<Material>("SemaphoreWhite") } };
+        gm.physics = new GTA2GameManager.GMPhysics { materials = new[] { Asset<PhysicMaterial>("SemiBouncy"), Asset<PhysicMaterial>("VehiclePMaterial"), Asset<PhysicMaterial>("MaxFriction"), Asset<PhysicMaterial>("SemiSemiBouncy") } };
+        foreach (GameObject p in new[] { Player, Player2 }) CarActions(p.GetComponent<Animator>().runtimeAnimatorController);
+        BuildRoads();
+        BuildCarPlaces();
+    }
+
+    // The character's car clips on its action layer: getting in (the door shuts 2.7 s after the seat is reached),
+    // sitting at the wheel, getting out, and rolling out of a moving car.
+    static void CarActions(RuntimeAnimatorController controller)
+    {
+        RuntimeAnimatorController.Layer actions = controller.layers.Find(l => l.name == "Actions");
+        foreach (object[] clip in new[] { new object[] { AnimationActionsController.Actions.EnterCar, 3.5f, false }, new object[] { AnimationActionsController.Actions.DrivingIdle, 1f, true },
+            new object[] { AnimationActionsController.Actions.ExitCar, 2.2f, false }, new object[] { AnimationActionsController.Actions.ExitCarInMove, 1.5f, false } })
+        {
+            string name = clip[0].ToString();
+            actions.states.Add(Animators.State(name, (float)clip[1], (bool)clip[2], default(Vector3), null, Animators.Curve("Action Time", 0f, 1f)));
+            actions.transitions.Insert(0, Animators.Go("Any", name, Animators.Is("ActionIndex", (int)(AnimationActionsController.Actions)clip[0])));
+            actions.transitions.Add(Animators.Go(name, "Inactive", Animators.Is("ActionIndex", 0f)));
+        }
+    }
+
+    // The traffic car: driven along the waypoints by TrafficSystemCar, its driver in the seat.
+    public static GameObject TrafficCar(string carName)
+    {
+        GameObject car = Obj(carName).Tag("Vehicle").Layer(Layers.Vehicles);
+        Rigidbody body = car.AddComponent<Rigidbody>();
+        body.mass = 1200f;
+        body.isKinematic = true;
+        body.constraints = RigidbodyConstraints.FreezeRotation;
+        BoxCollider box = car.AddComponent<BoxCollider>();
+        box.center = new Vector3(0f, 0.7f, 0f);
+        box.size = new Vector3(1.8f, 1.4f, 4.4f);
+        car.AddComponent<AudioSource>();
+        car.AddComponent<VehicleID>();
+        VehicleColorPresets colors = car.AddComponent<VehicleColorPresets>();
+        colors.PresetColors = CarColors;
+        GameObject model = car.Child("Model");
+        GameObject wheels = model.Child("Car");
+        foreach (string w in new[] { "WheelFL", "WheelFR", "WheelBL", "WheelBR" })
+            wheels.Child(w).At(w[5] == 'L' ? -0.8f : 0.8f, 0.35f, w[6] == 'F' ? 1.4f : -1.4f).Child("Tire");
+        SkinnedMeshRenderer paint = model.Child("Body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
+        paint.sharedMaterial = Asset<Material>("CarPaint");
+        SkinnedMeshRenderer opacity = model.Child("Opacity", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
+        opacity.sharedMaterial = Asset<Material>("CarOpacity");
+        GameObject triggers = car.Child("Triggers");
+        GameObject front = triggers.Child("FrontSensor", typeof(CapsuleCollider), typeof(TFCFrontSensor)).At(0f, 0.7f, 3.5f);
+        CapsuleCollider sensor = front.GetComponent<CapsuleCollider>();
+        sensor.isTrigger = true;
+        sensor.enabled = false;
+        sensor.direction = 2;
+        sensor.radius = 0.8f;
+        sensor.height = 3f;
+        GameObject lane = triggers.Child("LaneChangeSensor", typeof(BoxCollider), typeof(TFCLaneChangeSensor)).At(0f, 0.7f, 0.7f);
+        lane.GetComponent<BoxCollider>().isTrigger = true;
+        lane.GetComponent<BoxCollider>().size = new Vector3(1.5f, 1.4f, 5f);
+        GameObject bodyCollider = car.Child("Colliders").Child("BodyCollider", typeof(BoxCollider), typeof(HealthHandler)).Layer(Layers.Vehicles);
+        bodyCollider.GetComponent<BoxCollider>().center = box.center;
+        bodyCollider.GetComponent<BoxCollider>().size = box.size;
+        bodyCollider.GetComponent<HealthHandler>().Set("IsVehicle", true).Set("hasBlood", false).Set("maxHealth", 300f).Set("currentHealth", 300f).Set("maxArmor", 0f).Set("currentArmor", 0f);
+        TrafficSystemCar traffic = car.AddComponent<TrafficSystemCar>();
+        traffic.myBody = body;
+        traffic.colorPresets = colors;
+        traffic.carMeshRenderer = paint;
+        traffic.opacityMeshRenderer = opacity;
+        traffic.Shadow = car.Child("Shadow").transform;
+        traffic.PositionToPlaceHuman = car.Child("DriverSeat").At(-0.4f, 0.4f, 0f).transform;
+        traffic.LeftDoorPos = car.Child("LeftDoorPos").At(-1.4f, 0f, 0.3f).transform;
+        traffic.RightDoorPos = car.Child("RightDoorPos").At(1.4f, 0f, 0.3f).transform;
+        traffic.CenterOfMass = car.Child("CenterOfMass").At(0f, 0.5f, 0f).transform;
+        traffic.CarName = carName;
+        traffic.CarSizeZ = 4.4f;
+        return car;
+    }
+
+    // The playable car (EVP): driven by the player through VehicleStandardInput; its parts swing and drop on hard
+    // impacts (VehicleDamage), its health burns down (VehicleFindScript).
+    public static GameObject PlayableCar(string carName)
+    {
+        GameObject car = Obj(carName).Tag("Vehicle").Layer(Layers.Vehicles);
+        Rigidbody body = car.AddComponent<Rigidbody>();
+        body.mass = 1200f;
+        body.centerOfMass = new Vector3(0f, 0.4f, 0f);
+        BoxCollider box = car.AddComponent<BoxCollider>();
+        box.center = new Vector3(0f, 0.7f, 0f);
+        box.size = new Vector3(1.8f, 1.4f, 4.4f);
+        car.AddComponent<AudioSource>();
+        car.AddComponent<VehicleID>();
+        car.AddComponent<VehicleColorPresets>().PresetColors = CarColors;
+        car.AddComponent<EVP.VehicleTireEffects>();
+        car.AddComponent<EVP.VehicleAudio>();
+        VehicleCameraConfig view = car.AddComponent<VehicleCameraConfig>();
+        view.CamHeight = 2.5f;
+        view.CamDistance = 7f;
+        view.MenuCamHeight = 1.5f;
+        view.MenuCamDistance = 6f;
+        HealthHandler health = car.AddComponent<HealthHandler>().Set("IsVehicle", true).Set("hasBlood", false).Set("maxHealth", 1000f).Set("currentHealth", 1000f).Set("maxArmor", 0f).Set("currentArmor", 0f);
+
+        GameObject model = car.Child("Model");
+        VehicleLightManager lights = model.AddComponent<VehicleLightManager>();
+        foreach (string side in new[] { "L", "R" })
+        {
+            float x = side == "L" ? -0.7f : 0.7f;
+            lights.ListFrontLight.Add(model.Child("FrontLight" + side).At(x, 0.7f, 2.2f).transform);
+            lights.ListBlobLight.Add(model.Child("BlobLight" + side).At(x, 0.7f, 2.3f).transform);
+            lights.ListBackLight.Add(model.Child("BackLight" + side).At(x, 0.7f, -2.2f).transform);
+            lights.ListRearLight.Add(model.Child("RearLight" + side).At(x, 0.7f, -2.2f).transform);
+            lights.ListBlobLightBack.Add(model.Child("BlobBackLightRed" + side).At(x, 0.7f, -2.3f).transform);
+            lights.ListBlobLightRear.Add(model.Child("BlobBackLightRear" + side).At(x, 0.7f, -2.3f).transform);
+            lights.ListBackLightAllwaysOn.Add(model.Child("BackLightAllwaysOn" + side).At(x, 0.8f, -2.2f).transform);
+        }
+        lights.LightFrontEnabled = new bool[2];
+        lights.LightBackEnabled = new bool[2];
+        SkinnedMeshRenderer paint = model.Child("Body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
+        paint.sharedMaterial = Asset<Material>("CarPaint");
+        SkinnedMeshRenderer glass = model.Child("Glass", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
+        glass.sharedMaterial = Asset<Material>("CarGlass");
+        glass.sharedMaterial.SetColor("_GlassColor", new Color(0.2f, 0.3f, 0.4f));
+
+        EVP.VehicleController controller = car.AddComponent<EVP.VehicleController>();
+        controller.maxSpeedForward = 30f;
+        controller.hardImpactSpeed = 5f;
+        EVP.VehicleStandardInput input = car.AddComponent<EVP.VehicleStandardInput>();
+        input.target = controller;
+        input.enabled = false;
+
+        // VehicleDamage reads its parts in this order: the impact checks name them by index.
+        PartCategory[] order = { PartCategory.Hood, PartCategory.ParachoqueF, PartCategory.BagDoor, PartCategory.ParachoqueR,
+            PartCategory.LeftDoor, PartCategory.RightDoor, PartCategory.RightDoorBack, PartCategory.LeftDoorBack };
+        Vector3[] places = { new Vector3(0f, 1f, 1.7f), new Vector3(0f, 0.4f, 2.2f), new Vector3(0f, 1f, -1.9f), new Vector3(0f, 0.4f, -2.2f),
+            new Vector3(-0.9f, 0.8f, 0.6f), new Vector3(0.9f, 0.8f, 0.6f), new Vector3(0.9f, 0.8f, -0.6f), new Vector3(-0.9f, 0.8f, -0.6f) };
+        GameObject[] parts = new GameObject[order.Length];
+        for (int i = 0; i < order.Length; i++)
+        {
+            parts[i] = model.Child(order[i].ToString(), typeof(Animation), typeof(DamageAnimationManager));
+            parts[i].transform.localPosition = places[i];
+            Animation anim = parts[i].GetComponent<Animation>();
+            anim.clip = Asset<AnimationClip>(order[i].ToString());
+            anim.playAutomatically = false;
+            DamageAnimationManager part = parts[i].GetComponent<DamageAnimationManager>();
+            part.partCategory = order[i];
+            part.vehicleController = controller;
+            part.enabled = false;
+        }
+        EVP.VehicleDamage damage = car.AddComponent<EVP.VehicleDamage>();
+        damage.CarFather = model.transform;
+        damage.DropParts = parts;
+        damage.CarRenderers = paint;
+        damage.GlassRenderer = glass;
+        damage.CarDestroyedMat = Asset<Material>("CarDestroyed");
+        damage.GlassObjects = new System.Collections.Generic.List<GameObject> { model.Child("GlassFront"), model.Child("GlassBack") };
+        damage.multiplier = 2f;
+        // The seats face the car's right and the door marks face its back, as the model gives them.
+        damage.PilotPosition = car.Child("Pilot").At(-0.4f, 0.4f, 0f).transform;
+        damage.PassengerPosition = car.Child("Passenger").At(0.4f, 0.4f, 0f).transform;
+        damage.LeftDoorPosition = car.Child("LeftDoorPosition").At(-0.9f, 1.2f, 0.3f).transform;
+        damage.RightDoorPosition = car.Child("RightDoorPosition").At(0.9f, 1.2f, 0.3f).transform;
+        damage.PilotPosition.localEulerAngles = damage.PassengerPosition.localEulerAngles = new Vector3(0f, 90f, 0f);
+        damage.LeftDoorPosition.localEulerAngles = damage.RightDoorPosition.localEulerAngles = new Vector3(0f, 180f, 0f);
+
+        controller.wheels = new EVP.Wheel[4];
+        int n = 0;
+        foreach (string w in new[] { "WheelFL", "WheelFR", "WheelBL", "WheelBR" })
+        {
+            GameObject wheel = model.Child(w, typeof(WheelCollider)).At(w[5] == 'L' ? -0.8f : 0.8f, 0.35f, w[6] == 'F' ? 1.4f : -1.4f);
+            controller.wheels[n++] = new EVP.Wheel { wheelTransform = wheel.transform, wheelCollider = wheel.GetComponent<WheelCollider>() };
+        }
+
+        VehicleFindScript find = car.AddComponent<VehicleFindScript>();
+        find.healthHandler = health;
+        find.vehicleCategory = VehicleCategory.Car;
+        find.MaxHealth = 20f;
+        find.pilot = damage.PilotPosition;
+        find.TargetPoint = damage.PilotPosition;
+        find.Name = carName;
+        find.UIName = carName;
+        return car;
+    }
+
+    static GameObject Driver()
+    {
+        GameObject driver = Obj("GenericDriver", null, null, typeof(GenericDriver));
+        GenericDriver d = driver.GetComponent<GenericDriver>();
+        d.Body = driver.Child("Body", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        d.Body.sharedMaterial = Asset<Material>("DriverBody");
+        d.Tshirt = driver.Child("Tshirt", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        d.Tshirt.sharedMaterial = Asset<Material>("DriverShirt");
+        return driver;
+    }
+
+    // The camera rig of the vehicle view: AutoCam follows the player's car, ChangeToVehicleCamera seats the main
+    // camera on its pivot when the view comes on.
+    static void VehicleCamera()
+    {
+        GameObject rig = Obj("VehicleCameraRig", null, SpawnPoint.position);
+        GameObject pivot = rig.Child("Pivot");
+        UnityStandardAssets.Cameras.AutoCam autoCam = rig.AddComponent<UnityStandardAssets.Cameras.AutoCam>();
+        ChangeToVehicleCamera change = rig.AddComponent<ChangeToVehicleCamera>();
+        change.PivotToSetCameraParent = pivot.transform;
+        change.autocam = autoCam;
+        ViewModeManager.ViewMode mode = View(autoCam, false);
+        mode.behaviours = new MonoBehaviour[] { autoCam, change };
+        mode.onModeEnabled.AddListener(change.ConfigureCarCamera);
+        Manager.GetComponent<ViewModeManager>().viewModes[(int)ViewModeManager.ViewModeType.VehicleView] = mode;
+    }
+
+    // The effect prefabs that a car's damage shows (and the blood of a driver caught in its blast); each switches
+    // itself off after its time.
+    static void VehicleEffects()
+    {
+        EffectsManager effects = Manager.GetComponent<EffectsManager>();
+        effects.CarSparkle = Effect("CarSparkle");
+        effects.NewCarSparkle = Effect("NewCarSparkle");
+        effects.CarExplosion = Effect("CarExplosion");
+        effects.GlassParticle = Effect("GlassParticle");
+        effects.FireExplosion = Effect("FireExplosion");
+        effects.PeopleFire = Effect("PeopleFire");
+        effects.ParticleSmoke = Effect("ParticleSmoke");
+        effects.BloodParticle = Effect("BloodParticle");
+        effects.BloodSplash = Effect("BloodSplash");
+    }
+
+    static GameObject Effect(string name)
+    {
+        return Engine.MakePrefab(Obj(name, null, null, typeof(ParticleSystem), typeof(OnlyDisableAfterSeconds)));
+    }
+
+    // The pole that TrafficLightsController puts at each light: its first child holds the red, green and yellow lamps.
+    static GameObject TrafficLightPole()
+    {
+        GameObject pole = Obj("TrafficLight");
+        GameObject lamps = pole.Child("Lamps").At(0f, 4f, 0f);
+        foreach (string lamp in new[] { "Red", "Green", "Yellow" }) lamps.Child(lamp, typeof(MeshRenderer));
+        return pole;
+    }
+
+    // The roads as the designer lays them in PathFinder's list: a one-way loop of car waypoints around the city
+    // (its size measured by CalculateWayPointDistanceEditor), and the parking places; one sector holds them all
+    // for the traffic pool, and two traffic lights take turns on the loop.
+    static void BuildRoads()
+    {
+        GameObject roads = Obj("Waypoints");
+        roads.Child("LineRenderer", typeof(LineRenderer));
+        Roads = roads.AddComponent<PathFinder>();
+        Vector3[] corners = { new Vector3(-Loop, Ground, -Loop), new Vector3(Loop, Ground, -Loop), new Vector3(Loop, Ground, Loop), new Vector3(-Loop, Ground, Loop) };
+        int perSide = (int)(2f * Loop / Step);
+        for (int side = 0; side < 4; side++)
+            for (int i = 0; i < perSide; i++)
+            {
+                int index = Roads.waypointList.Count;
+                Vector3 from = corners[side], to = corners[(side + 1) % 4];
+                Vector3 pos = Vector3.Lerp(from, to, i / (float)perSide);
+                int next = (index + 1) % (4 * perSide);
+                Roads.waypointList.Add(new V(50f, pos, Quaternion.LookRotation(to - from).eulerAngles, next, -1, -1, 1, 3f, false, false, false, false,
+                    false, false, new Vector3[0], index, V.WayPointType.Car, false, false, 0f, 0));
+            }
+        foreach (Vector3 park in new[] { ParkNorth, ParkSouth })
+            Roads.waypointList.Add(new V(0f, park, new Vector3(0f, park == ParkSouth ? 180f : 0f, 0f), -1, -1, -1, 1, 3f, false, false, false, true,
+                false, false, new Vector3[0], Roads.waypointList.Count, V.WayPointType.Car, true, true, 0f, 0));
+        roads.AddComponent<CalculateWayPointDistanceEditor>().CalculateSize();
+
+        GameObject pool = Obj("TrafficPool");
+        Traffic = pool.AddComponent<TrafficPoolManager>();
+        // The pool's prefab is saved inactive: its copies wake when TrafficSystemCar.Inicializar places them.
+        Traffic.TrafficCars = new[] { Engine.MakePrefab(TrafficCar("DefaultCar").Off()) };
+        Traffic.LifeCharacters = new GameObject[0];
+        pool.AddComponent<GetClosestPeopleWaypoints>();
+        GameObject sector = pool.Child("Sector", typeof(BoxCollider), typeof(WayPointSector)).At(0f, Ground, 0f);
+        sector.GetComponent<BoxCollider>().isTrigger = true;
+        sector.GetComponent<BoxCollider>().size = new Vector3(2f * Loop + 100f, 100f, 2f * Loop + 100f);
+        int[] all = new int[Roads.waypointList.Count];
+        for (int i = 0; i < all.Length; i++) all[i] = i;
+        sector.GetComponent<WayPointSector>().WayPointsAttachedArray = all;
+
+        GameObject lights = Obj("TrafficLights", null, Vector3.zero);
+        TrafficLightsController controller = lights.AddComponent<TrafficLightsController>();
+        controller.time = 4f;
+        foreach (int side in new[] { 0, 2 })
+        {
+            int index = side * perSide + perSide / 2;
+            V w = Roads.waypointList[index];
+            controller.trafficLights.Add(new TrafficLight { targetWaypointIndex = index, position = w.position + Quaternion.Euler(w.rotation) * new Vector3(4f, 0f, 0f), rotation = (int)w.rotation.y });
+        }
+    }
+
+    // The places around the parked cars: the wall to crash into, the repair shop, the respray garage and the player's
+    // garage (a door that closes behind the car), and the wanted level that the respray clears.
+    static void BuildCarPlaces()
+    {
+        int parkIndex = Roads.waypointList.Count - 2;
+        foreach (Vector3 park in new[] { ParkNorth, ParkSouth }) ParkedCar("DefaultCar", parkIndex++);
+
+        GameObject wall = Obj("Wall", null, WallPos + new Vector3(0f, 2f, 0f), typeof(BoxCollider)).Layer(Layers.Terrain);
+        wall.GetComponent<BoxCollider>().size = new Vector3(10f, 4f, 1f);
+
+        GameObject shop = Obj("RepairShop", null, RepairShopPos + new Vector3(0f, 1.5f, 0f), typeof(BoxCollider), typeof(AudioSource));
+        shop.GetComponent<BoxCollider>().isTrigger = true;
+        shop.GetComponent<BoxCollider>().size = new Vector3(5f, 3f, 7f);
+        shop.AddComponent<RepairShopController>().Entrance = Door(shop).transform;
+
+        GameObject garage = Obj("Garage", null, ResprayGaragePos + new Vector3(0f, 1.5f, 0f), typeof(BoxCollider), typeof(AudioSource));
+        garage.GetComponent<BoxCollider>().isTrigger = true;
+        garage.GetComponent<BoxCollider>().size = new Vector3(5f, 3f, 7f);
+        Garage respray = garage.AddComponent<Garage>();
+        respray.Door = garage.Child("Door").transform;
+        respray.Curve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+
+        GameObject home = Obj("PlayerGarage", null, PlayerGaragePos + new Vector3(0f, 1.5f, 0f), typeof(BoxCollider));
+        home.GetComponent<BoxCollider>().isTrigger = true;
+        home.GetComponent<BoxCollider>().size = new Vector3(8f, 3f, 7f);
+        home.AddComponent<PlayerGarage>().Entrance = Door(home).transform;
+
+        WantedLevel();
+
+        // The repair shop points the legacy vehicle camera of ChangeCharacter at the car it takes in; that controller
+        // stays off in this scene (GTA2GameManager drives the player).
+        GameObject legacy = Obj("ChangeCharacter");
+        ChangeCharacter change = legacy.AddComponent<ChangeCharacter>();
+        change.CameraVehicle = legacy.Child("CameraVehicle");
+        change.vehicleCameraController = change.CameraVehicle.AddComponent<EVP.VehicleCameraController>();
+        change.enabled = false;
+    }
+
+    // The wanted level that the respray clears: stars on the HUD, five levels over 0..100 without police. The police
+    // part of the scene (J11) builds the full NotorietyManager with its level events; this one stands until then.
+    static void WantedLevel()
+    {
+        if (Hud.PoliceStars == null)
+        {
+            GameObject stars = InGame.Child("PoliceStars");
+            Hud.PoliceStars = new Image[5];
+            for (int i = 0; i < 5; i++) (Hud.PoliceStars[i] = stars.Child("Star" + i, typeof(Image)).GetComponent<Image>()).enabled = false;
+        }
+        GameObject wanted = Obj("NotorietyManager");
+        wanted.Child("WorldCenter");
+        NotorietyManager notoriety = wanted.AddComponent<NotorietyManager>();
+        notoriety.notorietyConfigs = new NotorietyManager.NotorietyConfigs { min = 0f, max = 100f, notorietyCurve = AnimationCurve.Linear(0f, 0f, 1f, 5.99f), decaySpeed = 1f, decayDelay = 20f };
+        notoriety.notorietyLevels = new NotorietyManager.NotorietyLevel[6];
+        for (int i = 0; i < 6; i++)
+            notoriety.notorietyLevels[i] = new NotorietyManager.NotorietyLevel { label = "Level " + i, decays = true, OnLevelEntered = new UnityEngine.Events.UnityEvent(),
+                OnRaisedTo = new UnityEngine.Events.UnityEvent(), OnLoweredTo = new UnityEngine.Events.UnityEvent() };
+        string[] actions = System.Enum.GetNames(typeof(NotorietyManager.NotorietyActions));
+        notoriety.notorietyActions = new NotorietyManager.NotorietyAction[actions.Length];
+        for (int i = 0; i < actions.Length; i++) notoriety.notorietyActions[i] = new NotorietyManager.NotorietyAction { label = actions[i], value = 10f };
+    }
+
+    // A traffic car that the designer parks on a park waypoint (marked filled, so the pool parks no other car there).
+    public static TrafficSystemCar ParkedCar(string carName, int waypoint)
+    {
+        V w = Roads.waypointList[waypoint];
+        GameObject go = TrafficCar(carName);
+        go.transform.position = w.position;
+        go.transform.eulerAngles = w.rotation;
+        TrafficSystemCar car = go.GetComponent<TrafficSystemCar>();
+        car.Parked = true;
+        car.SpawnedWayPointIndex = waypoint;
+        car.SpawnedPos = w.position;
+        car.colorPresets.SelectedColor = car.colorPresets.PresetColors[waypoint % CarColors.Length];
+        car.carMeshRenderer.sharedMaterial.SetColor("_Color", car.colorPresets.SelectedColor);
+        return car;
+    }
+
+    // A garage door: its animator shuts it on "Close" and opens it on "Open".
+    static GameObject Door(GameObject building)
+    {
+        GameObject door = building.Child("Entrance", typeof(Animator)).At(0f, 0f, -3.5f);
+        RuntimeAnimatorController c = Animators.Controller("GarageDoor", Animators.Layer("Base Layer",
+            new[] { Animators.State("Opened"), Animators.State("Closed") },
+            Animators.Go("Opened", "Closed", Animators.If("Close")), Animators.Go("Closed", "Opened", Animators.If("Open"))));
+        c.parameters.Add(new RuntimeAnimatorController.Parameter { name = "Close" });
+        c.parameters.Add(new RuntimeAnimatorController.Parameter { name = "Open" });
+        door.GetComponent<Animator>().runtimeAnimatorController = c;
+        return door;
+    }
+
+    // What the `vehicles` command prints: the player's car (or the last one), the wanted level, the traffic cars
+    // on the roads and the traffic lights.
+    public static string VehiclesState()
+    {
+        System.Text.StringBuilder sb = new System.Text.StringBuilder();
+        System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+        GTA2GameManager gm = GTA2GameManager.instance;
+        GameObject car = gm.PlayerCar != null ? gm.PlayerCar : gm.canvasController.LastCarSpawned;
+        if (car != null)
+        {
+            VehicleFindScript find = car.GetComponent<VehicleFindScript>();
+            EVP.VehicleDamage damage = car.GetComponent<EVP.VehicleDamage>();
+            Color c = damage.CarRenderers.material.GetColor("_Color");
+            sb.AppendFormat(inv, "car {0} at ({1:0.0}, {2:0.0}) health {3:0.#}/{4:0}{5}{6}{7} colour ({8:0.00}, {9:0.00}, {10:0.00})", car.name, car.transform.position.x, car.transform.position.z,
+                find.Health, find.MaxHealth, find.PlayerInsideThisVehicle ? " driven" : "", find.IsBurning ? " burning" : "", find.isDestroyed ? " destroyed" : "", c.r, c.g, c.b);
+            for (int i = 0; i < damage.DropParts.Length; i++)
+                if (damage.PartsWithJoint[i] || damage.DropParts[i].transform.parent != damage.CarFather)
+                    sb.Append(' ').Append(damage.DropParts[i].name).Append(damage.DropParts[i].transform.parent != damage.CarFather ? " dropped" : " swinging");
+            sb.Append('\n');
+        }
+        NotorietyManager wanted = UnityEngine.Object.FindObjectOfType<NotorietyManager>();
+        if (wanted != null) sb.AppendFormat(inv, "wanted level {0} ({1:0.#})\n", NotorietyManager.GetNotorietyLevel(), NotorietyManager.GetNotorietyValue());
+        foreach (TrafficSystemCar t in UnityEngine.Object.FindObjectsOfType<TrafficSystemCar>())
+        {
+            if (t.Parked || !t.inicializado) continue;
+            sb.AppendFormat(inv, "traffic car at ({0:0.0}, {1:0.0}) speed {2:0.0} to waypoint {3}{4}\n", t.transform.position.x, t.transform.position.z, t.carSpeed,
+                t.targetWaypoint.index, t.targetWaypoint.redLight ? " (red light)" : "");
+        }
+        foreach (TrafficLightsController lights in UnityEngine.Object.FindObjectsOfType<TrafficLightsController>())
+            foreach (TrafficLight light in lights.trafficLights)
+                sb.AppendFormat("traffic light at waypoint {0}: {1}\n", light.targetWaypointIndex, light.currentStatus);
+        return sb.ToString().TrimEnd();
+    }
+}
