@@ -1,0 +1,255 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class VehicleTests
+{
+    // The player walks north from the spawn to the parked car there (ParkNorth) or the one before it (ParkSouth).
+    static readonly string[] ToNorthCar = { "wait 1", "axis Vertical 1", "wait 10.7", "axis Vertical 0", "wait 1" };
+    static readonly string[] ToSouthCar = { "wait 1", "axis Vertical 1", "wait 8.9", "axis Vertical 0", "wait 1" };
+    // Gets in, then drives the south car into the wall at full speed.
+    static readonly string[] CrashSouthCar = { "press Enter_Vehicle", "wait 4", "axis Vertical 1", "wait 6", "axis Vertical 0" };
+
+    static GTA2GameManager Gm { get { return GTA2GameManager.instance; } }
+
+    static TrafficSystemCar ParkedCar(Vector3 place)
+    {
+        return Object.FindObjectsOfType<TrafficSystemCar>().First(c => c.SpawnedPos == place);
+    }
+
+    static float Flat(Vector3 a, Vector3 b) { a.y = b.y = 0f; return Vector3.Distance(a, b); }
+
+    [Fact]
+    public void StealParkedCarDriveSteerAndGetOutBesideIt()
+    {
+        Game.Start();
+        TrafficSystemCar parked = ParkedCar(GameScene.ParkNorth);
+        string inside = Game.Do(ToNorthCar.Concat(new[] { "press Enter_Vehicle", "wait 4", "screen" }).ToArray());
+        Assert.Contains("DrivingGroup", inside);
+        Assert.DoesNotContain("HealthBar", inside);
+        Assert.Contains("in DefaultCar(Clone) speed 0.0", inside);
+        Assert.Contains("view VehicleView", inside);
+        GameObject car = Gm.PlayerCar;
+        Assert.Equal(car.transform, Gm.PlayerCharacter.transform.parent);
+        Assert.True(parked.transform.position.y < -400f);
+        Assert.Equal(parked.colorPresets.SelectedColor, car.GetComponent<EVP.VehicleDamage>().CarRenderers.material.GetColor("_Color"));
+
+        Game.Do("axis Vertical 1", "wait 1.5");
+        Assert.True(car.GetComponent<EVP.VehicleController>().speed > 5f);
+        Assert.True(car.transform.position.z > GameScene.ParkNorth.z + 5f);
+        Game.Do("axis Horizontal 1", "wait 1", "axis Horizontal 0", "axis Vertical 0", "wait 3");
+        Assert.InRange(car.transform.eulerAngles.y, 20f, 120f);
+        Assert.Contains("HealthBar: fill 1", Game.Do("press Enter_Vehicle", "wait 3", "screen"));
+        Assert.False(Gm.PlayerInsideVehicle);
+        Assert.Null(Gm.PlayerCharacter.transform.parent);
+        Assert.InRange(Flat(Gm.PlayerCharacter.transform.position, car.transform.position), 0.5f, 4f);
+        Assert.Equal(ViewModeManager.ViewModeType.ThirdPersonView, (ViewModeManager.ViewModeType)ViewModeManager.ActiveMode);
+        // The parking place is freed once the car stands away from it; the car left behind goes once the player walks off.
+        Assert.False(PathFinder.path[parked.SpawnedWayPointIndex].IsFilled);
+        Game.Do("axis Vertical -1", "wait 5", "axis Vertical 0", "wait 11");
+        Assert.True(car == null);
+        Assert.Empty(Game.Exceptions);
+    }
+
+    [Fact]
+    public void OnlyAnUprightParkedOrStealableCarCanBeEntered()
+    {
+        Game.Start();
+        TrafficSystemCar parked = ParkedCar(GameScene.ParkNorth);
+        parked.Parked = false;
+        parked.Stealable = false;
+        Game.Do(ToNorthCar.Concat(new[] { "press Enter_Vehicle", "wait 1" }).ToArray());
+        Assert.Single(Gm.nearestCar.NearestCars);
+        Assert.False(Gm.PlayerInsideVehicle);
+        Assert.Null(Gm.PlayerCar);
+
+        parked.Parked = true;
+        parked.transform.eulerAngles = new Vector3(0f, 0f, 180f);
+        parked.transform.position += Vector3.up * 1.4f;
+        Game.Do("press Enter_Vehicle", "wait 1");
+        Assert.Null(Gm.PlayerCar);
+
+        parked.transform.eulerAngles = Vector3.zero;
+        parked.transform.position = GameScene.ParkNorth;
+        Game.Do("press Enter_Vehicle", "wait 4");
+        Assert.True(Gm.PlayerInsideVehicle);
+    }
+
+    [Fact]
+    public void PedalsAccelerateBrakeReverseAndBrakeAgain()
+    {
+        Game.Start();
+        Game.Do(ToNorthCar.Concat(new[] { "press Enter_Vehicle", "wait 4", "axis Vertical 1", "wait 1" }).ToArray());
+        EVP.VehicleController car = Gm.PlayerCar.GetComponent<EVP.VehicleController>();
+        Assert.Equal(1f, car.throttleInput);
+        Game.Do("axis Vertical -1", "wait 0.2");
+        Assert.Equal(0f, car.throttleInput);
+        Assert.Equal(1f, car.brakeInput);
+        Game.Do("wait 2");
+        Assert.True(car.speed < -0.5f);
+        Assert.Equal(-1f, car.throttleInput);
+        Game.Do("axis Vertical 1", "wait 0.1");
+        Assert.Equal(0f, car.throttleInput);
+        Assert.Equal(1f, car.brakeInput);
+        Game.Do("wait 1.5");
+        Assert.True(car.speed > 0.5f);
+        Assert.Equal(1f, car.throttleInput);
+    }
+
+    [Fact]
+    public void CrashesSwingThenDropPartsSetTheCarOnFireAndItExplodesWithTheDriver()
+    {
+        Game.Start();
+        string crash = Game.Do(ToSouthCar.Concat(CrashSouthCar).Concat(new[] { "vehicles" }).ToArray());
+        Assert.Contains("health 9.1/20 driven colour", crash);
+        Assert.Contains("Hood swinging", crash);
+        string burning = Game.Do("axis Vertical -1", "wait 3", "axis Vertical 1", "wait 4", "axis Vertical 0", "vehicles");
+        Assert.Contains("driven burning", burning);
+        Assert.Contains("Hood dropped", burning);
+        Assert.Null(Gm.PlayerCarVehicleFind.vehicleDamage.DropParts[0].transform.parent);
+
+        string after = Game.Do("wait 62", "vehicles", "screen");
+        Assert.Contains("destroyed", after);
+        Assert.Contains("LeftDoor dropped", after);
+        Assert.Contains("HealthBar: fill 0", after);
+        Assert.False(Gm.PlayerInsideVehicle);
+        Assert.False(Gm.PlayerCharacter.GetComponent<HealthHandler>().IsAlive);
+    }
+
+    [Fact]
+    public void RepairShopRestoresTheCrashedCar()
+    {
+        Game.Start();
+        Assert.Contains("Hood swinging", Game.Do(ToSouthCar.Concat(CrashSouthCar).Concat(new[] { "vehicles" }).ToArray()));
+        string repaired = Game.Do("axis Vertical -1", "wait 4.6", "axis Vertical 1", "wait 0.6", "axis Vertical 0", "wait 3", "vehicles");
+        Assert.Contains("health 20/20 driven colour", repaired);
+        Assert.DoesNotContain("swinging", repaired);
+        EVP.VehicleDamage damage = Gm.PlayerCarVehicleFind.vehicleDamage;
+        Assert.Equal(damage.CarFather, damage.DropParts[0].transform.parent);
+        Assert.Empty(Game.Exceptions);
+    }
+
+    [Fact]
+    public void CarDamageRules()
+    {
+        Game.Start();
+        GameObject go = Object.Instantiate(Resources.Load<GameObject>("PlayableVehicles/DefaultCar"), GameScene.SpawnPoint.position + new Vector3(20f, 0f, 0f), Quaternion.identity);
+        VehicleFindScript car = go.GetComponent<VehicleFindScript>();
+        HealthHandler hits = go.GetComponent<HealthHandler>();
+        Game.Do("wait 1");
+        hits.TakeDamage(new DamageSource { power = 6f, HitPoint = go.transform.position + Vector3.forward });
+        Assert.Equal(14f, car.Health);
+        hits.TakeDamage(new DamageSource { power = 8f, HitPoint = go.transform.position + Vector3.forward });
+        Assert.False(car.IsBurning);
+        // Under 10 the next hit sets it on fire at 10; on fire a hit does a tenth and the fire burns 0.08 a tick.
+        hits.TakeDamage(new DamageSource { power = 20f, HitPoint = go.transform.position + Vector3.forward });
+        Assert.True(car.IsBurning);
+        Assert.Equal(8f, car.Health, 2);
+        Game.Do("wait 5");
+        Assert.InRange(car.Health, 8f - 11 * 0.08f, 8f - 10 * 0.08f);
+        Assert.False(car.isDestroyed);
+
+        // Without fire, a hit that takes it to nothing destroys it at once.
+        GameObject other = Object.Instantiate(Resources.Load<GameObject>("PlayableVehicles/DefaultCar"), GameScene.SpawnPoint.position + new Vector3(-20f, 0f, 0f), Quaternion.identity);
+        other.GetComponent<HealthHandler>().TakeDamage(new DamageSource { power = 25f, HitPoint = other.transform.position + Vector3.forward });
+        Assert.True(other.GetComponent<VehicleFindScript>().isDestroyed);
+        Assert.Null(other.GetComponent<EVP.VehicleDamage>().DropParts[4].transform.parent);
+    }
+
+    [Fact]
+    public void ResprayGarageRecoloursTheCarAndClearsTheWantedLevel()
+    {
+        Game.Start();
+        Game.Do("wait 1");
+        NotorietyManager.AddNotoriety(50f);
+        Assert.True(NotorietyManager.GetNotorietyLevel() >= 2);
+        Game.Do(ToNorthCar.Concat(new[] { "press Enter_Vehicle", "wait 4" }).ToArray());
+        Color before = Gm.PlayerCarVehicleFind.vehicleDamage.CarRenderers.material.GetColor("_Color");
+        Game.Do("axis Vertical 1", "wait 2.3", "axis Vertical -1", "wait 0.8", "axis Vertical 0", "wait 1");
+        Assert.Equal(0f, NotorietyManager.GetNotorietyValue());
+        Assert.True(Gm.PlayerCarVehicleFind.ThisBody.isKinematic);
+        Assert.Equal(before, Gm.PlayerCarVehicleFind.vehicleDamage.CarRenderers.material.GetColor("_Color"));
+        string after = Game.Do("wait 4", "vehicles");
+        Assert.Contains("wanted level 0 (0)", after);
+        Assert.NotEqual(before, Gm.PlayerCarVehicleFind.vehicleDamage.CarRenderers.material.GetColor("_Color"));
+        Assert.False(Gm.PlayerCarVehicleFind.ThisBody.isKinematic);
+        Assert.Empty(Game.Exceptions);
+    }
+
+    [Fact]
+    public void PlayerGarageKeepsTheCarAndItsColoursForTheNextRun()
+    {
+        // On foot, with no car saved, the garage only shuts its door.
+        Game.Start();
+        Game.Do("wait 1", "axis Vertical 1", "wait 20.3", "axis Vertical 0", "wait 1");
+        Assert.Null(Object.FindObjectOfType<VehicleFindScript>());
+        Assert.Empty(Game.Exceptions);
+
+        Game.Start();
+        Game.Do(ToNorthCar.Concat(new[] { "press Enter_Vehicle", "wait 4", "axis Vertical 1", "wait 2.3", "axis Vertical -1", "wait 0.8", "axis Vertical 0", "wait 6",
+            "axis Vertical 1", "wait 2.6", "axis Vertical -1", "wait 1", "axis Vertical 0", "wait 1", "press Enter_Vehicle", "wait 3", "axis Vertical -1", "wait 2", "axis Vertical 0", "wait 1" }).ToArray());
+        Color paint = Gm.canvasController.LastCarSpawned.GetComponent<EVP.VehicleDamage>().CarRenderers.material.GetColor("_Color");
+        Assert.Equal("DefaultCar", PlayerPrefs.GetString("CarSaved"));
+        Assert.Equal(paint.b, PlayerPrefs.GetFloat("ColorCarB"));
+        string[] saved = { "CarSaved", "ColorCarR", "ColorCarG", "ColorCarB", "ColorGlassR", "ColorGlassG", "ColorGlassB" };
+        string[] values = saved.Select(k => PlayerPrefs.GetString(k)).ToArray();
+
+        Game.Start(() => { for (int i = 0; i < saved.Length; i++) PlayerPrefs.SetString(saved[i], values[i]); });
+        Game.Do("wait 1", "axis Vertical 1", "wait 20.3", "axis Vertical 0", "wait 1");
+        VehicleFindScript back = Object.FindObjectOfType<VehicleFindScript>();
+        Assert.NotNull(back);
+        Assert.Equal(paint, back.vehicleDamage.CarRenderers.material.GetColor("_Color"));
+        Assert.Equal(new Color(0.2f, 0.3f, 0.4f), back.vehicleDamage.GlassRenderer.material.GetColor("_GlassColor"));
+        Game.Do("press Enter_Vehicle", "wait 4", "axis Vertical 1", "wait 2", "axis Vertical 0", "wait 2");
+        Assert.Equal(back.gameObject, Gm.PlayerCar);
+        Assert.Equal("", PlayerPrefs.GetString("CarSaved"));
+        Assert.Empty(Game.Exceptions);
+    }
+
+    [Fact]
+    public void TrafficAppearsAroundTheCameraDrivesOnAndStopsAtRedUntilGreen()
+    {
+        Game.Start();
+        Game.Do("wait 5");
+        Assert.DoesNotContain("traffic car", Game.Do("vehicles"));
+        // Once the camera has moved 100 from where the traffic was last placed, cars fill the road waypoints in a ring
+        // around it (the camera goes on 3 at most before they are seen here).
+        Game.Do("axis Vertical 1");
+        TrafficSystemCar[] cars = new TrafficSystemCar[0];
+        for (int i = 0; i < 60 && cars.Length == 0; i++)
+        {
+            Game.Do("wait 0.5");
+            cars = Object.FindObjectsOfType<TrafficSystemCar>().Where(c => !c.Parked).ToArray();
+        }
+        Vector3 cam = Gm.MainCameraTransform.position;
+        Game.Do("axis Vertical 0");
+        Assert.Equal(GameScene.Traffic.MaxCars, cars.Length);
+        Assert.All(cars, c => Assert.InRange(MathfUtils.ChebyshevDistance(cam, c.SpawnedPos), 47f, 253f));
+        Assert.All(cars, c => Assert.Equal(150f, Mathf.Max(Mathf.Abs(c.transform.position.x), Mathf.Abs(c.transform.position.z)), 0));
+        Assert.True(ParkedCar(GameScene.ParkNorth).Parked);
+
+        TrafficLight light = Object.FindObjectOfType<TrafficLightsController>().trafficLights[0];
+        WaypointListItem redLight = PathFinder.path[light.targetWaypointIndex];
+        TrafficSystemCar first = null;
+        for (int i = 0; i < 80 && first == null; i++)
+        {
+            Game.Do("wait 0.5");
+            first = cars.FirstOrDefault(c => c.targetWaypoint == redLight && redLight.redLight && c.carSpeed < 0.1f);
+        }
+        Assert.NotNull(first);
+        Vector3 stopped = first.transform.position;
+        Assert.InRange(Flat(stopped, redLight.position), 2f, 15f);
+        string waiting = Game.Do("vehicles");
+        Assert.Contains("to waypoint " + redLight.index + " (red light)", waiting);
+        Assert.Contains("traffic light at waypoint " + redLight.index + ": red", waiting);
+        while (light.currentStatus == TraficLightStatus.red)
+        {
+            Assert.True(Flat(stopped, first.transform.position) < 1f);
+            Game.Do("wait 0.2");
+        }
+        Game.Do("wait 3");
+        Assert.NotEqual(redLight, first.targetWaypoint);
+        Assert.True(Flat(first.transform.position, stopped) > 10f);
+        Assert.Empty(Game.Exceptions);
+    }
+}
