@@ -23,6 +23,7 @@ public static partial class GameScene
 
     static partial void BuildVehicles()
     {
+        // The game's static road list starts empty, as in a fresh run: PathFinder.Awake fills it from the scene.
         PathFinder.path.Clear();
         Resources.Register("PlayableVehicles/DefaultCar", PlayableCar("DefaultCar"));
         Resources.Register("TrafficLight", TrafficLightPole());
@@ -41,6 +42,7 @@ public static partial class GameScene
         icon.color = new IconDamage.FadeOptions { speed = 4f, colorOff = new Color(1f, 0f, 0f, 0f), colorOn = Color.red, targetImage = icon.GetComponent<Image>() };
         icon.duration = 1f;
         Hud.DrivingGroup.AddComponent<Image>();
+        UnityEngine.Object.DestroyImmediate(Hud.ExitVehicle.gameObject);
         Hud.ExitVehicle = Hud.DrivingGroup.Child("ExitVehicle", typeof(Image)).GetComponent<Image>();
         GTA2GameManager gm = Manager.GetComponent<GTA2GameManager>();
         // The player's car (and the HUD's last one) is the game's own state: empty until the player gets in one.
@@ -59,7 +61,11 @@ public static partial class GameScene
         for (int i = 0; i < gm.DriverMainColor.Length; i++) gm.DriverMainColor[i] = new Color(i / 14f, 0.5f, 1f - i / 14f);
         gm.rendering = new GTA2GameManager.GMRendering { materials = new[] { Asset<Material>("VehicleDestroyed"), Asset<Material>("SemaphoreRed"), Asset<Material>("SemaphoreYellow"), Asset<Material>("SemaphoreGreen"), Asset<Material>("SemaphoreWhite") } };
         gm.physics = new GTA2GameManager.GMPhysics { materials = new[] { Asset<PhysicMaterial>("SemiBouncy"), Asset<PhysicMaterial>("VehiclePMaterial"), Asset<PhysicMaterial>("MaxFriction"), Asset<PhysicMaterial>("SemiSemiBouncy") } };
-        foreach (GameObject p in new[] { Player, Player2 }) CarActions(p.GetComponent<Animator>().runtimeAnimatorController);
+        foreach (GameObject p in new[] { Player, Player2 })
+        {
+            CarActions(p.GetComponent<Animator>().runtimeAnimatorController);
+            p.GetComponent<KnockableObject>().Tag = Bumper.BumperTag.Player;
+        }
         BuildRoads();
         BuildCarPlaces();
     }
@@ -69,14 +75,18 @@ public static partial class GameScene
     static void CarActions(RuntimeAnimatorController controller)
     {
         RuntimeAnimatorController.Layer actions = controller.layers.Find(l => l.name == "Actions");
-        foreach (object[] clip in new[] { new object[] { AnimationActionsController.Actions.EnterCar, 3.5f, false }, new object[] { AnimationActionsController.Actions.DrivingIdle, 1f, true },
-            new object[] { AnimationActionsController.Actions.ExitCar, 2.2f, false }, new object[] { AnimationActionsController.Actions.ExitCarInMove, 1.5f, false } })
-        {
-            string name = clip[0].ToString();
-            actions.states.Add(Animators.State(name, (float)clip[1], (bool)clip[2], default(Vector3), null, Animators.Curve("Action Time", 0f, 1f)));
-            actions.transitions.Insert(0, Animators.Go("Any", name, Animators.Is("ActionIndex", (int)(AnimationActionsController.Actions)clip[0])));
-            actions.transitions.Add(Animators.Go(name, "Inactive", Animators.Is("ActionIndex", 0f)));
-        }
+        CarClip(actions, AnimationActionsController.Actions.EnterCar, 3.5f, false);
+        CarClip(actions, AnimationActionsController.Actions.DrivingIdle, 1f, true);
+        CarClip(actions, AnimationActionsController.Actions.ExitCar, 2.2f, false);
+        CarClip(actions, AnimationActionsController.Actions.ExitCarInMove, 1.5f, false);
+    }
+
+    static void CarClip(RuntimeAnimatorController.Layer actions, AnimationActionsController.Actions action, float length, bool loop)
+    {
+        string name = action.ToString();
+        actions.states.Add(Animators.State(name, length, loop, default(Vector3), null, Animators.Curve("Action Time", 0f, 1f)));
+        actions.transitions.Insert(0, Animators.Go("Any", name, Animators.Is("ActionIndex", (int)action)));
+        actions.transitions.Add(Animators.Go(name, "Inactive", Animators.Is("ActionIndex", 0f)));
     }
 
     // The traffic car: driven along the waypoints by TrafficSystemCar, its driver in the seat.
@@ -224,6 +234,12 @@ public static partial class GameScene
             GameObject wheel = model.Child(w, typeof(WheelCollider)).At(w[5] == 'L' ? -0.8f : 0.8f, 0.35f, w[6] == 'F' ? 1.4f : -1.4f);
             controller.wheels[n++] = new EVP.Wheel { wheelTransform = wheel.transform, wheelCollider = wheel.GetComponent<WheelCollider>() };
         }
+
+        // The front bumper knocks down what it drives into (not the player's own character).
+        GameObject bumper = car.Child("Bumper", typeof(BoxCollider)).At(0f, 0.6f, 2.4f);
+        bumper.GetComponent<BoxCollider>().isTrigger = true;
+        bumper.GetComponent<BoxCollider>().size = new Vector3(1.8f, 0.8f, 0.4f);
+        bumper.AddComponent<Bumper>().bptag = Bumper.BumperTag.Player;
 
         VehicleFindScript find = car.AddComponent<VehicleFindScript>();
         find.healthHandler = health;

@@ -4,11 +4,16 @@ using Xunit;
 
 public class VehicleTests
 {
-    // The player walks north from the spawn to the parked car there (ParkNorth) or the one before it (ParkSouth).
-    static readonly string[] ToNorthCar = { "wait 1", "axis Vertical 1", "wait 10.7", "axis Vertical 0", "wait 1" };
-    static readonly string[] ToSouthCar = { "wait 1", "axis Vertical 1", "wait 8.9", "axis Vertical 0", "wait 1" };
     // Gets in, then drives the south car into the wall at full speed.
     static readonly string[] CrashSouthCar = { "press Enter_Vehicle", "wait 4", "axis Vertical 1", "wait 6", "axis Vertical 0" };
+
+    // The player walks north from the spawn until abreast of the place (a parked car, a garage), and stops.
+    static string WalkNorthTo(Vector3 place)
+    {
+        Game.Do("wait 1", "axis Vertical 1");
+        for (int i = 0; i < 300 && Gm.PlayerCharacter.transform.position.z < place.z - 1.2f; i++) Game.Do("wait 0.1");
+        return Game.Do("axis Vertical 0", "wait 1");
+    }
 
     static GTA2GameManager Gm { get { return GTA2GameManager.instance; } }
 
@@ -24,7 +29,7 @@ public class VehicleTests
     {
         Game.Start();
         TrafficSystemCar parked = ParkedCar(GameScene.ParkNorth);
-        string inside = Game.Do(ToNorthCar.Concat(new[] { "press Enter_Vehicle", "wait 4", "screen" }).ToArray());
+        string inside = WalkNorthTo(GameScene.ParkNorth) + Game.Do("press Enter_Vehicle", "wait 4", "screen");
         Assert.Contains("DrivingGroup", inside);
         Assert.DoesNotContain("HealthBar", inside);
         Assert.Contains("in DefaultCar(Clone) speed 0.0", inside);
@@ -58,7 +63,8 @@ public class VehicleTests
         TrafficSystemCar parked = ParkedCar(GameScene.ParkNorth);
         parked.Parked = false;
         parked.Stealable = false;
-        Game.Do(ToNorthCar.Concat(new[] { "press Enter_Vehicle", "wait 1" }).ToArray());
+        WalkNorthTo(GameScene.ParkNorth);
+        Game.Do("press Enter_Vehicle", "wait 1");
         Assert.Single(Gm.nearestCar.NearestCars);
         Assert.False(Gm.PlayerInsideVehicle);
         Assert.Null(Gm.PlayerCar);
@@ -79,7 +85,8 @@ public class VehicleTests
     public void PedalsAccelerateBrakeReverseAndBrakeAgain()
     {
         Game.Start();
-        Game.Do(ToNorthCar.Concat(new[] { "press Enter_Vehicle", "wait 4", "axis Vertical 1", "wait 1" }).ToArray());
+        WalkNorthTo(GameScene.ParkNorth);
+        Game.Do("press Enter_Vehicle", "wait 4", "axis Vertical 1", "wait 1");
         EVP.VehicleController car = Gm.PlayerCar.GetComponent<EVP.VehicleController>();
         Assert.Equal(1f, car.throttleInput);
         Game.Do("axis Vertical -1", "wait 0.2");
@@ -100,7 +107,8 @@ public class VehicleTests
     public void CrashesSwingThenDropPartsSetTheCarOnFireAndItExplodesWithTheDriver()
     {
         Game.Start();
-        string crash = Game.Do(ToSouthCar.Concat(CrashSouthCar).Concat(new[] { "vehicles" }).ToArray());
+        WalkNorthTo(GameScene.ParkSouth);
+        string crash = Game.Do(CrashSouthCar.Concat(new[] { "vehicles" }).ToArray());
         Assert.Contains("health 9.1/20 driven colour", crash);
         Assert.Contains("Hood swinging", crash);
         string burning = Game.Do("axis Vertical -1", "wait 3", "axis Vertical 1", "wait 4", "axis Vertical 0", "vehicles");
@@ -120,7 +128,8 @@ public class VehicleTests
     public void RepairShopRestoresTheCrashedCar()
     {
         Game.Start();
-        Assert.Contains("Hood swinging", Game.Do(ToSouthCar.Concat(CrashSouthCar).Concat(new[] { "vehicles" }).ToArray()));
+        WalkNorthTo(GameScene.ParkSouth);
+        Assert.Contains("Hood swinging", Game.Do(CrashSouthCar.Concat(new[] { "vehicles" }).ToArray()));
         string repaired = Game.Do("axis Vertical -1", "wait 4.6", "axis Vertical 1", "wait 0.6", "axis Vertical 0", "wait 3", "vehicles");
         Assert.Contains("health 20/20 driven colour", repaired);
         Assert.DoesNotContain("swinging", repaired);
@@ -163,7 +172,8 @@ public class VehicleTests
         Game.Do("wait 1");
         NotorietyManager.AddNotoriety(50f);
         Assert.True(NotorietyManager.GetNotorietyLevel() >= 2);
-        Game.Do(ToNorthCar.Concat(new[] { "press Enter_Vehicle", "wait 4" }).ToArray());
+        WalkNorthTo(GameScene.ParkNorth);
+        Game.Do("press Enter_Vehicle", "wait 4");
         Color before = Gm.PlayerCarVehicleFind.vehicleDamage.CarRenderers.material.GetColor("_Color");
         Game.Do("axis Vertical 1", "wait 2.3", "axis Vertical -1", "wait 0.8", "axis Vertical 0", "wait 1");
         Assert.Equal(0f, NotorietyManager.GetNotorietyValue());
@@ -181,13 +191,14 @@ public class VehicleTests
     {
         // On foot, with no car saved, the garage only shuts its door.
         Game.Start();
-        Game.Do("wait 1", "axis Vertical 1", "wait 20.3", "axis Vertical 0", "wait 1");
+        WalkNorthTo(GameScene.PlayerGaragePos);
         Assert.Null(Object.FindObjectOfType<VehicleFindScript>());
         Assert.Empty(Game.Exceptions);
 
         Game.Start();
-        Game.Do(ToNorthCar.Concat(new[] { "press Enter_Vehicle", "wait 4", "axis Vertical 1", "wait 2.3", "axis Vertical -1", "wait 0.8", "axis Vertical 0", "wait 6",
-            "axis Vertical 1", "wait 2.6", "axis Vertical -1", "wait 1", "axis Vertical 0", "wait 1", "press Enter_Vehicle", "wait 3", "axis Vertical -1", "wait 2", "axis Vertical 0", "wait 1" }).ToArray());
+        WalkNorthTo(GameScene.ParkNorth);
+        Game.Do(new[] { "press Enter_Vehicle", "wait 4", "axis Vertical 1", "wait 2.3", "axis Vertical -1", "wait 0.8", "axis Vertical 0", "wait 6",
+            "axis Vertical 1", "wait 2.6", "axis Vertical -1", "wait 1", "axis Vertical 0", "wait 1", "press Enter_Vehicle", "wait 3", "axis Vertical -1", "wait 2", "axis Vertical 0", "wait 1" });
         Color paint = Gm.canvasController.LastCarSpawned.GetComponent<EVP.VehicleDamage>().CarRenderers.material.GetColor("_Color");
         Assert.Equal("DefaultCar", PlayerPrefs.GetString("CarSaved"));
         Assert.Equal(paint.b, PlayerPrefs.GetFloat("ColorCarB"));
@@ -195,7 +206,7 @@ public class VehicleTests
         string[] values = saved.Select(k => PlayerPrefs.GetString(k)).ToArray();
 
         Game.Start(() => { for (int i = 0; i < saved.Length; i++) PlayerPrefs.SetString(saved[i], values[i]); });
-        Game.Do("wait 1", "axis Vertical 1", "wait 20.3", "axis Vertical 0", "wait 1");
+        WalkNorthTo(GameScene.PlayerGaragePos);
         VehicleFindScript back = Object.FindObjectOfType<VehicleFindScript>();
         Assert.NotNull(back);
         Assert.Equal(paint, back.vehicleDamage.CarRenderers.material.GetColor("_Color"));
