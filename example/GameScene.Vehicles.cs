@@ -448,20 +448,18 @@ public static partial class GameScene
         return door;
     }
 
-    // What the `vehicles` command prints: the player's car (or the last one), the wanted level, the traffic cars
-    // on the roads and the traffic lights.
+    // What the `vehicles` command prints: the playable cars (health, fire, loose parts, paint), the wanted level, the
+    // traffic cars on the roads and the traffic lights.
     public static string VehiclesState()
     {
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
         System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
-        GTA2GameManager gm = GTA2GameManager.instance;
-        GameObject car = gm.PlayerCar != null ? gm.PlayerCar : gm.canvasController.LastCarSpawned;
-        if (car != null)
+        foreach (VehicleFindScript find in UnityEngine.Object.FindObjectsOfType<VehicleFindScript>())
         {
-            VehicleFindScript find = car.GetComponent<VehicleFindScript>();
-            EVP.VehicleDamage damage = car.GetComponent<EVP.VehicleDamage>();
+            EVP.VehicleDamage damage = find.GetComponent<EVP.VehicleDamage>();
+            Vector3 at = find.transform.position;
             Color c = damage.CarRenderers.material.GetColor("_Color");
-            sb.AppendFormat(inv, "car {0} at ({1:0.0}, {2:0.0}) health {3:0.#}/{4:0}{5}{6}{7} colour ({8:0.00}, {9:0.00}, {10:0.00})", car.name, car.transform.position.x, car.transform.position.z,
+            sb.AppendFormat(inv, "car {0} at ({1:0.0}, {2:0.0}) health {3:0.#}/{4:0}{5}{6}{7} colour ({8:0.00}, {9:0.00}, {10:0.00})", find.name, at.x, at.z,
                 find.Health, find.MaxHealth, find.PlayerInsideThisVehicle ? " driven" : "", find.IsBurning ? " burning" : "", find.isDestroyed ? " destroyed" : "", c.r, c.g, c.b);
             for (int i = 0; i < damage.DropParts.Length; i++)
                 if (damage.PartsWithJoint[i] || damage.DropParts[i].transform.parent != damage.CarFather)

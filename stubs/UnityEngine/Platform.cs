@@ -173,7 +173,8 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) { string v; return Values.TryGetValue(key, out v) ? v : defaultValue; }
         public static void SetInt(string key, int value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
         public static void SetFloat(string key, float value) { Values[key] = value.ToString("R", CultureInfo.InvariantCulture); }
-        public static void SetString(string key, string value) { Values[key] = (value ?? "").Replace("\n", " "); }   // null is kept as "", as Unity does
+        // A null string is kept as "", as Unity does.
+        public static void SetString(string key, string value) { Values[key] = (value ?? "").Replace("\n", " "); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
