@@ -92,7 +92,7 @@ public static class Commands
             if (canvas.transform.parent != null && canvas.transform.parent.GetComponentInParent<Canvas>() != null) continue;
             Describe(canvas.transform, "", sb);
         }
-        sb.Append(GameScene.PlayerState());
+        sb.Append(GameScene.PlayerState()).Append(GameScene.CharactersNear());
         return sb.ToString().TrimEnd();
     }
 
@@ -107,6 +107,7 @@ public static class Commands
         if (!string.IsNullOrEmpty(text)) parts.Add("\"" + text.Replace("\n", " ") + "\"");
         if (slider != null) parts.Add("value " + slider.value.ToString("0.##", CultureInfo.InvariantCulture));
         else if (image != null && image.enabled && image.type == Image.Type.Filled) parts.Add("fill " + image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture));
+        else if (image != null && image.enabled && image.sprite != null) parts.Add("sprite " + image.sprite.name);
         if (button) parts.Add("[button]");
         bool shown = parts.Count > 0;
         if (shown || t.childCount > 0 && (image != null || t.GetComponent<Canvas>() != null))

@@ -70,6 +70,7 @@ public static partial class GameScene
     {
         GameObject go = Obj("FPS" + name, null, null, typeof(Animator), typeof(FPSWeaponAnimationEventsHolder), typeof(FPSWeaponAnimationController));
         go.Child("Muzzle").Child("BulletShotParticle", typeof(ParticleSystem));
+        if (name == "C4") go.AddComponent<RemoteControlC4>().ButtonControl = go.Child("Remote").Child("Button").transform;
         RuntimeAnimatorController c = Controller("FPS" + name, Layer("Base Layer", new[]
             {
                 Event(State("Draw", 0.3f, false), 0.99f, "OnWeaponDrawn"), State("Idle"),

@@ -57,9 +57,7 @@ public class GroundFlame : MonoBehaviour
             newSource.type = DamageType.Normal;
             //fps independent
             newSource.power *= Time.deltaTime;
-            // The bound stops before the last entry, so the newest entrant gets no continuous
-            // damage.
-            for (int i = 0; i < tmpHealth.Count - 1; i++)
+            for (int i = 0; i < tmpHealth.Count; i++)
             {
                 //give damage to all entrants
                 tmpHealth[i].TakeDamage(newSource);

@@ -45,10 +45,9 @@ public class RemoteControlC4 : MonoBehaviour
 
         if (InputController.GetAxis(InputAxis.ActivateC4) != 0)
         {
-            // buttonPressed is never set to true, so every frame the input is held starts another
-            // BtnAnim coroutine.
             if (!buttonPressed)
             {
+                buttonPressed = true;
                 PressRemote();
             }
         }

@@ -3,7 +3,36 @@ using System;
 
 namespace UnityEngine
 {
-    public class PhysicMaterial : Object { }
+    public enum PhysicMaterialCombine { Average, Multiply, Minimum, Maximum }
+
+    // Bounce and friction act where a body hits a surface (see Physics); colliders without a material bounce as
+    // Unity's default one and, as the stand-in always let them, slide without friction.
+    public class PhysicMaterial : Object
+    {
+        public float bounciness { get; set; }
+        public float dynamicFriction { get; set; } = 0.6f;
+        public PhysicMaterialCombine bounceCombine { get; set; }
+        public PhysicMaterialCombine frictionCombine { get; set; }
+
+        internal static float Bounce(PhysicMaterial a, PhysicMaterial b)
+        {
+            return Combine(a != null ? a.bounciness : 0, b != null ? b.bounciness : 0, a != null ? a.bounceCombine : 0, b != null ? b.bounceCombine : 0);
+        }
+
+        internal static float Friction(PhysicMaterial a, PhysicMaterial b)
+        {
+            if (a == null && b == null) return 0;
+            return Combine(a != null ? a.dynamicFriction : 0.6f, b != null ? b.dynamicFriction : 0.6f, a != null ? a.frictionCombine : 0, b != null ? b.frictionCombine : 0);
+        }
+
+        // Of the two modes the one ranked higher wins: Average < Minimum < Multiply < Maximum.
+        static float Combine(float x, float y, PhysicMaterialCombine a, PhysicMaterialCombine b)
+        {
+            int[] rank = { 0, 2, 1, 3 }; // mode -> rank, and rank -> mode
+            PhysicMaterialCombine m = (PhysicMaterialCombine)rank[Math.Max(rank[(int)a], rank[(int)b])];
+            return m == PhysicMaterialCombine.Average ? (x + y) / 2 : m == PhysicMaterialCombine.Minimum ? Math.Min(x, y) : m == PhysicMaterialCombine.Multiply ? x * y : Math.Max(x, y);
+        }
+    }
 
     public abstract class Collider : Component
     {

@@ -1,4 +1,4 @@
-// Stand-in for Unity: Physics queries, Rigidbody, contacts; real queries and trigger/collision messages, rigidbodies moved by their velocity and stopped at surfaces (no solver, no bounce).
+// Stand-in for Unity: Physics queries, Rigidbody, contacts; real queries and trigger/collision messages, rigidbodies moved by their velocity and stopped at surfaces, bouncing and rubbing by their PhysicMaterial (no solver).
 using System;
 using System.Collections.Generic;
 
@@ -101,6 +101,7 @@ namespace UnityEngine
         const float Skin = 0.01f, ContactOffset = 0.02f, MaxAngularVelocity = 7, Cell = 16;
 
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
+        public static float bounceThreshold { get; set; } = 2;
 
         internal static readonly List<Collider> colliders = new List<Collider>();
         internal static readonly List<Rigidbody> bodies = new List<Rigidbody>();
@@ -332,7 +333,7 @@ namespace UnityEngine
             Vector3 move = v * dt, done = Vector3.zero;
             for (int k = 0; k < 3 && move.sqrMagnitude > 1e-12f; k++)
             {
-                float first = 1;
+                float first = 1, bounce = 0, friction = 0;
                 Vector3 normal = Vector3.zero;
                 foreach (Entry e in mine)
                 {
@@ -345,12 +346,17 @@ namespace UnityEngine
                     {
                         if (o.c.isTrigger || o.rb == body || ignored.Contains((e.c, o.c)) || Within(o.c.transform, root)) continue;
                         float t = TimeOfImpact(s, o.s, move, out Vector3 n);
-                        if (t < first) { first = t; normal = n; }
+                        if (t < first) { first = t; normal = n; bounce = PhysicMaterial.Bounce(e.c.material, o.c.material); friction = PhysicMaterial.Friction(e.c.material, o.c.material); }
                     }
                 }
                 done += move * first;
                 if (first >= 1) break;
-                v -= normal * Math.Min(0, Vector3.Dot(v, normal));
+                // The surface takes the speed into it (and gives back bounce of it above the threshold); friction takes
+                // off sideways speed up to friction times that change.
+                float into = Math.Min(0, Vector3.Dot(v, normal)), change = -into * (into < -bounceThreshold ? 1 + bounce : 1);
+                v += normal * change;
+                Vector3 side = v - normal * Vector3.Dot(v, normal);
+                if (friction > 0 && side.magnitude > 0) v -= side * Math.Min(1, friction * change / side.magnitude);
                 move *= 1 - first;
                 move -= normal * Math.Min(0, Vector3.Dot(move, normal));
             }

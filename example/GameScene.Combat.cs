@@ -1,0 +1,261 @@
+// The scene: what shooting, melee and explosives need. The HUD's weapon box (UIWeaponDisplay, the reload button,
+// the grenade button, the C4 remote button), the player's aim trigger and hand, a pedestrian and an enemy to fight,
+// and the pools of thrown, placed and fired things and their explosions.
+using System.Collections;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using TMPro;
+using static Designer;
+using static Animators;
+
+public static partial class GameScene
+{
+    public static GameObject Pedestrian, Enemy;
+
+    static partial void BuildCombat()
+    {
+        WeaponHud();
+        PlayerCombat();
+        Pedestrian = PedestrianTarget("Pedestrian", new Vector3(-6f, Ground, 12f), 180f);
+        Enemy = EnemyTarget("Enemy", new Vector3(-3f, Ground, 12f), 0f);
+        Explosives();
+        StandInManagers();
+    }
+
+    // Gunfire, fights and explosions call on the police, the missions and the pedestrians, which other parts of the
+    // scene build. While such a part is not in this build, an empty manager of it stands in: a city where nothing
+    // raises the wanted level, no mission runs and no pedestrian walks.
+    static void StandInManagers()
+    {
+        NotorietyManager police = StandIn<NotorietyManager>("BuildPolice");
+        if (police != null)
+        {
+            police.gameObject.Child("WorldCenter");
+            police.notorietyConfigs = new NotorietyManager.NotorietyConfigs { max = 100f, notorietyCurve = AnimationCurve.Linear(0f, 0f, 1f, 0f) };
+            police.notorietyLevels = new NotorietyManager.NotorietyLevel[1];
+            police.notorietyActions = new NotorietyManager.NotorietyAction[System.Enum.GetValues(typeof(NotorietyManager.NotorietyActions)).Length];
+        }
+        GlobalMissionsManager missions = StandIn<GlobalMissionsManager>("BuildMissions");
+        if (missions != null)
+        {
+            missions.missions = new GlobalMissionsManager.GlobalMission[0];
+            missions.MissionCompleteScreen = missions.gameObject.Child("MissionCompleted", typeof(MissionCompletedScreen)).Off().GetComponent<MissionCompletedScreen>();
+        }
+        PedestrianManager pedestrians = StandIn<PedestrianManager>("BuildStreets");
+        if (pedestrians != null)
+        {
+            Resources.Register(SavePedestriansToFile.PEDESTRIAN_DATA, Data(new ArrayList()));
+            Resources.Register(SavePedestriansToFile.WAYPOINT_LIST_DATA, Data(new ArrayList { new WaypointsListData { ijQuantidade = new int[1, 1, 2] } }));
+            pedestrians.prefabInstances = new[] { Engine.MakePrefab(PedestrianTarget("Pedestrian", Vector3.zero, 0f)) };
+        }
+    }
+
+    static T StandIn<T>(string part) where T : Component
+    {
+        bool built = typeof(GameScene).GetMethod(part, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic) != null;
+        return built || Object.FindObjectOfType<T>() != null ? null : Obj(typeof(T).Name).AddComponent<T>();
+    }
+
+    static TextAsset Data(ArrayList list)
+    {
+        System.IO.MemoryStream m = new System.IO.MemoryStream();
+        new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(m, list);
+        return new TextAsset(m.ToArray());
+    }
+
+    static void WeaponHud()
+    {
+        GameObject box = InGame.Child("WeaponBox", typeof(Image));
+        UIWeaponDisplay display = box.AddComponent<UIWeaponDisplay>();
+        Hud.WeaponImage.transform.SetParent(box.transform, false);
+        Image bar = box.Child("AmmoBar", typeof(Image)).GetComponent<Image>();
+        bar.type = Image.Type.Filled;
+        display.AmmoBar = bar;
+        display.BoxAmmo = box.Child("BoxAmmo");
+        display.totalAmmoText = display.BoxAmmo.Child("TotalAmmoText", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
+        display.AmmoConsumiptionViwer = new Image[3];
+        for (int i = 0; i < 3; i++) display.AmmoConsumiptionViwer[i] = box.Child("AmmoConsumption" + i, typeof(Image)).GetComponent<Image>();
+        Manager.GetComponent<GTA2GameManager>().uiWeaponDisplay = display;
+
+        GameObject reload = Hud.ReloadBtn;
+        reload.transform.SetParent(box.transform, false);
+        reload.AddComponent<Image>();
+        reload.AddComponent<Button>().onClick.AddListener(Hud.OpenReloadStore);
+        reload.SetActive(false);
+
+        GameObject grenade = Hud.GrenadeBtn.gameObject;
+        grenade.transform.SetParent(InGame.transform, false);
+        AxisButton(grenade, InputAxis.ThrowGrenade);
+        Hud.GrenadeCounterText.transform.SetParent(grenade.transform, false);
+        Hud.CDGrenadeIMG.transform.SetParent(grenade.transform, false);
+        Hud.CDGrenadeIMG.type = Image.Type.Filled;
+        Hud.PlayerGrenadeCount = 3;
+        Hud.GrenadeCounterText.text = "3";
+
+        GameObject remote = Hud.ActivateC4;
+        remote.transform.SetParent(InGame.transform, false);
+        remote.AddComponent<Image>();
+        AxisButton(remote, InputAxis.ActivateC4);
+        remote.SetActive(false);
+    }
+
+    // A HUD button that holds an input axis at 1 while pressed, wired as the designer wires UIAxis.
+    static void AxisButton(GameObject button, InputAxis axis)
+    {
+        UIAxis ui = button.Add<UIAxis>();
+        ui.axis = axis;
+        EventTrigger trigger = button.GetComponent<EventTrigger>();
+        EventTrigger.Entry down = new EventTrigger.Entry { eventID = EventTriggerType.PointerDown };
+        down.callback.AddListener(e => ui.SetValue(1f));
+        EventTrigger.Entry up = new EventTrigger.Entry { eventID = EventTriggerType.PointerUp };
+        up.callback.AddListener(e => ui.SetValue(0f));
+        trigger.triggers.Add(down);
+        trigger.triggers.Add(up);
+    }
+
+    // The player's aim trigger that keeps AutoAimHandler's targets, the hand that throws and places, and the effects
+    // and camera shake the hits ask for.
+    static void PlayerCombat()
+    {
+        foreach (GameObject p in new[] { Player, Player2 })
+        {
+            GameObject aim = p.Child("AimTargets", typeof(SphereCollider), typeof(AimTargetUpdater));
+            aim.GetComponent<SphereCollider>().isTrigger = true;
+            aim.GetComponent<SphereCollider>().radius = 40f;
+            Transform hand = p.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.RightHand);
+            p.GetComponent<ThirdPersonUserControl>().weaponContainer = hand.gameObject.Child("WeaponContainer");
+        }
+        // The lock-on reticle carries the target's health and armor bars, in a canvas of its own that shows while a
+        // target is locked.
+        AutoAimHandler autoAim = Object.FindObjectOfType<AutoAimHandler>();
+        GameObject bars = autoAim.Lifebar.transform.parent.gameObject;
+        GameObject reticle = autoAim.transform.Find("LockOn").gameObject.Off();
+        bars.transform.SetParent(reticle.transform, false);
+        bars.AddComponent<Canvas>();
+        autoAim.Lifebar.type = autoAim.ArmorBar.type = Image.Type.Filled;
+        EffectsManager effects = Manager.GetComponent<EffectsManager>();
+        effects.BloodParticle.Add<OnlyDisableAfterSeconds>();
+        CameraShake shake = MainCamera.Add<CameraShake>();
+        shake.enabled = false;
+        Manager.GetComponent<GTA2GameManager>().cameraShake = shake;
+    }
+
+    // A pedestrian as the pedestrian pool spawns it: its actions controller plays the victim states.
+    static GameObject PedestrianTarget(string name, Vector3 position, float yaw)
+    {
+        GameObject p = Character(name, position, yaw, Layers.Characters);
+        p.GetComponent<Animator>().runtimeAnimatorController = Controller("PedestrianController", Layer("Base Layer", new[]
+        {
+            State("Idle"), State("UppercutVictim", 1.5f, false), State("StealthKillVictim", 4f, false), State("DieForward", 1f, false), State("DieBack", 1f, false),
+        }));
+        p.Child("Body", typeof(SkinnedMeshRenderer));
+        p.AddComponent<PedestrianActionsController>().animator = p.GetComponent<Animator>();
+        PedestrianPoolObject pool = p.AddComponent<PedestrianPoolObject>();
+        pool.actionController = p.GetComponent<PedestrianActionsController>();
+        pool.MyAnim = p.GetComponent<Animator>();
+        return p;
+    }
+
+    // An enemy on foot: its actions run on the humanoid's action layer, as the player's do.
+    static GameObject EnemyTarget(string name, Vector3 position, float yaw)
+    {
+        GameObject e = Character(name, position, yaw, Layers.Enemies);
+        e.GetComponent<Animator>().runtimeAnimatorController = Animators.Humanoid("EnemyController");
+        e.AddComponent<AnimationActionsController>();
+        return e;
+    }
+
+    static GameObject Character(string name, Vector3 position, float yaw, Layers layer)
+    {
+        GameObject c = Obj(name, null, position, typeof(CapsuleCollider), typeof(Rigidbody), typeof(Animator), typeof(AudioSource), typeof(HealthHandler)).Tag("Person").Layer(layer);
+        c.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+        CapsuleCollider capsule = c.GetComponent<CapsuleCollider>();
+        capsule.center = new Vector3(0f, 0.9f, 0f);
+        capsule.height = 1.8f;
+        capsule.radius = 0.3f;
+        c.GetComponent<Rigidbody>().isKinematic = true;
+        c.GetComponent<HealthHandler>().Set("isMan", true).Set("maxHealth", 100f).Set("currentHealth", 100f).Set("maxArmor", 0f).Set("currentArmor", 0f)
+            .centerOfMass = c.Child("CenterOfMass").At(0f, 1f, 0f).transform;
+        return c;
+    }
+
+    static void Explosives()
+    {
+        PhysicMaterial bouncy = Asset<PhysicMaterial>("Bouncy");
+        bouncy.bounciness = 0.6f;
+        bouncy.bounceCombine = PhysicMaterialCombine.Maximum;
+
+        GameObject grenade = Thrown("Grenade", bouncy);
+        grenade.AddComponent<Grenade>();
+        Pool(PooledObjectType.Grenade, grenade, 3);
+
+        GameObject molotov = Thrown("Molotov", null);
+        molotov.AddComponent<AudioSource>();
+        molotov.AddComponent<Molotov>();
+        Pool(PooledObjectType.Molotov, molotov, 3);
+
+        GameObject flame = Obj("MolotovGroundFlame", null, null, typeof(SphereCollider), typeof(ParticleSystem), typeof(GroundFlame));
+        flame.GetComponent<SphereCollider>().isTrigger = true;
+        flame.GetComponent<SphereCollider>().radius = 2f;
+        flame.GetComponent<GroundFlame>().damage = new DamageSource { power = 10f, type = DamageType.Fire };
+        Pool(PooledObjectType.MolotovGroundFlame, flame, 3);
+
+        GameObject fire = Obj("MovableObjectFire", null, null, typeof(ParticleSystem), typeof(GetHealthHandlerAndApllyContinuousDamage));
+        fire.GetComponent<GetHealthHandlerAndApllyContinuousDamage>().damage = new DamageSource { power = 5f, type = DamageType.Normal };
+        Pool(PooledObjectType.MovableObjectFire, fire, 10);
+
+        GameObject c4 = Obj("C4", null, null, typeof(Rigidbody), typeof(BoxCollider), typeof(MeshRenderer), typeof(OnlyDisableAfterSeconds), typeof(C4));
+        c4.GetComponent<Rigidbody>().isKinematic = true;
+        c4.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.1f, 0.15f);
+        Pool(PooledObjectType.C4, c4, 5);
+
+        Pool(PooledObjectType.FireExplosion, Blast("FireExplosion", 5f, 120f), 6);
+        Pool(PooledObjectType.Explosion, Blast("Explosion", 6f, 150f), 5);
+        Pool(PooledObjectType.ExplosionFX, Obj("ExplosionFX", null, null, typeof(ParticleSystem)), 10);
+
+        GameObject missile = Obj("Missile", null, null, typeof(Rigidbody), typeof(CapsuleCollider), typeof(AudioSource), typeof(Missile));
+        missile.GetComponent<Rigidbody>().useGravity = false;
+        CapsuleCollider body = missile.GetComponent<CapsuleCollider>();
+        body.direction = 2;
+        body.height = 1f;
+        body.radius = 0.1f;
+        missile.GetComponent<Missile>().speed = 25f;
+        missile.GetComponent<Missile>().explosion = PooledObjectType.Explosion;
+        Pool(PooledObjectType.Missile, missile, 3);
+
+        Pool(PooledObjectType.ShootTrail, Obj("ShootTrail", null, null, typeof(TrailRenderer), typeof(OnlyDisableAfterSeconds)), 10);
+        Pool(PooledObjectType.PlayerNoise, Obj("PlayerNoise", null, null, typeof(OnlyDisableAfterSeconds)), 5);
+    }
+
+    static GameObject Thrown(string name, PhysicMaterial material)
+    {
+        GameObject go = Obj(name, null, null, typeof(Rigidbody), typeof(SphereCollider), typeof(MeshRenderer), typeof(OnlyDisableAfterSeconds));
+        go.GetComponent<SphereCollider>().radius = 0.08f;
+        go.GetComponent<SphereCollider>().material = material;
+        return go;
+    }
+
+    static GameObject Blast(string name, float radius, float power)
+    {
+        GameObject go = Obj(name, null, null, typeof(AudioSource), typeof(OnlyDisableAfterSeconds), typeof(Explosion));
+        Explosion explosion = go.GetComponent<Explosion>();
+        explosion.radius = radius;
+        explosion.power = power;
+        explosion.explosionEffect = PooledObjectType.ExplosionFX;
+        return go;
+    }
+
+    // The characters within 20 m of the player and their health, printed under the player's state.
+    public static string CharactersNear()
+    {
+        Vector3 p = (GTA2GameManager.instance != null ? GTA2GameManager.instance.PlayerCharacter : Player).transform.position;
+        StringBuilder sb = new StringBuilder();
+        foreach (HealthHandler h in Object.FindObjectsOfType<HealthHandler>().Where(h => !h.isPlayer && !h.IsVehicle && (h.transform.position - p).magnitude < 20f).OrderBy(h => (h.transform.position - p).sqrMagnitude))
+            sb.AppendFormat(CultureInfo.InvariantCulture, "{0}{1} health {2:0}/{3:0}{4}", sb.Length == 0 ? "\nnear: " : ", ", h.name, Mathf.Max(0f, h.currentHealth), h.maxHealth, h.IsAlive ? "" : " dead");
+        return sb.ToString();
+    }
+}
