@@ -60,10 +60,13 @@ public static partial class GameScene
         return built || Object.FindObjectOfType<T>() != null ? null : Obj(typeof(T).Name).AddComponent<T>();
     }
 
+    // A data file as SavePedestriansToFile writes it.
     static TextAsset Data(ArrayList list)
     {
         System.IO.MemoryStream m = new System.IO.MemoryStream();
+#pragma warning disable SYSLIB0011
         new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(m, list);
+#pragma warning restore SYSLIB0011
         return new TextAsset(m.ToArray());
     }
 
@@ -86,6 +89,7 @@ public static partial class GameScene
         reload.AddComponent<Image>();
         reload.AddComponent<Button>().onClick.AddListener(Hud.OpenReloadStore);
         reload.SetActive(false);
+        Hud.ReloadScreen.Add<Image>().sprite = Asset<Sprite>("ReloadScreen");
 
         GameObject grenade = Hud.GrenadeBtn.gameObject;
         grenade.transform.SetParent(InGame.transform, false);
@@ -147,7 +151,7 @@ public static partial class GameScene
     // A pedestrian as the pedestrian pool spawns it: its actions controller plays the victim states.
     static GameObject PedestrianTarget(string name, Vector3 position, float yaw)
     {
-        GameObject p = Character(name, position, yaw, Layers.Characters);
+        GameObject p = Person(name, position, yaw, Layers.Characters);
         p.GetComponent<Animator>().runtimeAnimatorController = Controller("PedestrianController", Layer("Base Layer", new[]
         {
             State("Idle"), State("UppercutVictim", 1.5f, false), State("StealthKillVictim", 4f, false), State("DieForward", 1f, false), State("DieBack", 1f, false),
@@ -163,13 +167,14 @@ public static partial class GameScene
     // An enemy on foot: its actions run on the humanoid's action layer, as the player's do.
     static GameObject EnemyTarget(string name, Vector3 position, float yaw)
     {
-        GameObject e = Character(name, position, yaw, Layers.Enemies);
+        GameObject e = Person(name, position, yaw, Layers.Enemies);
         e.GetComponent<Animator>().runtimeAnimatorController = Animators.Humanoid("EnemyController");
         e.AddComponent<AnimationActionsController>();
         return e;
     }
 
-    static GameObject Character(string name, Vector3 position, float yaw, Layers layer)
+    // A person on foot: body capsule, health, and the scream source that burning and dying play.
+    static GameObject Person(string name, Vector3 position, float yaw, Layers layer)
     {
         GameObject c = Obj(name, null, position, typeof(CapsuleCollider), typeof(Rigidbody), typeof(Animator), typeof(AudioSource), typeof(HealthHandler)).Tag("Person").Layer(layer);
         c.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
@@ -186,8 +191,8 @@ public static partial class GameScene
     static void Explosives()
     {
         PhysicMaterial bouncy = Asset<PhysicMaterial>("Bouncy");
-        bouncy.bounciness = 0.6f;
-        bouncy.bounceCombine = PhysicMaterialCombine.Maximum;
+        bouncy.bounciness = bouncy.dynamicFriction = 0.6f;
+        bouncy.bounceCombine = bouncy.frictionCombine = PhysicMaterialCombine.Maximum;
 
         GameObject grenade = Thrown("Grenade", bouncy);
         grenade.AddComponent<Grenade>();
@@ -227,7 +232,7 @@ public static partial class GameScene
         missile.GetComponent<Missile>().explosion = PooledObjectType.Explosion;
         Pool(PooledObjectType.Missile, missile, 3);
 
-        Pool(PooledObjectType.ShootTrail, Obj("ShootTrail", null, null, typeof(TrailRenderer), typeof(OnlyDisableAfterSeconds)), 10);
+        Pool(PooledObjectType.ShootTrail, Obj("ShootTrail", null, null, typeof(TrailRenderer)), 10);
         Pool(PooledObjectType.PlayerNoise, Obj("PlayerNoise", null, null, typeof(OnlyDisableAfterSeconds)), 5);
     }
 

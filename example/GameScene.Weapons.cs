@@ -1,6 +1,7 @@
 // The scene: the player's weapons. FPSWeaponsController on the weapon camera with one WeaponAttributes entry per
 // weapon (the store's GunBundleRef order, then the bare hands), the Resources prefabs "Weapons/FPS<name>" (an
-// animator whose clips raise the draw, shot and sheathe events) and "Weapons/TP<name>" (the gun in the hand).
+// animator whose clips raise the draw, shot and sheathe events; the C4's remote) and "Weapons/TP<name>" (the gun in
+// the hand).
 using UnityEngine;
 using static Designer;
 using static Animators;

@@ -40,6 +40,8 @@ public class CombatTests
         Assert.Contains("TargetLife: fill 0.7", shot);
         Assert.Equal(70f, Health(GameScene.Enemy).currentHealth);
         Assert.Equal(497, FPSWeaponsController.CurrentAmmoTotal);
+
+        Assert.Contains("WeaponImage: sprite Fists", Game.Do(Wheel(-1).Concat(new[] { "screen" }).ToArray()));
     }
 
     [Fact]
@@ -191,6 +193,7 @@ public class CombatTests
         Assert.Contains("AmmoBar: fill 0.97", screen);
         Assert.Contains("Enemy health 0/100 dead", screen);
         Assert.Contains("Pedestrian health 0/100 dead", screen);
+        Assert.Contains("view ThirdPersonView", screen);
         Assert.Equal(100f, Health(GameScene.Player).currentHealth);
         Assert.Empty(Game.Exceptions);
     }

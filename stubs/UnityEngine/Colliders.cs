@@ -5,12 +5,12 @@ namespace UnityEngine
 {
     public enum PhysicMaterialCombine { Average, Multiply, Minimum, Maximum }
 
-    // Bounce and friction act where a body hits a surface (see Physics); colliders without a material bounce as
-    // Unity's default one and, as the stand-in always let them, slide without friction.
+    // Bounce and friction act where a body hits a surface (see Physics). Unlike Unity's default material, friction is 0
+    // unless a material sets it, so surfaces slide freely as they always did in the stand-in.
     public class PhysicMaterial : Object
     {
         public float bounciness { get; set; }
-        public float dynamicFriction { get; set; } = 0.6f;
+        public float dynamicFriction { get; set; }
         public PhysicMaterialCombine bounceCombine { get; set; }
         public PhysicMaterialCombine frictionCombine { get; set; }
 
@@ -21,8 +21,7 @@ namespace UnityEngine
 
         internal static float Friction(PhysicMaterial a, PhysicMaterial b)
         {
-            if (a == null && b == null) return 0;
-            return Combine(a != null ? a.dynamicFriction : 0.6f, b != null ? b.dynamicFriction : 0.6f, a != null ? a.frictionCombine : 0, b != null ? b.frictionCombine : 0);
+            return Combine(a != null ? a.dynamicFriction : 0, b != null ? b.dynamicFriction : 0, a != null ? a.frictionCombine : 0, b != null ? b.frictionCombine : 0);
         }
 
         // Of the two modes the one ranked higher wins: Average < Minimum < Multiply < Maximum.
