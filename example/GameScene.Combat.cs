@@ -1,6 +1,6 @@
-// The scene: what shooting, melee and explosives need. The HUD's weapon box (UIWeaponDisplay, the reload button,
-// the grenade button, the C4 remote button), the player's aim trigger and hand, a pedestrian and an enemy to fight,
-// and the pools of thrown, placed and fired things and their explosions.
+// The scene: what shooting, melee and explosives need. The HUD's weapon box (UIWeaponDisplay, the reload button),
+// aim reticle, grenade button and C4 remote button; the player's aim trigger and throwing hand; the lock-on health
+// bars; a pedestrian and an enemy to fight; the pools of thrown, placed and fired things and their explosions.
 using System.Collections;
 using System.Globalization;
 using System.Linq;
@@ -83,6 +83,8 @@ public static partial class GameScene
         display.AmmoConsumiptionViwer = new Image[3];
         for (int i = 0; i < 3; i++) display.AmmoConsumiptionViwer[i] = box.Child("AmmoConsumption" + i, typeof(Image)).GetComponent<Image>();
         Manager.GetComponent<GTA2GameManager>().uiWeaponDisplay = display;
+
+        InGame.Child("AimReticle", typeof(Image), typeof(AimReticle)).transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
 
         GameObject reload = Hud.ReloadBtn;
         reload.transform.SetParent(box.transform, false);

@@ -60,6 +60,18 @@ public class CombatTests
         Assert.Empty(Game.Exceptions);
     }
 
+    [Fact]
+    public void InFirstPersonFire1ShootsWhatTheReticleIsOn()
+    {
+        Game.Start(() => Ammo(500));
+        string screen = Game.Do(Wheel(1).Concat(new[] { "axis Horizontal -1", "wait 0.633", "axis Horizontal 0", "axis Vertical 1", "wait 1", "axis Vertical 0", "wait 1",
+            "press Camera", "wait 0.5", "press Camera", "wait 0.5" }).Concat(Hold("Fire1", 1f)).Concat(new[] { "wait 0.5", "screen" }).ToArray());
+        Assert.Contains("view FirstPersonView", screen);
+        Assert.Contains("AmmoBar: fill 0.97", screen);
+        Assert.Contains("Enemy health 70/100", screen);
+        Assert.Empty(Game.Exceptions);
+    }
+
     [Theory]
     [InlineData(500f, "+4", "1")]
     [InlineData(250f, "+2", "0.5")]
