@@ -93,7 +93,7 @@ public static class Commands
             if (canvas.transform.parent != null && canvas.transform.parent.GetComponentInParent<Canvas>() != null) continue;
             Describe(canvas.transform, "", sb);
         }
-        sb.Append(GameScene.PlayerState());
+        sb.Append(GameScene.PlayerState()).Append(GameScene.CharactersNear());
         return sb.ToString().TrimEnd();
     }
 

@@ -1,6 +1,7 @@
 // The scene: the player's weapons. FPSWeaponsController on the weapon camera with one WeaponAttributes entry per
 // weapon (the store's GunBundleRef order, then the bare hands), the Resources prefabs "Weapons/FPS<name>" (an
-// animator whose clips raise the draw, shot and sheathe events) and "Weapons/TP<name>" (the gun in the hand).
+// animator whose clips raise the draw, shot and sheathe events; the C4's remote) and "Weapons/TP<name>" (the gun in
+// the hand).
 using UnityEngine;
 using static Designer;
 using static Animators;
@@ -70,6 +71,7 @@ public static partial class GameScene
     {
         GameObject go = Obj("FPS" + name, null, null, typeof(Animator), typeof(FPSWeaponAnimationEventsHolder), typeof(FPSWeaponAnimationController));
         go.Child("Muzzle").Child("BulletShotParticle", typeof(ParticleSystem));
+        if (name == "C4") go.AddComponent<RemoteControlC4>().ButtonControl = go.Child("Remote").Child("Button").transform;
         RuntimeAnimatorController c = Controller("FPS" + name, Layer("Base Layer", new[]
             {
                 Event(State("Draw", 0.3f, false), 0.99f, "OnWeaponDrawn"), State("Idle"),
