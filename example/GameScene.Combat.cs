@@ -14,14 +14,14 @@ using static Animators;
 
 public static partial class GameScene
 {
-    public static GameObject Pedestrian, Enemy;
+    public static GameObject TargetPedestrian, TargetEnemy;
 
     static partial void BuildCombat()
     {
         WeaponHud();
         PlayerCombat();
-        Pedestrian = PedestrianTarget("Pedestrian", new Vector3(-6f, Ground, 12f), 180f);
-        Enemy = EnemyTarget("Enemy", new Vector3(-3f, Ground, 12f), 0f);
+        TargetPedestrian = PedestrianTarget("Pedestrian", new Vector3(-6f, Ground, 12f), 180f);
+        TargetEnemy = EnemyTarget("Enemy", new Vector3(-3f, Ground, 12f), 0f);
         Explosives();
         StandInManagers();
     }

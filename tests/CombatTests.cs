@@ -38,7 +38,7 @@ public class CombatTests
         Assert.Empty(Game.Exceptions);
         Assert.Contains("AmmoBar: fill 0.97", shot);
         Assert.Contains("TargetLife: fill 0.7", shot);
-        Assert.Equal(70f, Health(GameScene.Enemy).currentHealth);
+        Assert.Equal(70f, Health(GameScene.TargetEnemy).currentHealth);
         Assert.Equal(497, FPSWeaponsController.CurrentAmmoTotal);
 
         Assert.Contains("WeaponImage: icon Fists", Game.Do(Wheel(-1).Concat(new[] { "screen" }).ToArray()));
@@ -93,7 +93,7 @@ public class CombatTests
         Assert.Contains("TotalAmmoText: \"+98\"", Game.Do(Wheel(1).Concat(new[] { "press Fire2", "wait 1.5" }).Concat(Hold("Fire1", 0.3f)).Concat(new[] { "screen" }).ToArray()));
 
         Game.Start(() => Ammo(500));
-        HealthHandler target = Health(GameScene.Pedestrian);
+        HealthHandler target = Health(GameScene.TargetPedestrian);
         target.maxHealth = target.currentHealth = 1000f;
         Game.Do(Wheel(1).Concat(new[] { "press Fire2", "wait 1.5" }).Concat(Hold("Fire1", 3f)).ToArray());
         Assert.Equal(491, FPSWeaponsController.CurrentAmmoTotal);
@@ -127,11 +127,11 @@ public class CombatTests
     {
         Game.Start();
         Game.Do("press Melee", "wait 2");
-        Assert.Equal(100f, Health(GameScene.Enemy).currentHealth);
-        Assert.Equal(100f, Health(GameScene.Pedestrian).currentHealth);
+        Assert.Equal(100f, Health(GameScene.TargetEnemy).currentHealth);
+        Assert.Equal(100f, Health(GameScene.TargetPedestrian).currentHealth);
 
         Game.Start();
-        GameScene.Enemy.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        GameScene.TargetEnemy.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
         string front = Game.Do(RunTo(0.7f).Concat(new[] { "press Melee", "wait 0.1", "screen" }).ToArray());
         Assert.Contains("view VehicleView", front);
         Assert.Contains("Enemy health 0/100 dead", Game.Do("wait 2", "screen"));
@@ -145,8 +145,8 @@ public class CombatTests
         string thrown = Game.Do("press ThrowGrenade", "wait 0.1", "screen");
         Assert.Contains("GrenadeCounterText: \"2\"", thrown);
         Game.Do("wait 5");
-        Assert.True(Health(GameScene.Enemy).currentHealth < 100f);
-        Assert.Equal(100f, Health(GameScene.Pedestrian).currentHealth);
+        Assert.True(Health(GameScene.TargetEnemy).currentHealth < 100f);
+        Assert.Equal(100f, Health(GameScene.TargetPedestrian).currentHealth);
         Assert.Equal(100f, Health(GameScene.Player).currentHealth);
         Assert.Empty(Game.Exceptions);
     }
@@ -158,11 +158,11 @@ public class CombatTests
         string screen = Game.Do(Wheel(-5).Concat(new[] { "axis MousePosition_X 640", "axis MousePosition_Y 360", "press Fire2", "wait 1.5", "press Fire1", "wait 3", "screen" }).ToArray());
         Assert.Contains("WeaponImage: icon Molotov", screen);
         Assert.NotNull(Object.FindObjectOfType<GroundFlame>());
-        float burnt = Health(GameScene.Enemy).currentHealth;
+        float burnt = Health(GameScene.TargetEnemy).currentHealth;
         Assert.True(burnt < 100f);
         Game.Do("wait 2");
-        Assert.True(Health(GameScene.Enemy).currentHealth < burnt - 25f);
-        Assert.Equal(100f, Health(GameScene.Pedestrian).currentHealth);
+        Assert.True(Health(GameScene.TargetEnemy).currentHealth < burnt - 25f);
+        Assert.Equal(100f, Health(GameScene.TargetPedestrian).currentHealth);
         Assert.Empty(Game.Exceptions);
     }
 
@@ -178,7 +178,7 @@ public class CombatTests
         Game.Do("axis Vertical -1", "wait 2", "axis Vertical 0", "wait 1", "press ActivateC4", "wait 3");
         Assert.Empty(RemoteControlC4.SpawnedC4List);
         Assert.Empty(Object.FindObjectsOfType<C4>());
-        Assert.False(Health(GameScene.Enemy).IsAlive);
+        Assert.False(Health(GameScene.TargetEnemy).IsAlive);
         Assert.Equal(100f, Health(GameScene.Player).currentHealth);
         Assert.Empty(Game.Exceptions);
     }
@@ -188,7 +188,7 @@ public class CombatTests
     {
         Game.Start();
         Game.Do(Wheel(5).Concat(RunTo(0.7f)).Concat(new[] { "press Fire1", "wait 1.5", "axis Vertical -1", "wait 2", "axis Vertical 0", "wait 1" }).ToArray());
-        HealthHandler enemy = Health(GameScene.Enemy);
+        HealthHandler enemy = Health(GameScene.TargetEnemy);
         enemy.maxHealth = enemy.currentHealth = 10000f;
         int hits = 0;
         enemy.OnDamageTaken += d => hits++;
