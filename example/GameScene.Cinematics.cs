@@ -17,7 +17,8 @@ public static partial class GameScene
     static partial void BuildCinematics()
     {
         GTA2GameManager gm = Manager.GetComponent<GTA2GameManager>();
-        CinematicShared(gm);
+        // The player's car that the story brings.
+        Resources.Register("PlayableVehicles/Mustang", PlayableCar("Mustang"));
 
         GameObject root = Obj("Cinematics").Off();
         gm.Cinematics = root;
@@ -100,7 +101,7 @@ public static partial class GameScene
         crash.myAudio = crashGroup.AddComponent<AudioSource>();
         crash.carsAudio = crashGroup.Child("CarsAudio", typeof(AudioSource)).GetComponent<AudioSource>();
         crash.TrueMustangSpawnPoint = Point("TrueMustangSpawnPoint", crashT, MustangSpawn);
-        crash.ToDisable = new[] { Hud.PlayerGroup, controls, InGame.transform.Find("TargetHealth").gameObject };
+        crash.ToDisable = new[] { Hud.PlayerGroup, controls, Object.FindObjectOfType<AutoAimHandler>().Lifebar.transform.parent.gameObject };
 
         LamboCinematic lambo = Lambo(crashGroup, crash);
         crash.lamboCinematic = lambo;
@@ -179,61 +180,6 @@ public static partial class GameScene
         BuildChangePlayerBoard();
     }
 
-    // What the cinematics use from the game's managers and HUD; another part of the scene may have made them already.
-    static void CinematicShared(GTA2GameManager gm)
-    {
-        if (gm.ambienceAudio == null)
-        {
-            gm.ambienceAudio = Obj("AmbienceAudio").AddComponent<AmbienceAudioManager>();
-            gm.ambienceAudio.Clips = new[] { Asset<AudioClip>("Ambience") };
-            gm.ambienceAudio.ClipDuration = new[] { 120f };
-            gm.ambienceAudio.FadeCurve = Ramp();
-        }
-        gm.effectsM.CarSparkle = Effect(gm.effectsM.CarSparkle);
-        gm.effectsM.BloodParticle = Effect(gm.effectsM.BloodParticle);
-        if (gm.calibrationManager == null) gm.calibrationManager = Manager.AddComponent<CalibrationManager>();
-        if (Hud.fadeInOut == null)
-        {
-            Hud.fadeInOut = Canvas.Child("Fade", typeof(Image), typeof(FadeInOut)).GetComponent<FadeInOut>();
-            Hud.fadeInOut.FadeCurve = Ramp();
-            Hud.fadeInOut.GetComponent<Image>().enabled = false;
-            Hud.fadeInOut.enabled = false;
-        }
-        if (Hud.scaleUI == null)
-        {
-            Hud.scaleUI = InGame.AddComponent<ScaleUI>();
-            Hud.scaleUI.myrect = InGame.GetComponent<RectTransform>();
-        }
-        if (Hud.targetMarker == null) Hud.targetMarker = InGame.Child("TargetMarker", typeof(Image), typeof(TargetMarker)).GetComponent<TargetMarker>();
-        if (gm.minimapManager == null) gm.GPSMinimapPoint = null;
-        if (Object.FindObjectOfType<ObjectiveMarker>() == null) InGame.Child("ObjectiveMarker", typeof(Image), typeof(ObjectiveMarker));
-        if (Object.FindObjectOfType<NotorietyManager>() == null)
-        {
-            NotorietyManager notoriety = Obj("NotorietyManager").AddComponent<NotorietyManager>();
-            notoriety.gameObject.Child("WorldCenter");
-            notoriety.notorietyConfigs = new NotorietyManager.NotorietyConfigs { min = 0f, max = 100f, notorietyCurve = AnimationCurve.Linear(0f, 0f, 1f, 0f) };
-            notoriety.notorietyLevels = new[] { new NotorietyManager.NotorietyLevel { label = "None", OnLevelEntered = new UnityEngine.Events.UnityEvent(),
-                OnRaisedTo = new UnityEngine.Events.UnityEvent(), OnLoweredTo = new UnityEngine.Events.UnityEvent() } };
-            notoriety.notorietyActions = new NotorietyManager.NotorietyAction[System.Enum.GetValues(typeof(NotorietyManager.NotorietyActions)).Length];
-        }
-        if (Object.FindObjectOfType<PedestrianManager>() == null)
-        {
-            PedestrianManager pedestrians = Obj("PedestrianManager").AddComponent<PedestrianManager>();
-            pedestrians.enabled = false;
-            pedestrians.poolPedestrianObject = new[] { pedestrians.gameObject.Child("FreeSlot").Off().AddComponent<PedestrianPoolObject>() };
-        }
-        if (Object.FindObjectOfType<TrafficPoolManager>() == null) Obj("TrafficPoolManager").AddComponent<TrafficPoolManager>().enabled = false;
-        if (Resources.Load<GameObject>("PlayableVehicles/Mustang") == null) Resources.Register("PlayableVehicles/Mustang", Engine.MakePrefab(PlainCar("Mustang")));
-        if (Pools[(int)PooledObjectType.Enemy] == null) Pool(PooledObjectType.Enemy, PlainEnemy(), 2);
-    }
-
-    // An effect that the game pools and turns off after a while (sparks when the car lands, blood when the punch lands).
-    static GameObject Effect(GameObject effect)
-    {
-        if (effect.GetComponent<OnlyDisableAfterSeconds>() != null) return effect;
-        return Engine.MakePrefab(Obj(effect.name, null, null, typeof(OnlyDisableAfterSeconds)));
-    }
-
     // The Lambo that runs into the old Mustang and blows up; its driver is the man of the punch.
     static LamboCinematic Lambo(GameObject crashGroup, CinematicCarCrash crash)
     {
@@ -284,72 +230,6 @@ public static partial class GameScene
         part.GetComponent<Rigidbody>().isKinematic = true;
         part.GetComponent<BoxCollider>().isTrigger = true;
         return part.GetComponent<Rigidbody>();
-    }
-
-    // The playable car that the story brings: what entering, driving and leaving a car read from it.
-    static GameObject PlainCar(string name)
-    {
-        GameObject car = Obj(name).Tag("Vehicle").Layer(Layers.Vehicles);
-        Rigidbody body = car.AddComponent<Rigidbody>();
-        body.mass = 1400f;
-        BoxCollider box = car.AddComponent<BoxCollider>();
-        box.center = new Vector3(0f, 0.7f, 0f);
-        box.size = new Vector3(1.9f, 1.3f, 4.6f);
-        car.AddComponent<AudioSource>();
-        EVP.VehicleController controller = car.AddComponent<EVP.VehicleController>();
-        HealthHandler health = car.AddComponent<HealthHandler>().Set("IsVehicle", true).Set("maxHealth", 1000f).Set("currentHealth", 1000f);
-        VehicleFindScript find = car.AddComponent<VehicleFindScript>();
-        find.vehicleCategory = VehicleCategory.Car;
-        find.MaxHealth = 1000f;
-        find.healthHandler = health;
-        find.pilot = car.Child("Pilot").At(-0.4f, 0.5f, 0f).transform;
-        EVP.VehicleDamage damage = car.AddComponent<EVP.VehicleDamage>();
-        damage.CarRenderers = car.Child("Body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
-        damage.CarRenderers.material = Asset<Material>("CarPaint");
-        damage.DropParts = new[] { Door(car, controller, PartCategory.LeftDoor, -0.95f), Door(car, controller, PartCategory.RightDoor, 0.95f) };
-        damage.PilotPosition = find.pilot;
-        damage.PassengerPosition = car.Child("Passenger").At(0.4f, 0.5f, 0f).transform;
-        damage.LeftDoorPosition = car.Child("LeftDoorPosition").At(-0.95f, 1.2f, 0.3f).transform;
-        damage.RightDoorPosition = car.Child("RightDoorPosition").At(0.95f, 1.2f, 0.3f).transform;
-        damage.RightDoorPosition.localRotation = Quaternion.Euler(0f, 180f, 0f);
-        car.AddComponent<EVP.VehicleStandardInput>().enabled = false;
-        return car;
-    }
-
-    static GameObject Door(GameObject car, EVP.VehicleController controller, PartCategory side, float x)
-    {
-        GameObject door = car.Child(side.ToString(), typeof(Animation)).At(x, 0.7f, 0.3f);
-        door.GetComponent<Animation>().playAutomatically = false;
-        door.GetComponent<Animation>().clip = Asset<AnimationClip>(side.ToString());
-        DamageAnimationManager part = door.AddComponent<DamageAnimationManager>();
-        part.partCategory = side;
-        part.vehicleController = controller;
-        return door;
-    }
-
-    // The man the story's punch knocks down, from the Enemy pool: he waits in a fighting idle (AI state None).
-    static GameObject PlainEnemy()
-    {
-        GameObject enemy = Obj("Enemy").Layer(Layers.Enemies);
-        enemy.AddComponent<Rigidbody>().isKinematic = true;
-        CapsuleCollider capsule = enemy.AddComponent<CapsuleCollider>();
-        capsule.center = new Vector3(0f, 0.9f, 0f);
-        capsule.height = 1.8f;
-        capsule.radius = 0.3f;
-        Animator animator = enemy.AddComponent<Animator>();
-        animator.runtimeAnimatorController = Animators.Humanoid("EnemyController");
-        enemy.AddComponent<AudioSource>();
-        enemy.AddComponent<HealthHandler>().Set("isMan", true).Set("maxHealth", 100f).Set("currentHealth", 100f);
-        enemy.AddComponent<AnimationActionsController>();
-        ThirdPersonCharacter character = enemy.AddComponent<ThirdPersonCharacter>();
-        character.spine0 = enemy.Child("Spine").At(0f, 1.2f, 0f).transform;
-        enemy.AddComponent<SmoothTranslation>();
-        enemy.AddComponent<SmoothRotation>();
-        AIStateMachine machine = enemy.AddComponent<AIStateMachine>();
-        machine.machineName = "Enemy";
-        machine.states = new AIStateMachine.AIState[6];
-        for (int i = 0; i < 6; i++) machine.states[i] = PlayerState(((AIStateMachineStates)i).ToString());
-        return enemy;
     }
 
     // GameIntroCinematic: five shots over the city (the police chopper, the F22, the yacht, the airliner), then the logo;

@@ -1,6 +1,6 @@
-// The scene: what shooting, melee and explosives need. The HUD's weapon box (UIWeaponDisplay, the reload button),
-// aim reticle, grenade button and C4 remote button; the player's aim trigger and throwing hand; the lock-on health
-// bars; a pedestrian and an enemy to fight; the pools of thrown, placed and fired things and their explosions.
+// The scene: what shooting, melee and explosives need. The HUD's grenade button and C4 remote button; the player's aim
+// trigger and throwing hand; a pedestrian and an enemy to fight; the pools of thrown, placed and fired things and
+// their explosions.
 using System.Collections;
 using System.Globalization;
 using System.Linq;
@@ -23,76 +23,10 @@ public static partial class GameScene
         TargetPedestrian = PedestrianTarget("Pedestrian", new Vector3(-6f, Ground, 12f), 180f);
         TargetEnemy = EnemyTarget("Enemy", new Vector3(-3f, Ground, 12f), 0f);
         Explosives();
-        StandInManagers();
-    }
-
-    // Gunfire, fights and explosions call on the police, the missions and the pedestrians, which other parts of the
-    // scene build. While such a part is not in this build, an empty manager of it stands in: a city where nothing
-    // raises the wanted level, no mission runs and no pedestrian walks.
-    static void StandInManagers()
-    {
-        NotorietyManager police = StandIn<NotorietyManager>("BuildPolice");
-        if (police != null)
-        {
-            police.gameObject.Child("WorldCenter");
-            police.notorietyConfigs = new NotorietyManager.NotorietyConfigs { max = 100f, notorietyCurve = AnimationCurve.Linear(0f, 0f, 1f, 0f) };
-            police.notorietyLevels = new NotorietyManager.NotorietyLevel[1];
-            police.notorietyActions = new NotorietyManager.NotorietyAction[System.Enum.GetValues(typeof(NotorietyManager.NotorietyActions)).Length];
-        }
-        GlobalMissionsManager missions = StandIn<GlobalMissionsManager>("BuildMissions");
-        if (missions != null)
-        {
-            missions.missions = new GlobalMissionsManager.GlobalMission[0];
-            missions.MissionCompleteScreen = missions.gameObject.Child("MissionCompleted", typeof(MissionCompletedScreen)).Off().GetComponent<MissionCompletedScreen>();
-        }
-        PedestrianManager pedestrians = StandIn<PedestrianManager>("BuildStreets");
-        if (pedestrians != null)
-        {
-            Resources.Register(SavePedestriansToFile.PEDESTRIAN_DATA, Data(new ArrayList()));
-            Resources.Register(SavePedestriansToFile.WAYPOINT_LIST_DATA, Data(new ArrayList { new WaypointsListData { ijQuantidade = new int[1, 1, 2] } }));
-            pedestrians.prefabInstances = new[] { Engine.MakePrefab(PedestrianTarget("Pedestrian", Vector3.zero, 0f)) };
-        }
-    }
-
-    static T StandIn<T>(string part) where T : Component
-    {
-        bool built = typeof(GameScene).GetMethod(part, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic) != null;
-        return built || Object.FindObjectOfType<T>() != null ? null : Obj(typeof(T).Name).AddComponent<T>();
-    }
-
-    // A data file as SavePedestriansToFile writes it.
-    static TextAsset Data(ArrayList list)
-    {
-        System.IO.MemoryStream m = new System.IO.MemoryStream();
-#pragma warning disable SYSLIB0011
-        new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(m, list);
-#pragma warning restore SYSLIB0011
-        return new TextAsset(m.ToArray());
     }
 
     static void WeaponHud()
     {
-        GameObject box = InGame.Child("WeaponBox", typeof(Image));
-        UIWeaponDisplay display = box.AddComponent<UIWeaponDisplay>();
-        Hud.WeaponImage.transform.SetParent(box.transform, false);
-        Image bar = box.Child("AmmoBar", typeof(Image)).GetComponent<Image>();
-        bar.type = Image.Type.Filled;
-        display.AmmoBar = bar;
-        display.BoxAmmo = box.Child("BoxAmmo");
-        display.totalAmmoText = display.BoxAmmo.Child("TotalAmmoText", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
-        display.AmmoConsumiptionViwer = new Image[3];
-        for (int i = 0; i < 3; i++) display.AmmoConsumiptionViwer[i] = box.Child("AmmoConsumption" + i, typeof(Image)).GetComponent<Image>();
-        Manager.GetComponent<GTA2GameManager>().uiWeaponDisplay = display;
-
-        InGame.Child("AimReticle", typeof(Image), typeof(AimReticle)).transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
-
-        GameObject reload = Hud.ReloadBtn;
-        reload.transform.SetParent(box.transform, false);
-        reload.AddComponent<Image>();
-        reload.AddComponent<Button>().onClick.AddListener(Hud.OpenReloadStore);
-        reload.SetActive(false);
-        Hud.ReloadScreen.Add<Image>().sprite = Asset<Sprite>("ReloadScreen");
-
         GameObject grenade = Hud.GrenadeBtn.gameObject;
         grenade.transform.SetParent(InGame.transform, false);
         AxisButton(grenade, InputAxis.ThrowGrenade);
@@ -123,8 +57,7 @@ public static partial class GameScene
         trigger.triggers.Add(up);
     }
 
-    // The player's aim trigger that keeps AutoAimHandler's targets, the hand that throws and places, and the effects
-    // and camera shake the hits ask for.
+    // The player's aim trigger that keeps AutoAimHandler's targets, and the hand that throws and places.
     static void PlayerCombat()
     {
         foreach (GameObject p in new[] { Player, Player2 })
@@ -135,19 +68,6 @@ public static partial class GameScene
             Transform hand = p.GetComponent<Animator>().GetBoneTransform(HumanBodyBones.RightHand);
             p.GetComponent<ThirdPersonUserControl>().weaponContainer = hand.gameObject.Child("WeaponContainer");
         }
-        // The lock-on reticle carries the target's health and armor bars, in a canvas of its own that shows while a
-        // target is locked.
-        AutoAimHandler autoAim = Object.FindObjectOfType<AutoAimHandler>();
-        GameObject bars = autoAim.Lifebar.transform.parent.gameObject;
-        GameObject reticle = autoAim.transform.Find("LockOn").gameObject.Off();
-        bars.transform.SetParent(reticle.transform, false);
-        bars.AddComponent<Canvas>();
-        autoAim.Lifebar.type = autoAim.ArmorBar.type = Image.Type.Filled;
-        EffectsManager effects = Manager.GetComponent<EffectsManager>();
-        effects.BloodParticle.Add<OnlyDisableAfterSeconds>();
-        CameraShake shake = MainCamera.Add<CameraShake>();
-        shake.enabled = false;
-        Manager.GetComponent<GTA2GameManager>().cameraShake = shake;
     }
 
     // A pedestrian as the pedestrian pool spawns it: its actions controller plays the victim states.

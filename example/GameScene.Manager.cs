@@ -56,12 +56,14 @@ public static partial class GameScene
         effects.WomanScream = new[] { Asset<AudioClip>("WomanScream") };
         gm.effectsM = effects;
 
+        // The lock-on reticle carries the target's health and armor bars, in a canvas of its own that shows while a
+        // target is locked.
         GameObject aim = Obj("AutoAim", null, null, typeof(AutoAimHandler));
-        aim.Child("LockOn");
-        GameObject targetBars = InGame.Child("TargetHealth");
+        GameObject targetBars = Ui("TargetHealth", aim.Child("LockOn").Off().transform, typeof(Canvas));
         AutoAimHandler autoAim = aim.GetComponent<AutoAimHandler>();
         autoAim.Lifebar = targetBars.Child("TargetLife", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>();
         autoAim.ArmorBar = targetBars.Child("TargetArmor", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>();
+        autoAim.Lifebar.type = autoAim.ArmorBar.type = UnityEngine.UI.Image.Type.Filled;
         autoAim.minCamFOV = 20f;
         autoAim.maxCamFOV = 40f;
         autoAim.minCamDistance = 5f;

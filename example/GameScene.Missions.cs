@@ -21,31 +21,8 @@ public static partial class GameScene
     static partial void BuildMissions()
     {
         GTA2GameManager gm = Manager.GetComponent<GTA2GameManager>();
-        // The managers that starting a mission and entering a car talk to.
-        AmbienceAudioManager ambience = Manager.Add<AmbienceAudioManager>();
-        ambience.Clips = new[] { Asset<AudioClip>("Ambience") };
-        ambience.ClipDuration = new[] { 120f };
-        ambience.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        gm.ambienceAudio = ambience;
-        gm.calibrationManager = Manager.Add<CalibrationManager>();
         gm.hud = new GTA2GameManager.GMHud { sprites = new[] { Asset<Sprite>("RewardIconMoney"), Asset<Sprite>("RewardIconAmmo"), Asset<Sprite>("RewardIconGrenade") } };
-        // The GPS route on the minimap is the minimap's part (J23); without it the objective shows on the screen marker only.
-        if (gm.minimapManager == null) gm.GPSMinimapPoint = null;
-        if (gm.uiWeaponDisplay == null) gm.uiWeaponDisplay = WeaponDisplay();
-        // The pedestrians are the streets' part (J12): without it the manager is there but off, with no pedestrian to scare.
-        if (gm.pedestrianManager == null && Object.FindObjectOfType<PedestrianManager>() == null)
-        {
-            gm.pedestrianManager = Obj("Pedestrians").AddComponent<PedestrianManager>();
-            gm.pedestrianManager.poolPedestrianObject = new[] { gm.pedestrianManager.gameObject.Child("FreeSlot").Off().AddComponent<PedestrianPoolObject>() };
-            gm.pedestrianManager.enabled = false;
-        }
-        DrivingHud();
-        // The sparks of a car's scrape and the blood of a hit, each put away after a while.
-        gm.effectsM.CarSparkle.Add<OnlyDisableAfterSeconds>();
-        gm.effectsM.NewCarSparkle.Add<OnlyDisableAfterSeconds>();
-        gm.effectsM.BloodParticle.Add<OnlyDisableAfterSeconds>();
         MainCamera.Add<CinematicCam>().Fill("OtherAnim");
-        MissionMarker();
         MissionScreens();
 
         GameObject root = Obj("Missions");
@@ -55,18 +32,16 @@ public static partial class GameScene
         MissionsManager raids = root.AddComponent<MissionsManager>();
         GameObject raid = Raid(raids, root);
 
-        Resources.Register("PlayableVehicles/MissionSedan", Car("MissionSedan", Vector3.zero));
-        MissionCar = Car("MissionSedan", RaidPos + new Vector3(4f, 0f, -2f));
+        Resources.Register("PlayableVehicles/MissionSedan", PlayableCar("MissionSedan"));
+        MissionCar = ParkedPlayableCar("MissionSedan", RaidPos + new Vector3(4f, 0f, -2f));
 
         GameObject phone = Obj("Telephone", null, PhonePos, typeof(AudioSource), typeof(SphereCollider), typeof(Telephone));
         phone.GetComponent<SphereCollider>().isTrigger = true;
         phone.GetComponent<SphereCollider>().radius = 3f;
 
-        if (Object.FindObjectOfType<UnityStandardAssets.Cameras.AutoCam>() == null)
-            Obj("CarCameraRig", null, null, typeof(UnityStandardAssets.Cameras.AutoCam)).Child("Pivot");
         GarageAt(new Vector3(20f, Ground, 110f));
         GarageAt(new Vector3(40f, Ground, 100f));
-        foreach (float x in new[] { -20f, 20f, 40f }) Car("MissionSedan", new Vector3(x, Ground, 3f));
+        foreach (float x in new[] { -20f, 20f, 40f }) ParkedPlayableCar("MissionSedan", new Vector3(x, Ground, 3f));
         GameObject assassination = Assassination(root);
         GameObject bank = BankHeist(root);
         GameObject race = Race(root);
@@ -199,78 +174,6 @@ public static partial class GameScene
         return mission;
     }
 
-    // What the HUD does when the player gets in or out of a car (the vehicles' part, J3, has the full HUD).
-    static void DrivingHud()
-    {
-        if (Hud.scaleUI == null) Hud.scaleUI = InGame.Child("ScaleUI", typeof(ScaleUI)).GetComponent<ScaleUI>().Set("myrect", InGame.transform);
-        if (Hud.fadeInOut == null)
-        {
-            Hud.fadeInOut = Canvas.Child("Fade", typeof(Image), typeof(FadeInOut)).GetComponent<FadeInOut>();
-            Hud.fadeInOut.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-            Hud.fadeInOut.GetComponent<Image>().enabled = false;
-        }
-        if (Hud.targetMarker == null) Hud.targetMarker = InGame.Child("TargetMarker", typeof(Image), typeof(TargetMarker)).GetComponent<TargetMarker>();
-    }
-
-    // A playable car (as Resources "PlayableVehicles/<name>" holds them): the EVP controller and damage, its doors, seats
-    // and bumper, VehicleFindScript, VehicleID and a HealthHandler.
-    public static GameObject Car(string name, Vector3 position)
-    {
-        GameObject car = Obj(name, null, position).Tag("Vehicle").Layer(Layers.Vehicles);
-        Rigidbody body = car.AddComponent<Rigidbody>();
-        body.mass = 1200f;
-        BoxCollider box = car.AddComponent<BoxCollider>();
-        box.size = new Vector3(2f, 1.4f, 4.5f);
-        box.center = new Vector3(0f, 0.75f, 0f);
-        car.AddComponent<AudioSource>();
-        EVP.VehicleController vc = car.AddComponent<EVP.VehicleController>();
-        car.AddComponent<VehicleColorPresets>().PresetColors = new[] { Color.red, Color.blue, Color.black };
-        car.AddComponent<VehicleID>();
-        HealthHandler health = car.AddComponent<HealthHandler>().Set("IsVehicle", true).Set("hasBlood", false).Set("maxHealth", 100f).Set("currentHealth", 100f).Set("maxArmor", 0f).Set("currentArmor", 0f);
-        health.onDeath = new UnityEngine.Events.UnityEvent();
-        health.onRenew = new UnityEngine.Events.UnityEvent();
-        EVP.VehicleDamage damage = car.AddComponent<EVP.VehicleDamage>();
-        damage.CarRenderers = car.Child("Body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
-        damage.CarRenderers.material = Asset<Material>("CarPaint");
-        damage.GlassRenderer = car.Child("Glass", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
-        damage.GlassRenderer.material = Asset<Material>("Glass");
-        damage.CarDestroyedMat = Asset<Material>("Burnt");
-        damage.GlassObjects = new System.Collections.Generic.List<GameObject>();
-        damage.PilotPosition = car.Child("Pilot").At(-0.4f, 0.5f, 0f).transform;
-        damage.PassengerPosition = car.Child("Passenger").At(0.4f, 0.5f, 0f).transform;
-        damage.LeftDoorPosition = car.Child("LeftDoorPos").At(-1f, 1.2f, 0.2f).transform;
-        damage.RightDoorPosition = car.Child("RightDoorPos").At(1f, 1.2f, 0.2f).transform;
-        damage.CarFather = car.transform;
-        damage.DropParts = new[] { MissionDoor(car, vc, PartCategory.LeftDoor, -1f), MissionDoor(car, vc, PartCategory.RightDoor, 1f) };
-        damage.nodes = new Transform[0];
-        damage.colliders = new MeshCollider[0];
-        EVP.VehicleStandardInput input = car.AddComponent<EVP.VehicleStandardInput>();
-        input.target = vc;
-        input.enabled = false;
-        VehicleFindScript find = car.AddComponent<VehicleFindScript>();
-        find.vehicleCategory = VehicleCategory.Car;
-        find.MaxHealth = 100f;
-        find.healthHandler = health;
-        find.Name = find.UIName = name;
-        find.Fill();
-        GameObject bumper = car.Child("Bumper", typeof(BoxCollider), typeof(Bumper)).At(0f, 0.8f, 2.4f);
-        bumper.GetComponent<BoxCollider>().isTrigger = true;
-        bumper.GetComponent<BoxCollider>().size = new Vector3(2.2f, 1.2f, 0.6f);
-        bumper.GetComponent<Bumper>().bptag = Bumper.BumperTag.Player;
-        return car;
-    }
-
-    static GameObject MissionDoor(GameObject car, EVP.VehicleController vc, PartCategory part, float side)
-    {
-        GameObject door = car.Child(part.ToString()).At(0.9f * side, 0.8f, 0.2f);
-        Animation anim = door.AddComponent<Animation>();
-        anim.AddClip(Asset<AnimationClip>(part.ToString()), part.ToString());
-        DamageAnimationManager d = door.AddComponent<DamageAnimationManager>();
-        d.partCategory = part;
-        d.vehicleController = vc;
-        return door;
-    }
-
     static G.GlobalMission Mission(string label, G.MissionType type, GameObject go, bool main, int mainIndex, params string[] tasks)
     {
         return new G.GlobalMission
@@ -286,27 +189,6 @@ public static partial class GameScene
     static G.MissionReward Reward(G.MissionRewardType type, float amount)
     {
         return new G.MissionReward { type = type, amount = amount, sprite = (GTA2GameManager.GMHud.SpriteType)(int)type };
-    }
-
-    // The ammo box and bar of the HUD.
-    static UIWeaponDisplay WeaponDisplay()
-    {
-        GameObject box = InGame.Child("WeaponDisplay");
-        UIWeaponDisplay display = box.AddComponent<UIWeaponDisplay>();
-        display.BoxAmmo = box.Child("BoxAmmo");
-        display.totalAmmoText = display.BoxAmmo.Child("TotalAmmoText", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>();
-        display.AmmoBar = box.Child("AmmoBar", typeof(Image)).GetComponent<Image>();
-        display.AmmoBar.type = Image.Type.Filled;
-        display.AmmoConsumiptionViwer = new Image[3];
-        for (int i = 0; i < 3; i++) display.AmmoConsumiptionViwer[i] = box.Child("AmmoCost" + i, typeof(Image)).GetComponent<Image>();
-        return display;
-    }
-
-    // The objective marker on the screen.
-    static void MissionMarker()
-    {
-        GameObject marker = InGame.Child("ObjectiveMarker", typeof(ObjectiveMarker)).Off();
-        marker.Child("Distance", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = "Objective";
     }
 
     // The mission screens: the completed screen (InGame/MissionCompleted), the offer of a side mission (the same
@@ -417,6 +299,7 @@ public static partial class GameScene
         animator.runtimeAnimatorController = Animators.Humanoid("EnemyController");
         animator.applyRootMotion = true;
         Skeleton(e, animator);
+        e.GetComponent<ThirdPersonCharacter>().spine0 = animator.GetBoneTransform(HumanBodyBones.Spine);
         HealthHandler health = e.GetComponent<HealthHandler>().Set("isMan", true).Set("maxHealth", 50f).Set("currentHealth", 50f).Set("maxArmor", 0f).Set("currentArmor", 0f);
         health.onDeath = new UnityEngine.Events.UnityEvent();
         health.onRenew = new UnityEngine.Events.UnityEvent();

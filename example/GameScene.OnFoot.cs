@@ -1,8 +1,8 @@
 // The scene: what the player on foot meets (J2, J9, J10). A low rooftop and a tower, each reached by a lift pad
 // (TeleportToLocal) that raises the player through a hatch onto the roof; a pond (PlayerSwimZone); a low wall to take
 // cover behind (CoverSurface); a dummy that the game's TestDamageDealer wears down until it drops its money; the HUD's
-// damage border and icon, the death zoom, the game-over panel, the cover button and marker; the death wire of each
-// player (HealthHandler.onDeath -> OnPlayerDeath and the Dead state), and the blood effect and money pool they use.
+// game-over panel, the cover button and marker; the death wire of each player (HealthHandler.onDeath -> OnPlayerDeath
+// and the Dead state), and the money pool.
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
@@ -32,10 +32,6 @@ public static partial class GameScene
 
         OnFootHud();
 
-        EffectsManager effects = Manager.GetComponent<EffectsManager>();
-        GameObject blood = Obj("BloodParticle", null, null, typeof(ParticleSystem), typeof(OnlyDisableAfterSeconds));
-        effects.BloodParticle = Engine.MakePrefab(blood);
-
         GameObject money = Obj("Money", null, null, typeof(SphereCollider), typeof(MoneyScript));
         money.GetComponent<SphereCollider>().isTrigger = true;
         money.GetComponent<SphereCollider>().radius = 1f;
@@ -61,24 +57,12 @@ public static partial class GameScene
         dealer.damage = new DamageSource { type = DamageType.Normal, power = 25f };
     }
 
-    // The HUD pieces that the damage, the death and the cover use.
+    // The HUD pieces that the death and the cover use.
     static void OnFootHud()
     {
         PlayerHealthBar bar = Hud.HealthBar.GetComponent<PlayerHealthBar>();
         bar.LifeColor = new Gradient();
         bar.ArmorColor = new Gradient();
-
-        GameObject border = InGame.Child("DamageBorder", typeof(UIDamageBorder));
-        border.GetComponent<UIDamageBorder>().MyImage = new[] { border.Child("Border", typeof(RawImage)).GetComponent<RawImage>() };
-        Hud.uidamageBorder = border.GetComponent<UIDamageBorder>();
-
-        GameObject icon = InGame.Child("DamageIcon", typeof(IconDamage));
-        IconDamage iconDamage = icon.GetComponent<IconDamage>();
-        iconDamage.color = new IconDamage.FadeOptions { speed = 2f, colorOff = Color.clear, colorOn = Color.red, targetImage = icon.Child("Arrow", typeof(Image)).GetComponent<Image>() };
-        iconDamage.duration = 1f;
-
-        Hud.scaleUI = Hud.PlayerGroup.AddComponent<ScaleUI>();
-        Hud.scaleUI.myrect = (RectTransform)Hud.PlayerGroup.transform;
 
         Hud.GameOverPanel.Add<Image>();
         Hud.GameOverPanel.Child("GameOverText", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = "GAME OVER";

@@ -1,6 +1,6 @@
 // The scene: the wanted level and the police. NotorietyManager with its crimes, its levels and their events wired to
-// the Summon* methods, the HUD stars, the traffic waypoints (TrafficPoolManager sector, PathFinder list) that the
-// police spawn on, and the pools of cops, SWAT, police cars, the tank, the chopper and their missiles.
+// the Summon* methods, and the pools of cops, SWAT, police cars, the tank, the chopper and their missiles, which
+// spawn on the roads' car and sidewalk waypoints (GameScene.Vehicles).
 using System.Collections;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -19,17 +19,6 @@ public static partial class GameScene
 
     static partial void BuildPolice()
     {
-        GameObject stars = InGame.Child("PoliceStars");
-        Hud.PoliceStars = new Image[5];
-        for (int i = 0; i < 5; i++)
-        {
-            Image star = stars.Child("Star" + (i + 1), typeof(Image)).GetComponent<Image>();
-            star.type = Image.Type.Filled;
-            star.fillAmount = 1f;
-            star.enabled = false;
-            Hud.PoliceStars[i] = star;
-        }
-
         GameObject police = Obj("NotorietyManager");
         police.Child("WorldCenter").At(1000f, Ground, 0f);
         Notoriety = police.AddComponent<N>();
@@ -49,9 +38,6 @@ public static partial class GameScene
         };
         Notoriety.notorietyLevels[0].OnLoweredTo.AddPersistentListener(Notoriety, "ResetPoliceAlert");
 
-        PoliceWaypoints();
-        PartsTheCrimesMeet();
-
         Pool(PooledObjectType.Cop, Cop("Cop", 1f, 5f, 0, 0f), 6);
         Pool(PooledObjectType.SWAT, Cop("SWAT", 0.6f, 8f, 1, 50f), 4);
         Pool(PooledObjectType.PoliceCar, PoliceCar(), 3);
@@ -67,59 +53,6 @@ public static partial class GameScene
         foreach (string method in onEntered) level.OnLevelEntered.AddPersistentListener(Notoriety, method);
         foreach (string method in onRaised) level.OnRaisedTo.AddPersistentListener(Notoriety, method);
         return level;
-    }
-
-    // The road around the spawn point: a loop of car waypoints 60 units out and a loop of sidewalk waypoints 45 units
-    // out, all in one sector whose trigger holds the player.
-    static void PoliceWaypoints()
-    {
-        GameObject traffic = Obj("TrafficSystem", null, SpawnPoint.position);
-        traffic.AddComponent<TrafficPoolManager>();
-        PathFinder finder = traffic.AddComponent<PathFinder>();
-        traffic.Child("LineRenderer", typeof(LineRenderer));
-        // PathFinder.path is static: in one process it still holds the waypoints of a scene built before.
-        int first = PathFinder.path.Count;
-        Vector3[] road = { new Vector3(60f, 0f, 60f), new Vector3(0f, 0f, 60f), new Vector3(-60f, 0f, 60f), new Vector3(-60f, 0f, 0f),
-            new Vector3(-60f, 0f, -60f), new Vector3(0f, 0f, -60f), new Vector3(60f, 0f, -60f), new Vector3(60f, 0f, 0f) };
-        Vector3[] walk = { new Vector3(45f, 0f, 0f), new Vector3(0f, 0f, 45f), new Vector3(-45f, 0f, 0f), new Vector3(0f, 0f, -45f) };
-        int[] attached = new int[road.Length + walk.Length];
-        for (int i = 0; i < road.Length; i++)
-        {
-            Vector3 next = road[(i + 1) % road.Length];
-            finder.waypointList.Add(Waypoint(first + i, road[i], next, first + (i + 1) % road.Length, WaypointListItem.WayPointType.Car));
-            attached[i] = first + i;
-        }
-        for (int i = 0; i < walk.Length; i++)
-        {
-            int index = first + road.Length + i;
-            finder.waypointList.Add(Waypoint(index, walk[i], walk[(i + 1) % walk.Length], first + road.Length + (i + 1) % walk.Length, WaypointListItem.WayPointType.People));
-            attached[road.Length + i] = index;
-        }
-        GameObject sector = traffic.Child("Sector0", typeof(BoxCollider), typeof(WayPointSector));
-        sector.GetComponent<BoxCollider>().isTrigger = true;
-        sector.GetComponent<BoxCollider>().size = new Vector3(300f, 50f, 300f);
-        sector.GetComponent<WayPointSector>().WayPointsAttachedArray = attached;
-    }
-
-    static WaypointListItem Waypoint(int index, Vector3 offset, Vector3 nextOffset, int next, WaypointListItem.WayPointType type)
-    {
-        Vector3 position = SpawnPoint.position + offset;
-        Vector3 rotation = Quaternion.LookRotation(nextOffset - offset).eulerAngles;
-        return new WaypointListItem(10f, position, rotation, next, -1, -1, 1, 3f, false, false, false, false, false, false, new Vector3[0], index,
-            type, false, false, (nextOffset - offset).magnitude, 0);
-    }
-
-    // What the cops' shots pass through: the HUD's aim reticle and damage signs, the blood that a hit leaves.
-    static void PartsTheCrimesMeet()
-    {
-        InGame.Child("AimReticle", typeof(AimReticle));
-        UIDamageBorder border = InGame.Child("DamageBorder", typeof(UIDamageBorder)).GetComponent<UIDamageBorder>();
-        border.MyImage = new[] { border.gameObject.Child("Border", typeof(RawImage)).GetComponent<RawImage>() };
-        Hud.uidamageBorder = border;
-        IconDamage icon = InGame.Child("IconDamage", typeof(IconDamage)).GetComponent<IconDamage>();
-        icon.color = new IconDamage.FadeOptions { speed = 2f, colorOff = new Color(1f, 0f, 0f, 0f), colorOn = Color.red, targetImage = icon.gameObject.Child("Arrow", typeof(Image)).GetComponent<Image>() };
-        icon.duration = 1f;
-        Manager.GetComponent<EffectsManager>().BloodParticle.Add<OnlyDisableAfterSeconds>();
     }
 
     // A cop (NavmeshPoliceBehaviourPack): states in PoliceBehaviourStates order, the guns in the right hand, death

@@ -1,9 +1,7 @@
 // The scene: the screens. The minimap and the full map (MinimapManager) with the GPS route over a grid of road
 // waypoints (PFWaypoint, PFPathFinder), the map pin and icon tips; the store (Menu with the gun, vehicle and pack
 // pages, the gun-store trigger, a coin car and gun, coin refills); the ammo screen (BuyAmmoScreen); the options
-// screen (PanelOptions); the first-run tutorial. Plain versions of what they need from other parts: an objective
-// (GlobalMissionsManager with no missions left, so the nearest telephone is the objective), the ammo display and
-// the store car.
+// screen (PanelOptions); the first-run tutorial.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -19,7 +17,6 @@ public static partial class GameScene
     // (200, 0) is closed.
     const float MapRoadStep = 100f;
     const int MapRoads = 4;
-    static readonly Vector3 TelephonePosition = new Vector3(300f, Ground, 300f);
     static readonly Vector3 GunStorePosition = new Vector3(0f, Ground, 10f);
 
     static partial void BuildScreens()
@@ -28,24 +25,11 @@ public static partial class GameScene
         GTA2GameManager gm = Manager.GetComponent<GTA2GameManager>();
         // MinimapGooglePoint reads the reference resolution from the canvas root.
         Canvas.Add<CanvasScaler>().referenceResolution = new Vector2(Screen.width, Screen.height);
-        gm.ambienceAudio = Manager.Add<AmbienceAudioManager>();
-        if (gm.ambienceAudio.Clips == null || gm.ambienceAudio.Clips.Length == 0)
-        {
-            gm.ambienceAudio.Clips = new[] { Asset<AudioClip>("Ambience") };
-            gm.ambienceAudio.ClipDuration = new[] { 120f };
-            gm.ambienceAudio.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        }
-        if (Hud.fadeInOut == null)
-        {
-            Hud.fadeInOut = scaler.Child("Fade", typeof(Image), typeof(FadeInOut)).GetComponent<FadeInOut>();
-            Hud.fadeInOut.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-            Hud.fadeInOut.GetComponent<Image>().enabled = false;
-        }
 
         BuildMapWorld();
         BuildMap(scaler, gm);
         BuildStore(scaler);
-        BuildAmmoScreen(gm);
+        BuildAmmoScreen();
         BuildOptions(gm);
         BuildTutorial(scaler);
         Hud.tgMenuItem = Canvas.GetComponentsInChildren<TGMenuItemButton>(true);
@@ -53,8 +37,7 @@ public static partial class GameScene
 
     // ---- the map ----
 
-    // The map's bounds (MinimapHelper: the map is 2000 by 2000 units, one map unit a metre), its road waypoints, and
-    // the objective: with no missions left the mission loop points at the nearest telephone.
+    // The map's bounds (MinimapHelper: the map is 2000 by 2000 units, one map unit a metre) and its road waypoints.
     static void BuildMapWorld()
     {
         GameObject bounds = Obj("MapBounds", null, new Vector3(0f, Ground, 0f), typeof(MinimapHelper));
@@ -79,15 +62,6 @@ public static partial class GameScene
         roads[1, 0].right = null;
         roads[2, 0].left = null;
         bounds.AddComponent<PFPathFinder>();
-
-        // A plain mission loop only where the missions' part has none.
-        if (Object.FindObjectOfType<GlobalMissionsManager>() != null) return;
-        GameObject missions = Obj("GlobalMissions", null, null, typeof(GlobalMissionsManager));
-        GlobalMissionsManager global = missions.GetComponent<GlobalMissionsManager>();
-        global.missions = new GlobalMissionsManager.GlobalMission[0];
-        global.MissionCompleteScreen = missions.Child("MissionCompletedScreen").Off().AddComponent<MissionCompletedScreen>();
-        missions.Child("ObjectivePoint").Off();
-        Obj("Telephone", null, TelephonePosition, typeof(AudioSource), typeof(Telephone));
     }
 
     static void BuildMap(GameObject scaler, GTA2GameManager gm)
@@ -154,9 +128,6 @@ public static partial class GameScene
         Map.lstActiveInGame = new[] { InGame };
         Map.lstActiveInPause = new[] { screen };
         gm.minimapManager = Map;
-
-        // The objective's arrow on the HUD, shown while there is an objective.
-        InGame.Child("ObjectiveMarker", typeof(Image), typeof(ObjectiveMarker)).Off();
     }
 
     static MinimapItemOnMap MapIcon(GameObject go, MinimapItem.MinimapItemType type, string title, string description)
@@ -239,11 +210,7 @@ public static partial class GameScene
         ScreenButton(coins, "CloseCoinPackButton", "Close", () => coins.SetActive(false));
 
         foreach (GameObject gun in new[] { StoreGunPreview("gunshotgun"), StoreGunPreview("gunminigun") }) Resources.Register("MenuGuns/" + gun.name, gun);
-        Resources.Register("PlayableVehicles/musclecar", StoreCar("musclecar"));
-        // A bought car lands on the road: its contact makes sparks.
-        EffectsManager effects = Manager.GetComponent<EffectsManager>();
-        if (effects.CarSparkle.GetComponent<OnlyDisableAfterSeconds>() == null)
-            effects.CarSparkle = Engine.MakePrefab(Obj("CarSparkle", null, null, typeof(ParticleSystem), typeof(OnlyDisableAfterSeconds)));
+        Resources.Register("PlayableVehicles/musclecar", PlayableCar("musclecar"));
     }
 
     static void StorePageButton(GameObject menu, Image image, string name, string label, CanvasController.OpenedStore page)
@@ -297,51 +264,10 @@ public static partial class GameScene
         return gun;
     }
 
-    // A plain car for the store (the full cars are built with the vehicles).
-    static GameObject StoreCar(string name)
-    {
-        GameObject car = Obj(name, null, null, typeof(Rigidbody), typeof(BoxCollider), typeof(AudioSource), typeof(HealthHandler)).Tag("Vehicle").Layer(Layers.Vehicles);
-        car.GetComponent<Rigidbody>().mass = 1200f;
-        car.GetComponent<BoxCollider>().size = new Vector3(2f, 1.4f, 4.5f);
-        car.GetComponent<BoxCollider>().center = new Vector3(0f, 0.7f, 0f);
-        car.GetComponent<HealthHandler>().Set("IsVehicle", true).Set("maxHealth", 100f).Set("currentHealth", 100f);
-        SkinnedMeshRenderer body = car.Child("Body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
-        body.sharedMaterial = Asset<Material>("CarPaint");
-        EVP.VehicleDamage damage = car.AddComponent<EVP.VehicleDamage>();
-        damage.CarRenderers = body;
-        damage.DropParts = new GameObject[0];
-        VehicleFindScript find = car.AddComponent<VehicleFindScript>();
-        find.vehicleCategory = VehicleCategory.Car;
-        find.MaxHealth = 100f;
-        find.healthHandler = car.GetComponent<HealthHandler>();
-        car.AddComponent<VehicleColorPresets>().PresetColors = new[] { Color.red, Color.blue };
-        VehicleCameraConfig cam = car.AddComponent<VehicleCameraConfig>();
-        cam.MenuCamHeight = 2f;
-        cam.MenuCamDistance = 7f;
-        return Engine.MakePrefab(car);
-    }
-
     // ---- the ammo screen ----
 
-    static void BuildAmmoScreen(GTA2GameManager gm)
+    static void BuildAmmoScreen()
     {
-        // The HUD's ammo display (the full one is built with the weapons) and its reload button.
-        if (gm.uiWeaponDisplay == null)
-        {
-            GameObject display = InGame.Child("WeaponDisplay", typeof(UIWeaponDisplay));
-            UIWeaponDisplay ui = display.GetComponent<UIWeaponDisplay>();
-            ui.AmmoBar = display.Child("AmmoBar", typeof(Image)).GetComponent<Image>();
-            ui.AmmoBar.type = Image.Type.Filled;
-            ui.BoxAmmo = display.Child("BoxAmmo", typeof(Image));
-            ui.totalAmmoText = ScreenText(ui.BoxAmmo, "TotalAmmo", "");
-            ui.AmmoConsumiptionViwer = new Image[0];
-            gm.uiWeaponDisplay = ui;
-        }
-        GameObject reload = Hud.ReloadBtn;
-        reload.transform.SetParent(InGame.transform, false);
-        reload.Add<Image>();
-        reload.Add<Button>().onClick.AddListener(Hud.OpenReloadStore);
-
         GameObject screen = Hud.ReloadScreen;
         screen.AddComponent<Image>();
         BuyAmmoScreen ammo = screen.AddComponent<BuyAmmoScreen>();
@@ -359,7 +285,7 @@ public static partial class GameScene
         ScreenText(ammo.InfiniteAmmoBox, "InfiniteText", "Unlimited ammo!");
         ammo.InsuficientVirtualMoney = screen.Child("InsufficientMoney").Off();
         ScreenText(ammo.InsuficientVirtualMoney, "InsufficientText", "Not enough money");
-        ammo.ReloadButton = reload;
+        ammo.ReloadButton = Hud.ReloadBtn;
     }
 
     // ---- the options ----

@@ -32,7 +32,6 @@ public static partial class GameScene
         Pedestrians.prefabInstances = new GameObject[names.Length];
         for (int i = 0; i < names.Length; i++) Pedestrians.prefabInstances[i] = Engine.MakePrefab(Pedestrian(names[i], controller, i % 2 == 0));
         Manager.GetComponent<GTA2GameManager>().pedestrianManager = Pedestrians;
-        Manager.GetComponent<EffectsManager>().BloodParticle.Add<OnlyDisableAfterSeconds>();
 
         Hud.LeavingAreaWarning.Add<Image>();
         Hud.LeavingAreaWarning.Child("WarningText", typeof(Text)).GetComponent<Text>().text = "You are leaving the city! Turn back";

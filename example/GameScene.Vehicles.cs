@@ -1,6 +1,6 @@
 // The scene: cars. The traffic car and its playable twin (Resources "PlayableVehicles/<CarName>"), the road waypoints
 // (PathFinder) with their sectors, pool and traffic lights, the vehicle camera, the repair shop, the respray
-// garage and the player's garage, and the effects a car's damage shows.
+// garage and the player's garage.
 using UnityEngine;
 using UnityEngine.UI;
 using static Designer;
@@ -16,31 +16,16 @@ public static partial class GameScene
     public static readonly Vector3 ResprayGaragePos = new Vector3(3f, Ground, 85f), PlayerGaragePos = new Vector3(3f, Ground, 110f);
     public static readonly Vector3 RepairShopPos = new Vector3(-3f, Ground, 10f), WallPos = new Vector3(-3f, Ground, -25f);
 
-    // The road loop around the city: its corner and the step between waypoints.
-    const float Loop = 150f, Step = 12.5f;
+    // The road loop around the city: its corner and the step between waypoints; South Street crosses it.
+    const float Loop = 150f, Step = 12.5f, StreetZ = -50f;
 
     static readonly Color[] CarColors = { Color.red, Color.blue, Color.white, Color.black, Color.yellow, Color.green };
 
     static partial void BuildVehicles()
     {
-        // The game's static road list starts empty, as in a fresh run: PathFinder.Awake fills it from the scene.
-        PathFinder.path.Clear();
         Resources.Register("PlayableVehicles/DefaultCar", PlayableCar("DefaultCar"));
         Resources.Register("TrafficLight", TrafficLightPole());
         VehicleCamera();
-        VehicleEffects();
-        Hud.scaleUI = InGame.Child("ScaleUI", typeof(ScaleUI)).GetComponent<ScaleUI>();
-        Hud.scaleUI.myrect = (RectTransform)Hud.scaleUI.transform;
-        Hud.fadeInOut = InGame.Child("Fade", typeof(Image), typeof(FadeInOut)).GetComponent<FadeInOut>();
-        Hud.fadeInOut.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        Hud.fadeInOut.GetComponent<Image>().enabled = false;
-        Hud.targetMarker = InGame.Child("TargetMarker", typeof(Image), typeof(TargetMarker)).GetComponent<TargetMarker>();
-        // The hurt player's border and the icon of where the hit came from (a burning car's blast).
-        Hud.uidamageBorder = InGame.Child("DamageBorder", typeof(UIDamageBorder)).GetComponent<UIDamageBorder>();
-        Hud.uidamageBorder.MyImage = new[] { Hud.uidamageBorder.gameObject.Child("Border", typeof(RawImage)).GetComponent<RawImage>() };
-        IconDamage icon = InGame.Child("IconDamage", typeof(Image), typeof(IconDamage)).GetComponent<IconDamage>();
-        icon.color = new IconDamage.FadeOptions { speed = 4f, colorOff = new Color(1f, 0f, 0f, 0f), colorOn = Color.red, targetImage = icon.GetComponent<Image>() };
-        icon.duration = 1f;
         Hud.DrivingGroup.AddComponent<Image>();
         UnityEngine.Object.DestroyImmediate(Hud.ExitVehicle.gameObject);
         Hud.ExitVehicle = Hud.DrivingGroup.Child("ExitVehicle", typeof(Image)).GetComponent<Image>();
@@ -49,13 +34,6 @@ public static partial class GameScene
         UnityEngine.Object.DestroyImmediate(gm.PlayerCar);
         UnityEngine.Object.DestroyImmediate(Hud.LastCarSpawned);
         gm.PlayerCar = Hud.LastCarSpawned = null;
-        gm.calibrationManager = Manager.Add<CalibrationManager>();
-        gm.ambienceAudio = Manager.Add<AmbienceAudioManager>();
-        gm.ambienceAudio.Clips = new[] { Asset<AudioClip>("CityAmbience") };
-        gm.ambienceAudio.ClipDuration = new[] { 180f };
-        gm.ambienceAudio.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        gm.cameraShake = MainCamera.Add<CameraShake>();
-        gm.cameraShake.enabled = false;
         gm.GenericDriver = Engine.MakePrefab(Driver());
         gm.DriverMainColor = new Color[14];
         for (int i = 0; i < gm.DriverMainColor.Length; i++) gm.DriverMainColor[i] = new Color(i / 14f, 0.5f, 1f - i / 14f);
@@ -279,27 +257,6 @@ public static partial class GameScene
         Manager.GetComponent<ViewModeManager>().viewModes[(int)ViewModeManager.ViewModeType.VehicleView] = mode;
     }
 
-    // The effect prefabs that a car's damage shows (and the blood of a driver caught in its blast); each switches
-    // itself off after its time.
-    static void VehicleEffects()
-    {
-        EffectsManager effects = Manager.GetComponent<EffectsManager>();
-        effects.CarSparkle = Effect("CarSparkle");
-        effects.NewCarSparkle = Effect("NewCarSparkle");
-        effects.CarExplosion = Effect("CarExplosion");
-        effects.GlassParticle = Effect("GlassParticle");
-        effects.FireExplosion = Effect("FireExplosion");
-        effects.PeopleFire = Effect("PeopleFire");
-        effects.ParticleSmoke = Effect("ParticleSmoke");
-        effects.BloodParticle = Effect("BloodParticle");
-        effects.BloodSplash = Effect("BloodSplash");
-    }
-
-    static GameObject Effect(string name)
-    {
-        return Engine.MakePrefab(Obj(name, null, null, typeof(ParticleSystem), typeof(OnlyDisableAfterSeconds)));
-    }
-
     // The pole that TrafficLightsController puts at each light: its first child holds the red, green and yellow lamps.
     static GameObject TrafficLightPole()
     {
@@ -309,9 +266,9 @@ public static partial class GameScene
         return pole;
     }
 
-    // The roads as the designer lays them in PathFinder's list: a one-way loop of car waypoints around the city
-    // (its size measured by CalculateWayPointDistanceEditor), and the parking places; one sector holds them all
-    // for the traffic pool, and two traffic lights take turns on the loop.
+    // The roads as the designer lays them in PathFinder's list: a one-way loop of car waypoints around the city and a
+    // street across it (their sizes measured by CalculateWayPointDistanceEditor), a sidewalk, and the parking places;
+    // one sector holds them all for the traffic pool, and two traffic lights take turns on the loop.
     static void BuildRoads()
     {
         GameObject roads = Obj("Waypoints");
@@ -329,6 +286,19 @@ public static partial class GameScene
                 Roads.waypointList.Add(new V(50f, pos, Quaternion.LookRotation(to - from).eulerAngles, next, -1, -1, 1, 3f, false, false, false, false,
                     false, false, new Vector3[0], index, V.WayPointType.Car, false, false, 0f, 0));
             }
+        // South Street crosses the city one way east, from the loop's west side into its east side; people walk (and
+        // the police step out) on its north sidewalk.
+        int street = Roads.waypointList.Count, blocks = perSide - 1;
+        for (int i = 0; i < blocks; i++)
+        {
+            int next = i + 1 < blocks ? street + i + 1 : perSide + (int)((StreetZ + Loop) / Step);
+            Roads.waypointList.Add(new V(50f, new Vector3(-Loop + Step * (i + 1), Ground, StreetZ), new Vector3(0f, 90f, 0f), next, -1, -1, 1, 3f, false, false, false, false,
+                false, false, new Vector3[0], street + i, V.WayPointType.Car, false, false, 0f, 0));
+        }
+        int sidewalk = Roads.waypointList.Count;
+        for (int i = 0; i < 7; i++)
+            Roads.waypointList.Add(new V(2f, new Vector3(-45f + 15f * i, Ground, StreetZ + 5f), new Vector3(0f, 90f, 0f), i < 6 ? sidewalk + i + 1 : -1, -1, -1, 1, 1f,
+                false, false, false, false, false, false, new Vector3[0], sidewalk + i, V.WayPointType.People, false, false, 0f, 0));
         foreach (Vector3 park in new[] { ParkNorth, ParkSouth })
             Roads.waypointList.Add(new V(0f, park, new Vector3(0f, park == ParkSouth ? 180f : 0f, 0f), -1, -1, -1, 1, 3f, false, false, false, true,
                 false, false, new Vector3[0], Roads.waypointList.Count, V.WayPointType.Car, true, true, 0f, 0));
@@ -359,7 +329,7 @@ public static partial class GameScene
     }
 
     // The places around the parked cars: the wall to crash into, the repair shop, the respray garage and the player's
-    // garage (a door that closes behind the car), and the wanted level that the respray clears.
+    // garage (a door that closes behind the car).
     static void BuildCarPlaces()
     {
         int parkIndex = Roads.waypointList.Count - 2;
@@ -385,8 +355,6 @@ public static partial class GameScene
         home.GetComponent<BoxCollider>().size = new Vector3(8f, 3f, 7f);
         home.AddComponent<PlayerGarage>().Entrance = Door(home).transform;
 
-        WantedLevel();
-
         // The repair shop points the legacy vehicle camera of ChangeCharacter at the car it takes in; that controller
         // stays off in this scene (GTA2GameManager drives the player).
         GameObject legacy = Obj("ChangeCharacter");
@@ -394,29 +362,6 @@ public static partial class GameScene
         change.CameraVehicle = legacy.Child("CameraVehicle");
         change.vehicleCameraController = change.CameraVehicle.AddComponent<EVP.VehicleCameraController>();
         change.enabled = false;
-    }
-
-    // The wanted level that the respray clears: stars on the HUD, five levels over 0..100 without police. The police
-    // part of the scene (J11) builds the full NotorietyManager with its level events; this one stands until then.
-    static void WantedLevel()
-    {
-        if (Hud.PoliceStars == null)
-        {
-            GameObject stars = InGame.Child("PoliceStars");
-            Hud.PoliceStars = new Image[5];
-            for (int i = 0; i < 5; i++) (Hud.PoliceStars[i] = stars.Child("Star" + i, typeof(Image)).GetComponent<Image>()).enabled = false;
-        }
-        GameObject wanted = Obj("NotorietyManager");
-        wanted.Child("WorldCenter");
-        NotorietyManager notoriety = wanted.AddComponent<NotorietyManager>();
-        notoriety.notorietyConfigs = new NotorietyManager.NotorietyConfigs { min = 0f, max = 100f, notorietyCurve = AnimationCurve.Linear(0f, 0f, 1f, 5.99f), decaySpeed = 1f, decayDelay = 20f };
-        notoriety.notorietyLevels = new NotorietyManager.NotorietyLevel[6];
-        for (int i = 0; i < 6; i++)
-            notoriety.notorietyLevels[i] = new NotorietyManager.NotorietyLevel { label = "Level " + i, decays = true, OnLevelEntered = new UnityEngine.Events.UnityEvent(),
-                OnRaisedTo = new UnityEngine.Events.UnityEvent(), OnLoweredTo = new UnityEngine.Events.UnityEvent() };
-        string[] actions = System.Enum.GetNames(typeof(NotorietyManager.NotorietyActions));
-        notoriety.notorietyActions = new NotorietyManager.NotorietyAction[actions.Length];
-        for (int i = 0; i < actions.Length; i++) notoriety.notorietyActions[i] = new NotorietyManager.NotorietyAction { label = actions[i], value = 10f };
     }
 
     // A traffic car that the designer parks on a park waypoint (marked filled, so the pool parks no other car there).
@@ -432,6 +377,14 @@ public static partial class GameScene
         car.SpawnedPos = w.position;
         car.colorPresets.SelectedColor = car.colorPresets.PresetColors[waypoint % CarColors.Length];
         car.carMeshRenderer.sharedMaterial.SetColor("_Color", car.colorPresets.SelectedColor);
+        return car;
+    }
+
+    // A playable car that the designer leaves in the street, ready to get in.
+    public static GameObject ParkedPlayableCar(string carName, Vector3 position)
+    {
+        GameObject car = PlayableCar(carName);
+        car.transform.position = position;
         return car;
     }
 

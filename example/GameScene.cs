@@ -28,6 +28,7 @@ public static partial class GameScene
         BuildCanvas();
         BuildManager();
         BuildWeapons();
+        BuildHud();
         BuildProps();
         BuildOnFoot();
         BuildVehicles();

@@ -218,7 +218,7 @@ public class PedestrianController : MonoBehaviour
                 sameConfig = false;
             }
             lastWaypoint = targetWaypoint;
-            targetWaypoint = PathFinder.path[end];
+            targetWaypoint = PathFinder.path[end + 366];
             if (targetWaypoint.next != -1)
             {
                 angleeDif = targetWaypoint.rotation.x - PathFinder.path[targetWaypoint.next].rotation.x;

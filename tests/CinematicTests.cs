@@ -10,7 +10,7 @@ public class CinematicTests
     [Fact]
     public void FirstRunPlaysTheStoryToTheSafeHouse()
     {
-        Game.Start();
+        Game.Start(firstRun: true);
         Assert.Contains("NpcText: \"Last ferry of the night, miss.\"", Game.Do("wait 3", "screen"));
         Assert.Contains("NpcText: \"Finish him!\"", Game.Do("wait 37", "screen"));
         GameObject car = GTA2GameManager.instance.canvasController.LastCarSpawned;
@@ -40,7 +40,7 @@ public class CinematicTests
     [Fact]
     public void SkipJumpsToTheEndOfEachCinematic()
     {
-        Game.Start();
+        Game.Start(firstRun: true);
         Game.Do("wait 0.5", "key Escape", "wait 0.5");
         Assert.True(Shown("CinematicIntroCity"));
 
@@ -66,7 +66,7 @@ public class CinematicTests
     [Fact]
     public void TheFightKeepsThePlayerAndHisHealthBarOnScreen()
     {
-        Game.Start();
+        Game.Start(firstRun: true);
         string fight = Game.Do("wait 50", "screen");
         Assert.Contains("HealthBar: fill 1", fight);
         Assert.True(Game.Find("Player1").activeInHierarchy);
@@ -79,7 +79,7 @@ public class CinematicTests
     public void GameIntroShowsItsShotsAndTheLogoAndEndsAtTheSafeHouse()
     {
         Environment.SetEnvironmentVariable("GAME_INTRO", "1");
-        try { Game.Start(); } finally { Environment.SetEnvironmentVariable("GAME_INTRO", null); }
+        try { Game.Start(firstRun: true); } finally { Environment.SetEnvironmentVariable("GAME_INTRO", null); }
         string[] props = { "PoliceChopper", "F22", "Yacht", "Airbus" };
         for (int i = 0; i < props.Length; i++)
         {
@@ -100,7 +100,7 @@ public class CinematicTests
     [Fact]
     public void YesAtTheSafeHouseBoardSwitchesCharacterWithFullHealth()
     {
-        Game.Start(() => PlayerPrefs.SetInt("CinematicsDone", 1));
+        Game.Start();
         string board = Game.Do("axis Vertical 1", "wait 2", "axis Vertical 0", "wait 1", "screen");
         Assert.Contains("Question: \"Change character?\"", board);
         Assert.Contains("Yes: [button]", board);
@@ -121,7 +121,7 @@ public class CinematicTests
     [Fact]
     public void TheBoardClosesWhenThePlayerLeavesOrPressesEscape()
     {
-        Game.Start(() => PlayerPrefs.SetInt("CinematicsDone", 1));
+        Game.Start();
         Game.Do("axis Vertical 1", "wait 2", "axis Vertical 0", "wait 1");
         Assert.Contains(8, GTA2GameManager.instance.OpenedObjects);
         Assert.DoesNotContain("ChangePlayerBoard", Game.Do("axis Vertical -1", "wait 2", "axis Vertical 0", "wait 1", "screen"));

@@ -24,7 +24,7 @@ public class CombatTests
     [Fact]
     public void J6_ShootingSpendsAmmoOnTheHudAndHurtsTheLockedTarget()
     {
-        Game.Start(() => Ammo(500));
+        Game.Start();
         string start = Game.Do(Wheel(1).Concat(new[] { "screen" }).ToArray());
         Assert.Contains("WeaponImage: icon Pistol", start);
         Assert.Contains("AmmoBar: fill 1", start);
@@ -47,7 +47,7 @@ public class CombatTests
     [Fact]
     public void J6_WithNoAmmoTheReloadButtonOpensTheAmmoScreen()
     {
-        Game.Start();
+        Game.Start(() => Ammo(0));
         string empty = Game.Do(Wheel(1).Concat(new[] { "press Fire2", "wait 1.5" }).Concat(Hold("Fire1", 0.5f)).Concat(new[] { "wait 0.5", "screen" }).ToArray());
         Assert.Contains("ReloadBtn: [button]", empty);
         Assert.Contains("TargetLife: fill 1", empty);
@@ -63,7 +63,7 @@ public class CombatTests
     [Fact]
     public void InFirstPersonFire1ShootsWhatTheReticleIsOn()
     {
-        Game.Start(() => Ammo(500));
+        Game.Start();
         string screen = Game.Do(Wheel(1).Concat(new[] { "axis Horizontal -1", "wait 0.633", "axis Horizontal 0", "axis Vertical 1", "wait 1", "axis Vertical 0", "wait 1",
             "press Camera", "wait 0.5", "press Camera", "wait 0.5" }).Concat(Hold("Fire1", 1f)).Concat(new[] { "wait 0.5", "screen" }).ToArray());
         Assert.Contains("view FirstPersonView", screen);
@@ -92,7 +92,7 @@ public class CombatTests
         Game.Start(() => { Ammo(5); PlayerPrefs.SetInt("UnlimitedAmmo", 1); });
         Assert.Contains("TotalAmmoText: \"+98\"", Game.Do(Wheel(1).Concat(new[] { "press Fire2", "wait 1.5" }).Concat(Hold("Fire1", 0.3f)).Concat(new[] { "screen" }).ToArray()));
 
-        Game.Start(() => Ammo(500));
+        Game.Start();
         HealthHandler target = Health(GameScene.TargetPedestrian);
         target.maxHealth = target.currentHealth = 1000f;
         Game.Do(Wheel(1).Concat(new[] { "press Fire2", "wait 1.5" }).Concat(Hold("Fire1", 3f)).ToArray());
@@ -199,7 +199,7 @@ public class CombatTests
     [Fact]
     public void J8_ARocketExplodesWhereItHitsAndDamagesWhatIsNear()
     {
-        Game.Start(() => Ammo(500));
+        Game.Start();
         string screen = Game.Do(Wheel(7).Concat(new[] { "axis MousePosition_X 640", "axis MousePosition_Y 360", "press Fire2", "wait 1.5" }).Concat(Hold("Fire1", 0.5f)).Concat(new[] { "wait 2", "screen" }).ToArray());
         Assert.Contains("WeaponImage: icon RPG", screen);
         Assert.Contains("AmmoBar: fill 0.97", screen);

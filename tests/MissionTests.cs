@@ -3,17 +3,8 @@ using Xunit;
 
 public class MissionTests
 {
-    // An earlier run got this far in the story; the static flags start as in a fresh launch of the game.
-    static void Story(int mainMission)
-    {
-        GlobalMissionsManager.MainMissionActive = false;
-        GlobalMissionsManager.LockChangeObjective = false;
-        MissionStarter.MissionTriggered = -1;
-        Garage.FinishMissionOnClear = false;
-        InputController.LockAllAxis = false;
-        PlayerPrefs.SetInt("CurrentMainMission", mainMission);
-        PlayerPrefs.SetFloat("TGCurrency_AIR_SUPPORT", 500f);
-    }
+    // An earlier run got this far in the story.
+    static void Story(int mainMission) { PlayerPrefs.SetInt("CurrentMainMission", mainMission); }
 
     // Walks to the phone south-west of the spawn point.
     static string ToThePhone() { return Game.Do("wait 2", "axis Vertical -1", "wait 1.4", "axis Vertical 0", "axis Horizontal -1", "wait 1.4", "axis Horizontal 0", "wait 1", "screen"); }

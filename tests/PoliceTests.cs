@@ -4,23 +4,9 @@ using Xunit;
 
 public class PoliceTests
 {
-    // A fresh process: the police keep their units and the player's health in statics. The player has saved ammo and has
-    // seen the intro.
     static void Start()
     {
-        Game.Start(() =>
-        {
-            PoliceBehaviour.ForcedSpawnedCops.Clear();
-            PoliceBehaviour.CopStates.Clear();
-            PoliceBehaviour.Alerted = false;
-            typeof(PoliceBehaviour).GetField("PlayerHealth", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
-            AIPoliceCar.ForcedSpawnedCopCars.Clear();
-            AIPoliceCar.PoliceCarStMachines.Clear();
-            PoliceTank.ForcedSpawnedTank = null;
-            NotorietyManager.ActivePoliceCars = 0;
-            PlayerPrefs.SetInt("CinematicsDone", 1);
-            PlayerPrefs.SetFloat("TGCurrency_AIR_SUPPORT", 100f);
-        });
+        Game.Start();
         Game.Do("wait 1");
     }
 

@@ -113,7 +113,7 @@ public class ScreenTests
     [Fact]
     public void AmmoScreenRefillsForMoneyAndRefusesTheRest()
     {
-        Game.Start(() => PlayerPrefs.SetFloat("TGCurrency_GC", 700));
+        Game.Start(() => { PlayerPrefs.SetFloat("TGCurrency_GC", 700); PlayerPrefs.SetFloat("TGCurrency_AIR_SUPPORT", 0); });
         string screen = Game.Do("wait 1", "press Reload", "wait 0.5", "screen");
         Assert.Contains("PlayerMoney: \"700\"", screen);
         Assert.Equal(0.01f, Time.timeScale);
@@ -201,7 +201,7 @@ public class ScreenTests
     [Fact]
     public void TutorialAsksForTheMapThenTheStoreThenIsDone()
     {
-        Game.Start();
+        Game.Start(firstRun: true);
         Assert.Contains("MapHint: \"Tap the map to see where to go\"", Game.Do("wait 1", "screen"));
         Assert.Contains("TextMap1: \"This is the city map\"", Game.Do("press Map", "screen"));
         string screen = Game.Do("click Box", "click Box", "click Box", "wait 0.5", "screen");
@@ -217,12 +217,12 @@ public class ScreenTests
     [Fact]
     public void TutorialIgnoresTheStoreBeforeTheMapAndIsSkippedOnceDone()
     {
-        Game.Start();
+        Game.Start(firstRun: true);
         string screen = Game.Do("wait 1", "click StoreButton", "click CloseStoreButton", "wait 0.5", "screen");
         Assert.Contains("MapHint", screen);
         Assert.DoesNotContain("StoreText", screen);
 
-        Game.Start(() => PlayerPrefs.SetInt("TutorialDone", 1));
+        Game.Start();
         Assert.DoesNotContain("MapHint", Game.Do("wait 1", "screen"));
         Assert.Null(Game.Find("Tutorial"));
     }

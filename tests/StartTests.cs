@@ -6,7 +6,7 @@ public class StartTests
     [Fact]
     public void FirstRunShowsTheHudAndTurnsOnTheIntro()
     {
-        Game.Start();
+        Game.Start(firstRun: true);
         string screen = Game.Do("wait 60", "screen");
         Assert.Empty(Game.Exceptions);
         Assert.Contains("HealthBar: fill 1", screen);
@@ -18,7 +18,7 @@ public class StartTests
     [Fact]
     public void LaterRunSkipsTheIntro()
     {
-        Game.Start(() => PlayerPrefs.SetInt("CinematicsDone", 1));
+        Game.Start();
         Game.Do("wait 1");
         Assert.False(GTA2GameManager.instance.Cinematics.activeSelf);
     }

@@ -34,7 +34,7 @@ public class StreetTests
     [Fact]
     public void GunfireScaresThePedestriansForTenSeconds()
     {
-        Game.Start(() => TGTools.Billing.SetCurrentyAmount(TGInAppsCurrencyName.AIR_SUPPORT, 100));
+        Game.Start();
         Game.Do("wait 30", "axis Mouse_ScrollWheel 1", "wait 0.1", "axis Mouse_ScrollWheel 0", "wait 2", "press Camera", "press Camera", "wait 1");
         string screen = Game.Do("axis Fire1 1", "wait 0.5", "axis Fire1 0", "screen");
         Assert.Matches(@"pedestrians: (\d+) around \(\1 Scared\), playing \1 Scared", screen);
@@ -75,12 +75,8 @@ public class StreetTests
     [InlineData(2, 6)]
     public void TheQualityLevelThinsTheProps(int quality, int props)
     {
-        try
-        {
-            Game.Start(() => QualitySettings.SetQualityLevel(quality));
-            Assert.Contains("props: " + props + " around", Game.Do("wait 1", "screen"));
-        }
-        finally { QualitySettings.SetQualityLevel(2); }
+        Game.Start(() => QualitySettings.SetQualityLevel(quality));
+        Assert.Contains("props: " + props + " around", Game.Do("wait 1", "screen"));
     }
 
     // J15: outside the playable area the warning shows; after four checks 3 s apart the player dies.

@@ -1,4 +1,4 @@
-// Stand-in for TGTools' billing (the maker's platform kit): currencies in PlayerPrefs, the in-app catalogue from InApps.txt; real-money purchases answer unpaid.
+// Stand-in for TGTools' billing (the maker's platform kit): currencies in PlayerPrefs (a new player's balances and the in-app catalogue from InApps.txt); real-money purchases answer unpaid.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,6 +11,7 @@ public class TGBilling
 
 	Dictionary<string, TGInAppPurchase> inApps = new Dictionary<string, TGInAppPurchase>();
 	HashSet<string> paid = new HashSet<string>();
+	Dictionary<string, float> startingBalances = new Dictionary<string, float>();
 
 	// The catalogue is local, so prices are known at once and onReceivedInApps is never raised;
 	// the screens fill their prices on enable or after their own delay.
@@ -24,6 +25,11 @@ public class TGBilling
 				if (line.Trim() == "" || line.StartsWith("#"))
 					continue;
 				string[] f = line.Split(',');
+				if (f[0] == "currency")
+				{
+					startingBalances[f[1]] = float.Parse(f[2], System.Globalization.CultureInfo.InvariantCulture);
+					continue;
+				}
 				TGInAppPurchase item = new TGInAppPurchase();
 				item.bundle = f[0];
 				item.priceText = f[1];
@@ -43,7 +49,9 @@ public class TGBilling
 
 	public float GetCurrencyAmount(TGInAppsCurrencyName currency)
 	{
-		return PlayerPrefs.GetFloat("TGCurrency_" + currency);
+		float start;
+		startingBalances.TryGetValue(currency.ToString(), out start);
+		return PlayerPrefs.GetFloat("TGCurrency_" + currency, start);
 	}
 
 	public void SetCurrentyAmount(TGInAppsCurrencyName currency, float amount)
