@@ -246,7 +246,7 @@ public static partial class GameScene
         gi.PositionToPlaceplayer = new Transform[5];
         for (int i = 0; i < 5; i++)
         {
-            Vector3 spot = new Vector3(-200f + 100f * i, Ground, 150f);
+            Vector3 spot = new Vector3(-200f + 100f * i, Ground, 120f);
             gi.StartPoint[i] = Point("Start" + i, t, spot + new Vector3(-30f, 40f, -30f));
             gi.EndPoint[i] = Point("End" + i, t, spot + new Vector3(30f, 30f, -30f));
             gi.Targets[i] = Point("Target" + i, t, spot + new Vector3(0f, 20f, 0f));
@@ -279,9 +279,9 @@ public static partial class GameScene
     // The board at the safe house: standing in its trigger shows it, Yes switches to the other character.
     static void BuildChangePlayerBoard()
     {
-        GameObject trigger = Obj("ChangePlayerTrigger", null, SafeHouseDoor + new Vector3(-2.5f, 1f, 18f), typeof(BoxCollider));
+        GameObject trigger = Obj("ChangePlayerTrigger", null, SafeHouseDoor + new Vector3(5f, 1f, 18f), typeof(BoxCollider));
         trigger.GetComponent<BoxCollider>().isTrigger = true;
-        trigger.GetComponent<BoxCollider>().size = new Vector3(8f, 3f, 6f);
+        trigger.GetComponent<BoxCollider>().size = new Vector3(6f, 3f, 6f);
         ChangePlayerTrigger change = trigger.AddComponent<ChangePlayerTrigger>();
         GameObject board = Hud.ChangePlayerBoard;
         board.Add<Image>();

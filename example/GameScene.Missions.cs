@@ -14,8 +14,8 @@ public static partial class GameScene
 
     // Where the missions' places are, around the spawn point.
     // Each street runs north (+z) from a parked car near the spawn point: the race's on x = -20, the bank's on x = 20
-    // (its garage at the end), the witness's on x = 40 (its garage at the end); the raid is at the north end of x = 0.
-    static readonly Vector3 PhonePos = new Vector3(-8f, Ground, -8f), RaidPos = new Vector3(0f, Ground, 60f), RacePos = new Vector3(-20f, Ground, 30f),
+    // (its garage at the end), the witness's on x = 40 (its garage at the end); the raid is at the north end of x = -10.
+    static readonly Vector3 PhonePos = new Vector3(-4f, Ground, -12f), RaidPos = new Vector3(-10f, Ground, 60f), RacePos = new Vector3(-20f, Ground, 30f),
         BankPos = new Vector3(20f, Ground, 45f), TargetPos = new Vector3(40f, Ground, 40f);
 
     static partial void BuildMissions()

@@ -1,6 +1,6 @@
 // The scene: the streets' life. PedestrianManager with the pooled pedestrians (one prefab per DriverTypes entry), the
 // sidewalk paths that RepositionWaypoints turns into the "PedestrianWaypoints"/"WaypointListData" data, and a
-// runaway van rolling down Market Street (a plain vehicle body; the real cars are the vehicles' part).
+// runaway van rolling down Market Street.
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
@@ -36,19 +36,10 @@ public static partial class GameScene
         Hud.LeavingAreaWarning.Add<Image>();
         Hud.LeavingAreaWarning.Child("WarningText", typeof(Text)).GetComponent<Text>().text = "You are leaving the city! Turn back";
 
-        Van = Obj("RunawayVan", null, new Vector3(StreetX, Ground, -150f)).Tag("Vehicle").Layer(Layers.Vehicles);
-        Rigidbody body = Van.AddComponent<Rigidbody>();
-        body.mass = 1500f;
-        body.useGravity = false;
-        body.velocity = new Vector3(0f, 0f, 8f);
-        BoxCollider box = Van.AddComponent<BoxCollider>();
-        box.size = new Vector3(2.2f, 1.6f, 5f);
-        box.center = new Vector3(0f, 1f, 0f);
-        Van.Child("Body", typeof(MeshRenderer));
-        HealthHandler health = Van.AddComponent<HealthHandler>().Set("IsVehicle", true).Set("hasBlood", false);
-        VehicleFindScript find = Van.AddComponent<VehicleFindScript>();
-        find.healthHandler = health;
-        find.MaxHealth = 100f;
+        // A car whose brakes failed: it keeps rolling north at 8 m/s with nobody at the wheel.
+        Van = ParkedPlayableCar("RunawayVan", new Vector3(StreetX, Ground, -150f));
+        Van.GetComponent<EVP.VehicleController>().coastDeceleration = 0f;
+        Van.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 8f);
     }
 
     // The pooled pedestrian: its walks and idles on PedestrianPoolObject, knocked down by cars (NewKnockDown).

@@ -1,6 +1,7 @@
 // The scene: cars. The traffic car and its playable twin (Resources "PlayableVehicles/<CarName>"), the road waypoints
 // (PathFinder) with their sectors, pool and traffic lights, the vehicle camera, the repair shop, the respray
 // garage and the player's garage.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using static Designer;
@@ -12,9 +13,9 @@ public static partial class GameScene
     public static TrafficPoolManager Traffic;
 
     // Where the parked cars stand (their ParkWaypoint) and the places around them (x, z on the ground).
-    public static readonly Vector3 ParkNorth = new Vector3(3f, Ground, 60f), ParkSouth = new Vector3(-3f, Ground, 50f);
+    public static readonly Vector3 ParkNorth = new Vector3(3f, Ground, 60f), ParkSouth = new Vector3(-14f, Ground, 50f);
     public static readonly Vector3 ResprayGaragePos = new Vector3(3f, Ground, 85f), PlayerGaragePos = new Vector3(3f, Ground, 110f);
-    public static readonly Vector3 RepairShopPos = new Vector3(-3f, Ground, 10f), WallPos = new Vector3(-3f, Ground, -25f);
+    public static readonly Vector3 RepairShopPos = new Vector3(-14f, Ground, 10f), WallPos = new Vector3(-14f, Ground, -25f);
 
     // The road loop around the city: its corner and the step between waypoints; South Street crosses it.
     const float Loop = 150f, Step = 12.5f, StreetZ = -50f;
@@ -268,7 +269,8 @@ public static partial class GameScene
 
     // The roads as the designer lays them in PathFinder's list: a one-way loop of car waypoints around the city and a
     // street across it (their sizes measured by CalculateWayPointDistanceEditor), a sidewalk, and the parking places;
-    // one sector holds them all for the traffic pool, and two traffic lights take turns on the loop.
+    // the traffic pool's sectors hold the loop and the parking places everywhere, the street and its sidewalk in the
+    // south of the city; two traffic lights take turns on the loop.
     static void BuildRoads()
     {
         GameObject roads = Obj("Waypoints");
@@ -299,6 +301,7 @@ public static partial class GameScene
         for (int i = 0; i < 7; i++)
             Roads.waypointList.Add(new V(2f, new Vector3(-45f + 15f * i, Ground, StreetZ + 5f), new Vector3(0f, 90f, 0f), i < 6 ? sidewalk + i + 1 : -1, -1, -1, 1, 1f,
                 false, false, false, false, false, false, new Vector3[0], sidewalk + i, V.WayPointType.People, false, false, 0f, 0));
+        int parks = Roads.waypointList.Count;
         foreach (Vector3 park in new[] { ParkNorth, ParkSouth })
             Roads.waypointList.Add(new V(0f, park, new Vector3(0f, park == ParkSouth ? 180f : 0f, 0f), -1, -1, -1, 1, 3f, false, false, false, true,
                 false, false, new Vector3[0], Roads.waypointList.Count, V.WayPointType.Car, true, true, 0f, 0));
@@ -310,12 +313,10 @@ public static partial class GameScene
         Traffic.TrafficCars = new[] { Engine.MakePrefab(TrafficCar("DefaultCar").Off()) };
         Traffic.LifeCharacters = new GameObject[0];
         pool.AddComponent<GetClosestPeopleWaypoints>();
-        GameObject sector = pool.Child("Sector", typeof(BoxCollider), typeof(WayPointSector)).At(0f, Ground, 0f);
-        sector.GetComponent<BoxCollider>().isTrigger = true;
-        sector.GetComponent<BoxCollider>().size = new Vector3(2f * Loop + 100f, 100f, 2f * Loop + 100f);
-        int[] all = new int[Roads.waypointList.Count];
-        for (int i = 0; i < all.Length; i++) all[i] = i;
-        sector.GetComponent<WayPointSector>().WayPointsAttachedArray = all;
+        Sector(pool, "Sector", new Vector3(0f, Ground, 0f), new Vector3(2f * Loop + 100f, 100f, 2f * Loop + 100f),
+            Enumerable.Range(0, street).Concat(Enumerable.Range(parks, Roads.waypointList.Count - parks)));
+        Sector(pool, "SouthStreetSector", new Vector3(0f, Ground, (10f - Loop) / 2f), new Vector3(2f * Loop + 100f, 100f, Loop + 10f),
+            Enumerable.Range(street, parks - street));
 
         GameObject lights = Obj("TrafficLights", null, Vector3.zero);
         TrafficLightsController controller = lights.AddComponent<TrafficLightsController>();
@@ -328,6 +329,16 @@ public static partial class GameScene
         }
     }
 
+    // A sector of the traffic pool: its waypoints are in use while the player is inside its box.
+    static void Sector(GameObject pool, string name, Vector3 center, Vector3 size, System.Collections.Generic.IEnumerable<int> waypoints)
+    {
+        GameObject sector = pool.Child(name, typeof(BoxCollider), typeof(WayPointSector));
+        sector.transform.position = center;
+        sector.GetComponent<BoxCollider>().isTrigger = true;
+        sector.GetComponent<BoxCollider>().size = size;
+        sector.GetComponent<WayPointSector>().WayPointsAttachedArray = waypoints.ToArray();
+    }
+
     // The places around the parked cars: the wall to crash into, the repair shop, the respray garage and the player's
     // garage (a door that closes behind the car).
     static void BuildCarPlaces()
@@ -336,7 +347,7 @@ public static partial class GameScene
         foreach (Vector3 park in new[] { ParkNorth, ParkSouth }) ParkedCar("DefaultCar", parkIndex++);
 
         GameObject wall = Obj("Wall", null, WallPos + new Vector3(0f, 2f, 0f), typeof(BoxCollider)).Layer(Layers.Terrain);
-        wall.GetComponent<BoxCollider>().size = new Vector3(10f, 4f, 1f);
+        wall.GetComponent<BoxCollider>().size = new Vector3(6f, 4f, 1f);
 
         GameObject shop = Obj("RepairShop", null, RepairShopPos + new Vector3(0f, 1.5f, 0f), typeof(BoxCollider), typeof(AudioSource));
         shop.GetComponent<BoxCollider>().isTrigger = true;

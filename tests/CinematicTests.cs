@@ -101,7 +101,7 @@ public class CinematicTests
     public void YesAtTheSafeHouseBoardSwitchesCharacterWithFullHealth()
     {
         Game.Start();
-        string board = Game.Do("axis Vertical 1", "wait 2", "axis Vertical 0", "wait 1", "screen");
+        string board = Game.Do("axis Vertical 1", "axis Horizontal 1", "wait 2", "axis Vertical 0", "axis Horizontal 0", "wait 1", "screen");
         Assert.Contains("Question: \"Change character?\"", board);
         Assert.Contains("Yes: [button]", board);
         Game.Find("Player1").GetComponent<HealthHandler>().Set("currentHealth", 40f).Set("currentArmor", 0f);
@@ -111,7 +111,7 @@ public class CinematicTests
         Assert.DoesNotContain("ChangePlayerBoard", second);
         Assert.False(Game.Find("Player1").activeSelf);
 
-        string back = Game.Do("axis Vertical 1", "wait 1", "axis Vertical 0", "wait 1", "click Yes", "wait 1", "screen");
+        string back = Game.Do("axis Vertical 1", "axis Horizontal 1", "wait 1", "axis Vertical 0", "axis Horizontal 0", "wait 1", "click Yes", "wait 1", "screen");
         Assert.Contains("player: Player1 at (5.0, 212.0, 5.0) health 100/100 armor 100/100", back);
         Assert.False(Game.Find("Player2").activeSelf);
         Assert.Empty(Game.Exceptions);
@@ -122,7 +122,7 @@ public class CinematicTests
     public void TheBoardClosesWhenThePlayerLeavesOrPressesEscape()
     {
         Game.Start();
-        Game.Do("axis Vertical 1", "wait 2", "axis Vertical 0", "wait 1");
+        Game.Do("axis Vertical 1", "axis Horizontal 1", "wait 2", "axis Vertical 0", "axis Horizontal 0", "wait 1");
         Assert.Contains(8, GTA2GameManager.instance.OpenedObjects);
         Assert.DoesNotContain("ChangePlayerBoard", Game.Do("axis Vertical -1", "wait 2", "axis Vertical 0", "wait 1", "screen"));
         Assert.Empty(GTA2GameManager.instance.OpenedObjects);

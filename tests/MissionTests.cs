@@ -7,7 +7,7 @@ public class MissionTests
     static void Story(int mainMission) { PlayerPrefs.SetInt("CurrentMainMission", mainMission); }
 
     // Walks to the phone south-west of the spawn point.
-    static string ToThePhone() { return Game.Do("wait 2", "axis Vertical -1", "wait 1.4", "axis Vertical 0", "axis Horizontal -1", "wait 1.4", "axis Horizontal 0", "wait 1", "screen"); }
+    static string ToThePhone() { return Game.Do("wait 2", "axis Vertical -1", "wait 1.8", "axis Vertical 0", "axis Horizontal -1", "wait 0.5", "axis Horizontal 0", "wait 1", "screen"); }
 
     [Fact]
     public void J16_TheNextMainMissionStartsAndThePhoneOffersASideMission()
@@ -36,7 +36,7 @@ public class MissionTests
     public void J17_TheRaidIsOfferedAtItsStartAndWonByKillingTheGang()
     {
         Game.Start(() => Story(0));
-        string arrived = Game.Do("wait 2", "axis Vertical 1", "wait 10", "axis Vertical 0", "wait 1", "screen");
+        string arrived = Game.Do("wait 2", "axis Vertical 1", "wait 10", "axis Vertical 0", "axis Horizontal -1", "wait 2.3", "axis Horizontal 0", "wait 1", "screen");
         Assert.Contains("Start Raid ?", arrived);
         Game.Do("press Start_Mission", "wait 1");
         Assert.Equal(3, MissionsManager.instance.enemyInstances.Count);

@@ -29,9 +29,9 @@ public class OnFootTests
         Assert.Contains("view ThirdPersonView", Game.Do("press Camera", "screen"));
 
         Vector3 before = Pos;
-        string screen = Game.Do("axis Vertical 1", "axis Horizontal -1", "wait 4", "axis Vertical 0", "axis Horizontal 0", "wait 0.5", "screen");
+        string screen = Game.Do("axis Vertical -1", "axis Horizontal -1", "wait 4", "axis Vertical 0", "axis Horizontal 0", "wait 0.5", "screen");
         Assert.True(screen.Contains("swimming"), screen);
-        Assert.True(Pos.x < before.x - 10f && Pos.z > before.z + 10f, "swam to " + Pos);
+        Assert.True(Pos.x < before.x - 10f && Pos.z < before.z - 10f, "swam to " + Pos);
         Assert.Empty(Game.Exceptions);
     }
 
@@ -41,10 +41,10 @@ public class OnFootTests
     public void AFallOffTheRoofCostsHealthTheLiftAndAJumpDoNot()
     {
         Game.Start();
-        Game.Do("wait 1", "axis Horizontal -1", "wait 8");
+        Game.Do("wait 1", "axis Vertical 1", "axis Horizontal -1", "wait 8");
         Assert.True(Pos.y > GameScene.Ground + 29f, "on the roof at " + Pos);
         Assert.Equal(100f, Health.currentArmor);
-        string screen = Game.Do("wait 5", "axis Horizontal 0", "wait 3", "screen");
+        string screen = Game.Do("wait 5", "axis Vertical 0", "axis Horizontal 0", "wait 3", "screen");
         Assert.Equal(GameScene.Ground, Pos.y, 1);
         Assert.InRange(Health.currentArmor, 65f, 80f);
         Assert.Equal(100f, Health.currentHealth);
@@ -58,11 +58,11 @@ public class OnFootTests
     public void LeavingThePondEndsSwimming()
     {
         Game.Start();
-        Game.Do("wait 1", "axis Vertical 1", "axis Horizontal -1", "wait 5", "axis Horizontal 0");
+        Game.Do("wait 1", "axis Vertical -1", "axis Horizontal -1", "wait 5", "axis Horizontal 0");
         Assert.True(Control.isSwimming);
         Game.Do("wait 5");
         Assert.False(Control.isSwimming);
-        Assert.True(Pos.z > 35f);
+        Assert.True(Pos.z < -22f);
         Assert.DoesNotContain("swimming", Game.Do("screen"));
         Assert.Empty(Game.Exceptions);
     }

@@ -7,12 +7,15 @@ public class VehicleTests
     // Gets in, then drives the south car into the wall at full speed.
     static readonly string[] CrashSouthCar = { "press Enter_Vehicle", "wait 4", "axis Vertical 1", "wait 6", "axis Vertical 0" };
 
-    // The player walks north from the spawn until abreast of the place (a parked car, a garage), and stops.
+    // The player walks north from the spawn until abreast of the place (a parked car, a garage), then sideways to
+    // within 3 of it, and stops.
     static string WalkNorthTo(Vector3 place)
     {
         Game.Do("wait 1", "axis Vertical 1");
         for (int i = 0; i < 300 && Gm.PlayerCharacter.transform.position.z < place.z - 1.2f; i++) Game.Do("wait 0.1");
-        return Game.Do("axis Vertical 0", "wait 1");
+        Game.Do("axis Vertical 0", "axis Horizontal " + Mathf.Sign(place.x));
+        for (int i = 0; i < 300 && Mathf.Abs(Gm.PlayerCharacter.transform.position.x - place.x) > 3f; i++) Game.Do("wait 0.1");
+        return Game.Do("axis Horizontal 0", "wait 1");
     }
 
     static GTA2GameManager Gm { get { return GTA2GameManager.instance; } }
@@ -23,6 +26,11 @@ public class VehicleTests
     }
 
     static float Flat(Vector3 a, Vector3 b) { a.y = b.y = 0f; return Vector3.Distance(a, b); }
+
+    static VehicleFindScript CarInGarage()
+    {
+        return Object.FindObjectsOfType<VehicleFindScript>().FirstOrDefault(c => Flat(c.transform.position, GameScene.PlayerGaragePos) < 5f);
+    }
 
     [Fact]
     public void StealParkedCarDriveSteerAndGetOutBesideIt()
@@ -192,7 +200,7 @@ public class VehicleTests
         // On foot, with no car saved, the garage only shuts its door.
         Game.Start();
         WalkNorthTo(GameScene.PlayerGaragePos);
-        Assert.Null(Object.FindObjectOfType<VehicleFindScript>());
+        Assert.Null(CarInGarage());
         Assert.Empty(Game.Exceptions);
 
         Game.Start();
@@ -207,7 +215,7 @@ public class VehicleTests
 
         Game.Start(() => { for (int i = 0; i < saved.Length; i++) PlayerPrefs.SetString(saved[i], values[i]); });
         WalkNorthTo(GameScene.PlayerGaragePos);
-        VehicleFindScript back = Object.FindObjectOfType<VehicleFindScript>();
+        VehicleFindScript back = CarInGarage();
         Assert.NotNull(back);
         Assert.Equal(paint, back.vehicleDamage.CarRenderers.material.GetColor("_Color"));
         Assert.Equal(new Color(0.2f, 0.3f, 0.4f), back.vehicleDamage.GlassRenderer.material.GetColor("_GlassColor"));
