@@ -33,7 +33,7 @@ public static partial class GameScene
         GameObject raid = Raid(raids, root);
 
         Resources.Register("PlayableVehicles/MissionSedan", PlayableCar("MissionSedan"));
-        MissionCar = ParkedPlayableCar("MissionSedan", RaidPos + new Vector3(4f, 0f, -2f));
+        MissionCar = ParkedPlayableCar("MissionSedan", RaidPos + new Vector3(3.5f, 0f, -2f));
 
         GameObject phone = Obj("Telephone", null, PhonePos, typeof(AudioSource), typeof(SphereCollider), typeof(Telephone));
         phone.GetComponent<SphereCollider>().isTrigger = true;

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -7,7 +8,7 @@ public class MissionTests
     static void Story(int mainMission) { PlayerPrefs.SetInt("CurrentMainMission", mainMission); }
 
     // Walks to the phone south-west of the spawn point.
-    static string ToThePhone() { return Game.Do("wait 2", "axis Vertical -1", "wait 1.8", "axis Vertical 0", "axis Horizontal -1", "wait 0.5", "axis Horizontal 0", "wait 1", "screen"); }
+    static string ToThePhone() { return Game.Do("wait 2", "axis Vertical -1", "wait 1.8", "axis Horizontal -1", "wait 0.5", "axis Vertical 0", "axis Horizontal 0", "wait 1", "screen"); }
 
     [Fact]
     public void J16_TheNextMainMissionStartsAndThePhoneOffersASideMission()
@@ -44,10 +45,12 @@ public class MissionTests
         Game.Do("wait 4");
         Assert.Equal((int)ViewModeManager.ViewModeType.ThirdPersonView, ViewModeManager.ActiveMode);
 
-        // The gang stands on the street north of the raid's car: run them over one by one.
-        Game.Do("press Enter_Vehicle", "wait 5", "axis Vertical 1", "wait 3", "axis Vertical 0", "wait 8",
-            "axis Vertical 1", "wait 3", "axis Vertical 0", "wait 8", "axis Vertical -1", "wait 2.5", "axis Vertical 0", "wait 1",
-            "axis Vertical 1", "wait 3", "axis Vertical 0", "wait 6");
+        // The gang stands on the street north of the raid's car: the rocket launcher (seven notches up the weapons)
+        // takes the two far ones, the car runs over the near one.
+        string[] rocket = { "press Fire2", "wait 1.5", "axis Fire1 1", "wait 0.5", "axis Fire1 0", "wait 3" };
+        Game.Do(Enumerable.Repeat(new[] { "axis Mouse_ScrollWheel 1", "wait 0.1", "axis Mouse_ScrollWheel 0", "wait 0.1" }, 7).SelectMany(c => c).ToArray());
+        Game.Do(new[] { "wait 1", "axis MousePosition_X 640", "axis MousePosition_Y 360" }.Concat(rocket).Concat(rocket).ToArray());
+        Game.Do("press Enter_Vehicle", "wait 5", "axis Vertical 1", "wait 2", "axis Vertical -1", "wait 1.2", "axis Vertical 0", "wait 3");
         string done = Game.Do("screen");
         Assert.Contains("CompletedText: \"Mission Completed\"", done);
         Assert.Contains("Star3: fill 1", done);
@@ -55,7 +58,7 @@ public class MissionTests
         Assert.Equal(1, PlayerPrefs.GetInt("CurrentMainMission"));
         Assert.Equal(GlobalMissionsManager.MissionType.Assassination, GlobalMissionsManager.ActiveMissionType);
         Assert.InRange(TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC), 1800f, 2200f);
-        Assert.Equal(3, GTA2GameManager.instance.canvasController.PlayerGrenadeCount);
+        Assert.Equal(6, GTA2GameManager.instance.canvasController.PlayerGrenadeCount);
         Game.Do("click ContinueButton", "wait 1");
         Assert.DoesNotContain("MissionCompleted", Game.Do("screen"));
     }

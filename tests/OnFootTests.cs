@@ -58,7 +58,7 @@ public class OnFootTests
     public void LeavingThePondEndsSwimming()
     {
         Game.Start();
-        Game.Do("wait 1", "axis Vertical -1", "axis Horizontal -1", "wait 5", "axis Horizontal 0");
+        Game.Do("wait 1", "axis Vertical -1", "axis Horizontal -1", "wait 4", "axis Horizontal 0");
         Assert.True(Control.isSwimming);
         Game.Do("wait 5");
         Assert.False(Control.isSwimming);
