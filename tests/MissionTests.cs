@@ -75,7 +75,7 @@ public class MissionTests
         Assert.False(witness.GetComponent<HealthHandler>().IsAlive);
         Assert.True(AssassinationMission.TargetEliminated);
         Assert.Contains("NpcText: \"Get to a garage\"", Game.Do("screen"));
-        string done = Game.Do("wait 8", "axis Vertical 1", "wait 5", "axis Vertical 0", "wait 2", "screen");
+        string done = Game.Do("wait 2", "axis Vertical 1", "wait 5", "axis Vertical 0", "wait 2", "screen");
         Assert.Contains("CompletedText: \"Mission Completed\"", done);
         Assert.Equal(2, PlayerPrefs.GetInt("CurrentMainMission"));
     }
@@ -86,7 +86,8 @@ public class MissionTests
         Game.Start(() => Story(2));
         Game.Do("wait 2", "axis Horizontal 1", "wait 3.2", "axis Horizontal 0", "wait 0.5", "press Enter_Vehicle", "wait 5");
         string robbed = Game.Do("axis Vertical 1", "wait 5", "axis Vertical 0", "wait 2", "screen");
-        Assert.Contains("money 8000", robbed);
+        // 1000 an ATM, 5000 the safe, and the money that the broken machines drop on the way.
+        Assert.InRange(TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC), 8000f, 8200f);
         Assert.Contains("NpcText: \"Get to a garage\"", robbed);
         Assert.True(Garage.FinishMissionOnClear);
         string done = Game.Do("axis Vertical 1", "wait 5", "axis Vertical 0", "wait 1", "screen");

@@ -70,7 +70,8 @@ namespace UnityEngine
             return true;
         }
 
-        internal virtual bool Counts => enabled && gameObject.activeInHierarchy && !gameObject.isAsset;
+        // A collider scaled to nothing (e.g. a destroyed ATM hidden at scale 0) is no obstacle, as in Unity.
+        internal virtual bool Counts => enabled && gameObject.activeInHierarchy && !gameObject.isAsset && transform.lossyScale != Vector3.zero;
 
         internal abstract Shape GetShape();
 
