@@ -167,7 +167,7 @@ public static partial class GameScene
         check.jet.ToDisable = new GameObject[0];
         check.ToDestroy = new[] { crashGroup };
         check.cinematicCity = introT.gameObject;
-        check.Tutorial = Obj("Tutorial").Off();
+        check.Tutorial = InGame.transform.parent.Find("Tutorial").gameObject;
 
         // The skip button: Skip (or Escape while it shows) ends whichever of the listed cinematics plays.
         GameObject skipButton = Hud.SkipCinematicButton;

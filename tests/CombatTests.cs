@@ -55,7 +55,7 @@ public class CombatTests
 
         Assert.Equal("clicked ReloadBtn", Game.Do("click ReloadBtn"));
         Assert.True(GameScene.Hud.ReloadScreen.activeSelf);
-        Game.Do("press Reload", "wait 0.1");
+        Game.Do("click CloseAmmoButton", "wait 0.1");
         Assert.False(GameScene.Hud.ReloadScreen.activeSelf);
         Assert.Empty(Game.Exceptions);
     }

@@ -9,11 +9,13 @@ public class ScreenTests
     public void MapPausesRoutesToTheObjectiveAndToTheDraggedPin()
     {
         Game.Start();
-        string screen = Game.Do("wait 2", "press Map", "screen");
+        Game.Do("wait 5");
+        GlobalMissionsManager.SetObjectivePosition(new Vector3(300f, GameScene.Ground, 300f), true);
+        string screen = Game.Do("press Map", "screen");
         Assert.Equal(0.01f, Time.timeScale);
         Assert.False(GameScene.InGame.activeSelf);
         Assert.Contains("MapScreen", screen);
-        // The objective, the nearest telephone, gets the shortest route along the roads.
+        // An objective (set as a mission sets it, after the raid's own) gets the shortest route along the roads.
         Assert.Contains("GooglePoint: icon GooglePoint at (300.0, 300.0)", screen);
         Assert.Equal(7, PFPathFinder.arrayOfPath.Count);
         for (int i = 1; i < PFPathFinder.arrayOfPath.Count; i++)
@@ -39,7 +41,9 @@ public class ScreenTests
     public void MinimapInPlayNeitherShowsTipsNorMovesThePin()
     {
         Game.Start();
-        string screen = Game.Do("wait 2", "click GunStoreIcon", "mouse 640 360", "hold GooglePoint", "mouse 540 60", "wait 0.2", "release GooglePoint", "wait 1", "screen");
+        Game.Do("wait 5");
+        GlobalMissionsManager.SetObjectivePosition(new Vector3(300f, GameScene.Ground, 300f), true);
+        string screen = Game.Do("click GunStoreIcon", "mouse 640 360", "hold GooglePoint", "mouse 540 60", "wait 0.2", "release GooglePoint", "wait 1", "screen");
         Assert.DoesNotContain("TipTitle", screen);
         Assert.Contains("GooglePoint: icon GooglePoint at (300.0, 300.0)", screen);
         Assert.False(PlayerPrefs.HasKey("M_G_POS_X"));
@@ -201,7 +205,7 @@ public class ScreenTests
     [Fact]
     public void TutorialAsksForTheMapThenTheStoreThenIsDone()
     {
-        Game.Start(firstRun: true);
+        Game.Start(() => PlayerPrefs.DeleteKey("TutorialDone"));
         Assert.Contains("MapHint: \"Tap the map to see where to go\"", Game.Do("wait 1", "screen"));
         Assert.Contains("TextMap1: \"This is the city map\"", Game.Do("press Map", "screen"));
         string screen = Game.Do("click Box", "click Box", "click Box", "wait 0.5", "screen");
@@ -217,7 +221,7 @@ public class ScreenTests
     [Fact]
     public void TutorialIgnoresTheStoreBeforeTheMapAndIsSkippedOnceDone()
     {
-        Game.Start(firstRun: true);
+        Game.Start(() => PlayerPrefs.DeleteKey("TutorialDone"));
         string screen = Game.Do("wait 1", "click StoreButton", "click CloseStoreButton", "wait 0.5", "screen");
         Assert.Contains("MapHint", screen);
         Assert.DoesNotContain("StoreText", screen);
