@@ -289,7 +289,7 @@ public static partial class GameScene
                     false, false, new Vector3[0], index, V.WayPointType.Car, false, false, 0f, 0));
             }
         // South Street crosses the city one way east, from the loop's west side into its east side; people walk (and
-        // the police step out) on its north sidewalk.
+        // the police step out) on its north sidewalk, east of the pond.
         int street = Roads.waypointList.Count, blocks = perSide - 1;
         for (int i = 0; i < blocks; i++)
         {
@@ -298,8 +298,8 @@ public static partial class GameScene
                 false, false, new Vector3[0], street + i, V.WayPointType.Car, false, false, 0f, 0));
         }
         int sidewalk = Roads.waypointList.Count;
-        for (int i = 0; i < 7; i++)
-            Roads.waypointList.Add(new V(2f, new Vector3(-45f + 15f * i, Ground, StreetZ + 5f), new Vector3(0f, 90f, 0f), i < 6 ? sidewalk + i + 1 : -1, -1, -1, 1, 1f,
+        for (int i = 0; i < 5; i++)
+            Roads.waypointList.Add(new V(2f, new Vector3(-15f + 15f * i, Ground, StreetZ + 5f), new Vector3(0f, 90f, 0f), i < 4 ? sidewalk + i + 1 : -1, -1, -1, 1, 1f,
                 false, false, false, false, false, false, new Vector3[0], sidewalk + i, V.WayPointType.People, false, false, 0f, 0));
         int parks = Roads.waypointList.Count;
         foreach (Vector3 park in new[] { ParkNorth, ParkSouth })
