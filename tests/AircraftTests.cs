@@ -1,0 +1,228 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class AircraftTests
+{
+    static GTA2GameManager Gm { get { return GTA2GameManager.instance; } }
+
+    // A later run (the intro seen), the player at the spawn point.
+    static void Start()
+    {
+        Game.Start(() => PlayerPrefs.SetInt("CinematicsDone", 1));
+        Game.Do("wait 0.5");
+    }
+
+    // Walks west to the parked airplane and gets in.
+    static TGAircraft BoardAirplane()
+    {
+        Game.Do("axis Horizontal -1", "wait 1.3", "axis Horizontal 0", "wait 0.3", "press Enter_Vehicle", "wait 1");
+        Assert.Same(GameScene.Airplane, Gm.PlayerCar);
+        return GameScene.Airplane.GetComponent<TGAircraft>();
+    }
+
+    static float Pitch(Transform t) { return Mathf.DeltaAngle(0f, t.eulerAngles.x); }
+
+    [Fact]
+    public void TheAirplaneTakesOffOnThrottleAndAnswersTheStickTheGearAndTheFlaps()
+    {
+        Start();
+        TGAircraft plane = BoardAirplane();
+        Transform t = plane.transform;
+        Assert.Contains("Speed: 0Kts", Game.Do("screen"));
+
+        Game.Do("axis Throttle 1", "wait 1");
+        int slow = plane.IAS;
+        Game.Do("wait 1");
+        Assert.InRange(slow, 10, plane.IAS - 20);
+        Assert.True(plane.IAS < 120 && plane.wheelsManager.isGrounded());
+        Game.Do("wait 3");
+        Assert.True(plane.IAS > 120 && !plane.wheelsManager.isGrounded() && t.position.y > GameScene.Ground + 5f);
+        Assert.Contains("Throttle: 100 %", Game.Do("screen"));
+
+        float climb = plane.verticalSpeed;
+        Game.Do("axis Vertical -1", "wait 0.5");
+        Assert.True(Pitch(t) < -5f);
+        Assert.True(GameScene.Airplane.GetComponent<WingManager>().flapToBe > 0);
+        Game.Do("axis Vertical 0", "wait 1");
+        Assert.True(plane.verticalSpeed > climb);
+
+        Game.Do("axis Horizontal 1", "wait 1", "axis Horizontal 0");
+        Assert.True(Mathf.DeltaAngle(0f, t.eulerAngles.z) < -10f);
+
+        Game.Do("press ChangeGear", "wait 2.5");
+        Assert.False(plane.gearDown);
+        Assert.False(t.Find("Gear").gameObject.activeSelf);
+        Assert.Contains("Gear: Up", Game.Do("screen"));
+        Assert.Empty(Game.Exceptions);
+    }
+
+    [Fact]
+    public void AHardCrashDestroysTheAirplaneAndKillsThePilot()
+    {
+        Start();
+        TGAircraft plane = BoardAirplane();
+        Game.Do("axis Throttle 1", "wait 6", "press ChangeGear", "wait 2.5", "axis Vertical 1", "wait 4", "axis Vertical 0");
+        Assert.True(plane.destroyAircraft.ctdDestroy > 0);
+        Game.Do("wait 6");
+        Assert.True(plane.destroyAircraft.isAirplaneDead);
+        Assert.False(Gm.PlayerInsideVehicle);
+        Assert.False(GameScene.Player.GetComponent<HealthHandler>().IsAlive);
+    }
+
+    [Fact]
+    public void TheGearStaysDownOnTheGround()
+    {
+        Start();
+        TGAircraft plane = BoardAirplane();
+        Game.Do("press ChangeGear", "wait 2.5");
+        Assert.True(plane.gearDown);
+        Assert.Equal(GearManager.GEAR_DOWN, plane.gearManager.GEAR_STATE);
+    }
+
+    [Fact]
+    public void LeavingTheAirplaneHighUpOpensTheParachute()
+    {
+        Start();
+        TGAircraft plane = BoardAirplane();
+        Game.Do("axis Throttle 1", "wait 9");
+        Assert.True(GameScene.Player.transform.position.y > 250f);
+        Game.Do("press Enter_Vehicle", "wait 0.3");
+        Assert.False(Gm.PlayerInsideVehicle);
+        Assert.True(Gm.AbleToParachute && Gm.canvasController.ParachuteBtn.enabled);
+
+        Game.Do("press Parachute", "wait 1");
+        GameObject parachute = Gm.JetPack;
+        Assert.True(parachute.GetComponent<JetPackController>().Parachute);
+        Assert.Same(parachute.transform, GameScene.Player.transform.parent);
+        float high = parachute.transform.position.y;
+        Game.Do("wait 2");
+        Assert.InRange(high - parachute.transform.position.y, 8f, 16f);
+
+        Game.Do("wait 10");
+        HealthHandler health = GameScene.Player.GetComponent<HealthHandler>();
+        Assert.Null(GameScene.Player.transform.parent);
+        Assert.InRange(GameScene.Player.transform.position.y, GameScene.Ground - 0.1f, GameScene.Ground + 0.5f);
+        Assert.Equal(100f, health.currentArmor);
+        Assert.False(Gm.AbleToParachute);
+        Assert.Empty(Game.Exceptions);
+    }
+
+    [Fact]
+    public void LeavingOnTheGroundGivesNoParachute()
+    {
+        Start();
+        BoardAirplane();
+        Game.Do("press Enter_Vehicle", "wait 0.5");
+        Assert.False(Gm.PlayerInsideVehicle);
+        Assert.False(Gm.AbleToParachute || Gm.canvasController.ParachuteBtn.enabled);
+        Game.Do("press Parachute", "wait 0.5");
+        Assert.False(Gm.UsingParachute);
+        Assert.Null(GameScene.Player.transform.parent);
+    }
+
+    [Fact]
+    public void TheJetPackFlies()
+    {
+        Start();
+        Assert.Contains("JetPackButton: [button]", Game.Do("screen"));
+        Game.Do("click JetPackButton", "wait 0.5");
+        GameObject jetpack = Gm.JetPack;
+        Assert.Same(jetpack.transform, GameScene.Player.transform.parent);
+        Vector3 start = jetpack.transform.position;
+        Game.Do("axis Vertical 1", "wait 2", "axis Vertical 0");
+        Vector3 moved = jetpack.transform.position - start;
+        Assert.True(moved.y > 8f && moved.z > 8f);
+        Assert.Empty(Game.Exceptions);
+    }
+
+    // Walks east to the boat at the lake's shore and gets in.
+    static GameObject BoardBoat()
+    {
+        Game.Do("axis Horizontal 1", "wait 1.2", "axis Horizontal 0", "wait 0.3", "press Enter_Vehicle", "wait 1");
+        Assert.Equal("Boat", Gm.PlayerCar.name);
+        return Gm.PlayerCar;
+    }
+
+    [Fact]
+    public void TheBoatDrivesOnTheLake()
+    {
+        Start();
+        GameObject boat = BoardBoat();
+        Bounds lake = GameObject.Find("Lake").GetComponent<Collider>().bounds;
+        float x = boat.transform.position.x;
+        string screen = Game.Do("axis Vertical 1", "wait 2", "screen", "axis Vertical 0");
+        Assert.Contains("in Boat speed", screen);
+        Assert.True(boat.GetComponent<EVP.VehicleController>().speed > 5f);
+        Assert.True(boat.transform.position.x > x + 8f);
+        Assert.True(lake.Contains(boat.transform.position));
+        Assert.Empty(Game.Exceptions);
+    }
+
+    [Fact]
+    public void TheBoatIsLiftedBackWhenItSinksBelow208WithThePlayerAboard()
+    {
+        Start();
+        GameObject boat = GameObject.Find("Boat");
+        boat.transform.position = new Vector3(boat.transform.position.x, 205f, 0f);
+        Game.Do("wait 0.1");
+        Assert.True(boat.transform.position.y < 208f);
+        boat.transform.position = new Vector3(boat.transform.position.x, GameScene.Ground, 0f);
+        BoardBoat();
+        boat.transform.position = new Vector3(boat.transform.position.x, 205f, 0f);
+        boat.transform.rotation = Quaternion.Euler(20f, 90f, 10f);
+        Game.Do("wait 0.1");
+        Assert.Equal(212f, boat.transform.position.y, 1);
+        Assert.Equal(0f, Mathf.DeltaAngle(0f, boat.transform.eulerAngles.x), 1);
+    }
+
+    [Fact]
+    public void TheJetskiTutorialRunsThroughItsRings()
+    {
+        Start();
+        // What the cinematic before it does when it ends.
+        GameObject tutorialObject = Game.Find("JetskiTutorial");
+        tutorialObject.SetActive(true);
+        Game.Do("wait 1");
+        JetskiTutorial tutorial = tutorialObject.GetComponent<JetskiTutorial>();
+        Assert.True(Gm.PlayerInsideVehicle);
+        Assert.Same(tutorial.Jetski, Gm.PlayerCar);
+        Assert.True(tutorial.Rings[0].activeSelf && !tutorial.Rings[1].activeSelf);
+
+        Game.Do("axis Vertical 1", "wait 2");
+        Assert.Equal(1, tutorial.CurrentRing);
+        Assert.True(!tutorial.Rings[0].activeSelf && tutorial.Rings[1].activeSelf);
+        Game.Do("wait 3", "axis Vertical 0", "wait 1");
+        Assert.Equal(3, tutorial.CurrentRing);
+        Assert.False(tutorialObject.activeSelf);
+        Assert.Same(GameScene.Player2, Gm.PlayerCharacter);
+        Assert.True(tutorial.NextCinematic.activeSelf);
+        Assert.Empty(Game.Exceptions);
+    }
+
+    // Walks south to the tank and gets in.
+    static GameObject BoardTank()
+    {
+        Game.Do("axis Vertical -1", "wait 1.7", "axis Vertical 0", "wait 0.3", "press Enter_Vehicle", "wait 1");
+        Assert.Equal("Tank", Gm.PlayerCar.name);
+        return Gm.PlayerCar;
+    }
+
+    [Fact]
+    public void TheTankLocksTheTurretAndBlowsItUpWhileTheTurretFiresAtThePlayer()
+    {
+        Start();
+        GameObject tank = BoardTank();
+        HealthHandler turret = GameObject.Find("Turret").GetComponent<HealthHandler>();
+        Game.Do("axis Vertical 1", "wait 7", "axis Vertical 0", "wait 1", "press Fire2", "wait 1.5");
+        Assert.True(AutoAimHandler.TargetAquired);
+        Assert.Same(turret.transform, AutoAimHandler.Target);
+        Game.Do("axis Fire1 1", "wait 1", "axis Fire1 0", "wait 3");
+        Assert.False(turret.IsAlive);
+        Assert.False(AutoAimHandler.TargetAquired);
+        Assert.False(turret.GetComponent<Turret>().enabled);
+        HealthHandler hull = tank.GetComponent<HealthHandler>();
+        Assert.True(hull.currentHealth < hull.maxHealth);
+        Assert.Empty(Game.Exceptions);
+    }
+}
