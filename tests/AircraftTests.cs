@@ -50,10 +50,49 @@ public class AircraftTests
         Game.Do("axis Horizontal 1", "wait 1", "axis Horizontal 0");
         Assert.True(Mathf.DeltaAngle(0f, t.eulerAngles.z) < -10f);
 
-        Game.Do("press ChangeGear", "wait 2.5");
+        // A second press while the gear moves is ignored.
+        Game.Do("press ChangeGear", "wait 0.5", "press ChangeGear", "wait 3");
         Assert.False(plane.gearDown);
         Assert.False(t.Find("Gear").gameObject.activeSelf);
         Assert.Contains("Gear: Up", Game.Do("screen"));
+        Assert.Empty(Game.Exceptions);
+    }
+
+    [Fact]
+    public void TheHelicopterRisesOnItsPowerAndTurns()
+    {
+        Start();
+        // The flight kit flies one aircraft at a time: the player leaves the airplane and walks off, and the game removes
+        // the abandoned airplane (DestroyVehicleAndCheckPlayerInside).
+        BoardAirplane();
+        Game.Do("press Enter_Vehicle", "wait 0.5", "axis Horizontal 1", "wait 5", "axis Horizontal 0", "wait 10");
+        Assert.True(GameScene.Airplane == null);
+        // What the store's use button does with a bought helicopter (CanvasController.OnUseCar).
+        Transform pad = Gm.canvasController.HelicopterWorldSpawnPoint;
+        GameObject heli = Object.Instantiate(Resources.Load<GameObject>("PlayableVehicles/Helicopter"), pad.position, pad.rotation);
+        Transform player = GameScene.Player.transform;
+        player.position = pad.position;
+        player.rotation = pad.rotation;
+        player.Translate(-5f, 0f, 2f, Space.Self);
+        player.Rotate(0f, 90f, 0f, Space.Self);
+
+        Game.Do("wait 0.5", "press Enter_Vehicle", "wait 3");
+        Assert.Same(heli, Gm.PlayerCar);
+        ChopperController chopper = heli.GetComponent<ChopperController>();
+        Transform rotor = heli.transform.Find("Rotor");
+        Quaternion spin = rotor.localRotation;
+        Game.Do("wait 0.1");
+        Assert.True(chopper.engineRunning && chopper.PropellerRPM > 30f);
+        Assert.NotEqual(spin, rotor.localRotation);
+
+        Game.Do("axis Throttle 1", "wait 2");
+        Assert.Equal(GameScene.Ground, heli.transform.position.y, 1);
+        Game.Do("wait 4");
+        Assert.True(heli.transform.position.y > GameScene.Ground + 10f);
+        Assert.InRange(rotor.GetComponentInChildren<RotorScript>().fast.materials[0].color.a, 0.25f, 0.35f);
+        float heading = heli.transform.eulerAngles.y;
+        Game.Do("axis Horizontal 1", "wait 0.5", "axis Horizontal 0", "wait 2");
+        Assert.True(Mathf.DeltaAngle(heading, heli.transform.eulerAngles.y) > 20f);
         Assert.Empty(Game.Exceptions);
     }
 
@@ -223,6 +262,24 @@ public class AircraftTests
         Assert.False(turret.GetComponent<Turret>().enabled);
         HealthHandler hull = tank.GetComponent<HealthHandler>();
         Assert.True(hull.currentHealth < hull.maxHealth);
+        Animation tracks = tank.GetComponentInChildren<Animation>();
+        Assert.Equal(0f, tracks["tank02"].speed);
         Assert.Empty(Game.Exceptions);
+    }
+
+    [Fact]
+    public void Fire1WithoutALockLocksFirstThenFiresAndFire2LetsGo()
+    {
+        Start();
+        BoardTank();
+        Game.Do("axis Vertical 1", "wait 7", "axis Vertical 0", "wait 1", "axis Fire1 1", "wait 0.2");
+        // The tank's missiles fly south, the turret's north.
+        System.Func<int> tankMissiles = () => Object.FindObjectsOfType<Missile>().Count(m => Vector3.Dot(m.transform.forward, Vector3.back) > 0.9f);
+        Assert.True(AutoAimHandler.TargetAquired);
+        Assert.Equal(0, tankMissiles());
+        Game.Do("wait 1.5", "axis Fire1 0");
+        Assert.Equal(1, tankMissiles());
+        Game.Do("press Fire2", "wait 0.2");
+        Assert.False(AutoAimHandler.TargetAquired);
     }
 }
