@@ -6,10 +6,15 @@ public class AircraftTests
 {
     static GTA2GameManager Gm { get { return GTA2GameManager.instance; } }
 
-    // A later run (the intro seen), the player at the spawn point.
+    // A later run (the intro seen), the player at the spawn point. The axes' lock is static: a scene played before may
+    // have left it on.
     static void Start()
     {
-        Game.Start(() => PlayerPrefs.SetInt("CinematicsDone", 1));
+        Game.Start(() =>
+        {
+            InputController.LockAllAxis = false;
+            PlayerPrefs.SetInt("CinematicsDone", 1);
+        });
         Game.Do("wait 0.5");
     }
 
