@@ -249,6 +249,8 @@ public static partial class GameScene
         GameObject rig = Obj("VehicleCameraRig", null, SpawnPoint.position);
         GameObject pivot = rig.Child("Pivot");
         UnityStandardAssets.Cameras.AutoCam autoCam = rig.AddComponent<UnityStandardAssets.Cameras.AutoCam>();
+        autoCam.m_MoveSpeed = 8f;
+        autoCam.m_TurnSpeed = 4f;
         ChangeToVehicleCamera change = rig.AddComponent<ChangeToVehicleCamera>();
         change.PivotToSetCameraParent = pivot.transform;
         change.autocam = autoCam;
