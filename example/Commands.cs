@@ -13,7 +13,7 @@ public static class Commands
 {
     const string Help = "commands: wait <seconds> | axis <name> <value> | press <axis> | key <KeyCode> [down|up] | button <name> [down|up]"
         + " | click <object> | hold <object> | release <object> | drag <object> <dx> <dy> | tilt <x> <y> <z> | mouse <x> <y>"
-        + " | screen | vehicles | menu <object> <menu name> | quit";
+        + " | screen | vehicles | menu <object> <menu name> | tick <object> <bool field> | quit";
 
     static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
@@ -51,6 +51,7 @@ public static class Commands
                 case "screen": return Screen();
                 case "vehicles": return GameScene.VehiclesState();
                 case "menu": return Menu(w[1], string.Join(" ", w.Skip(2)));
+                case "tick": return Tick(w[1], w[2]);
                 default: return "unknown command: " + w[0] + "\n" + Help;
             }
         }
@@ -128,7 +129,36 @@ public static class Commands
         foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
             foreach (MethodInfo m in mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 foreach (ContextMenu cm in m.GetCustomAttributes<ContextMenu>())
-                    if (cm.menuItem == menu) { m.Invoke(mb, null); return "ran " + menu + " on " + go.name; }
+                    if (cm.menuItem == menu)
+                    {
+                        int drawn = Engine.DrawnLines.Count;   // what the call draws in the scene view is printed under it
+                        EditorCall(mb, m);
+                        return "ran " + menu + " on " + go.name + string.Concat(Engine.DrawnLines.Skip(drawn).Select(l => "\n  line " + l.start + " -> " + l.end + " " + l.color));
+                    }
         return "no menu " + menu + " on " + objectName;
+    }
+
+    // Does what the Unity editor does in edit mode for an [ExecuteInEditMode] component: ticks the bool field in the
+    // inspector and calls the component's Update once.
+    static string Tick(string objectName, string field)
+    {
+        GameObject go = FindActive(objectName);
+        if (go == null) return "no object named " + objectName;
+        foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+        {
+            FieldInfo f = mb.GetType().GetField(field);
+            if (f == null || f.FieldType != typeof(bool) || !mb.GetType().IsDefined(typeof(ExecuteInEditMode), true)) continue;
+            f.SetValue(mb, true);
+            Engine.EditMode(() => EditorCall(mb, mb.GetType().GetMethod("Update", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)));
+            return "ticked " + field + " on " + go.name;
+        }
+        return "no [ExecuteInEditMode] field " + field + " on " + objectName;
+    }
+
+    // The editor logs what its call throws.
+    static void EditorCall(MonoBehaviour mb, MethodInfo m)
+    {
+        try { m.Invoke(mb, null); }
+        catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
     }
 }

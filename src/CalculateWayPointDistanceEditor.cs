@@ -15,8 +15,7 @@ public class CalculateWayPointDistanceEditor : MonoBehaviour
 		// Assumes a PathFinder is on the same object.
 		PathFinder thisScript = GetComponent < PathFinder>();
 
-		// The last entry is never measured by this loop.
-		for (int i = 0; i < thisScript.waypointList.Count - 1; i++) {
+		for (int i = 0; i < thisScript.waypointList.Count; i++) {
 			if (thisScript.waypointList [i].wayPointType == WaypointListItem.WayPointType.People) {
 				continue;
 			}

@@ -1,5 +1,6 @@
 // Stand-in for Unity: the player loop, the scene, Instantiate's copy and the messages. Not Unity's API: the start
-// (example/) and the tests drive the game through Engine (BeginScene, EndScene, MakePrefab, Step, Run, Quit).
+// (example/) and the tests drive the game through Engine (BeginScene, EndScene, MakePrefab, Step, Run, Quit, EditMode)
+// and read the scene view's debug lines (DrawnLines).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -32,6 +33,10 @@ namespace UnityEngine
             Animator.Init();
         }
 
+        // The lines that Debug.DrawLine and DrawRay show in the scene view, each until its duration has passed.
+        public struct Line { public Vector3 start, end; public Color color; public float until; }
+        public static readonly List<Line> DrawnLines = new List<Line>();
+
         public static IEnumerable<GameObject> SceneObjects { get { return s_Scene.Where(g => !g.m_Destroyed); } }
 
         public static bool IsLoading { get { return s_Loading; } }
@@ -45,6 +50,7 @@ namespace UnityEngine
             s_Behaviours.Clear();
             s_Coroutines.Clear();
             s_Invokes.Clear();
+            DrawnLines.Clear();
             s_DestroyQueue.Clear();
             s_FixedAccumulator = 0f;
             Time.Reset();
@@ -75,6 +81,14 @@ namespace UnityEngine
             return go;
         }
 
+        // Makes a call as the Unity editor makes it in edit mode: the components that it adds get no message.
+        public static void EditMode(Action call)
+        {
+            s_Suspended++;
+            try { call(); }
+            finally { s_Suspended--; }
+        }
+
         public static void Run(float seconds, float frame = 1f / 30f)
         {
             for (float t = 0f; t < seconds - 1e-4f; t += frame) Step(Mathf.Min(frame, seconds - t));
@@ -84,6 +98,7 @@ namespace UnityEngine
         {
             Time.BeginFrame(frame);
             Input.BeginFrame();
+            DrawnLines.RemoveAll(l => l.until < Time.time);
             RunStarts();
             s_FixedAccumulator += Time.deltaTime;
             while (s_FixedAccumulator >= Time.fixedDeltaTime - 1e-6f)

@@ -249,13 +249,13 @@ namespace UnityEngine
         public static void LogException(Exception exception, Object context) { LogException(exception); }
         public static void Assert(bool condition) { if (!condition) Write("Assertion failed", LogType.Assert); }
         public static void Assert(bool condition, object message) { if (!condition) Write(message, LogType.Assert); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+        public static void DrawLine(Vector3 start, Vector3 end) { DrawLine(start, end, Color.white, 0f); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { DrawLine(start, end, color, 0f); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { Engine.DrawnLines.Add(new Engine.Line { start = start, end = end, color = color, until = Time.time + duration }); }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { DrawLine(start, end, color, duration); }
+        public static void DrawRay(Vector3 start, Vector3 dir) { DrawLine(start, start + dir, Color.white, 0f); }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { DrawLine(start, start + dir, color, 0f); }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { DrawLine(start, start + dir, color, duration); }
         public static void Break() { }
     }
 
