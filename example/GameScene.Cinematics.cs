@@ -13,6 +13,7 @@ public static partial class GameScene
     static readonly Vector3 SafeHouseDoor = new Vector3(5f, Ground, -8f);
 
     static GameObject Story, GameIntro;
+    static JetskiTutorial JetskiTutorialAfterStory;
 
     static partial void BuildCinematics()
     {
@@ -163,7 +164,8 @@ public static partial class GameScene
         CinematicCheckPlayerNearSafeHouse check = lastPoint.AddComponent<CinematicCheckPlayerNearSafeHouse>();
         check.punch = punch;
         check.safeHouse = safe;
-        check.jet = Obj("JetskiTutorial").Off().AddComponent<JetskiTutorial>();
+        // The jetski tutorial that follows the story (GameScene.Aircraft puts it on the lake).
+        check.jet = JetskiTutorialAfterStory = Obj("JetskiTutorial").Off().AddComponent<JetskiTutorial>();
         check.jet.ToDisable = new GameObject[0];
         check.ToDestroy = new[] { crashGroup };
         check.cinematicCity = introT.gameObject;

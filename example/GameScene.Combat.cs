@@ -152,7 +152,8 @@ public static partial class GameScene
         body.radius = 0.1f;
         missile.GetComponent<Missile>().speed = 25f;
         missile.GetComponent<Missile>().explosion = PooledObjectType.Explosion;
-        Pool(PooledObjectType.Missile, missile, 3);
+        // The rocket launcher's, the tank's and the military area's turret's (two of them always in flight).
+        Pool(PooledObjectType.Missile, missile, 6);
 
         Pool(PooledObjectType.ShootTrail, Obj("ShootTrail", null, null, typeof(TrailRenderer)), 10);
         Pool(PooledObjectType.PlayerNoise, Obj("PlayerNoise", null, null, typeof(OnlyDisableAfterSeconds)), 5);

@@ -207,7 +207,8 @@ public static partial class GameScene
         return car;
     }
 
-    // The police tank: PoliceTank chases and fires police missiles from its cannon while the level is above 3.
+    // The police tank: PoliceTank chases and fires police missiles from its cannon while the level is above 3; its tracks
+    // (LowPolyTankWheels) roll with its speed.
     static GameObject PoliceTank()
     {
         GameObject tank = Obj("PoliceTank").Tag("Vehicle").Layer(Layers.Vehicles);
@@ -220,6 +221,9 @@ public static partial class GameScene
         ai.maxSpeed = 8f;
         ai.shotInterval = 5f;
         ai.shotingDistance = 20f;
+        GameObject tracks = tank.Child("Tracks", typeof(Animation), typeof(LowPolyTankWheels));
+        tracks.GetComponent<Animation>().clip = Clip("tank02", 1f, WrapMode.Loop);
+        tracks.GetComponent<LowPolyTankWheels>().trafficsystemCar = traffic;
         CarStates(tank, ai);
         return tank;
     }

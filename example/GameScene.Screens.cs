@@ -1,6 +1,6 @@
 // The scene: the screens. The minimap and the full map (MinimapManager) with the GPS route over a grid of road
 // waypoints (PFWaypoint, PFPathFinder), the map pin and icon tips; the store (Menu with the gun, vehicle and pack
-// pages, the gun-store trigger, a coin car and gun, coin refills); the ammo screen (BuyAmmoScreen); the options
+// pages, the gun-store trigger, a coin car, airplane, helicopter and gun, coin refills); the ammo screen (BuyAmmoScreen); the options
 // screen (PanelOptions); the first-run tutorial.
 using UnityEngine;
 using UnityEngine.Events;
@@ -198,6 +198,8 @@ public static partial class GameScene
         StoreRefill(Hud.GunStore, "refillgrenade", "Grenades x3");
         StoreRefill(Hud.GunStore, "refillhealth", "Health");
         StoreItem(Hud.VehicleStore, "musclecar", "Muscle Car", true);
+        StoreItem(Hud.VehicleStore, "airplane", "Airplane", true);
+        StoreItem(Hud.VehicleStore, "helicopter", "Helicopter", true);
         ScreenText(Hud.PackScreen, "PackTitle", "Packs");
         StoreItem(Hud.PackScreen, "unlimitedammo", "Unlimited Ammo", false);
 

@@ -6,24 +6,27 @@ public class AircraftTests
 {
     static GTA2GameManager Gm { get { return GTA2GameManager.instance; } }
 
-    // A later run (the intro seen), the player at the spawn point. The axes' lock is static: a scene played before may
-    // have left it on.
+    // A later run (the intro seen), the player at the spawn point with coins enough for an aircraft of the store.
     static void Start()
     {
-        Game.Start(() =>
-        {
-            InputController.LockAllAxis = false;
-            PlayerPrefs.SetInt("CinematicsDone", 1);
-        });
+        Game.Start(() => PlayerPrefs.SetFloat("TGCurrency_GC", 9000));
         Game.Do("wait 0.5");
     }
 
-    // Walks west to the parked airplane and gets in.
+    // Buys a vehicle in the store's vehicle page: the store places it and the player beside it.
+    static GameObject Buy(string bundle)
+    {
+        Game.Do("press OpenGunStore", "click GoToVehicleStore", "click " + bundle, "wait 1", "click " + bundle + "Buy", "wait 2");
+        return Gm.canvasController.LastCarSpawned;
+    }
+
+    // Buys the airplane, which the store places on the airfield's runway, walks up to it and gets in.
     static TGAircraft BoardAirplane()
     {
-        Game.Do("axis Horizontal -1", "wait 1.3", "axis Horizontal 0", "wait 0.3", "press Enter_Vehicle", "wait 1");
-        Assert.Same(GameScene.Airplane, Gm.PlayerCar);
-        return GameScene.Airplane.GetComponent<TGAircraft>();
+        GameObject plane = Buy("airplane");
+        Game.Do("axis Vertical 1", "wait 0.5", "axis Vertical 0", "wait 0.3", "press Enter_Vehicle", "wait 1");
+        Assert.Same(plane, Gm.PlayerCar);
+        return plane.GetComponent<TGAircraft>();
     }
 
     static float Pitch(Transform t) { return Mathf.DeltaAngle(0f, t.eulerAngles.x); }
@@ -48,7 +51,7 @@ public class AircraftTests
         float climb = plane.verticalSpeed;
         Game.Do("axis Vertical -1", "wait 0.5");
         Assert.True(Pitch(t) < -5f);
-        Assert.True(GameScene.Airplane.GetComponent<WingManager>().flapToBe > 0);
+        Assert.True(plane.GetComponent<WingManager>().flapToBe > 0);
         Game.Do("axis Vertical 0", "wait 1");
         Assert.True(plane.verticalSpeed > climb);
 
@@ -67,21 +70,10 @@ public class AircraftTests
     public void TheHelicopterRisesOnItsPowerAndTurns()
     {
         Start();
-        // The flight kit flies one aircraft at a time: the player leaves the airplane and walks off, and the game removes
-        // the abandoned airplane (DestroyVehicleAndCheckPlayerInside).
-        BoardAirplane();
-        Game.Do("press Enter_Vehicle", "wait 0.5", "axis Horizontal 1", "wait 5", "axis Horizontal 0", "wait 10");
-        Assert.True(GameScene.Airplane == null);
-        // What the store's use button does with a bought helicopter (CanvasController.OnUseCar).
-        Transform pad = Gm.canvasController.HelicopterWorldSpawnPoint;
-        GameObject heli = Object.Instantiate(Resources.Load<GameObject>("PlayableVehicles/Helicopter"), pad.position, pad.rotation);
-        Transform player = GameScene.Player.transform;
-        player.position = pad.position;
-        player.rotation = pad.rotation;
-        player.Translate(-5f, 0f, 2f, Space.Self);
-        player.Rotate(0f, 90f, 0f, Space.Self);
-
-        Game.Do("wait 0.5", "press Enter_Vehicle", "wait 3");
+        // The store places the helicopter on the airfield's pad and the player beside it, turned to it.
+        GameObject heli = Buy("helicopter");
+        Assert.Equal(GameScene.Helipad, heli.transform.position);
+        Game.Do("press Enter_Vehicle", "wait 3");
         Assert.Same(heli, Gm.PlayerCar);
         ChopperController chopper = heli.GetComponent<ChopperController>();
         Transform rotor = heli.transform.Find("Rotor");
@@ -108,7 +100,7 @@ public class AircraftTests
         TGAircraft plane = BoardAirplane();
         Game.Do("axis Throttle 1", "wait 6", "press ChangeGear", "wait 2.5", "axis Vertical 1", "wait 4", "axis Vertical 0");
         Assert.True(plane.destroyAircraft.ctdDestroy > 0);
-        Game.Do("wait 6");
+        Game.Do("wait 8");
         Assert.True(plane.destroyAircraft.isAirplaneDead);
         Assert.False(Gm.PlayerInsideVehicle);
         Assert.False(GameScene.Player.GetComponent<HealthHandler>().IsAlive);
@@ -180,9 +172,10 @@ public class AircraftTests
         Assert.Empty(Game.Exceptions);
     }
 
-    // Walks east to the boat at the lake's shore and gets in.
+    // Walks east from the lake's shore to the boat and gets in.
     static GameObject BoardBoat()
     {
+        GameScene.Player.transform.position = GameObject.Find("Boat").transform.position + new Vector3(-11.5f, 0f, 0f);
         Game.Do("axis Horizontal 1", "wait 1.2", "axis Horizontal 0", "wait 0.3", "press Enter_Vehicle", "wait 1");
         Assert.Equal("Boat", Gm.PlayerCar.name);
         return Gm.PlayerCar;
@@ -244,9 +237,10 @@ public class AircraftTests
         Assert.Empty(Game.Exceptions);
     }
 
-    // Walks south to the tank and gets in.
+    // Walks south to the tank in the military area and gets in.
     static GameObject BoardTank()
     {
+        GameScene.Player.transform.position = GameScene.MilitaryArea + new Vector3(-3f, 0f, 12f);
         Game.Do("axis Vertical -1", "wait 1.7", "axis Vertical 0", "wait 0.3", "press Enter_Vehicle", "wait 1");
         Assert.Equal("Tank", Gm.PlayerCar.name);
         return Gm.PlayerCar;
