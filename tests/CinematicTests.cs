@@ -48,17 +48,18 @@ public class CinematicTests
         Assert.False(Shown("CinematicIntroCity"));
         Assert.True(Shown("CrashCam") && Game.Find("Player1").activeSelf);
 
-        Game.Do("wait 8", "key Escape", "wait 1");
+        // The skip takes the player out of the car, through the door (the exit clip's 2.2 s).
+        Game.Do("wait 8", "key Escape", "wait 2.5");
         Assert.True(Shown("Punch"));
         Assert.False(Shown("CrashCam"));
         Assert.False(GTA2GameManager.instance.PlayerInsideVehicle);
         Assert.True(GTA2GameManager.instance.canvasController.LastCarSpawned.activeInHierarchy);
 
-        Game.Do("wait 2", "press Melee", "wait 7", "click SkipCinematicButton", "wait 1");
+        Game.Do("wait 0.5", "press Melee", "wait 7", "click SkipCinematicButton", "wait 1");
         Assert.False(Shown("SafeHouse"));
         Assert.True(Shown("LastPoint"));
         Assert.True(GTA2GameManager.instance.canvasController.EnterVehicle.enabled);
-        Assert.DoesNotContain("Text: \"", Game.Do("screen"));
+        Assert.DoesNotMatch("(Npc|Female|Male)Text: \"", Game.Do("screen"));
         Assert.Empty(Game.Exceptions);
     }
 

@@ -87,13 +87,15 @@ public class MissionTests
         Game.Do("wait 2", "axis Horizontal 1", "wait 3.2", "axis Horizontal 0", "wait 0.5", "press Enter_Vehicle", "wait 5");
         string robbed = Game.Do("axis Vertical 1", "wait 5", "axis Vertical 0", "wait 2", "screen");
         // 1000 an ATM, 5000 the safe, and the money that the broken machines drop on the way.
-        Assert.InRange(TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC), 8000f, 8200f);
+        float money = TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC);
+        Assert.InRange(money, 8000f, 8200f);
         Assert.Contains("NpcText: \"Get to a garage\"", robbed);
         Assert.True(Garage.FinishMissionOnClear);
         string done = Game.Do("axis Vertical 1", "wait 5", "axis Vertical 0", "wait 1", "screen");
         Assert.Contains("CompletedText: \"Mission Completed\"", done);
         Assert.Contains("Star3: fill 1", done);
-        Assert.InRange(TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC), 9800f, 10200f);
+        // The third rank's 2000, give or take a tenth.
+        Assert.InRange(TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC) - money, 1800f, 2200f);
         Assert.Equal(3, PlayerPrefs.GetInt("CurrentMainMission"));
     }
 
