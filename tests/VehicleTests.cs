@@ -124,7 +124,10 @@ public class VehicleTests
         Assert.Contains("Hood dropped", burning);
         Assert.Null(Gm.PlayerCarVehicleFind.vehicleDamage.DropParts[0].transform.parent);
 
-        string after = Game.Do("wait 62", "vehicles", "screen");
+        // The fire burns the car down within a minute; the driver dies with it (and is later respawned).
+        string after = "";
+        for (int i = 0; i < 60 && !after.Contains("destroyed"); i++) after = Game.Do("wait 1", "vehicles");
+        after += Game.Do("wait 1.5", "screen");
         Assert.Contains("destroyed", after);
         Assert.Contains("LeftDoor dropped", after);
         Assert.Contains("HealthBar: fill 0", after);
@@ -176,12 +179,12 @@ public class VehicleTests
     [Fact]
     public void ResprayGarageRecoloursTheCarAndClearsTheWantedLevel()
     {
+        // Wanted as the player gets in the car, he drives into the garage before the police come.
         Game.Start();
-        Game.Do("wait 1");
-        NotorietyManager.AddNotoriety(50f);
-        Assert.True(NotorietyManager.GetNotorietyLevel() >= 2);
         WalkNorthTo(GameScene.ParkNorth);
         Game.Do("press Enter_Vehicle", "wait 4");
+        NotorietyManager.AddNotoriety(50f);
+        Assert.True(NotorietyManager.GetNotorietyLevel() >= 2);
         Color before = Gm.PlayerCarVehicleFind.vehicleDamage.CarRenderers.material.GetColor("_Color");
         Game.Do("axis Vertical 1", "wait 2.3", "axis Vertical -1", "wait 0.8", "axis Vertical 0", "wait 1");
         Assert.Equal(0f, NotorietyManager.GetNotorietyValue());
