@@ -50,7 +50,10 @@ public class StreetTests
     {
         Game.Start();
         Assert.Contains("props: 6 around, 0 knocked over, 0 hydrant spraying", Game.Do("wait 1", "screen"));
-        string screen = Game.Do("axis Horizontal -1", "wait 7", "axis Horizontal 0", "axis Vertical 1", "wait 12.5", "axis Vertical 0", "wait 10", "screen");
+        Game.Do("axis Horizontal -1", "wait 7", "axis Horizontal 0", "axis Vertical 1", "wait 12.5", "axis Vertical 0");
+        // The van comes by some seconds later and sweeps the fallen hydrant on, out of the player's reach, where it is put away.
+        string screen = "";
+        for (int i = 0; i < 300 && !screen.Contains("knocked over, 1"); i++) screen = Game.Do("wait 0.05", "screen");
         Assert.Contains("props: 7 around, 1 knocked over, 1 hydrant spraying", screen);
         Assert.NotNull(Game.Find("HydrantParticle(Clone)"));
         Assert.Equal(RigidbodyConstraints.None, LaneHydrant().GetComponent<Rigidbody>().constraints);
@@ -84,11 +87,11 @@ public class StreetTests
     public void LeavingThePlayableAreaWarnsAndThenKills()
     {
         Game.Start();
-        // East of the tower's lift first, then south out of the city.
-        string screen = Game.Do("axis Horizontal 1", "wait 3", "axis Horizontal 0", "axis Vertical -1", "wait 455", "wait 3", "screen");
+        // East past the tower's lift and the crash wall first, then south out of the city.
+        string screen = Game.Do("axis Horizontal 1", "wait 4", "axis Horizontal 0", "axis Vertical -1", "wait 455", "wait 3", "screen");
         Assert.Contains("WarningText: \"You are leaving the city! Turn back\"", screen);
         Assert.Contains("health 100/100", screen);
-        screen = Game.Do("wait 9", "screen");
+        screen = Game.Do("wait 10.5", "screen");
         Assert.DoesNotContain("LeavingAreaWarning", screen);
         Assert.Contains("HealthBar: fill 0", screen);
         Assert.False(GTA2GameManager.instance.PlayerCharacter.GetComponent<HealthHandler>().IsAlive);

@@ -106,6 +106,8 @@ namespace UnityEngine
         internal static readonly List<Collider> colliders = new List<Collider>();
         internal static readonly List<Rigidbody> bodies = new List<Rigidbody>();
         static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
+        // The pairs where one body pushed the other this step: they touch, though the pushed one has moved on.
+        static readonly HashSet<(Collider, Collider)> pushed = new HashSet<(Collider, Collider)>();
         static Dictionary<(int, int, bool), Contact> touching = new Dictionary<(int, int, bool), Contact>();
 
         internal static void Init()
@@ -285,6 +287,7 @@ namespace UnityEngine
                     else { e.index = moving.Count; moving.Add(e); }
                 }
 
+            pushed.Clear();
             foreach (Rigidbody rb in active)
                 if (!rb.isKinematic) Move(rb, Time.fixedDeltaTime);
                 else rb.pendingVelocity = rb.pendingAngular = Vector3.zero;
@@ -307,6 +310,19 @@ namespace UnityEngine
                         point = (p - n * e.s.r + q + n * o.s.r) * 0.5f
                     };
                 }
+            }
+
+            foreach ((Collider a, Collider b) in pushed)
+            {
+                Entry e = moving.Find(x => x.c == a), o = moving.Find(x => x.c == b);
+                int ia = a.GetInstanceID(), ib = b.GetInstanceID();
+                if (e == null || o == null || now.ContainsKey((Math.Min(ia, ib), Math.Max(ia, ib), false))) continue;
+                Shape.Distance(e.s, o.s, out Vector3 p, out Vector3 q, out Vector3 n);
+                now[(Math.Min(ia, ib), Math.Max(ia, ib), false)] = new Contact
+                {
+                    a = e.c, b = o.c, ra = e.rb, rb = o.rb, trigger = false, normal = n,
+                    point = (p - n * e.s.r + q + n * o.s.r) * 0.5f
+                };
             }
 
             Dictionary<(int, int, bool), Contact> before = touching;
@@ -336,6 +352,7 @@ namespace UnityEngine
                 float first = 1, bounce = 0, friction = 0;
                 Vector3 normal = Vector3.zero;
                 Rigidbody against = null;
+                Collider hitMine = null, hitOther = null;
                 foreach (Entry e in mine)
                 {
                     if (e.c.isTrigger) continue;
@@ -347,7 +364,7 @@ namespace UnityEngine
                     {
                         if (o.c.isTrigger || o.rb == body || ignored.Contains((e.c, o.c)) || Within(o.c.transform, root)) continue;
                         float t = TimeOfImpact(s, o.s, move, out Vector3 n);
-                        if (t < first) { first = t; normal = n; against = o.rb; bounce = PhysicMaterial.Bounce(e.c.material, o.c.material); friction = PhysicMaterial.Friction(e.c.material, o.c.material); }
+                        if (t < first) { first = t; normal = n; against = o.rb; hitMine = e.c; hitOther = o.c; bounce = PhysicMaterial.Bounce(e.c.material, o.c.material); friction = PhysicMaterial.Friction(e.c.material, o.c.material); }
                     }
                 }
                 done += move * first;
@@ -358,6 +375,7 @@ namespace UnityEngine
                     float closing = Math.Min(0, Vector3.Dot(v - against.velocity, normal)), total = body.mass + against.mass;
                     against.velocity += normal * (closing * body.mass / total);
                     v -= normal * (closing * against.mass / total);
+                    pushed.Add((hitMine, hitOther));
                 }
                 else
                 {
