@@ -13,9 +13,9 @@ public static partial class GameScene
     public static TrafficPoolManager Traffic;
 
     // Where the parked cars stand (their ParkWaypoint) and the places around them (x, z on the ground).
-    public static readonly Vector3 ParkNorth = new Vector3(3f, Ground, 60f), ParkSouth = new Vector3(14f, Ground, 50f);
+    public static readonly Vector3 ParkNorth = new Vector3(3f, Ground, 60f), ParkSouth = new Vector3(34f, Ground, 50f);
     public static readonly Vector3 ResprayGaragePos = new Vector3(3f, Ground, 85f), PlayerGaragePos = new Vector3(3f, Ground, 110f);
-    public static readonly Vector3 RepairShopPos = new Vector3(14f, Ground, 10f), WallPos = new Vector3(14f, Ground, -25f);
+    public static readonly Vector3 RepairShopPos = new Vector3(34f, Ground, 10f), WallPos = new Vector3(34f, Ground, -25f);
 
     // The road loop around the city: its corner and the step between waypoints; South Street crosses it.
     const float Loop = 150f, Step = 12.5f, StreetZ = -50f;

@@ -87,11 +87,11 @@ public class StreetTests
     public void LeavingThePlayableAreaWarnsAndThenKills()
     {
         Game.Start();
-        // East past the tower's lift and the crash wall first, then south out of the city.
-        string screen = Game.Do("axis Horizontal 1", "wait 4", "axis Horizontal 0", "axis Vertical -1", "wait 455", "wait 3", "screen");
+        // East of the tower's lift first, then south out of the city.
+        string screen = Game.Do("axis Horizontal 1", "wait 3", "axis Horizontal 0", "axis Vertical -1", "wait 455", "wait 3", "screen");
         Assert.Contains("WarningText: \"You are leaving the city! Turn back\"", screen);
         Assert.Contains("health 100/100", screen);
-        screen = Game.Do("wait 10.5", "screen");
+        screen = Game.Do("wait 9", "screen");
         Assert.DoesNotContain("LeavingAreaWarning", screen);
         Assert.Contains("HealthBar: fill 0", screen);
         Assert.False(GTA2GameManager.instance.PlayerCharacter.GetComponent<HealthHandler>().IsAlive);
