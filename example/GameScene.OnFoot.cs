@@ -41,7 +41,7 @@ public static partial class GameScene
         Roof("Rooftop", new Vector3(-17f, Ground, 17f), new Vector3(-24f, Ground + 30f, 24f), new Vector3(16f, 1f, 16f));
         Roof("Tower", new Vector3(0f, Ground, -25f), new Vector3(0f, Ground + 400f, -33.5f), new Vector3(12f, 1f, 23f));
 
-        GameObject pond = Obj("Pond", null, new Vector3(-28f, Ground - 0.5f, -12f), typeof(BoxCollider), typeof(PlayerSwimZone)).Layer(Layers.Water);
+        GameObject pond = Obj("Pond", null, new Vector3(-28f, Ground - 0.5f, -12f), typeof(BoxCollider), typeof(PlayerSwimZone)).Layer(Layers.PlayerOnly);
         pond.GetComponent<BoxCollider>().size = new Vector3(20f, 1f, 20f);
 
         CoverWall("CoverWall", new Vector3(-10f, Ground + 0.6f, 2f), new Vector3(3f, 1.2f, 1f));

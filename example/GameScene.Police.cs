@@ -170,8 +170,8 @@ public static partial class GameScene
         return machine;
     }
 
-    // A police car: AIPoliceCar chases the player, parks side-on and lets two cops out by its doors into the cover
-    // positions around it.
+    // A police car: AIPoliceCar chases the player (turning twice the default rate, so that it swings side-on
+    // near him), parks side-on and lets two cops out by its doors into the cover positions around it.
     static GameObject PoliceCar()
     {
         GameObject car = Obj("PoliceCar").Tag("Vehicle").Layer(Layers.Vehicles);
@@ -183,6 +183,7 @@ public static partial class GameScene
         for (int i = 0; i < 4; i++) effects.GyroLights[i] = lights.Child("Gyro" + i, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
         traffic.policeEffects = effects;
         AIPoliceCar ai = car.AddComponent<AIPoliceCar>();
+        ai.steeringPower = 2f;
         ai.trCar = traffic;
         ai.policeEffects = effects;
         ai.LeftDoor = car.Child("LeftDoor").At(-1.5f, 0f, 0.3f).transform;

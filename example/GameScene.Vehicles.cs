@@ -270,9 +270,9 @@ public static partial class GameScene
     }
 
     // The roads as the designer lays them in PathFinder's list: a one-way loop of car waypoints around the city and a
-    // street across it (their sizes measured by CalculateWayPointDistanceEditor), a sidewalk, and the parking places;
-    // the traffic pool's sectors hold the loop and the parking places everywhere, the street and its sidewalk in the
-    // south of the city; two traffic lights take turns on the loop.
+    // street across it (their sizes measured by CalculateWayPointDistanceEditor), its sidewalks, and the parking places;
+    // the traffic pool's sectors hold the loop and the parking places in the north and the south of the city, the street
+    // and its sidewalks in the south and the middle; two traffic lights take turns on the loop.
     static void BuildRoads()
     {
         GameObject roads = Obj("Waypoints");
@@ -291,7 +291,7 @@ public static partial class GameScene
                     false, false, new Vector3[0], index, V.WayPointType.Car, false, false, 0f, 0));
             }
         // South Street crosses the city one way east, from the loop's west side into its east side; people walk (and
-        // the police step out) on its north sidewalk, east of the pond.
+        // the police step out) on its sidewalks, east of the pond: the north one eastward, the south one westward.
         int street = Roads.waypointList.Count, blocks = perSide - 1;
         for (int i = 0; i < blocks; i++)
         {
@@ -299,10 +299,16 @@ public static partial class GameScene
             Roads.waypointList.Add(new V(50f, new Vector3(-Loop + Step * (i + 1), Ground, StreetZ), new Vector3(0f, 90f, 0f), next, -1, -1, 1, 3f, false, false, false, false,
                 false, false, new Vector3[0], street + i, V.WayPointType.Car, false, false, 0f, 0));
         }
-        int sidewalk = Roads.waypointList.Count;
-        for (int i = 0; i < 5; i++)
-            Roads.waypointList.Add(new V(2f, new Vector3(-15f + 15f * i, Ground, StreetZ + 5f), new Vector3(0f, 90f, 0f), i < 4 ? sidewalk + i + 1 : -1, -1, -1, 1, 1f,
-                false, false, false, false, false, false, new Vector3[0], sidewalk + i, V.WayPointType.People, false, false, 0f, 0));
+        foreach (float side in new[] { 5f, -5f })
+        {
+            int sidewalk = Roads.waypointList.Count;
+            for (int i = 0; i < 7; i++)
+            {
+                int next = side > 0 ? (i < 6 ? sidewalk + i + 1 : -1) : (i > 0 ? sidewalk + i - 1 : -1);
+                Roads.waypointList.Add(new V(2f, new Vector3(-15f + 10f * i, Ground, StreetZ + side), new Vector3(0f, side > 0 ? 90f : 270f, 0f), next, -1, -1, 1, 1f,
+                    false, false, false, false, false, false, new Vector3[0], sidewalk + i, V.WayPointType.People, false, false, 0f, 0));
+            }
+        }
         int parks = Roads.waypointList.Count;
         foreach (Vector3 park in new[] { ParkNorth, ParkSouth })
             Roads.waypointList.Add(new V(0f, park, new Vector3(0f, park == ParkSouth ? 180f : 0f, 0f), -1, -1, -1, 1, 3f, false, false, false, true,
@@ -315,8 +321,11 @@ public static partial class GameScene
         Traffic.TrafficCars = new[] { Engine.MakePrefab(TrafficCar("DefaultCar").Off()) };
         Traffic.LifeCharacters = new GameObject[0];
         pool.AddComponent<GetClosestPeopleWaypoints>();
-        Sector(pool, "Sector", new Vector3(0f, Ground, 0f), new Vector3(2f * Loop + 100f, 100f, 2f * Loop + 100f),
-            Enumerable.Range(0, street).Concat(Enumerable.Range(parks, Roads.waypointList.Count - parks)));
+        // The loop's cars drive all round it: its waypoints and the parking places are in use in the north and the south
+        // of the city; the middle, where the spawn point and most places are, has only South Street's sector.
+        foreach (float z in new[] { 1f, -1f })
+            Sector(pool, z > 0 ? "NorthSector" : "SouthSector", new Vector3(0f, Ground, z * (Loop + 90f) / 2f), new Vector3(2f * Loop + 100f, 100f, Loop + 10f),
+                Enumerable.Range(0, street).Concat(Enumerable.Range(parks, Roads.waypointList.Count - parks)));
         Sector(pool, "SouthStreetSector", new Vector3(0f, Ground, (10f - Loop) / 2f), new Vector3(2f * Loop + 100f, 100f, Loop + 10f),
             Enumerable.Range(street, parks - street));
 

@@ -21,6 +21,8 @@ public static partial class GameScene
         Resources.Clear();
         UnityEngine.Random.InitState(1);
         foreach (Layers l in Enum.GetValues(typeof(Layers))) LayerMask.SetLayerName((int)l, l.ToString().Replace('_', ' '));
+        // The project's layer collision matrix: what lies on PlayerOnly touches the player and nothing else.
+        foreach (Layers l in Enum.GetValues(typeof(Layers))) Physics.IgnoreLayerCollision((int)Layers.PlayerOnly, (int)l, l != Layers.Player);
         RegisterData();
         BuildWorld();
         BuildCamera();

@@ -1,4 +1,4 @@
-// Stand-in for Unity: Physics queries, Rigidbody, contacts; real queries and trigger/collision messages, rigidbodies moved by their velocity and stopped at surfaces, bouncing and rubbing by their PhysicMaterial; a movable body in the way is pushed, momentum kept (no solver).
+// Stand-in for Unity: Physics queries, Rigidbody, contacts; real queries and trigger/collision messages, rigidbodies moved by their velocity and stopped at surfaces, bouncing and rubbing by their PhysicMaterial; a movable body in the way is pushed, momentum kept (no solver); the layer collision matrix.
 using System;
 using System.Collections.Generic;
 
@@ -120,6 +120,18 @@ namespace UnityEngine
             if (ignore) { ignored.Add((collider1, collider2)); ignored.Add((collider2, collider1)); }
             else { ignored.Remove((collider1, collider2)); ignored.Remove((collider2, collider1)); }
         }
+
+        // The project's layer collision matrix: pairs of layers whose colliders neither stop nor touch each other.
+        static readonly bool[,] ignoredLayers = new bool[32, 32];
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            ignoredLayers[layer1, layer2] = ignoredLayers[layer2, layer1] = ignore;
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignoredLayers[layer1, layer2]; }
+
+        static bool Ignored(Collider a, Collider b) { return ignored.Contains((a, b)) || ignoredLayers[a.gameObject.layer, b.gameObject.layer]; }
 
         // ---- queries: they read the transforms as they are now
 
@@ -299,7 +311,7 @@ namespace UnityEngine
                 Near(e.min - Vector3.one * ContactOffset, e.max + Vector3.one * ContactOffset);
                 foreach (Entry o in near)
                 {
-                    if (o.rb == e.rb || (o.rb != null && o.index < i) || ignored.Contains((e.c, o.c))) continue;
+                    if (o.rb == e.rb || (o.rb != null && o.index < i) || Ignored(e.c, o.c)) continue;
                     bool trigger = e.c.isTrigger || o.c.isTrigger;
                     if (!trigger && e.rb.isKinematic && (o.rb == null || o.rb.isKinematic)) continue;
                     if (Shape.Distance(e.s, o.s, out Vector3 p, out Vector3 q, out Vector3 n) > ContactOffset) continue;
@@ -362,7 +374,7 @@ namespace UnityEngine
                     Near(Vector3.Min(min, min + move) - grow, Vector3.Max(max, max + move) + grow);
                     foreach (Entry o in near)
                     {
-                        if (o.c.isTrigger || o.rb == body || ignored.Contains((e.c, o.c)) || Within(o.c.transform, root)) continue;
+                        if (o.c.isTrigger || o.rb == body || Ignored(e.c, o.c) || Within(o.c.transform, root)) continue;
                         float t = TimeOfImpact(s, o.s, move, out Vector3 n);
                         if (t < first) { first = t; normal = n; against = o.rb; hitMine = e.c; hitOther = o.c; bounce = PhysicMaterial.Bounce(e.c.material, o.c.material); friction = PhysicMaterial.Friction(e.c.material, o.c.material); }
                     }
