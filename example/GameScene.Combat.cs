@@ -20,7 +20,7 @@ public static partial class GameScene
     {
         WeaponHud();
         PlayerCombat();
-        TargetPedestrian = PedestrianTarget("Pedestrian", new Vector3(-6f, Ground, 12f), 180f);
+        TargetPedestrian = PedestrianTarget(new Vector3(-6f, Ground, 12f), 180f);
         TargetEnemy = EnemyTarget("Enemy", new Vector3(-3f, Ground, 12f), 0f);
         Explosives();
     }
@@ -70,19 +70,15 @@ public static partial class GameScene
         }
     }
 
-    // A pedestrian as the pedestrian pool spawns it: its actions controller plays the victim states.
-    static GameObject PedestrianTarget(string name, Vector3 position, float yaw)
+    // A pedestrian of the streets' pool (GameScene.Streets) that the designer puts in the scene, sturdier than the crowd,
+    // its body solid (not the crowd's trigger), so that blasts reach it.
+    static GameObject PedestrianTarget(Vector3 position, float yaw)
     {
-        GameObject p = Person(name, position, yaw, Layers.Characters);
-        p.GetComponent<Animator>().runtimeAnimatorController = Controller("PedestrianController", Layer("Base Layer", new[]
-        {
-            State("Idle"), State("UppercutVictim", 1.5f, false), State("StealthKillVictim", 4f, false), State("DieForward", 1f, false), State("DieBack", 1f, false),
-        }));
-        p.Child("Body", typeof(SkinnedMeshRenderer));
-        p.AddComponent<PedestrianActionsController>().animator = p.GetComponent<Animator>();
-        PedestrianPoolObject pool = p.AddComponent<PedestrianPoolObject>();
-        pool.actionController = p.GetComponent<PedestrianActionsController>();
-        pool.MyAnim = p.GetComponent<Animator>();
+        GameObject p = Pedestrian("", PedestrianAnimator(), true);
+        p.transform.position = position;
+        p.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+        p.GetComponent<CapsuleCollider>().isTrigger = false;
+        p.GetComponent<HealthHandler>().Set("maxHealth", 100f).Set("currentHealth", 100f).Set("maxArmor", 0f).Set("currentArmor", 0f);
         return p;
     }
 

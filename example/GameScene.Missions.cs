@@ -64,20 +64,6 @@ public static partial class GameScene
         Missions.missions = list;
     }
 
-    // A garage: driving in ends a mission that waits for it (Garage.FinishMissionOnClear), or resprays the car.
-    static GameObject GarageAt(Vector3 position)
-    {
-        GameObject garage = Obj("Garage", null, position, typeof(AudioSource));
-        BoxCollider box = garage.AddComponent<BoxCollider>();
-        box.isTrigger = true;
-        box.size = new Vector3(6f, 3f, 6f);
-        box.center = new Vector3(0f, 1.5f, 0f);
-        Garage g = garage.AddComponent<Garage>();
-        g.Door = garage.Child("Door").transform;
-        g.Curve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-        return garage;
-    }
-
     // The assassination: the targets' pool (a man who stands looking around), the points where one appears.
     static GameObject Assassination(GameObject root)
     {
@@ -85,14 +71,7 @@ public static partial class GameScene
         Missions.AssassinationPoints = new[] { points.Child("Point0").At(TargetPos.x, TargetPos.y, TargetPos.z).transform };
         GameObject t = Obj("Witness").Layer(Layers.Characters);
         t.AddComponent<AssassinationTargetPack>();
-        t.GetComponent<Rigidbody>().mass = 70f;
-        CapsuleCollider capsule = t.GetComponent<CapsuleCollider>();
-        capsule.center = new Vector3(0f, 0.9f, 0f);
-        capsule.height = 1.8f;
-        capsule.radius = 0.3f;
-        Animator animator = t.GetComponent<Animator>();
-        animator.runtimeAnimatorController = Animators.Humanoid("WitnessController");
-        Skeleton(t, animator);
+        Animator animator = HumanBody(t, Animators.Humanoid("WitnessController"), false);
         t.Child("Body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>().material = Asset<Material>("Witness");
         t.AddComponent<PedestrianActionsController>().animator = animator;
         HealthHandler health = t.GetComponent<HealthHandler>().Set("isMan", true).Set("maxHealth", 50f).Set("currentHealth", 50f).Set("maxArmor", 0f).Set("currentArmor", 0f);
@@ -290,15 +269,7 @@ public static partial class GameScene
     {
         GameObject e = Obj("Enemy").Layer(Layers.Enemies).Tag("Enemy");
         e.AddComponent<EnemyBehaviourPack>();
-        e.GetComponent<Rigidbody>().mass = 70f;
-        CapsuleCollider capsule = e.GetComponent<CapsuleCollider>();
-        capsule.center = new Vector3(0f, 0.9f, 0f);
-        capsule.height = 1.8f;
-        capsule.radius = 0.3f;
-        Animator animator = e.GetComponent<Animator>();
-        animator.runtimeAnimatorController = Animators.Humanoid("EnemyController");
-        animator.applyRootMotion = true;
-        Skeleton(e, animator);
+        Animator animator = HumanBody(e, Animators.Humanoid("EnemyController"), true);
         e.GetComponent<ThirdPersonCharacter>().spine0 = animator.GetBoneTransform(HumanBodyBones.Spine);
         HealthHandler health = e.GetComponent<HealthHandler>().Set("isMan", true).Set("maxHealth", 50f).Set("currentHealth", 50f).Set("maxArmor", 0f).Set("currentArmor", 0f);
         health.onDeath = new UnityEngine.Events.UnityEvent();

@@ -16,16 +16,7 @@ public static partial class GameScene
     {
         GameObject p = Obj(name, null, position).Tag("Player").Layer(Layers.Player);
         p.AddComponent<ThirdPersonUserPack>();
-        Rigidbody body = p.GetComponent<Rigidbody>();
-        body.mass = 70f;
-        CapsuleCollider capsule = p.GetComponent<CapsuleCollider>();
-        capsule.center = new Vector3(0f, 0.9f, 0f);
-        capsule.height = 1.8f;
-        capsule.radius = 0.3f;
-        Animator animator = p.GetComponent<Animator>();
-        animator.runtimeAnimatorController = Animators.Humanoid("PlayerController");
-        animator.applyRootMotion = true;
-        Skeleton(p, animator);
+        HumanBody(p, Animators.Humanoid("PlayerController"), true);
         GameObject targets = p.Child("CameraTargets");
         targets.Child("ThirdPersonCamTarget").At(0f, 1.6f, 0f);
         targets.Child("FirstPersonCamTarget").At(0f, 1.7f, 0.2f);
@@ -48,6 +39,22 @@ public static partial class GameScene
         punch.GetComponent<SphereCollider>().radius = 2f;
         punch.GetComponent<PunchableDetector>().layerMask = (int)LayerMasks.Mellee;
         return p;
+    }
+
+    // The body that a behaviour pack brings (Rigidbody, capsule, Animator), set as a man of 70 kg and 1.8 m with his
+    // bones: the players, the cops, the mission's enemies and targets.
+    static Animator HumanBody(GameObject p, RuntimeAnimatorController controller, bool rootMotion)
+    {
+        p.GetComponent<Rigidbody>().mass = 70f;
+        CapsuleCollider capsule = p.GetComponent<CapsuleCollider>();
+        capsule.center = new Vector3(0f, 0.9f, 0f);
+        capsule.height = 1.8f;
+        capsule.radius = 0.3f;
+        Animator animator = p.GetComponent<Animator>();
+        animator.runtimeAnimatorController = controller;
+        animator.applyRootMotion = rootMotion;
+        Skeleton(p, animator);
+        return animator;
     }
 
     static AIStateMachine.AIState PlayerState(string label, params MonoBehaviour[] behaviours)

@@ -61,15 +61,7 @@ public static partial class GameScene
     {
         GameObject cop = Obj(name).Tag("Person").Layer(Layers.Characters);
         cop.AddComponent<NavmeshPoliceBehaviourPack>();
-        cop.GetComponent<Rigidbody>().mass = 70f;
-        CapsuleCollider capsule = cop.GetComponent<CapsuleCollider>();
-        capsule.center = new Vector3(0f, 0.9f, 0f);
-        capsule.height = 1.8f;
-        capsule.radius = 0.3f;
-        Animator animator = cop.GetComponent<Animator>();
-        animator.runtimeAnimatorController = CopController(name + "Controller");
-        animator.applyRootMotion = true;
-        Skeleton(cop, animator);
+        Animator animator = HumanBody(cop, CopController(name + "Controller"), true);
         GameObject guns = animator.GetBoneTransform(HumanBodyBones.RightHand).gameObject.Child("PedestrianWeapons(Clone)");
         guns.Child("Pistol").Off();
         guns.Child("Rifle").Off();
@@ -81,7 +73,7 @@ public static partial class GameScene
         HealthHandler health = cop.GetComponent<HealthHandler>().Set("isMan", true).Set("IsPolice", true);
         health.maxHealth = health.currentHealth = 50f;
         health.maxArmor = health.currentArmor = armor;
-        cop.GetComponent<KnockableObject>().colliders = new Collider[] { capsule };
+        cop.GetComponent<KnockableObject>().colliders = new Collider[] { cop.GetComponent<CapsuleCollider>() };
         cop.GetComponent<UnityEngine.AI.NavMeshAgent>().speed = 3f;
         AIStateMachine machine = cop.GetComponent<AIStateMachine>();
         machine.machineName = "Police";
@@ -122,42 +114,20 @@ public static partial class GameScene
         return c;
     }
 
-    // The body that TrafficSystemCar drives: Model/Car wheels, Triggers, Colliders/BodyCollider with its health, a shadow.
-    static TrafficSystemCar TrafficBody(GameObject car, string carName, float health)
+    // A police vehicle: the vehicles' traffic car (GameScene.Vehicles), heavier, in black and white, its body's health
+    // wired to TrafficSystemCar.OnDeath; its AI moves its body itself.
+    static TrafficSystemCar PoliceVehicle(string carName, float health)
     {
-        Rigidbody body = car.AddComponent<Rigidbody>();
-        body.mass = 1500f;
-        GameObject model = car.Child("Model");
-        GameObject wheels = model.Child("Car");
-        float[] x = { -0.9f, 0.9f, -0.9f, 0.9f }, z = { 1.3f, 1.3f, -1.3f, -1.3f };
-        for (int i = 0; i < 4; i++) wheels.Child("Wheel" + i).At(x[i], 0.35f, z[i]).Child("Mesh");
-        GameObject triggers = car.Child("Triggers");
-        GameObject front = triggers.Child("FrontSensor", typeof(CapsuleCollider), typeof(TFCFrontSensor)).At(0f, 0.8f, 3f);
-        front.GetComponent<CapsuleCollider>().isTrigger = true;
-        front.GetComponent<CapsuleCollider>().enabled = false;
-        GameObject lane = triggers.Child("LaneChangeSensor", typeof(BoxCollider), typeof(TFCLaneChangeSensor)).Tag("LaneChange");
-        lane.GetComponent<BoxCollider>().isTrigger = true;
-        GameObject bodyCollider = car.Child("Colliders").Child("BodyCollider", typeof(BoxCollider), typeof(HealthHandler)).Tag("Vehicle").Layer(Layers.Vehicles);
-        bodyCollider.GetComponent<BoxCollider>().center = new Vector3(0f, 0.9f, 0f);
-        bodyCollider.GetComponent<BoxCollider>().size = new Vector3(2f, 1.5f, 4.4f);
-        HealthHandler hp = bodyCollider.GetComponent<HealthHandler>().Set("IsVehicle", true).Set("hasBlood", false);
-        hp.maxHealth = hp.currentHealth = health;
-        hp.maxArmor = hp.currentArmor = 0f;
-        TrafficSystemCar traffic = car.AddComponent<TrafficSystemCar>();
-        car.AddComponent<AudioSource>();
-        traffic.myBody = body;
-        traffic.CarName = carName;
-        traffic.colorPresets = car.AddComponent<VehicleColorPresets>();
+        TrafficSystemCar traffic = TrafficCar(carName).GetComponent<TrafficSystemCar>();
+        traffic.myBody.mass = 1500f;
+        traffic.myBody.isKinematic = false;
         traffic.colorPresets.PresetColors = new[] { Color.white, Color.black };
-        traffic.carMeshRenderer = model.Child("Body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
         traffic.carMeshRenderer.material = Asset<Material>(carName + "Paint");
-        traffic.opacityMeshRenderer = model.Child("Glass", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
-        traffic.Shadow = car.Child("Shadow").transform;
-        traffic.PositionToPlaceHuman = car.Child("DriverSeat").At(-0.4f, 0.5f, 0.2f).transform;
-        traffic.CenterOfMass = car.Child("CenterOfMass").At(0f, 0.5f, 0f).transform;
-        traffic.Fill();
+        HealthHandler hp = traffic.transform.Find("Colliders/BodyCollider").GetComponent<HealthHandler>();
+        hp.maxHealth = hp.currentHealth = health;
         hp.onDeath = new UnityEngine.Events.UnityEvent();
         hp.onDeath.AddPersistentListener(traffic, "OnDeath");
+        traffic.Fill();
         return traffic;
     }
 
@@ -174,8 +144,8 @@ public static partial class GameScene
     // near him), parks side-on and lets two cops out by its doors into the cover positions around it.
     static GameObject PoliceCar()
     {
-        GameObject car = Obj("PoliceCar").Tag("Vehicle").Layer(Layers.Vehicles);
-        TrafficSystemCar traffic = TrafficBody(car, "PoliceCar", 150f);
+        TrafficSystemCar traffic = PoliceVehicle("PoliceCar", 150f);
+        GameObject car = traffic.gameObject;
         traffic.IsPolice = true;
         GameObject lights = car.Child("PoliceLights", typeof(AudioSource), typeof(PoliceEffects)).At(0f, 1.7f, 0f);
         PoliceEffects effects = lights.GetComponent<PoliceEffects>();
@@ -212,8 +182,8 @@ public static partial class GameScene
     // (LowPolyTankWheels) roll with its speed.
     static GameObject PoliceTank()
     {
-        GameObject tank = Obj("PoliceTank").Tag("Vehicle").Layer(Layers.Vehicles);
-        TrafficSystemCar traffic = TrafficBody(tank, "PoliceTank", 1000f);
+        TrafficSystemCar traffic = PoliceVehicle("PoliceTank", 1000f);
+        GameObject tank = traffic.gameObject;
         PoliceTank ai = tank.AddComponent<PoliceTank>();
         ai.trcar = traffic;
         ai.projectile = PooledObjectType.PoliceMissile;

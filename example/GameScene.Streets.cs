@@ -58,6 +58,7 @@ public static partial class GameScene
         p.AddComponent<AudioSource>();
         p.Child("Body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>().sharedMaterial = Asset<Material>("PedestrianSkin");
         HealthHandler health = p.AddComponent<HealthHandler>().Set("isMan", man);
+        health.centerOfMass = p.Child("CenterOfMass").At(0f, 1f, 0f).transform;
         p.AddComponent<SmoothTranslation>();
         PedestrianActionsController actions = p.AddComponent<PedestrianActionsController>();
         actions.animator = animator;

@@ -99,7 +99,7 @@ public static partial class GameScene
         sensor.direction = 2;
         sensor.radius = 0.8f;
         sensor.height = 3f;
-        GameObject lane = triggers.Child("LaneChangeSensor", typeof(BoxCollider), typeof(TFCLaneChangeSensor)).At(0f, 0.7f, 0.7f);
+        GameObject lane = triggers.Child("LaneChangeSensor", typeof(BoxCollider), typeof(TFCLaneChangeSensor)).At(0f, 0.7f, 0.7f).Tag("LaneChange");
         lane.GetComponent<BoxCollider>().isTrigger = true;
         lane.GetComponent<BoxCollider>().size = new Vector3(1.5f, 1.4f, 5f);
         GameObject bodyCollider = car.Child("Colliders").Child("BodyCollider", typeof(BoxCollider), typeof(HealthHandler)).Layer(Layers.Vehicles);
@@ -365,12 +365,7 @@ public static partial class GameScene
         shop.GetComponent<BoxCollider>().size = new Vector3(5f, 3f, 7f);
         shop.AddComponent<RepairShopController>().Entrance = Door(shop).transform;
 
-        GameObject garage = Obj("Garage", null, ResprayGaragePos + new Vector3(0f, 1.5f, 0f), typeof(BoxCollider), typeof(AudioSource));
-        garage.GetComponent<BoxCollider>().isTrigger = true;
-        garage.GetComponent<BoxCollider>().size = new Vector3(5f, 3f, 7f);
-        Garage respray = garage.AddComponent<Garage>();
-        respray.Door = garage.Child("Door").transform;
-        respray.Curve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        GarageAt(ResprayGaragePos);
 
         GameObject home = Obj("PlayerGarage", null, PlayerGaragePos + new Vector3(0f, 1.5f, 0f), typeof(BoxCollider));
         home.GetComponent<BoxCollider>().isTrigger = true;
@@ -384,6 +379,20 @@ public static partial class GameScene
         change.CameraVehicle = legacy.Child("CameraVehicle");
         change.vehicleCameraController = change.CameraVehicle.AddComponent<EVP.VehicleCameraController>();
         change.enabled = false;
+    }
+
+    // A garage: driving in ends a mission that waits for it (Garage.FinishMissionOnClear), or resprays the car.
+    static GameObject GarageAt(Vector3 position)
+    {
+        GameObject garage = Obj("Garage", null, position, typeof(AudioSource));
+        BoxCollider box = garage.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.size = new Vector3(6f, 3f, 6f);
+        box.center = new Vector3(0f, 1.5f, 0f);
+        Garage g = garage.AddComponent<Garage>();
+        g.Door = garage.Child("Door").transform;
+        g.Curve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        return garage;
     }
 
     // A traffic car that the designer parks on a park waypoint (marked filled, so the pool parks no other car there).
