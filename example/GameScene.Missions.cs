@@ -46,17 +46,19 @@ public static partial class GameScene
         GameObject bank = BankHeist(root);
         GameObject race = Race(root);
         Missions.racemissionManager = race.GetComponent<RaceMissionManager>();
+        GameObject military = MilitaryHeist(root);
 
-        // The missions: the main story (mainIndex in order: the raid, the witness, the bank, then the race), side missions
-        // that the phone offers by type; the race is the 18th.
+        // The missions: the main story (mainIndex in order: the raid, the witness, the bank, the race, then the military
+        // heist), side missions that the phone offers by type; the race is the 18th.
         G.GlobalMission[] list = new G.GlobalMission[18];
         list[0] = Mission("The Warehouse", G.MissionType.Raid, raid, true, 0, "Go to the warehouse", "Kill the gang");
         list[1] = Mission("The Witness", G.MissionType.Assassination, assassination, true, 1, "Find the witness", "Kill the witness", "Get to a garage");
         list[2] = Mission("The Bank", G.MissionType.BankHeist, bank, true, 2, "Go to the bank", "Rob the ATMs and the safe", "Now rob the safe", "Get to a garage");
-        for (int i = 3; i < 17; i++)
+        for (int i = 3; i < 16; i++)
             list[i] = i % 3 == 0 ? Mission("Warehouse again", G.MissionType.Raid, raid, false, 0, "Go to the warehouse", "Kill the gang")
                 : i % 3 == 1 ? Mission("Another witness", G.MissionType.Assassination, assassination, false, 0, "Find the witness", "Kill the witness", "Get to a garage")
                 : Mission("Bank again", G.MissionType.BankHeist, bank, false, 0, "Go to the bank", "Rob the ATMs and the safe", "Now rob the safe", "Get to a garage");
+        list[16] = Mission("The Army Depot", G.MissionType.MilitaryHeist, military, true, 4, "Go to the military area", "Steal the tank", "Destroy the fuel tanks");
         list[17] = Mission("Street Race", G.MissionType.Race, race, true, 3, "Drive to the start", "Pass every ring");
         list[17].rank3Time = 20f;
         list[17].rank2Time = 30f;
@@ -122,6 +124,29 @@ public static partial class GameScene
         KnockableObject knock = go.AddComponent<KnockableObject>();
         knock.isDamageable = true;
         knock.damageConfigs = new KnockableObject.KnockdownDamageConfigs { minSqrSpeed = 4f, maxSqrSpeed = 400f, damageCurve = AnimationCurve.Linear(0f, 0.5f, 1f, 1f), damagePerUnit = 200f };
+    }
+
+    // The military heist: the tank that it hands out (VehicleID 1000) at the depot of the military area, and the four fuel
+    // tanks side by side east of the depot that getting in reveals (their HealthHandlers off, on the city layer, until
+    // then).
+    static GameObject MilitaryHeist(GameObject root)
+    {
+        GameObject mission = root.Child("MilitaryHeistMission").Off();
+        MilitaryHeistMission heist = mission.AddComponent<MilitaryHeistMission>();
+        heist.Vehicle = Engine.MakePrefab(Tank("MilitaryTank"));
+        heist.vehicleSpawnPosition = Obj("MilitaryTankDepot", null, MilitaryArea + new Vector3(100f, 0f, 0f)).transform;
+        heist.vehicleSpawnPosition.rotation = Quaternion.Euler(0f, 90f, 0f);
+        heist.targetHealths = new HealthHandler[4];
+        for (int i = 0; i < 4; i++)
+        {
+            GameObject target = Obj("FuelTank" + i, null, MilitaryArea + new Vector3(i < 2 ? 198f : 201f, 0f, i % 2 == 0 ? -1.6f : 1.6f), typeof(BoxCollider)).Layer(Layers.Terrain);
+            target.GetComponent<BoxCollider>().center = new Vector3(0f, 1.2f, 0f);
+            target.GetComponent<BoxCollider>().size = new Vector3(2.4f, 2.4f, 2.4f);
+            HealthHandler health = target.AddComponent<HealthHandler>().Set("hasBlood", false).Set("maxHealth", 100f).Set("currentHealth", 100f).Set("maxArmor", 0f).Set("currentArmor", 0f);
+            health.enabled = false;
+            heist.targetHealths[i] = health;
+        }
+        return mission;
     }
 
     // The race: RaceMissionManager with one race (its start arrow holds the start trigger), and the rings' pool.

@@ -123,6 +123,37 @@ public class MissionTests
         Assert.DoesNotContain("RaceText", failed);
     }
 
+    // J20: the military heist hands out its tank (VehicleID 1000) at the army depot; getting in reveals the fuel tanks and
+    // destroying them all wins. The player is set down beside the tank: the job starts at getting in.
+    [Fact]
+    public void J20_TheHeistsTankRevealsTheTargetsAndDestroyingThemWins()
+    {
+        Game.Start(() => Story(4));
+        Game.Do("wait 2");
+        MilitaryHeistMission heist = Object.FindObjectOfType<MilitaryHeistMission>();
+        GameObject tank = heist.missionVehicle;
+        Assert.Equal(1000, tank.GetComponent<VehicleID>().ID);
+        Assert.All(heist.targetHealths, t => Assert.False(t.enabled));
+        GameScene.Player.transform.position = tank.transform.position + new Vector3(0f, 0f, 4f);
+        Assert.Contains("NpcText: \"Destroy the fuel tanks\"", Game.Do("wait 0.5", "press Enter_Vehicle", "wait 1.5", "screen"));
+        Assert.Contains(heist.targetHealths, t => t.enabled && t.gameObject.layer == (int)Layers.Enemies);
+        string done = Game.Do("axis Vertical 1", "wait 4", "axis Vertical 0", "wait 1", "press Fire2", "wait 1.5", "axis Fire1 1", "wait 1", "axis Fire1 0", "wait 3", "screen");
+        Assert.Contains("CompletedText: \"Mission Completed\"", done);
+        Assert.Equal(5, PlayerPrefs.GetInt("CurrentMainMission"));
+        Assert.Empty(Game.Exceptions);
+    }
+
+    [Fact]
+    public void TheMilitaryHeistFailsWhenItsTankIsDestroyed()
+    {
+        Game.Start(() => Story(4));
+        Game.Do("wait 2");
+        GameObject tank = Object.FindObjectOfType<MilitaryHeistMission>().missionVehicle;
+        tank.GetComponent<HealthHandler>().TakeDamage(new DamageSource { power = 5000f, HitPoint = tank.transform.position });
+        Assert.Contains("Mission Failed!", Game.Do("wait 0.5", "screen"));
+        Assert.False(GlobalMissionsManager.IsMissionActive);
+    }
+
     // The ammo reward goes to the weapons' ammo (the AIR_SUPPORT currency) and is kept, not reset to a full refill.
     [Theory]
     [InlineData(120f, 2, 600)]
