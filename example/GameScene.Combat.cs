@@ -1,6 +1,6 @@
 // The scene: what shooting, melee and explosives need. The HUD's grenade button and C4 remote button; the player's aim
-// trigger and throwing hand; a pedestrian and an enemy to fight; the pools of thrown, placed and fired things and
-// their explosions.
+// trigger and throwing hand; a pedestrian (the streets' pedestrian) and an enemy to fight; the pools of thrown, placed
+// and fired things and their explosions.
 using System.Collections;
 using System.Globalization;
 using System.Linq;

@@ -1,7 +1,7 @@
 // The scene: the screens. The minimap and the full map (MinimapManager) with the GPS route over a grid of road
 // waypoints (PFWaypoint, PFPathFinder), the map pin and icon tips; the store (Menu with the gun, vehicle and pack
-// pages, the gun-store trigger, a coin car, airplane, helicopter and gun, coin refills); the ammo screen (BuyAmmoScreen); the options
-// screen (PanelOptions); the first-run tutorial.
+// pages, the gun-store trigger, a coin car, airplane, helicopter and gun, coin refills); the ammo screen
+// (BuyAmmoScreen); the options screen (PanelOptions); the first-run tutorial.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;

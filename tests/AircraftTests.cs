@@ -37,6 +37,7 @@ public class AircraftTests
         Start();
         TGAircraft plane = BoardAirplane();
         Transform t = plane.transform;
+        Assert.Equal(4000f, TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC));
         Assert.Contains("Speed: 0Kts", Game.Do("screen"));
 
         Game.Do("axis Throttle 1", "wait 1");
@@ -70,9 +71,13 @@ public class AircraftTests
     public void TheHelicopterRisesOnItsPowerAndTurns()
     {
         Start();
-        // The store places the helicopter on the airfield's pad and the player beside it, turned to it.
+        // The store places the helicopter on the airfield's pad and the player beside it, turned to it; the airplane
+        // bought before goes (CanvasController destroys the last vehicle it handed out), so the kit flies the helicopter.
+        GameObject plane = Buy("airplane");
         GameObject heli = Buy("helicopter");
         Assert.Equal(GameScene.Helipad, heli.transform.position);
+        Assert.True(plane == null);
+        Assert.Same(heli.GetComponent<TGAircraft>(), TGAircraft.aircraft);
         Game.Do("press Enter_Vehicle", "wait 3");
         Assert.Same(heli, Gm.PlayerCar);
         ChopperController chopper = heli.GetComponent<ChopperController>();
