@@ -1,6 +1,6 @@
 // The scene: what shooting, melee and explosives need. The HUD's grenade button and C4 remote button; the player's aim
-// trigger and throwing hand; a pedestrian and an enemy to fight; the pools of thrown, placed and fired things and
-// their explosions.
+// trigger and throwing hand; a pedestrian (the streets' pedestrian) and an enemy to fight; the pools of thrown, placed
+// and fired things and their explosions.
 using System.Collections;
 using System.Globalization;
 using System.Linq;
@@ -20,7 +20,7 @@ public static partial class GameScene
     {
         WeaponHud();
         PlayerCombat();
-        TargetPedestrian = PedestrianTarget("Pedestrian", new Vector3(-6f, Ground, 12f), 180f);
+        TargetPedestrian = PedestrianTarget(new Vector3(-6f, Ground, 12f), 180f);
         TargetEnemy = EnemyTarget("Enemy", new Vector3(-3f, Ground, 12f), 0f);
         Explosives();
     }
@@ -70,19 +70,15 @@ public static partial class GameScene
         }
     }
 
-    // A pedestrian as the pedestrian pool spawns it: its actions controller plays the victim states.
-    static GameObject PedestrianTarget(string name, Vector3 position, float yaw)
+    // A pedestrian of the streets' pool (GameScene.Streets) that the designer puts in the scene, sturdier than the crowd,
+    // its body solid (not the crowd's trigger), so that blasts reach it.
+    static GameObject PedestrianTarget(Vector3 position, float yaw)
     {
-        GameObject p = Person(name, position, yaw, Layers.Characters);
-        p.GetComponent<Animator>().runtimeAnimatorController = Controller("PedestrianController", Layer("Base Layer", new[]
-        {
-            State("Idle"), State("UppercutVictim", 1.5f, false), State("StealthKillVictim", 4f, false), State("DieForward", 1f, false), State("DieBack", 1f, false),
-        }));
-        p.Child("Body", typeof(SkinnedMeshRenderer));
-        p.AddComponent<PedestrianActionsController>().animator = p.GetComponent<Animator>();
-        PedestrianPoolObject pool = p.AddComponent<PedestrianPoolObject>();
-        pool.actionController = p.GetComponent<PedestrianActionsController>();
-        pool.MyAnim = p.GetComponent<Animator>();
+        GameObject p = Pedestrian("", PedestrianAnimator(), true);
+        p.transform.position = position;
+        p.transform.rotation = Quaternion.Euler(0f, yaw, 0f);
+        p.GetComponent<CapsuleCollider>().isTrigger = false;
+        p.GetComponent<HealthHandler>().Set("maxHealth", 100f).Set("currentHealth", 100f).Set("maxArmor", 0f).Set("currentArmor", 0f);
         return p;
     }
 
@@ -152,7 +148,8 @@ public static partial class GameScene
         body.radius = 0.1f;
         missile.GetComponent<Missile>().speed = 25f;
         missile.GetComponent<Missile>().explosion = PooledObjectType.Explosion;
-        Pool(PooledObjectType.Missile, missile, 3);
+        // The rocket launcher's, the tank's and the military area's turret's (two of them always in flight).
+        Pool(PooledObjectType.Missile, missile, 6);
 
         Pool(PooledObjectType.ShootTrail, Obj("ShootTrail", null, null, typeof(TrailRenderer)), 10);
         Pool(PooledObjectType.PlayerNoise, Obj("PlayerNoise", null, null, typeof(OnlyDisableAfterSeconds)), 5);

@@ -1,6 +1,6 @@
 // The scene: the wanted level and the police. NotorietyManager with its crimes, its levels and their events wired to
-// the Summon* methods, and the pools of cops, SWAT, police cars, the tank, the chopper and their missiles, which
-// spawn on the roads' car and sidewalk waypoints (GameScene.Vehicles).
+// the Summon* methods, and the pools of cops, SWAT, police cars and the tank (built on the vehicles' traffic car), the
+// chopper and their missiles, which spawn on the roads' car and sidewalk waypoints (GameScene.Vehicles).
 using System.Collections;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -61,15 +61,7 @@ public static partial class GameScene
     {
         GameObject cop = Obj(name).Tag("Person").Layer(Layers.Characters);
         cop.AddComponent<NavmeshPoliceBehaviourPack>();
-        cop.GetComponent<Rigidbody>().mass = 70f;
-        CapsuleCollider capsule = cop.GetComponent<CapsuleCollider>();
-        capsule.center = new Vector3(0f, 0.9f, 0f);
-        capsule.height = 1.8f;
-        capsule.radius = 0.3f;
-        Animator animator = cop.GetComponent<Animator>();
-        animator.runtimeAnimatorController = CopController(name + "Controller");
-        animator.applyRootMotion = true;
-        Skeleton(cop, animator);
+        Animator animator = HumanBody(cop, CopController(name + "Controller"), true);
         GameObject guns = animator.GetBoneTransform(HumanBodyBones.RightHand).gameObject.Child("PedestrianWeapons(Clone)");
         guns.Child("Pistol").Off();
         guns.Child("Rifle").Off();
@@ -81,7 +73,7 @@ public static partial class GameScene
         HealthHandler health = cop.GetComponent<HealthHandler>().Set("isMan", true).Set("IsPolice", true);
         health.maxHealth = health.currentHealth = 50f;
         health.maxArmor = health.currentArmor = armor;
-        cop.GetComponent<KnockableObject>().colliders = new Collider[] { capsule };
+        cop.GetComponent<KnockableObject>().colliders = new Collider[] { cop.GetComponent<CapsuleCollider>() };
         cop.GetComponent<UnityEngine.AI.NavMeshAgent>().speed = 3f;
         AIStateMachine machine = cop.GetComponent<AIStateMachine>();
         machine.machineName = "Police";
@@ -122,42 +114,20 @@ public static partial class GameScene
         return c;
     }
 
-    // The body that TrafficSystemCar drives: Model/Car wheels, Triggers, Colliders/BodyCollider with its health, a shadow.
-    static TrafficSystemCar TrafficBody(GameObject car, string carName, float health)
+    // A police vehicle: the vehicles' traffic car (GameScene.Vehicles), heavier, in black and white, its body's health
+    // wired to TrafficSystemCar.OnDeath; its AI moves its body itself.
+    static TrafficSystemCar PoliceVehicle(string carName, float health)
     {
-        Rigidbody body = car.AddComponent<Rigidbody>();
-        body.mass = 1500f;
-        GameObject model = car.Child("Model");
-        GameObject wheels = model.Child("Car");
-        float[] x = { -0.9f, 0.9f, -0.9f, 0.9f }, z = { 1.3f, 1.3f, -1.3f, -1.3f };
-        for (int i = 0; i < 4; i++) wheels.Child("Wheel" + i).At(x[i], 0.35f, z[i]).Child("Mesh");
-        GameObject triggers = car.Child("Triggers");
-        GameObject front = triggers.Child("FrontSensor", typeof(CapsuleCollider), typeof(TFCFrontSensor)).At(0f, 0.8f, 3f);
-        front.GetComponent<CapsuleCollider>().isTrigger = true;
-        front.GetComponent<CapsuleCollider>().enabled = false;
-        GameObject lane = triggers.Child("LaneChangeSensor", typeof(BoxCollider), typeof(TFCLaneChangeSensor)).Tag("LaneChange");
-        lane.GetComponent<BoxCollider>().isTrigger = true;
-        GameObject bodyCollider = car.Child("Colliders").Child("BodyCollider", typeof(BoxCollider), typeof(HealthHandler)).Tag("Vehicle").Layer(Layers.Vehicles);
-        bodyCollider.GetComponent<BoxCollider>().center = new Vector3(0f, 0.9f, 0f);
-        bodyCollider.GetComponent<BoxCollider>().size = new Vector3(2f, 1.5f, 4.4f);
-        HealthHandler hp = bodyCollider.GetComponent<HealthHandler>().Set("IsVehicle", true).Set("hasBlood", false);
-        hp.maxHealth = hp.currentHealth = health;
-        hp.maxArmor = hp.currentArmor = 0f;
-        TrafficSystemCar traffic = car.AddComponent<TrafficSystemCar>();
-        car.AddComponent<AudioSource>();
-        traffic.myBody = body;
-        traffic.CarName = carName;
-        traffic.colorPresets = car.AddComponent<VehicleColorPresets>();
+        TrafficSystemCar traffic = TrafficCar(carName).GetComponent<TrafficSystemCar>();
+        traffic.myBody.mass = 1500f;
+        traffic.myBody.isKinematic = false;
         traffic.colorPresets.PresetColors = new[] { Color.white, Color.black };
-        traffic.carMeshRenderer = model.Child("Body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
         traffic.carMeshRenderer.material = Asset<Material>(carName + "Paint");
-        traffic.opacityMeshRenderer = model.Child("Glass", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
-        traffic.Shadow = car.Child("Shadow").transform;
-        traffic.PositionToPlaceHuman = car.Child("DriverSeat").At(-0.4f, 0.5f, 0.2f).transform;
-        traffic.CenterOfMass = car.Child("CenterOfMass").At(0f, 0.5f, 0f).transform;
-        traffic.Fill();
+        HealthHandler hp = traffic.transform.Find("Colliders/BodyCollider").GetComponent<HealthHandler>();
+        hp.maxHealth = hp.currentHealth = health;
         hp.onDeath = new UnityEngine.Events.UnityEvent();
         hp.onDeath.AddPersistentListener(traffic, "OnDeath");
+        traffic.Fill();
         return traffic;
     }
 
@@ -170,12 +140,12 @@ public static partial class GameScene
         return machine;
     }
 
-    // A police car: AIPoliceCar chases the player, parks side-on and lets two cops out by its doors into the cover
-    // positions around it.
+    // A police car: AIPoliceCar chases the player (turning twice the default rate, so that it swings side-on
+    // near him), parks side-on and lets two cops out by its doors into the cover positions around it.
     static GameObject PoliceCar()
     {
-        GameObject car = Obj("PoliceCar").Tag("Vehicle").Layer(Layers.Vehicles);
-        TrafficSystemCar traffic = TrafficBody(car, "PoliceCar", 150f);
+        TrafficSystemCar traffic = PoliceVehicle("PoliceCar", 150f);
+        GameObject car = traffic.gameObject;
         traffic.IsPolice = true;
         GameObject lights = car.Child("PoliceLights", typeof(AudioSource), typeof(PoliceEffects)).At(0f, 1.7f, 0f);
         PoliceEffects effects = lights.GetComponent<PoliceEffects>();
@@ -183,6 +153,7 @@ public static partial class GameScene
         for (int i = 0; i < 4; i++) effects.GyroLights[i] = lights.Child("Gyro" + i, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
         traffic.policeEffects = effects;
         AIPoliceCar ai = car.AddComponent<AIPoliceCar>();
+        ai.steeringPower = 2f;
         ai.trCar = traffic;
         ai.policeEffects = effects;
         ai.LeftDoor = car.Child("LeftDoor").At(-1.5f, 0f, 0.3f).transform;
@@ -207,11 +178,12 @@ public static partial class GameScene
         return car;
     }
 
-    // The police tank: PoliceTank chases and fires police missiles from its cannon while the level is above 3.
+    // The police tank: PoliceTank chases and fires police missiles from its cannon while the level is above 3; its tracks
+    // (LowPolyTankWheels) roll with its speed.
     static GameObject PoliceTank()
     {
-        GameObject tank = Obj("PoliceTank").Tag("Vehicle").Layer(Layers.Vehicles);
-        TrafficSystemCar traffic = TrafficBody(tank, "PoliceTank", 1000f);
+        TrafficSystemCar traffic = PoliceVehicle("PoliceTank", 1000f);
+        GameObject tank = traffic.gameObject;
         PoliceTank ai = tank.AddComponent<PoliceTank>();
         ai.trcar = traffic;
         ai.projectile = PooledObjectType.PoliceMissile;
@@ -220,6 +192,9 @@ public static partial class GameScene
         ai.maxSpeed = 8f;
         ai.shotInterval = 5f;
         ai.shotingDistance = 20f;
+        GameObject tracks = tank.Child("Tracks", typeof(Animation), typeof(LowPolyTankWheels));
+        tracks.GetComponent<Animation>().clip = Clip("tank02", 1f, WrapMode.Loop);
+        tracks.GetComponent<LowPolyTankWheels>().trafficsystemCar = traffic;
         CarStates(tank, ai);
         return tank;
     }

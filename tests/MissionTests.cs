@@ -87,13 +87,15 @@ public class MissionTests
         Game.Do("wait 2", "axis Horizontal 1", "wait 3.2", "axis Horizontal 0", "wait 0.5", "press Enter_Vehicle", "wait 5");
         string robbed = Game.Do("axis Vertical 1", "wait 5", "axis Vertical 0", "wait 2", "screen");
         // 1000 an ATM, 5000 the safe, and the money that the broken machines drop on the way.
-        Assert.InRange(TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC), 8000f, 8200f);
+        float money = TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC);
+        Assert.InRange(money, 8000f, 8200f);
         Assert.Contains("NpcText: \"Get to a garage\"", robbed);
         Assert.True(Garage.FinishMissionOnClear);
         string done = Game.Do("axis Vertical 1", "wait 5", "axis Vertical 0", "wait 1", "screen");
         Assert.Contains("CompletedText: \"Mission Completed\"", done);
         Assert.Contains("Star3: fill 1", done);
-        Assert.InRange(TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC), 9800f, 10200f);
+        // The third rank's 2000, give or take a tenth.
+        Assert.InRange(TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC) - money, 1800f, 2200f);
         Assert.Equal(3, PlayerPrefs.GetInt("CurrentMainMission"));
     }
 
@@ -119,6 +121,37 @@ public class MissionTests
         string failed = Game.Do("press Enter_Vehicle", "wait 4", "screen");
         Assert.Contains("Mission Failed!", failed);
         Assert.DoesNotContain("RaceText", failed);
+    }
+
+    // J20: the military heist hands out its tank (VehicleID 1000) at the army depot; getting in reveals the fuel tanks and
+    // destroying them all wins. The player is set down beside the tank: the job starts at getting in.
+    [Fact]
+    public void J20_TheHeistsTankRevealsTheTargetsAndDestroyingThemWins()
+    {
+        Game.Start(() => Story(4));
+        Game.Do("wait 2");
+        MilitaryHeistMission heist = Object.FindObjectOfType<MilitaryHeistMission>();
+        GameObject tank = heist.missionVehicle;
+        Assert.Equal(1000, tank.GetComponent<VehicleID>().ID);
+        Assert.All(heist.targetHealths, t => Assert.False(t.enabled));
+        GameScene.Player.transform.position = tank.transform.position + new Vector3(0f, 0f, 4f);
+        Assert.Contains("NpcText: \"Destroy the fuel tanks\"", Game.Do("wait 0.5", "press Enter_Vehicle", "wait 1.5", "screen"));
+        Assert.Contains(heist.targetHealths, t => t.enabled && t.gameObject.layer == (int)Layers.Enemies);
+        string done = Game.Do("axis Vertical 1", "wait 4", "axis Vertical 0", "wait 1", "press Fire2", "wait 1.5", "axis Fire1 1", "wait 1", "axis Fire1 0", "wait 3", "screen");
+        Assert.Contains("CompletedText: \"Mission Completed\"", done);
+        Assert.Equal(5, PlayerPrefs.GetInt("CurrentMainMission"));
+        Assert.Empty(Game.Exceptions);
+    }
+
+    [Fact]
+    public void TheMilitaryHeistFailsWhenItsTankIsDestroyed()
+    {
+        Game.Start(() => Story(4));
+        Game.Do("wait 2");
+        GameObject tank = Object.FindObjectOfType<MilitaryHeistMission>().missionVehicle;
+        tank.GetComponent<HealthHandler>().TakeDamage(new DamageSource { power = 5000f, HitPoint = tank.transform.position });
+        Assert.Contains("Mission Failed!", Game.Do("wait 0.5", "screen"));
+        Assert.False(GlobalMissionsManager.IsMissionActive);
     }
 
     // The ammo reward goes to the weapons' ammo (the AIR_SUPPORT currency) and is kept, not reset to a full refill.

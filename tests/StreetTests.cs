@@ -50,7 +50,10 @@ public class StreetTests
     {
         Game.Start();
         Assert.Contains("props: 6 around, 0 knocked over, 0 hydrant spraying", Game.Do("wait 1", "screen"));
-        string screen = Game.Do("axis Horizontal -1", "wait 7", "axis Horizontal 0", "axis Vertical 1", "wait 12.5", "axis Vertical 0", "wait 10", "screen");
+        Game.Do("axis Horizontal -1", "wait 7", "axis Horizontal 0", "axis Vertical 1", "wait 12.5", "axis Vertical 0");
+        // The van comes by some seconds later and sweeps the fallen hydrant on, out of the player's reach, where it is put away.
+        string screen = "";
+        for (int i = 0; i < 300 && !screen.Contains("knocked over, 1"); i++) screen = Game.Do("wait 0.05", "screen");
         Assert.Contains("props: 7 around, 1 knocked over, 1 hydrant spraying", screen);
         Assert.NotNull(Game.Find("HydrantParticle(Clone)"));
         Assert.Equal(RigidbodyConstraints.None, LaneHydrant().GetComponent<Rigidbody>().constraints);

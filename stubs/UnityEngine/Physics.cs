@@ -1,4 +1,4 @@
-// Stand-in for Unity: Physics queries, Rigidbody, contacts; real queries and trigger/collision messages, rigidbodies moved by their velocity and stopped at surfaces, bouncing and rubbing by their PhysicMaterial; a movable body in the way is pushed, momentum kept (no solver).
+// Stand-in for Unity: Physics queries, Rigidbody, contacts; real queries and trigger/collision messages, rigidbodies moved by their velocity and stopped at surfaces, bouncing and rubbing by their PhysicMaterial; a movable body in the way is pushed, momentum kept (no solver); the layer collision matrix.
 using System;
 using System.Collections.Generic;
 
@@ -106,6 +106,8 @@ namespace UnityEngine
         internal static readonly List<Collider> colliders = new List<Collider>();
         internal static readonly List<Rigidbody> bodies = new List<Rigidbody>();
         static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
+        // The pairs where one body pushed the other this step: they touch, though the pushed one has moved on.
+        static readonly HashSet<(Collider, Collider)> pushed = new HashSet<(Collider, Collider)>();
         static Dictionary<(int, int, bool), Contact> touching = new Dictionary<(int, int, bool), Contact>();
 
         internal static void Init()
@@ -118,6 +120,18 @@ namespace UnityEngine
             if (ignore) { ignored.Add((collider1, collider2)); ignored.Add((collider2, collider1)); }
             else { ignored.Remove((collider1, collider2)); ignored.Remove((collider2, collider1)); }
         }
+
+        // The project's layer collision matrix: pairs of layers whose colliders neither stop nor touch each other.
+        static readonly bool[,] ignoredLayers = new bool[32, 32];
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            ignoredLayers[layer1, layer2] = ignoredLayers[layer2, layer1] = ignore;
+        }
+
+        public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignoredLayers[layer1, layer2]; }
+
+        static bool Ignored(Collider a, Collider b) { return ignored.Contains((a, b)) || ignoredLayers[a.gameObject.layer, b.gameObject.layer]; }
 
         // ---- queries: they read the transforms as they are now
 
@@ -285,6 +299,7 @@ namespace UnityEngine
                     else { e.index = moving.Count; moving.Add(e); }
                 }
 
+            pushed.Clear();
             foreach (Rigidbody rb in active)
                 if (!rb.isKinematic) Move(rb, Time.fixedDeltaTime);
                 else rb.pendingVelocity = rb.pendingAngular = Vector3.zero;
@@ -296,7 +311,7 @@ namespace UnityEngine
                 Near(e.min - Vector3.one * ContactOffset, e.max + Vector3.one * ContactOffset);
                 foreach (Entry o in near)
                 {
-                    if (o.rb == e.rb || (o.rb != null && o.index < i) || ignored.Contains((e.c, o.c))) continue;
+                    if (o.rb == e.rb || (o.rb != null && o.index < i) || Ignored(e.c, o.c)) continue;
                     bool trigger = e.c.isTrigger || o.c.isTrigger;
                     if (!trigger && e.rb.isKinematic && (o.rb == null || o.rb.isKinematic)) continue;
                     if (Shape.Distance(e.s, o.s, out Vector3 p, out Vector3 q, out Vector3 n) > ContactOffset) continue;
@@ -307,6 +322,19 @@ namespace UnityEngine
                         point = (p - n * e.s.r + q + n * o.s.r) * 0.5f
                     };
                 }
+            }
+
+            foreach ((Collider a, Collider b) in pushed)
+            {
+                Entry e = moving.Find(x => x.c == a), o = moving.Find(x => x.c == b);
+                int ia = a.GetInstanceID(), ib = b.GetInstanceID();
+                if (e == null || o == null || now.ContainsKey((Math.Min(ia, ib), Math.Max(ia, ib), false))) continue;
+                Shape.Distance(e.s, o.s, out Vector3 p, out Vector3 q, out Vector3 n);
+                now[(Math.Min(ia, ib), Math.Max(ia, ib), false)] = new Contact
+                {
+                    a = e.c, b = o.c, ra = e.rb, rb = o.rb, trigger = false, normal = n,
+                    point = (p - n * e.s.r + q + n * o.s.r) * 0.5f
+                };
             }
 
             Dictionary<(int, int, bool), Contact> before = touching;
@@ -336,6 +364,7 @@ namespace UnityEngine
                 float first = 1, bounce = 0, friction = 0;
                 Vector3 normal = Vector3.zero;
                 Rigidbody against = null;
+                Collider hitMine = null, hitOther = null;
                 foreach (Entry e in mine)
                 {
                     if (e.c.isTrigger) continue;
@@ -345,9 +374,9 @@ namespace UnityEngine
                     Near(Vector3.Min(min, min + move) - grow, Vector3.Max(max, max + move) + grow);
                     foreach (Entry o in near)
                     {
-                        if (o.c.isTrigger || o.rb == body || ignored.Contains((e.c, o.c)) || Within(o.c.transform, root)) continue;
+                        if (o.c.isTrigger || o.rb == body || Ignored(e.c, o.c) || Within(o.c.transform, root)) continue;
                         float t = TimeOfImpact(s, o.s, move, out Vector3 n);
-                        if (t < first) { first = t; normal = n; against = o.rb; bounce = PhysicMaterial.Bounce(e.c.material, o.c.material); friction = PhysicMaterial.Friction(e.c.material, o.c.material); }
+                        if (t < first) { first = t; normal = n; against = o.rb; hitMine = e.c; hitOther = o.c; bounce = PhysicMaterial.Bounce(e.c.material, o.c.material); friction = PhysicMaterial.Friction(e.c.material, o.c.material); }
                     }
                 }
                 done += move * first;
@@ -358,6 +387,7 @@ namespace UnityEngine
                     float closing = Math.Min(0, Vector3.Dot(v - against.velocity, normal)), total = body.mass + against.mass;
                     against.velocity += normal * (closing * body.mass / total);
                     v -= normal * (closing * against.mass / total);
+                    pushed.Add((hitMine, hitOther));
                 }
                 else
                 {
