@@ -48,10 +48,11 @@ public static partial class GameScene
         GameObject race = Race(root);
         Missions.racemissionManager = race.GetComponent<RaceMissionManager>();
         GameObject military = MilitaryHeist(root);
+        GameObject carHeist = VehicleHeist(root);
 
-        // The missions: the main story (mainIndex in order: the raid, the witness, the bank, the race, then the military
-        // heist), side missions that the phone offers by type; the race is the 18th.
-        G.GlobalMission[] list = new G.GlobalMission[18];
+        // The missions: the main story (mainIndex in order: the raid, the witness, the bank, the race, the military heist,
+        // then the car heist), side missions that the phone offers by type; the race is the 18th.
+        G.GlobalMission[] list = new G.GlobalMission[19];
         list[0] = Mission("The Warehouse", G.MissionType.Raid, raid, true, 0, "Go to the warehouse", "Kill the gang");
         list[1] = Mission("The Witness", G.MissionType.Assassination, assassination, true, 1, "Find the witness", "Kill the witness", "Get to a garage");
         list[2] = Mission("The Bank", G.MissionType.BankHeist, bank, true, 2, "Go to the bank", "Rob the ATMs and the safe", "Now rob the safe", "Get to a garage");
@@ -64,6 +65,7 @@ public static partial class GameScene
         list[17].rank3Time = 20f;
         list[17].rank2Time = 30f;
         list[17].rank1Time = 45f;
+        list[18] = Mission("The Sports Car", G.MissionType.VehicleHeist, carHeist, true, 5, "Find the sports car", "Steal the sports car", "Bring it to a garage");
         Missions.missions = list;
     }
 
@@ -147,6 +149,23 @@ public static partial class GameScene
             health.enabled = false;
             heist.targetHealths[i] = health;
         }
+        return mission;
+    }
+
+    // The vehicle heist: the target's pool, a sports car of the traffic car's kind (its playable twin in
+    // PlayableVehicles) whose body's death wrecks it; the mission sets its VehicleID and puts it on a road waypoint.
+    static GameObject VehicleHeist(GameObject root)
+    {
+        Resources.Register("PlayableVehicles/SportsCar", PlayableCar("SportsCar"));
+        TrafficSystemCar target = TrafficCar("SportsCar").GetComponent<TrafficSystemCar>();
+        HealthHandler health = target.transform.Find("Colliders/BodyCollider").GetComponent<HealthHandler>();
+        health.onDeath = new UnityEngine.Events.UnityEvent();
+        health.onDeath.AddPersistentListener(target, "OnDeath");
+        Pool(PooledObjectType.VehicleHeistTarget1, target.gameObject, 1);
+        GameObject mission = root.Child("VehicleHeistMission").Off();
+        VehicleHeistMission heist = mission.AddComponent<VehicleHeistMission>();
+        heist.vehicleType = PooledObjectType.VehicleHeistTarget1;
+        heist.vehicleID = 7;
         return mission;
     }
 

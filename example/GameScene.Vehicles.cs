@@ -19,6 +19,8 @@ public static partial class GameScene
 
     // The road loop around the city: its corner and the step between waypoints; South Street crosses it.
     const float Loop = 150f, Step = 12.5f, StreetZ = -50f;
+    // Where the grid's streets (z) and avenues (x) run.
+    static readonly float[] GridStreets = { -100f, -12.5f, 25f, 62.5f, 100f }, Avenues = { -125f, -75f, -25f, 25f, 75f, 125f };
 
     static readonly Color[] CarColors = { Color.red, Color.blue, Color.white, Color.black, Color.yellow, Color.green };
 
@@ -293,12 +295,33 @@ public static partial class GameScene
         // South Street crosses the city one way east, from the loop's west side into its east side; people walk (and
         // the police step out) on its sidewalks, east of the pond: the north one eastward, the south one westward.
         int street = Roads.waypointList.Count, blocks = perSide - 1;
-        for (int i = 0; i < blocks; i++)
+        Street(new Vector3(-Loop + Step, Ground, StreetZ), Vector3.right, blocks, perSide + (int)((StreetZ + Loop) / Step));
+        // The grid of side streets: five one-way streets across the city, west and east by turns, and six avenues, north
+        // and south by turns, that meet South Street (their halves end at it and start from it). No sector holds them:
+        // the pool's traffic keeps to the loop and South Street.
+        for (int s = 0; s < GridStreets.Length; s++)
         {
-            int next = i + 1 < blocks ? street + i + 1 : perSide + (int)((StreetZ + Loop) / Step);
-            Roads.waypointList.Add(new V(50f, new Vector3(-Loop + Step * (i + 1), Ground, StreetZ), new Vector3(0f, 90f, 0f), next, -1, -1, 1, 3f, false, false, false, false,
-                false, false, new Vector3[0], street + i, V.WayPointType.Car, false, false, 0f, 0));
+            float z = GridStreets[s];
+            if (s % 2 == 0) Street(new Vector3(Loop - Step, Ground, z), Vector3.left, blocks, 3 * perSide + (int)((Loop - z) / Step));
+            else Street(new Vector3(-Loop + Step, Ground, z), Vector3.right, blocks, perSide + (int)((z + Loop) / Step));
         }
+        int south = (int)((StreetZ + Loop) / Step) - 1, north = (int)((Loop - StreetZ) / Step) - 1;
+        for (int a = 0; a < Avenues.Length; a++)
+        {
+            float x = Avenues[a];
+            int crossing = street + (int)((x + Loop) / Step) - 1;
+            if (a % 2 == 0)
+            {
+                Street(new Vector3(x, Ground, -Loop + Step), Vector3.forward, south, crossing);
+                Street(new Vector3(x, Ground, StreetZ + Step), Vector3.forward, north, 2 * perSide + (int)((Loop - x) / Step));
+            }
+            else
+            {
+                Street(new Vector3(x, Ground, Loop - Step), Vector3.back, north, crossing);
+                Street(new Vector3(x, Ground, StreetZ - Step), Vector3.back, south, (int)((x + Loop) / Step));
+            }
+        }
+        int sidewalks = Roads.waypointList.Count;
         foreach (float side in new[] { 5f, -5f })
         {
             int sidewalk = Roads.waypointList.Count;
@@ -327,7 +350,7 @@ public static partial class GameScene
             Sector(pool, z > 0 ? "NorthSector" : "SouthSector", new Vector3(0f, Ground, z * (Loop + 90f) / 2f), new Vector3(2f * Loop + 100f, 100f, Loop + 10f),
                 Enumerable.Range(0, street).Concat(Enumerable.Range(parks, Roads.waypointList.Count - parks)));
         Sector(pool, "SouthStreetSector", new Vector3(0f, Ground, (10f - Loop) / 2f), new Vector3(2f * Loop + 100f, 100f, Loop + 10f),
-            Enumerable.Range(street, parks - street));
+            Enumerable.Range(street, blocks).Concat(Enumerable.Range(sidewalks, parks - sidewalks)));
 
         GameObject lights = Obj("TrafficLights", null, Vector3.zero);
         TrafficLightsController controller = lights.AddComponent<TrafficLightsController>();
@@ -337,6 +360,17 @@ public static partial class GameScene
             int index = side * perSide + perSide / 2;
             V w = Roads.waypointList[index];
             controller.trafficLights.Add(new TrafficLight { targetWaypointIndex = index, position = w.position + Quaternion.Euler(w.rotation) * new Vector3(4f, 0f, 0f), rotation = (int)w.rotation.y });
+        }
+    }
+
+    // A one-way street of n car waypoints a step apart from start, heading dir; its last waypoint leads into exit.
+    static void Street(Vector3 start, Vector3 dir, int n, int exit)
+    {
+        for (int i = 0; i < n; i++)
+        {
+            int index = Roads.waypointList.Count;
+            Roads.waypointList.Add(new V(50f, start + dir * (Step * i), Quaternion.LookRotation(dir).eulerAngles, i + 1 < n ? index + 1 : exit, -1, -1, 1, 3f, false, false, false, false,
+                false, false, new Vector3[0], index, V.WayPointType.Car, false, false, 0f, 0));
         }
     }
 

@@ -154,6 +154,68 @@ public class MissionTests
         Assert.False(GlobalMissionsManager.IsMissionActive);
     }
 
+    // J21: the car heist puts its target, a sports car with the mission's VehicleID, on a random car waypoint of the roads
+    // (the game's code sets it back on its waypoint when it finds it off the ground); the marker follows it. The player
+    // is set down in its way, where it stops: the job starts at getting in.
+    static VehicleHeistMission HeistOnTheRoad()
+    {
+        Game.Start(() => Story(5));
+        Game.Do("wait 8");
+        VehicleHeistMission heist = Object.FindObjectOfType<VehicleHeistMission>();
+        TrafficSystemCar target = heist.vehicle.GetComponent<TrafficSystemCar>();
+        Assert.Equal(heist.vehicleID, heist.vehicle.GetComponent<VehicleID>().ID);
+        Assert.InRange(target.targetWaypoint.index, 0, 365);
+        Assert.True(target.targetWaypoint.wayPointType == WaypointListItem.WayPointType.Car && !target.targetWaypoint.ParkWaypoint);
+        GameScene.Player.transform.position = heist.vehicle.transform.position + heist.vehicle.transform.forward * 8f;
+        Game.Do("wait 3");
+        Assert.True(target.carSpeed < 0.1f);
+        Assert.True(Vector3.Distance(heist.vehicle.transform.position, Game.Find("Missions/ObjectivePoint").transform.position) < 0.5f);
+        return heist;
+    }
+
+    [Fact]
+    public void J21_TheStolenTargetCarBroughtToAGarageWins()
+    {
+        VehicleHeistMission heist = HeistOnTheRoad();
+        Assert.Contains("ObjectiveMarker", Game.Do("screen"));
+        string inside = Game.Do("press Enter_Vehicle", "wait 4", "screen");
+        GameObject car = GTA2GameManager.instance.PlayerCar;
+        Assert.Equal("SportsCar(Clone)", car.name);
+        Assert.Equal(heist.vehicleID, car.GetComponent<VehicleID>().ID);
+        Assert.Contains("NpcText: \"Bring it to a garage\"", inside);
+        Transform garage = Game.Find("Missions/ObjectivePoint").transform;
+        Assert.Equal(Garage.GetClosestTo(car.transform.position).transform.position, garage.position);
+
+        // The player drives after the marker: the wheel towards it, the throttle on.
+        for (int i = 0; i < 300 && GlobalMissionsManager.IsMissionActive; i++)
+        {
+            Vector3 to = garage.position - car.transform.position;
+            float turn = Vector3.SignedAngle(car.transform.forward, new Vector3(to.x, 0f, to.z), Vector3.up);
+            Game.Do("axis Horizontal " + Mathf.Clamp(Mathf.Round(turn / 10f), -1f, 1f), "axis Vertical 1", "wait 0.1");
+        }
+        string done = Game.Do("axis Horizontal 0", "axis Vertical 0", "wait 2", "screen");
+        Assert.Contains("CompletedText: \"Mission Completed\"", done);
+        Assert.Equal(6, PlayerPrefs.GetInt("CurrentMainMission"));
+        Assert.True(GlobalMissionsManager.AllMissionsCompleted);
+        Assert.Equal(0, car.GetComponent<VehicleID>().ID);
+        Assert.Empty(Game.Exceptions);
+    }
+
+    // Losing the target fails the heist, on the road or once stolen.
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void TheCarHeistFailsWhenTheTargetIsDestroyed(bool stolen)
+    {
+        VehicleHeistMission heist = HeistOnTheRoad();
+        if (stolen) Game.Do("press Enter_Vehicle", "wait 4");
+        GameObject target = stolen ? GTA2GameManager.instance.PlayerCar : heist.vehicle;
+        target.GetComponentInChildren<HealthHandler>().TakeDamage(new DamageSource { power = 5000f, HitPoint = target.transform.position });
+        Assert.Contains("Mission Failed!", Game.Do("wait 0.5", "screen"));
+        Assert.False(GlobalMissionsManager.IsMissionActive);
+        Assert.False(heist.vehicle.activeSelf);
+    }
+
     // The ammo reward goes to the weapons' ammo (the AIR_SUPPORT currency) and is kept, not reset to a full refill.
     [Theory]
     [InlineData(120f, 2, 600)]

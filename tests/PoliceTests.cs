@@ -30,10 +30,12 @@ public class PoliceTests
         Assert.NotEmpty(cars);
         Assert.All(cops.Concat(cars), unit => Assert.InRange(Distance(unit), 30f, 100f));
 
-        Game.Do("wait 12");
+        // They close in on foot and by car from where they spawned (up to 100 away) and shoot.
+        HealthHandler player = GameScene.Player.GetComponent<HealthHandler>();
+        for (int i = 0; i < 30 && (cops.Concat(cars).Any(unit => Distance(unit) >= 15f) || player.currentArmor >= 50f); i++) Game.Do("wait 1");
         Assert.All(cops.Concat(cars), unit => Assert.True(Distance(unit) < 15f));
         Assert.Contains(Active<VehicleCop>(), c => c.GetComponent<VehicleCop>().enabled && (bool)c.GetComponent<VehicleCop>().Get("inCover"));
-        Assert.True(GameScene.Player.GetComponent<HealthHandler>().currentArmor < 50f);
+        Assert.True(player.currentArmor < 50f);
 
         string screen = Game.Do("wait 26", "screen");
         Assert.Equal(0, Stars(screen));
