@@ -1,7 +1,7 @@
 // The scene: the missions (J16 to J22). GlobalMissionsManager with its missions (main ones in story order, the race
 // at index 17), the mission screens on the canvas, a telephone, MissionsManager's raid with its enemies and intro,
-// the assassination target, the bank, the military heist (its tank and fuel tanks in the military area), the race,
-// playable cars and garages (GameScene.Vehicles builds them).
+// the assassination target, the bank, the military heist (its tank and fuel tanks in the military area), the car
+// heist's sports car, the race, playable cars and garages (GameScene.Vehicles builds them).
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

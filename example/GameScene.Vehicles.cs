@@ -271,8 +271,9 @@ public static partial class GameScene
         return pole;
     }
 
-    // The roads as the designer lays them in PathFinder's list: a one-way loop of car waypoints around the city and a
-    // street across it (their sizes measured by CalculateWayPointDistanceEditor), its sidewalks, and the parking places;
+    // The roads as the designer lays them in PathFinder's list: the car waypoints first, 366 of them (the car heist
+    // draws its target's place among them): a one-way loop around the city, a street across it and a grid of side
+    // streets (their sizes measured by CalculateWayPointDistanceEditor); then South Street's sidewalks, and the parking places;
     // the traffic pool's sectors hold the loop and the parking places in the north and the south of the city, the street
     // and its sidewalks in the south and the middle; two traffic lights take turns on the loop.
     static void BuildRoads()
@@ -309,15 +310,15 @@ public static partial class GameScene
         for (int a = 0; a < Avenues.Length; a++)
         {
             float x = Avenues[a];
-            int crossing = street + (int)((x + Loop) / Step) - 1;
+            int junction = street + (int)((x + Loop) / Step) - 1;
             if (a % 2 == 0)
             {
-                Street(new Vector3(x, Ground, -Loop + Step), Vector3.forward, south, crossing);
+                Street(new Vector3(x, Ground, -Loop + Step), Vector3.forward, south, junction);
                 Street(new Vector3(x, Ground, StreetZ + Step), Vector3.forward, north, 2 * perSide + (int)((Loop - x) / Step));
             }
             else
             {
-                Street(new Vector3(x, Ground, Loop - Step), Vector3.back, north, crossing);
+                Street(new Vector3(x, Ground, Loop - Step), Vector3.back, north, junction);
                 Street(new Vector3(x, Ground, StreetZ - Step), Vector3.back, south, (int)((x + Loop) / Step));
             }
         }
