@@ -1,9 +1,6 @@
 // The scene: the wanted level and the police. NotorietyManager with its crimes, its levels and their events wired to
 // the Summon* methods, and the pools of cops, SWAT, police cars and the tank (built on the vehicles' traffic car), the
 // chopper and their missiles, which spawn on the roads' car and sidewalk waypoints (GameScene.Vehicles).
-using System.Collections;
-using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.UI;
 using static Designer;

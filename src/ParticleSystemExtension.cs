@@ -17,8 +17,7 @@ public static class ParticleSystemExtension
 
     public static void SetEmissionSize(this ParticleSystem particleSystem, float size)
     {
-        ParticleSystem.MainModule main = particleSystem.main;
-        main.startSize = size;
+        SetStartSize(particleSystem, size);
     }
 
     public static void SetStartSize(this ParticleSystem particleSystem, float size)
