@@ -52,7 +52,8 @@ public static partial class GameScene
     }
 
     // The character's car clips on its action layer: getting in (the door shuts 2.7 s after the seat is reached),
-    // sitting at the wheel, getting out, and rolling out of a moving car.
+    // sitting at the wheel (a looping pose: its Action Time stays 0, so the action ends after the controller's first half
+    // second and leaves the pose), getting out, and rolling out of a moving car.
     static void CarActions(RuntimeAnimatorController controller)
     {
         RuntimeAnimatorController.Layer actions = controller.layers.Find(l => l.name == "Actions");
@@ -65,7 +66,7 @@ public static partial class GameScene
     static void CarClip(RuntimeAnimatorController.Layer actions, AnimationActionsController.Actions action, float length, bool loop)
     {
         string name = action.ToString();
-        actions.states.Add(Animators.State(name, length, loop, default(Vector3), null, Animators.Curve("Action Time", 0f, 1f)));
+        actions.states.Add(Animators.State(name, length, loop, default(Vector3), null, Animators.Curve("Action Time", 0f, loop ? 0f : 1f)));
         actions.transitions.Insert(0, Animators.Go("Any", name, Animators.Is("ActionIndex", (int)action)));
         actions.transitions.Add(Animators.Go(name, "Inactive", Animators.Is("ActionIndex", 0f)));
     }

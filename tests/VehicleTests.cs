@@ -65,6 +65,19 @@ public class VehicleTests
     }
 
     [Fact]
+    public void GettingOutJustAfterSittingDownPutsThePlayerOnFoot()
+    {
+        Game.Start();
+        WalkNorthTo(GameScene.ParkNorth);
+        Game.Do("press Enter_Vehicle", "wait 4", "press Enter_Vehicle", "wait 3");
+        Assert.False(Gm.PlayerInsideVehicle);
+        Assert.Null(Gm.PlayerCharacter.transform.parent);
+        Vector3 before = Gm.PlayerCharacter.transform.position;
+        Game.Do("axis Vertical -1", "wait 1", "axis Vertical 0");
+        Assert.True(Flat(Gm.PlayerCharacter.transform.position, before) > 2f);
+    }
+
+    [Fact]
     public void OnlyAnUprightParkedOrStealableCarCanBeEntered()
     {
         Game.Start();
