@@ -197,6 +197,7 @@ public class VehicleFindScript : MonoBehaviour
         }
         Health = MaxHealth;
         IsBurning = false; // Track fire status
+        CancelInvoke( "Burning" );
         isDestroyed = false;
         CollisionFireDamage = false;
     }
