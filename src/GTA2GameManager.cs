@@ -339,7 +339,7 @@ public class GTA2GameManager : MonoBehaviour
             PlayerInsideVehicle = false;
             Destroy(car);
 
-            canvasController.scaleUI.StartScale(true);
+            canvasController.scaleUI.StartScale(false);
         }
 
         canvasController.fadeInOut.EnableFade(true, false, true, 20, 0.5f);

@@ -118,6 +118,24 @@ public class CinematicTests
         Assert.Empty(Game.Exceptions);
     }
 
+    // J29 from a car: the car is left behind and the new character walks.
+    [Fact]
+    public void YesAtTheSafeHouseBoardFromACarLeavesTheNewCharacterFreeToWalk()
+    {
+        Game.Start();
+        Game.Do("wait 1", "axis Vertical 1", "wait 10.9", "axis Vertical 0", "wait 1", "press Enter_Vehicle", "wait 4");
+        // Backs south from the parked car, swerves east and stops in the board's trigger.
+        string board = Game.Do("axis Vertical -1", "wait 2.5", "axis Horizontal 1", "wait 0.7", "axis Horizontal -1", "wait 0.7",
+            "axis Horizontal 0", "wait 2.6", "axis Vertical 1", "wait 0.6", "axis Vertical 0", "wait 1", "screen");
+        Assert.Contains("Yes: [button]", board);
+        Assert.Contains("in DefaultCar(Clone)", board);
+
+        Game.Do("click Yes", "wait 2");
+        Vector3 before = Game.Find("Player2").transform.position;
+        Assert.Contains("player: Player2", Game.Do("axis Vertical 1", "wait 2", "axis Vertical 0", "screen"));
+        Assert.True(Vector3.Distance(before, Game.Find("Player2").transform.position) > 5f);
+    }
+
     // The board shows while the player stands in its trigger; leaving, or Escape, closes it and its OpenedObjects entry.
     [Fact]
     public void TheBoardClosesWhenThePlayerLeavesOrPressesEscape()
