@@ -574,6 +574,13 @@ public class GTA2GameManager : MonoBehaviour
         ambienceAudio.CurrentMaxVolume = 0.15f;
         GetClosestPeopleWaypoints.MaxDist = 500f;
 
+        // The flight kit flies the aircraft that woke last, which may be a store preview: the one
+        // boarded is made the kit's aircraft again.
+        TGAircraft.aircraft = PlayerCar.GetComponent<TGAircraft>();
+        TGAircraft.aircraftTransform = PlayerCar.transform;
+        TGAircraftFacade.aircraftTransform = PlayerCar.transform;
+        TGAircraftFacade.aircraftRigidBody = PlayerCarVehicleFind.ThisBody;
+
         if (QualitySettings.GetQualityLevel() < 2)
         {
             cameraMain.farClipPlane = 200 * FarMultiplier;

@@ -67,6 +67,19 @@ public class AircraftTests
         Assert.Empty(Game.Exceptions);
     }
 
+    // The store's preview of another aircraft wakes as the kit's aircraft; the airplane boarded afterwards still flies.
+    [Fact]
+    public void TheOwnedAirplaneFliesAfterTheStoreShowedTheHelicopter()
+    {
+        Start();
+        GameObject plane = Buy("airplane");
+        Game.Do("press OpenGunStore", "click helicopter", "wait 1", "click CloseStoreButton", "wait 2");
+        Game.Do("axis Vertical 1", "wait 0.5", "axis Vertical 0", "wait 0.3", "press Enter_Vehicle", "wait 1");
+        Assert.Same(plane, Gm.PlayerCar);
+        Assert.Contains("Throttle: 100 %", Game.Do("axis Throttle 1", "wait 5", "screen"));
+        Assert.True(plane.transform.position.y > GameScene.Ground + 5f);
+    }
+
     [Fact]
     public void TheHelicopterRisesOnItsPowerAndTurns()
     {
