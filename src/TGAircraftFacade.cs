@@ -199,8 +199,9 @@ public class TGAircraftFacade : MonoBehaviour {
     // GEAR ACTIONS
     public static bool isGearBlocked() 
     {
-        // With no aircraft the gear is reported as blocked so callers never try to move it.
-        if(TGAircraft.aircraft == null) return true; // if it's null blocked.
+        // With no aircraft, or one without gear, the gear is reported as blocked so callers never
+        // try to move it.
+        if(TGAircraft.aircraft == null || TGAircraft.aircraft.gearManager == null) return true; // if it's null blocked.
         return TGAircraft.aircraft.gearManager.isBlocked();
     }
 
