@@ -339,7 +339,7 @@ public class GTA2GameManager : MonoBehaviour
             PlayerInsideVehicle = false;
             Destroy(car);
 
-            canvasController.scaleUI.StartScale(true);
+            canvasController.scaleUI.StartScale(false);
         }
 
         canvasController.fadeInOut.EnableFade(true, false, true, 20, 0.5f);
@@ -573,6 +573,13 @@ public class GTA2GameManager : MonoBehaviour
     {
         ambienceAudio.CurrentMaxVolume = 0.15f;
         GetClosestPeopleWaypoints.MaxDist = 500f;
+
+        // The flight kit flies the aircraft that woke last, which may be a store preview: the one
+        // boarded is made the kit's aircraft again.
+        TGAircraft.aircraft = PlayerCar.GetComponent<TGAircraft>();
+        TGAircraft.aircraftTransform = PlayerCar.transform;
+        TGAircraftFacade.aircraftTransform = PlayerCar.transform;
+        TGAircraftFacade.aircraftRigidBody = PlayerCarVehicleFind.ThisBody;
 
         if (QualitySettings.GetQualityLevel() < 2)
         {
