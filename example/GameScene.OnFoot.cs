@@ -1,8 +1,8 @@
 // The scene: what the player on foot meets (J2, J9, J10). A low rooftop and a tower, each reached by a lift pad
 // (TeleportToLocal) that raises the player through a hatch onto the roof; a pond (PlayerSwimZone); a low wall to take
 // cover behind (CoverSurface); a dummy that the game's TestDamageDealer wears down until it drops its money; the HUD's
-// game-over panel, the cover button and marker; the death wire of each player (HealthHandler.onDeath -> OnPlayerDeath
-// and the Dead state), and the money pool.
+// game-over panel, the cover button (Enter_Cover) and marker; the death wire of each player (HealthHandler.onDeath ->
+// OnPlayerDeath and the Dead state), and the money pool.
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
@@ -20,11 +20,15 @@ public static partial class GameScene
             if (health.onDeath == null) health.onDeath = new UnityEngine.Events.UnityEvent();
             health.onDeath.AddListener(control.OnPlayerDeath);
             health.onDeath.AddListener(() => machine.ChangeState((int)PlayerAIStates.Dead));
-            // In cover the base layer leaves locomotion for the cover pose, which has no root motion of its own.
+            // In cover the base layer leaves locomotion for the cover pose, which has no root motion of its own; emerging
+            // to aim (CoverEmerge) plays the cover aim, whose clip raises the AimCurve that fires when it reaches 1.
             RuntimeAnimatorController.Layer locomotion = p.GetComponent<Animator>().runtimeAnimatorController.layers[0];
-            locomotion.states.Add(Animators.State("Cover"));
-            locomotion.transitions.Add(Animators.Go("Any", "Cover", Animators.If("InCover")));
+            locomotion.states.Add(Animators.State("Cover", 1f, true, default(Vector3), null, Animators.Curve("AimCurve", 0f, 0f)));
+            locomotion.states.Add(Animators.State("Cover Aim", 0.3f, false, default(Vector3), null, Animators.Curve("AimCurve", 0f, 1f)));
+            locomotion.transitions.Add(Animators.Go("Any", "Cover", Animators.If("InCover"), Animators.IfNot("CoverEmerge")));
+            locomotion.transitions.Add(Animators.Go("Any", "Cover Aim", Animators.If("InCover"), Animators.If("CoverEmerge")));
             locomotion.transitions.Add(Animators.Go("Cover", "Grounded", Animators.IfNot("InCover")));
+            locomotion.transitions.Add(Animators.Go("Cover Aim", "Grounded", Animators.IfNot("InCover")));
             SphereCollider detector = p.Child("CoverDetector", typeof(SphereCollider)).Tag("CoverDetector").Layer(Layers.Ignore_Raycast).GetComponent<SphereCollider>();
             detector.isTrigger = true;
             detector.radius = 5f;
@@ -68,6 +72,7 @@ public static partial class GameScene
         Hud.GameOverPanel.Child("GameOverText", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = "GAME OVER";
 
         Hud.coverBtn = InGame.Child("CoverButton", typeof(Image)).Off();
+        AxisButton(Hud.coverBtn, InputAxis.Enter_Cover);
         Hud.coverBtn.Child("CoverText", typeof(TextMeshProUGUI)).GetComponent<TextMeshProUGUI>().text = "COVER";
 
         GameObject marker = Ui("CoverMarker", null, typeof(Canvas), typeof(Image), typeof(CoverHUDDisplay));

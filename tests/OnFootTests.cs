@@ -164,4 +164,23 @@ public class OnFootTests
         Assert.True(Pos.x < covered.x - 2f);
         Assert.Empty(Game.Exceptions);
     }
+
+    // J10: tapping the HUD's cover button beside the wall takes cover; from cover Fire1 locks a target, and held it
+    // emerges (the cover aim raises the AimCurve) and shoots it.
+    [Fact]
+    public void FromCoverFire1ShootsTheLockedTarget()
+    {
+        Game.Start();
+        Game.Do("wait 1", "press Mouse_ScrollWheel", "wait 1", "axis Horizontal -1", "wait 2", "axis Horizontal 0", "wait 1",
+            "hold CoverButton", "wait 0.1", "release CoverButton", "wait 1");
+        Assert.True(Control.InCover);
+        Game.Do("press Fire1", "wait 1");
+        Assert.True(AutoAimHandler.TargetAquired);
+        HealthHandler target = AutoAimHandler.Target.GetComponentInParent<HealthHandler>();
+        float before = target.currentHealth;
+        Game.Do("axis Fire1 1", "wait 1.5", "axis Fire1 0", "wait 0.5");
+        Assert.True(Control.InCover);
+        Assert.True(target.currentHealth < before, target.name + " health " + target.currentHealth);
+        Assert.Empty(Game.Exceptions);
+    }
 }
