@@ -42,10 +42,11 @@ public static partial class GameScene
         Van.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 8f);
     }
 
-    // The pooled pedestrian: its walks and idles on PedestrianPoolObject, knocked down by cars (NewKnockDown).
+    // The pooled pedestrian: its walks and idles on PedestrianPoolObject, knocked down by cars (NewKnockDown); tagged
+    // Person, as what burns, aims and is aimed at looks for.
     static GameObject Pedestrian(string name, C controller, bool man)
     {
-        GameObject p = Obj("Pedestrian" + name).Layer(Layers.Characters);
+        GameObject p = Obj("Pedestrian" + name).Tag("Person").Layer(Layers.Characters);
         Animator animator = p.AddComponent<Animator>();
         animator.runtimeAnimatorController = controller;
         Rigidbody body = p.AddComponent<Rigidbody>();

@@ -163,6 +163,11 @@ public class CombatTests
         Game.Do("wait 2");
         Assert.True(Health(GameScene.TargetEnemy).currentHealth < burnt - 25f);
         Assert.Equal(100f, Health(GameScene.TargetPedestrian).currentHealth);
+
+        // The enemy burns to death; Fire1 locks the street pedestrian beside it (tagged Person), and a molotov burns it too.
+        Game.Do("wait 4", "press Fire1", "wait 3", "press Fire2", "wait 1.5", "press Fire1", "wait 3");
+        Assert.Equal(GameScene.TargetPedestrian.transform, AutoAimHandler.Target);
+        Assert.True(Health(GameScene.TargetPedestrian).currentHealth < 100f);
         Assert.Empty(Game.Exceptions);
     }
 
