@@ -345,12 +345,13 @@ public static partial class GameScene
         Traffic.TrafficCars = new[] { Engine.MakePrefab(TrafficCar("DefaultCar").Off()) };
         Traffic.LifeCharacters = new GameObject[0];
         pool.AddComponent<GetClosestPeopleWaypoints>();
-        // The loop's cars drive all round it: its waypoints and the parking places are in use in the north and the south
-        // of the city; the middle, where the spawn point and most places are, has only South Street's sector.
+        // The loop's cars drive all round it: its waypoints and the parking places are in use in the north (from z 40)
+        // and the south (to z -40) of the city; the middle, where the spawn point and most places are, has only South
+        // Street's sector, which reaches z 40, so that every street of the city lies in a sector.
         foreach (float z in new[] { 1f, -1f })
             Sector(pool, z > 0 ? "NorthSector" : "SouthSector", new Vector3(0f, Ground, z * (Loop + 90f) / 2f), new Vector3(2f * Loop + 100f, 100f, Loop + 10f),
                 Enumerable.Range(0, street).Concat(Enumerable.Range(parks, Roads.waypointList.Count - parks)));
-        Sector(pool, "SouthStreetSector", new Vector3(0f, Ground, (10f - Loop) / 2f), new Vector3(2f * Loop + 100f, 100f, Loop + 10f),
+        Sector(pool, "SouthStreetSector", new Vector3(0f, Ground, (40f - Loop) / 2f), new Vector3(2f * Loop + 100f, 100f, Loop + 40f),
             Enumerable.Range(street, blocks).Concat(Enumerable.Range(sidewalks, parks - sidewalks)));
 
         GameObject lights = Obj("TrafficLights", null, Vector3.zero);

@@ -19,10 +19,12 @@ public class PoliceTests
 
     static float Distance(GameObject unit) { return MathfUtils.ChebyshevDistance(unit.transform.position, GameScene.Player.transform.position); }
 
+    // J11: shots fired at (-5, 12), north of the spawn (every street lies in a traffic sector), bring the police.
     [Fact]
     public void ShotsBringThePoliceWhoShootFromCoverUntilTheLevelDecays()
     {
         Start();
+        Game.Do("axis Vertical 1", "wait 2", "axis Vertical 0", "axis Horizontal -1", "wait 1", "axis Horizontal 0", "wait 1");
         Game.Do("press Mouse_ScrollWheel", "wait 1", "press Camera", "press Camera", "axis Fire1 1", "wait 2.5", "axis Fire1 0", "wait 0.1");
         Assert.Equal(2, Stars(Game.Do("screen")));
         GameObject[] cops = Active<PoliceBehaviour>(), cars = Active<AIPoliceCar>();
