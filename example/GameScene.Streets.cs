@@ -110,7 +110,8 @@ public static partial class GameScene
         return s;
     }
 
-    // What the screen shows of the streets: the pedestrians around the camera by state and by what they play, the props.
+    // What the screen shows of the streets: the pedestrians around the camera by state and by what they play, the props,
+    // the fence.
     static partial void StreetsState(StringBuilder sb)
     {
         if (Pedestrians == null || Pedestrians.poolPedestrianObject == null) return;
@@ -133,6 +134,7 @@ public static partial class GameScene
             if (p.GetComponent<Hydrant>() != null && p.GetComponent<AudioSource>() != null) spraying++;
         }
         sb.AppendFormat("\nprops: {0} around, {1} knocked over, {2} hydrant spraying", props, knocked, spraying);
+        if (Fence != null) sb.Append("\nfence: ").Append(Fence.GetComponent<Rigidbody>() != null ? "broken apart" : "standing");
     }
 
     static void Count(SortedDictionary<string, int> counts, string key) { counts[key] = counts.TryGetValue(key, out int n) ? n + 1 : 1; }

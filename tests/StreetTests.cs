@@ -60,6 +60,25 @@ public class StreetTests
         Assert.Empty(Game.Exceptions);
     }
 
+    static string[] FencePieces() { return GameScene.Fence.GetComponentsInChildren<Transform>().Select(t => t.position.ToString()).ToArray(); }
+
+    // J14: pistol shots break the fence by Market Street apart (its rails fall); renewed, it stands again as it was.
+    [Fact]
+    public void AShotFenceFallsApartAndStandsAgainWhenRenewed()
+    {
+        Game.Start();
+        string[] standing = FencePieces();
+        string screen = Game.Do("wait 1", "press Mouse_ScrollWheel", "wait 1", "axis Horizontal -1", "wait 6", "axis Horizontal 0", "axis Vertical 1", "wait 2",
+            "axis Vertical 0", "press Camera", "press Camera", "axis Fire1 1", "wait 2", "axis Fire1 0", "wait 2", "screen");
+        Assert.Contains("fence: broken apart", screen);
+        Assert.Contains("Fence health 0/40 dead", screen);
+        Assert.NotEqual(standing, FencePieces());
+        GameScene.Fence.GetComponent<HealthHandler>().Renew();
+        Assert.Contains("fence: standing", Game.Do("wait 1", "screen"));
+        Assert.Equal(standing, FencePieces());
+        Assert.Empty(Game.Exceptions);
+    }
+
     // Away from the player the props stay kinematic: the van stops at the hydrant, which sprays but stands; the spray ends after 30 s.
     [Fact]
     public void AHydrantAwayFromThePlayerStandsButSprays()
