@@ -468,8 +468,8 @@ public static partial class GameScene
         return door;
     }
 
-    // What the `vehicles` command prints: the playable cars (health, fire, loose parts, paint), the wanted level, the
-    // traffic cars on the roads and the traffic lights.
+    // What the `vehicles` command prints: the playable cars and aircraft (health, fire; a car's loose parts and paint),
+    // the wanted level, the traffic cars on the roads and the traffic lights.
     public static string VehiclesState()
     {
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
@@ -478,12 +478,17 @@ public static partial class GameScene
         {
             EVP.VehicleDamage damage = find.GetComponent<EVP.VehicleDamage>();
             Vector3 at = find.transform.position;
-            Color c = damage.CarRenderers.material.GetColor("_Color");
-            sb.AppendFormat(inv, "car {0} at ({1:0.0}, {2:0.0}) health {3:0.#}/{4:0}{5}{6}{7} colour ({8:0.00}, {9:0.00}, {10:0.00})", find.name, at.x, at.z,
-                find.Health, find.MaxHealth, find.PlayerInsideThisVehicle ? " driven" : "", find.IsBurning ? " burning" : "", find.isDestroyed ? " destroyed" : "", c.r, c.g, c.b);
-            for (int i = 0; i < damage.DropParts.Length; i++)
-                if (damage.PartsWithJoint[i] || damage.DropParts[i].transform.parent != damage.CarFather)
-                    sb.Append(' ').Append(damage.DropParts[i].name).Append(damage.DropParts[i].transform.parent != damage.CarFather ? " dropped" : " swinging");
+            sb.AppendFormat(inv, "car {0} at ({1:0.0}, {2:0.0}) health {3:0.#}/{4:0}{5}{6}{7}", find.name, at.x, at.z,
+                find.Health, find.MaxHealth, find.PlayerInsideThisVehicle ? " driven" : "", find.IsBurning ? " burning" : "", find.isDestroyed ? " destroyed" : "");
+            // The aircraft have no VehicleDamage: no paint or loose parts to print.
+            if (damage != null)
+            {
+                Color c = damage.CarRenderers.material.GetColor("_Color");
+                sb.AppendFormat(inv, " colour ({0:0.00}, {1:0.00}, {2:0.00})", c.r, c.g, c.b);
+                for (int i = 0; i < damage.DropParts.Length; i++)
+                    if (damage.PartsWithJoint[i] || damage.DropParts[i].transform.parent != damage.CarFather)
+                        sb.Append(' ').Append(damage.DropParts[i].name).Append(damage.DropParts[i].transform.parent != damage.CarFather ? " dropped" : " swinging");
+            }
             sb.Append('\n');
         }
         NotorietyManager wanted = UnityEngine.Object.FindObjectOfType<NotorietyManager>();

@@ -48,6 +48,7 @@ public class AircraftTests
         Game.Do("wait 3");
         Assert.True(plane.IAS > 120 && !plane.wheelsManager.isGrounded() && t.position.y > GameScene.Ground + 5f);
         Assert.Contains("Throttle: 100 %", Game.Do("screen"));
+        Assert.Matches(@"car airplane\(Clone\) at \(0\.0, [\d.]+\) health 300/300 driven\n", Game.Do("vehicles"));
 
         float climb = plane.verticalSpeed;
         Game.Do("axis Vertical -1", "wait 0.5");
