@@ -1,6 +1,7 @@
 // The scene: the wanted level and the police. NotorietyManager with its crimes, its levels and their events wired to
 // the Summon* methods, and the pools of cops, SWAT, police cars and the tank (built on the vehicles' traffic car), the
-// chopper and their missiles, which spawn on the roads' car and sidewalk waypoints (GameScene.Vehicles).
+// chopper and their missiles, which spawn on the roads' car and sidewalk waypoints (GameScene.Vehicles); the playable
+// police car that a parked one turns into when the player gets in.
 using UnityEngine;
 using UnityEngine.UI;
 using static Designer;
@@ -38,6 +39,7 @@ public static partial class GameScene
         Pool(PooledObjectType.Cop, Cop("Cop", 1f, 5f, 0, 0f), 6);
         Pool(PooledObjectType.SWAT, Cop("SWAT", 0.6f, 8f, 1, 50f), 4);
         Pool(PooledObjectType.PoliceCar, PoliceCar(), 3);
+        Resources.Register("PlayableVehicles/PoliceCar", PlayablePoliceCar());
         Pool(PooledObjectType.PoliceTank, PoliceTank(), 1);
         Pool(PooledObjectType.PoliceChopper, PoliceChopper(), 1);
         Pool(PooledObjectType.PoliceMissile, PoliceMissile(), 4);
@@ -144,10 +146,7 @@ public static partial class GameScene
         TrafficSystemCar traffic = PoliceVehicle("PoliceCar", 150f);
         GameObject car = traffic.gameObject;
         traffic.IsPolice = true;
-        GameObject lights = car.Child("PoliceLights", typeof(AudioSource), typeof(PoliceEffects)).At(0f, 1.7f, 0f);
-        PoliceEffects effects = lights.GetComponent<PoliceEffects>();
-        effects.GyroLights = new MeshRenderer[4];
-        for (int i = 0; i < 4; i++) effects.GyroLights[i] = lights.Child("Gyro" + i, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        PoliceEffects effects = PoliceLights(car);
         traffic.policeEffects = effects;
         AIPoliceCar ai = car.AddComponent<AIPoliceCar>();
         ai.steeringPower = 2f;
@@ -172,6 +171,26 @@ public static partial class GameScene
             surface.positions[i] = new CoverPosition { editorLabel = spot.name, side = i % 2 == 0 ? 1 : -1, referenceTransform = spot.transform, next = (i + 1) % 4, prev = (i + 3) % 4, siblings = new int[0], siblingDistances = new float[0] };
         }
         CarStates(car, ai);
+        return car;
+    }
+
+    // The light bar on a police car's roof: four gyro lights and the siren.
+    static PoliceEffects PoliceLights(GameObject car)
+    {
+        GameObject lights = car.Child("PoliceLights", typeof(AudioSource), typeof(PoliceEffects)).At(0f, 1.7f, 0f);
+        PoliceEffects effects = lights.GetComponent<PoliceEffects>();
+        effects.GyroLights = new MeshRenderer[4];
+        for (int i = 0; i < 4; i++) effects.GyroLights[i] = lights.Child("Gyro" + i, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+        return effects;
+    }
+
+    // The playable twin of the police car (Resources "PlayableVehicles/PoliceCar"), which takes the place of a parked
+    // police car that the player gets into: the vehicles' playable car with the light bar, marked a police vehicle.
+    static GameObject PlayablePoliceCar()
+    {
+        GameObject car = PlayableCar("PoliceCar");
+        PoliceLights(car);
+        car.GetComponent<VehicleFindScript>().IsPolice = true;
         return car;
     }
 

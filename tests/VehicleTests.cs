@@ -32,6 +32,33 @@ public class VehicleTests
         return Object.FindObjectsOfType<VehicleFindScript>().FirstOrDefault(c => Flat(c.transform.position, GameScene.PlayerGaragePos) < 5f);
     }
 
+    // J3: the police car that parks beside the wanted player and lets its cops out is entered as any parked car: its
+    // playable twin (Resources "PlayableVehicles/PoliceCar") takes its place and drives. One police hit wrecks a player's
+    // car (ten times the shot on 20 health), so the twin is kept invincible here.
+    [Fact]
+    public void AParkedPoliceCarIsEnteredAndDriven()
+    {
+        Game.Start();
+        Game.Do("wait 1", "press Mouse_ScrollWheel", "wait 1", "press Camera", "press Camera", "axis Fire1 1", "wait 2.5", "axis Fire1 0");
+        TrafficSystemCar parked = null;
+        for (int i = 0; i < 200 && parked == null; i++)
+        {
+            Game.Do("wait 0.1");
+            parked = Object.FindObjectsOfType<AIPoliceCar>().Select(c => c.trCar).FirstOrDefault(c => c.Parked);
+        }
+        Assert.NotNull(parked);
+        Game.Do("press Enter_Vehicle");
+        Gm.PlayerCar.GetComponent<HealthHandler>().Invincible = true;
+        string inside = Game.Do("wait 4", "screen");
+        Assert.Contains("in PoliceCar(Clone)", inside);
+        Assert.NotNull(Gm.PlayerCar.GetComponentInChildren<PoliceEffects>());
+        Vector3 start = Gm.PlayerCar.transform.position;
+        Game.Do("axis Vertical 1", "wait 1.5");
+        Assert.True(Gm.PlayerCar.GetComponent<EVP.VehicleController>().speed > 5f);
+        Assert.True(Flat(Gm.PlayerCar.transform.position, start) > 5f);
+        Assert.Empty(Game.Exceptions);
+    }
+
     [Fact]
     public void StealParkedCarDriveSteerAndGetOutBesideIt()
     {
