@@ -42,10 +42,11 @@ public static partial class GameScene
         Van.GetComponent<Rigidbody>().velocity = new Vector3(0f, 0f, 8f);
     }
 
-    // The pooled pedestrian: its walks and idles on PedestrianPoolObject, knocked down by cars (NewKnockDown).
+    // The pooled pedestrian: its walks and idles on PedestrianPoolObject, knocked down by cars (NewKnockDown); tagged
+    // Person, as what burns, aims and is aimed at looks for.
     static GameObject Pedestrian(string name, C controller, bool man)
     {
-        GameObject p = Obj("Pedestrian" + name).Layer(Layers.Characters);
+        GameObject p = Obj("Pedestrian" + name).Tag("Person").Layer(Layers.Characters);
         Animator animator = p.AddComponent<Animator>();
         animator.runtimeAnimatorController = controller;
         Rigidbody body = p.AddComponent<Rigidbody>();
@@ -109,7 +110,8 @@ public static partial class GameScene
         return s;
     }
 
-    // What the screen shows of the streets: the pedestrians around the camera by state and by what they play, the props.
+    // What the screen shows of the streets: the pedestrians around the camera by state and by what they play, the props,
+    // the fence.
     static partial void StreetsState(StringBuilder sb)
     {
         if (Pedestrians == null || Pedestrians.poolPedestrianObject == null) return;
@@ -132,6 +134,7 @@ public static partial class GameScene
             if (p.GetComponent<Hydrant>() != null && p.GetComponent<AudioSource>() != null) spraying++;
         }
         sb.AppendFormat("\nprops: {0} around, {1} knocked over, {2} hydrant spraying", props, knocked, spraying);
+        if (Fence != null) sb.Append("\nfence: ").Append(Fence.GetComponent<Rigidbody>() != null ? "broken apart" : "standing");
     }
 
     static void Count(SortedDictionary<string, int> counts, string key) { counts[key] = counts.TryGetValue(key, out int n) ? n + 1 : 1; }
