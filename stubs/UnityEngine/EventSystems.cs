@@ -71,7 +71,8 @@ namespace UnityEngine.EventSystems
 
     // Not Unity's: the start's touch. An object is hit when it is active and has an enabled Graphic with
     // raycastTarget; events go, as in Unity, to the nearest object up the hierarchy that handles them.
-    // One pointer per pressed object, so several can be held at once.
+    // One pointer per pressed object, so several can be held at once; a release or drag with none is ignored. A
+    // handler's exception is logged and the event goes on, as Unity's ExecuteEvents does.
     public static class UIInput
     {
         class Pointer { public PointerEventData data; public GameObject pressed, dragged; }
@@ -104,7 +105,7 @@ namespace UnityEngine.EventSystems
 
         public static void Drag(GameObject go, Vector2 to)
         {
-            Pointer p = held[go];
+            if (!held.TryGetValue(go, out Pointer p)) return;
             p.data.delta = to - p.data.position;
             p.data.position = to;
             if (p.dragged == null) return;
@@ -118,7 +119,7 @@ namespace UnityEngine.EventSystems
 
         public static void Release(GameObject go)
         {
-            Pointer p = held[go];
+            if (!held.TryGetValue(go, out Pointer p)) return;
             held.Remove(go);
             p.data.delta = Vector2.zero;
             Send<IPointerUpHandler>(p.pressed, h => h.OnPointerUp(p.data));
@@ -142,7 +143,8 @@ namespace UnityEngine.EventSystems
         static void Send<T>(GameObject go, Action<T> call)
         {
             if (go == null) return;
-            foreach (T handler in Handlers<T>(go)) call(handler);
+            foreach (T handler in Handlers<T>(go))
+                try { call(handler); } catch (Exception e) { Debug.LogException(e); }
         }
     }
 }
