@@ -183,6 +183,8 @@ public class LamboCinematic : MonoBehaviour
             OldMustang.SetActive(false);
 
             GTA2GameManager.instance.canvasController.fadeInOut.EnableFade(true, false, true, 1000, 0.5f);
+            // The crash has played out, so it is no longer offered to skip.
+            GTA2GameManager.instance.canvasController.SkipCinematicButton.SetActive(false);
 
 
             GTA2GameManager.instance.PlayerCharacter.SetActive(true);
