@@ -274,4 +274,20 @@ public class VehicleTests
         Assert.True(Flat(first.transform.position, stopped) > 10f);
         Assert.Empty(Game.Exceptions);
     }
+
+    // The cars that the camera does not see are moved to the ring around it when the player walks 120 away and back.
+    [Fact]
+    public void TrafficOutOfViewIsMovedWhenThePlayerWalksAwayAndBack()
+    {
+        Game.Start();
+        Game.Do("wait 1", "axis Vertical 1", "wait 25", "axis Vertical 0", "wait 2");
+        TrafficSystemCar[] cars = TrafficPoolManager.instance.CarsToUse.ToArray();
+        Vector3[] placed = cars.Select(c => c.SpawnedPos).ToArray();
+        Game.Do("axis Vertical -1", "wait 25", "axis Vertical 0", "wait 2");
+        Vector3 cam = Gm.MainCameraTransform.position;
+        TrafficSystemCar[] moved = cars.Where((c, i) => c.SpawnedPos != placed[i]).ToArray();
+        Assert.NotEmpty(moved);
+        Assert.All(moved, c => Assert.InRange(MathfUtils.ChebyshevDistance(cam, c.SpawnedPos), 47f, 253f));
+        Assert.Empty(Game.Exceptions);
+    }
 }

@@ -61,7 +61,9 @@ namespace UnityEngine
         public Mesh sharedMesh { get; set; }
     }
 
-    // Visible while enabled and active. Reading material(s) gives the renderer its own copies, as Unity does.
+    // Visible while enabled and active with its bounds in the view of a camera that renders its layer. The bounds are
+    // its MeshFilter's mesh in the world, or the point at its transform without one. Reading material(s) gives the
+    // renderer its own copies, as Unity does.
     public class Renderer : Component
     {
         Material[] m_Materials = new Material[0];
@@ -69,7 +71,20 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
 
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+        public bool isVisible { get { return enabled && gameObject.activeInHierarchy && Camera.AnySees(bounds, gameObject.layer); } }
+
+        public Bounds bounds
+        {
+            get
+            {
+                Mesh mesh = GetComponent<MeshFilter>()?.sharedMesh;
+                if (mesh == null) return new Bounds(transform.position, Vector3.zero);
+                Bounds local = mesh.bounds, b = new Bounds(transform.TransformPoint(local.center), Vector3.zero);
+                for (int i = 0; i < 8; i++)
+                    b.Encapsulate(transform.TransformPoint(local.center + Vector3.Scale(local.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
+                return b;
+            }
+        }
 
         public Material sharedMaterial
         {
@@ -159,6 +174,29 @@ namespace UnityEngine
         float aspect { get { return (float)Screen.width / Screen.height; } }
 
         float halfHeight { get { return Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); } }
+
+        // Whether a camera that renders the layer has the world bounds in its view: past its near clip plane, within its
+        // far clip plane and its field of view.
+        internal static bool AnySees(Bounds b, int layer)
+        {
+            foreach (Camera c in s_All)
+                if (!c.m_Destroyed && c.isActiveAndEnabled && (c.cullingMask & (1 << layer)) != 0 && c.Sees(b)) return true;
+            return false;
+        }
+
+        bool Sees(Bounds b)
+        {
+            float h = halfHeight, w = halfHeight * aspect;
+            Vector3[] normals = { Vector3.forward, Vector3.back, new Vector3(1f, 0f, w), new Vector3(-1f, 0f, w), new Vector3(0f, 1f, h), new Vector3(0f, -1f, h) };
+            for (int i = 0; i < normals.Length; i++)
+            {
+                Vector3 n = transform.rotation * normals[i];
+                Vector3 on = transform.position + transform.forward * (i == 0 ? nearClipPlane : i == 1 ? farClipPlane : 0f);
+                Vector3 e = b.extents;
+                if (Vector3.Dot(n, b.center - on) + Mathf.Abs(n.x) * e.x + Mathf.Abs(n.y) * e.y + Mathf.Abs(n.z) * e.z < 0f) return false;
+            }
+            return true;
+        }
 
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
