@@ -604,7 +604,8 @@ namespace UnityEngine
         }
 
         // Unity's serializer gives every serialized field of a scene or prefab object a value: "" for strings, an empty
-        // array or list, a new instance of a serializable class.
+        // array or list, a new instance of a serializable class (made without a constructor call when it has no
+        // parameterless one).
         static void ApplyDefaults(object target, int depth)
         {
             if (depth > 7) return;
@@ -618,7 +619,9 @@ namespace UnityEngine
                     if (ft == typeof(string)) v = "";
                     else if (ft.IsArray && ft.GetArrayRank() == 1 && IsSerializable(ft.GetElementType())) v = Array.CreateInstance(ft.GetElementType(), 0);
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsSerializable(ft.GetGenericArguments()[0])) v = Activator.CreateInstance(ft);
-                    else if (IsSerializableClass(ft)) v = Activator.CreateInstance(ft, true);
+                    else if (IsSerializableClass(ft))
+                        v = ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                            ? Activator.CreateInstance(ft, true) : RuntimeHelpers.GetUninitializedObject(ft);
                     if (v != null) f.SetValue(target, v);
                 }
                 if (v != null && IsSerializableClass(v.GetType()) && !IsEngineType(v.GetType())) ApplyDefaults(v, depth + 1);
@@ -636,7 +639,7 @@ namespace UnityEngine
         {
             return t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
                 && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsArray && t != typeof(string)
-                && (!t.IsGenericType || IsEngineType(t)) && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+                && (!t.IsGenericType || IsEngineType(t));
         }
     }
 }
