@@ -111,6 +111,29 @@ public class VehicleTests
         Assert.Equal(1f, car.throttleInput);
     }
 
+    // J26 control by tilt: on the phone build (GAME_MOBILE=1) the tilt steers the car, one way and then the other.
+    [Fact]
+    public void TiltSteersTheCarOnThePhoneWhenTheOptionsChooseIt()
+    {
+        System.Environment.SetEnvironmentVariable("GAME_MOBILE", "1");
+        try
+        {
+            Game.Start();
+            Game.Do("wait 1", "press Options", "wait 0.5", "drag ControlSlider 50 0", "key Escape");
+            WalkNorthTo(GameScene.ParkNorth);
+            Game.Do("press Enter_Vehicle", "wait 4", "axis Vertical 1", "wait 1");
+            Transform car = Gm.PlayerCar.transform;
+            float ahead = car.eulerAngles.y;
+            Game.Do("tilt 0.5 0 0", "wait 1");
+            float right = car.eulerAngles.y;
+            Game.Do("tilt -0.5 0 0", "wait 1");
+            Assert.True(Mathf.DeltaAngle(ahead, right) > 10f);
+            Assert.True(Mathf.DeltaAngle(right, car.eulerAngles.y) < -10f);
+            Assert.Empty(Game.Exceptions);
+        }
+        finally { System.Environment.SetEnvironmentVariable("GAME_MOBILE", null); }
+    }
+
     [Fact]
     public void CrashesSwingThenDropPartsSetTheCarOnFireAndItExplodesWithTheDriver()
     {

@@ -1,4 +1,4 @@
-// Stand-in for TGTools, the maker's platform kit: not mobile, pause by time scale, mute by the listener volume, scene loading, and the billing, ads and social objects below.
+// Stand-in for TGTools, the maker's platform kit: mobile only with GAME_MOBILE=1 (the phone build), pause by time scale, mute by the listener volume, scene loading, and the billing, ads and social objects below.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -10,7 +10,7 @@ public static class TGTools
 
 	public static bool isMobilePlatform()
 	{
-		return false;
+		return System.Environment.GetEnvironmentVariable("GAME_MOBILE") == "1";
 	}
 
 	public static void PauseGame(bool pause)
