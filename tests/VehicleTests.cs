@@ -69,9 +69,9 @@ public class VehicleTests
     {
         Game.Start();
         TrafficSystemCar parked = ParkedCar(GameScene.ParkNorth);
+        WalkNorthTo(GameScene.ParkNorth);
         parked.Parked = false;
         parked.Stealable = false;
-        WalkNorthTo(GameScene.ParkNorth);
         Game.Do("press Enter_Vehicle", "wait 1");
         Assert.Single(Gm.nearestCar.NearestCars);
         Assert.False(Gm.PlayerInsideVehicle);
