@@ -109,9 +109,9 @@ public class VehicleTests
     {
         Game.Start();
         TrafficSystemCar parked = ParkedCar(GameScene.ParkNorth);
+        WalkNorthTo(GameScene.ParkNorth);
         parked.Parked = false;
         parked.Stealable = false;
-        WalkNorthTo(GameScene.ParkNorth);
         Game.Do("press Enter_Vehicle", "wait 1");
         Assert.Single(Gm.nearestCar.NearestCars);
         Assert.False(Gm.PlayerInsideVehicle);
@@ -149,6 +149,29 @@ public class VehicleTests
         Game.Do("wait 1.5");
         Assert.True(car.speed > 0.5f);
         Assert.Equal(1f, car.throttleInput);
+    }
+
+    // J26 control by tilt: on the phone build (GAME_MOBILE=1) the tilt steers the car, one way and then the other.
+    [Fact]
+    public void TiltSteersTheCarOnThePhoneWhenTheOptionsChooseIt()
+    {
+        System.Environment.SetEnvironmentVariable("GAME_MOBILE", "1");
+        try
+        {
+            Game.Start();
+            Game.Do("wait 1", "press Options", "wait 0.5", "drag ControlSlider 50 0", "key Escape");
+            WalkNorthTo(GameScene.ParkNorth);
+            Game.Do("press Enter_Vehicle", "wait 4", "axis Vertical 1", "wait 1");
+            Transform car = Gm.PlayerCar.transform;
+            float ahead = car.eulerAngles.y;
+            Game.Do("tilt 0.5 0 0", "wait 1");
+            float right = car.eulerAngles.y;
+            Game.Do("tilt -0.5 0 0", "wait 1");
+            Assert.True(Mathf.DeltaAngle(ahead, right) > 10f);
+            Assert.True(Mathf.DeltaAngle(right, car.eulerAngles.y) < -10f);
+            Assert.Empty(Game.Exceptions);
+        }
+        finally { System.Environment.SetEnvironmentVariable("GAME_MOBILE", null); }
     }
 
     [Fact]
@@ -312,6 +335,22 @@ public class VehicleTests
         Game.Do("wait 3");
         Assert.NotEqual(redLight, first.targetWaypoint);
         Assert.True(Flat(first.transform.position, stopped) > 10f);
+        Assert.Empty(Game.Exceptions);
+    }
+
+    // The cars that the camera does not see are moved to the ring around it when the player walks 120 away and back.
+    [Fact]
+    public void TrafficOutOfViewIsMovedWhenThePlayerWalksAwayAndBack()
+    {
+        Game.Start();
+        Game.Do("wait 1", "axis Vertical 1", "wait 25", "axis Vertical 0", "wait 2");
+        TrafficSystemCar[] cars = TrafficPoolManager.instance.CarsToUse.ToArray();
+        Vector3[] placed = cars.Select(c => c.SpawnedPos).ToArray();
+        Game.Do("axis Vertical -1", "wait 25", "axis Vertical 0", "wait 2");
+        Vector3 cam = Gm.MainCameraTransform.position;
+        TrafficSystemCar[] moved = cars.Where((c, i) => c.SpawnedPos != placed[i]).ToArray();
+        Assert.NotEmpty(moved);
+        Assert.All(moved, c => Assert.InRange(MathfUtils.ChebyshevDistance(cam, c.SpawnedPos), 47f, 253f));
         Assert.Empty(Game.Exceptions);
     }
 }
