@@ -24,6 +24,8 @@ public class JetskiTutorial : MonoBehaviour {
         // on it and not on another vehicle.
         Jetski = Instantiate(Resources.Load<GameObject>("PlayableVehicles/JetSki"), SpawnP.position, SpawnP.rotation);
         GTA2GameManager.instance.PlayerCharacter.transform.position = SpawnP.position;
+        // The cinematic before switches the player back on as it hands over; OnEnterVehicle measures from him.
+        ThirdPersonPlayerController.FindPlayer();
 
         GTA2GameManager.instance.nearestCar.NearestCars.Clear();
         GTA2GameManager.instance.nearestCar.NearestCars.Add(Jetski.transform);
