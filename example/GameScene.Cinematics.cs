@@ -1,5 +1,6 @@
-// The scene: the story cinematics that a first run plays (the city intro, the car crash, the punch, the safe house and
-// the drive to it), the game intro, the skip button, and the safe-house board that switches the character.
+// The scene: the story cinematics that a first run plays (the city intro, the jetski tutorial, the car crash, the punch,
+// the safe house and the drive to it), the game intro, the skip button, and the safe-house board that switches the
+// character.
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
@@ -13,7 +14,7 @@ public static partial class GameScene
     static readonly Vector3 SafeHouseDoor = new Vector3(5f, Ground, -8f);
 
     static GameObject Story, GameIntro;
-    static JetskiTutorial JetskiTutorialAfterStory;
+    static JetskiTutorial StoryJetski;
 
     static partial void BuildCinematics()
     {
@@ -66,9 +67,15 @@ public static partial class GameScene
         intro.CinematicIntroCity = introT.gameObject.Child("IntroCityProps");
         intro.ToDestroyIfCinematicIsDone = new GameObject[0];
 
+        // The jetski tutorial (GameScene.Aircraft puts it on the lake): the player rides through the rings, then the second
+        // player, at the safe house, plays on; its ToDisable comes back at the end of the story.
+        StoryJetski = Story.Child("JetskiTutorial").Off().AddComponent<JetskiTutorial>();
+        StoryJetski.ToDisable = new GameObject[0];
+        intro.NextCinematic = StoryJetski.gameObject;
+
         // The car crash: Isabella runs down the street, a Lambo hits the old Mustang, and the player's Mustang is brought.
         GameObject crashGroup = Story.Child("CarCrash").Off();
-        intro.NextCinematic = crashGroup;
+        StoryJetski.NextCinematic = crashGroup;
         Transform crashT = crashGroup.transform;
         GameObject crashCam = crashGroup.Child("CrashCam", typeof(Camera), typeof(AudioListener), typeof(CameraShake));
         crashCam.GetComponent<CameraShake>().enabled = false;
@@ -164,9 +171,7 @@ public static partial class GameScene
         CinematicCheckPlayerNearSafeHouse check = lastPoint.AddComponent<CinematicCheckPlayerNearSafeHouse>();
         check.punch = punch;
         check.safeHouse = safe;
-        // The jetski tutorial that follows the story (GameScene.Aircraft puts it on the lake).
-        check.jet = JetskiTutorialAfterStory = Obj("JetskiTutorial").Off().AddComponent<JetskiTutorial>();
-        check.jet.ToDisable = new GameObject[0];
+        check.jet = StoryJetski;
         check.ToDestroy = new[] { crashGroup };
         check.cinematicCity = introT.gameObject;
         check.Tutorial = InGame.transform.parent.Find("Tutorial").gameObject;

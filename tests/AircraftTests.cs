@@ -218,30 +218,6 @@ public class AircraftTests
         Assert.Equal(0f, Mathf.DeltaAngle(0f, boat.transform.eulerAngles.x), 1);
     }
 
-    [Fact]
-    public void TheJetskiTutorialRunsThroughItsRings()
-    {
-        Start();
-        // What the cinematic before it does when it ends.
-        GameObject tutorialObject = Game.Find("JetskiTutorial");
-        tutorialObject.SetActive(true);
-        Game.Do("wait 1");
-        JetskiTutorial tutorial = tutorialObject.GetComponent<JetskiTutorial>();
-        Assert.True(Gm.PlayerInsideVehicle);
-        Assert.Same(tutorial.Jetski, Gm.PlayerCar);
-        Assert.True(tutorial.Rings[0].activeSelf && !tutorial.Rings[1].activeSelf);
-
-        Game.Do("axis Vertical 1", "wait 2");
-        Assert.Equal(1, tutorial.CurrentRing);
-        Assert.True(!tutorial.Rings[0].activeSelf && tutorial.Rings[1].activeSelf);
-        Game.Do("wait 3", "axis Vertical 0", "wait 1");
-        Assert.Equal(3, tutorial.CurrentRing);
-        Assert.False(tutorialObject.activeSelf);
-        Assert.Same(GameScene.Player2, Gm.PlayerCharacter);
-        Assert.True(tutorial.NextCinematic.activeSelf);
-        Assert.Empty(Game.Exceptions);
-    }
-
     // Walks south to the tank in the military area and gets in.
     static GameObject BoardTank()
     {

@@ -6,13 +6,21 @@ public class CinematicTests
 {
     static bool Shown(string name) { return Game.Find(name) != null && Game.Find(name).activeInHierarchy; }
 
-    // J28: the city intro, the crash and the car it brings, the punch, the safe house, the drive with its dialogue.
+    // J28, J33: the city intro, the jetski through the rings, then as the second player the crash and the car it brings,
+    // the punch, the safe house, the drive with its dialogue; the first player again at the end.
     [Fact]
     public void FirstRunPlaysTheStoryToTheSafeHouse()
     {
         Game.Start(firstRun: true);
         Assert.Contains("NpcText: \"Last ferry of the night, miss.\"", Game.Do("wait 3", "screen"));
-        Assert.Contains("NpcText: \"Finish him!\"", Game.Do("wait 37", "screen"));
+        string jetski = Game.Do("wait 21", "axis Vertical 1", "wait 2", "screen");
+        Assert.Contains("player: Player1 at (-408.", jetski);
+        Assert.Contains("in JetSki(Clone)", jetski);
+        Assert.Contains("GooglePoint: icon GooglePoint at (-398.0, -10.0)", jetski);
+        Game.Do("wait 3", "axis Vertical 0", "wait 1");
+        Assert.False(Shown("JetskiTutorial"));
+        Assert.Same(GameScene.Player2, GTA2GameManager.instance.PlayerCharacter);
+        Assert.Contains("NpcText: \"Finish him!\"", Game.Do("wait 21", "screen"));
         GameObject car = GTA2GameManager.instance.canvasController.LastCarSpawned;
         Assert.Equal("Mustang(Clone)", car.name);
         Assert.False(GTA2GameManager.instance.PlayerInsideVehicle);
@@ -28,9 +36,9 @@ public class CinematicTests
         Assert.Contains("in Mustang(Clone)", drive);
         Assert.Equal(1, PlayerPrefs.GetInt("CinematicsDone"));
 
-        Assert.Contains("player: Player2", Game.Do("wait 30", "axis Vertical 0", "screen"));
+        Assert.Contains("player: Player1", Game.Do("wait 30", "axis Vertical 0", "screen"));
         Assert.True(car == null && man == null);
-        Assert.False(Game.Find("Player1").activeSelf);
+        Assert.False(Game.Find("Player2").activeSelf);
         Assert.True(Shown("Tutorial"));
         Assert.Null(Game.Find("LastPoint"));
         Assert.Empty(Game.Exceptions);
@@ -46,7 +54,10 @@ public class CinematicTests
 
         Game.Do("wait 1", "click SkipCinematicButton", "wait 1");
         Assert.False(Shown("CinematicIntroCity"));
-        Assert.True(Shown("CrashCam") && Game.Find("Player1").activeSelf);
+        // The jetski tutorial has no skip: the rings lead on to the crash.
+        Assert.DoesNotContain("SkipCinematicButton", Game.Do("screen"));
+        Game.Do("axis Vertical 1", "wait 5", "axis Vertical 0", "wait 1");
+        Assert.True(Shown("CrashCam") && Game.Find("Player2").activeSelf);
 
         // The skip takes the player out of the car, through the door (the exit clip's 2.2 s).
         Game.Do("wait 8", "key Escape", "wait 2.5");
@@ -68,9 +79,9 @@ public class CinematicTests
     public void TheFightKeepsThePlayerAndHisHealthBarOnScreen()
     {
         Game.Start(firstRun: true);
-        string fight = Game.Do("wait 50", "screen");
+        string fight = Game.Do("wait 24", "axis Vertical 1", "wait 5", "axis Vertical 0", "wait 31", "screen");
         Assert.Contains("HealthBar: fill 1", fight);
-        Assert.True(Game.Find("Player1").activeInHierarchy);
+        Assert.True(Game.Find("Player2").activeInHierarchy);
         Assert.False(Shown("Controls"));
         Assert.Equal("CinematicUI", GTA2GameManager.instance.canvasController.meleeBtn.transform.parent.name);
     }

@@ -7,7 +7,7 @@ public class StartTests
     public void FirstRunShowsTheHudAndTurnsOnTheIntro()
     {
         Game.Start(firstRun: true);
-        string screen = Game.Do("wait 60", "screen");
+        string screen = Game.Do("wait 24", "axis Vertical 1", "wait 5", "axis Vertical 0", "wait 31", "screen");
         Assert.Empty(Game.Exceptions);
         Assert.Contains("HealthBar: fill 1", screen);
         Assert.Contains("health 100/100", screen);
