@@ -114,7 +114,7 @@ public static class Commands
         if (t.GetComponent<MinimapItemOnMap>() != null) parts.Add("at " + ((RectTransform)t).anchoredPosition);
         MinimapPathCalculator route = t.GetComponent<MinimapPathCalculator>();
         if (route != null) parts.Add("route " + string.Join(" ", route.lstImagens.Where(i => i.sizeDelta.y > 0).Select(i => i.anchoredPosition)));
-        if (button) parts.Add("[button]");
+        if (button && (image == null || image.enabled)) parts.Add("[button]");   // a button whose image the game switched off is not seen
         bool shown = parts.Count > 0;
         if (shown || t.childCount > 0 && (image != null || t.GetComponent<Canvas>() != null))
             sb.Append(indent).Append(t.name).Append(shown ? ": " + string.Join(" ", parts) : "").Append('\n');

@@ -67,6 +67,22 @@ public class AircraftTests
         Assert.Empty(Game.Exceptions);
     }
 
+    // By touch: the throttle slider hands its value to the Throttle axis, the gear button raises the gear.
+    [Fact]
+    public void TheThrottleSliderAndTheGearButtonFlyTheAirplane()
+    {
+        Start();
+        TGAircraft plane = BoardAirplane();
+        Assert.Contains("dragged ThrottleSlider", Game.Do("drag ThrottleSlider 50 0"));
+        Assert.Equal(1f, InputController.GetAxis(InputAxis.Throttle));
+        Game.Do("wait 5");
+        Assert.True(plane.IAS > 120 && !plane.wheelsManager.isGrounded());
+        Assert.Contains("Throttle: 100 %", Game.Do("screen"));
+        Game.Do("hold GearBtn", "wait 0.2", "release GearBtn", "wait 3");
+        Assert.False(plane.gearDown);
+        Assert.Empty(Game.Exceptions);
+    }
+
     [Fact]
     public void TheHelicopterRisesOnItsPowerAndTurns()
     {
