@@ -101,8 +101,8 @@ public static partial class GameScene
         MinimapItemOnMap storeIcon = MapIcon(store, MinimapItem.MinimapItemType.GunStore, "Gun Store", "Guns, cars and refills");
         MapTrigger(store, EventTriggerType.PointerDown, storeIcon.OnPointerDownDelegate);
 
-        // The full map (MinimapPause): the map scrolls in its content, with the legend, the tip and a close button.
-        // It is hidden when the minimap starts.
+        // The full map (MinimapPause): the map scrolls in its content, with the legend, the tip, a close button and the
+        // side mission's cancel button. It is hidden when the minimap starts.
         GameObject screen = minimap.Child("MapScreen", typeof(Image), typeof(MinimapPause));
         RectTransform content = (RectTransform)screen.Child("MapContent").transform;
         content.sizeDelta = new Vector2(1280f, 720f);
@@ -117,6 +117,12 @@ public static partial class GameScene
         painel.txtTitle = ScreenText(tip, "TipTitle", "");
         painel.txtDescription = ScreenText(tip, "TipDescription", "");
         ScreenButton(screen, "CloseMapButton", "Close", Map.updateMinimapState);
+        // CanvasController shows the cancel button while a side mission runs; CancelMission closes the map as it drops it.
+        GameObject cancel = Hud.cancelMissionButton;
+        cancel.transform.SetParent(screen.transform, false);
+        cancel.AddComponent<Image>();
+        cancel.AddComponent<Button>().onClick.AddListener(Hud.CancelMission);
+        ScreenText(cancel, "Label", "Cancel mission");
 
         Map.mapRaw = raw;
         Map.mapContent = content;
