@@ -173,13 +173,14 @@ public static partial class GameScene
         return go;
     }
 
-    // The characters within 20 m of the player and their health, printed under the player's state.
+    // The characters within 20 m of the player, their health and where they stand (x, z), printed under the player's state.
     public static string CharactersNear()
     {
         Vector3 p = (GTA2GameManager.instance != null ? GTA2GameManager.instance.PlayerCharacter : Player).transform.position;
         StringBuilder sb = new StringBuilder();
         foreach (HealthHandler h in Object.FindObjectsOfType<HealthHandler>().Where(h => !h.isPlayer && !h.IsVehicle && (h.transform.position - p).magnitude < 20f).OrderBy(h => (h.transform.position - p).sqrMagnitude))
-            sb.AppendFormat(CultureInfo.InvariantCulture, "{0}{1} health {2:0}/{3:0}{4}", sb.Length == 0 ? "\nnear: " : ", ", h.name, Mathf.Max(0f, h.currentHealth), h.maxHealth, h.IsAlive ? "" : " dead");
+            sb.AppendFormat(CultureInfo.InvariantCulture, "{0}{1} health {2:0}/{3:0}{4} at ({5:0.0}, {6:0.0})", sb.Length == 0 ? "\nnear: " : ", ", h.name,
+                Mathf.Max(0f, h.currentHealth), h.maxHealth, h.IsAlive ? "" : " dead", h.transform.position.x, h.transform.position.z);
         return sb.ToString();
     }
 }

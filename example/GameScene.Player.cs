@@ -42,10 +42,12 @@ public static partial class GameScene
     }
 
     // The body that a behaviour pack brings (Rigidbody, capsule, Animator), set as a man of 70 kg and 1.8 m with his
-    // bones: the players, the cops, the mission's enemies and targets.
+    // bones, who turns to where he moves (the third-person character's extra turn): the players, the cops, the mission's
+    // enemies and targets.
     static Animator HumanBody(GameObject p, RuntimeAnimatorController controller, bool rootMotion)
     {
         p.GetComponent<Rigidbody>().mass = 70f;
+        p.GetComponent<ThirdPersonCharacter>().NeedApplyExtraTurnRotation = true;
         CapsuleCollider capsule = p.GetComponent<CapsuleCollider>();
         capsule.center = new Vector3(0f, 0.9f, 0f);
         capsule.height = 1.8f;

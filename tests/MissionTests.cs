@@ -44,13 +44,15 @@ public class MissionTests
         Assert.Equal((int)ViewModeManager.ViewModeType.Inactive, ViewModeManager.ActiveMode);
         Game.Do("wait 4");
         Assert.Equal((int)ViewModeManager.ViewModeType.ThirdPersonView, ViewModeManager.ActiveMode);
+        // The near one has walked its patrol route west.
+        Assert.True(MissionsManager.instance.enemyInstances[0].transform.position.x < -8f);
 
         // The gang stands on the street north of the raid's car: the rocket launcher (seven notches up the weapons)
         // takes the two far ones, the car runs over the near one.
         string[] rocket = { "press Fire2", "wait 1.5", "axis Fire1 1", "wait 0.5", "axis Fire1 0", "wait 3" };
         Game.Do(Enumerable.Repeat(new[] { "axis Mouse_ScrollWheel 1", "wait 0.1", "axis Mouse_ScrollWheel 0", "wait 0.1" }, 7).SelectMany(c => c).ToArray());
         Game.Do(new[] { "wait 1", "axis MousePosition_X 640", "axis MousePosition_Y 360" }.Concat(rocket).Concat(rocket).ToArray());
-        Game.Do("press Enter_Vehicle", "wait 5", "axis Vertical 1", "wait 2", "axis Vertical -1", "wait 1.2", "axis Vertical 0", "wait 3");
+        Game.Do("press Enter_Vehicle", "wait 5", "axis Vertical 1", "axis Horizontal -0.175", "wait 2", "axis Horizontal 0", "axis Vertical -1", "wait 1.2", "axis Vertical 0", "wait 3");
         string done = Game.Do("screen");
         Assert.Contains("CompletedText: \"Mission Completed\"", done);
         Assert.Contains("Star3: fill 1", done);
