@@ -121,7 +121,8 @@ public static class Commands
         foreach (Transform child in t) Describe(child, shown || image != null ? indent + "  " : indent, sb);
     }
 
-    // Does what the Unity editor does for a designer: calls the [ContextMenu] method of that name on the object.
+    // Does what the Unity editor does for a designer: calls the [ContextMenu] method of that name on the object; what it
+    // draws and the inspector's values it changes are printed under it.
     static string Menu(string objectName, string menu)
     {
         GameObject go = FindActive(objectName);
@@ -132,14 +133,16 @@ public static class Commands
                     if (cm.menuItem == menu)
                     {
                         int drawn = Engine.DrawnLines.Count;   // what the call draws in the scene view is printed under it
+                        var before = Inspect(go);
                         EditorCall(mb, m);
-                        return "ran " + menu + " on " + go.name + string.Concat(Engine.DrawnLines.Skip(drawn).Select(l => "\n  line " + l.start + " -> " + l.end + " " + l.color));
+                        return "ran " + menu + " on " + go.name + string.Concat(Engine.DrawnLines.Skip(drawn).Select(l => "\n  line " + l.start + " -> " + l.end + " " + l.color))
+                            + Changes(before, go);
                     }
         return "no menu " + menu + " on " + objectName;
     }
 
     // Does what the Unity editor does in edit mode for an [ExecuteInEditMode] component: ticks the bool field in the
-    // inspector and calls the component's Update once.
+    // inspector and calls the component's Update once; the inspector's values that changed are printed under it.
     static string Tick(string objectName, string field)
     {
         GameObject go = FindActive(objectName);
@@ -148,11 +151,101 @@ public static class Commands
         {
             FieldInfo f = mb.GetType().GetField(field);
             if (f == null || f.FieldType != typeof(bool) || !mb.GetType().IsDefined(typeof(ExecuteInEditMode), true)) continue;
+            var before = Inspect(go);
             f.SetValue(mb, true);
             Engine.EditMode(() => EditorCall(mb, mb.GetType().GetMethod("Update", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)));
-            return "ticked " + field + " on " + go.name;
+            return "ticked " + field + " on " + go.name + Changes(before, go);
         }
         return "no [ExecuteInEditMode] field " + field + " on " + objectName;
+    }
+
+    // What the inspector shows of an object and of its children: each one's layer, tag, active state and transform, and
+    // its components' serialized fields (public or [SerializeField], the engine stand-ins' properties; inside lists and
+    // serializable classes), under the object's path.
+    static Dictionary<UnityEngine.Object, (string name, Dictionary<string, string> fields)> Inspect(GameObject root)
+    {
+        var all = new Dictionary<UnityEngine.Object, (string, Dictionary<string, string>)>(ReferenceEqualityComparer.Instance);
+        if (root == null) return all;
+        foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+        {
+            string path = t.name;
+            for (Transform p = t; p != root.transform; ) { p = p.parent; path = p.name + "/" + path; }
+            string layer = LayerMask.LayerToName(t.gameObject.layer);
+            all[t.gameObject] = (path, new Dictionary<string, string> { ["layer"] = layer != "" ? layer : t.gameObject.layer.ToString(), ["tag"] = t.tag,
+                ["active"] = Format(t.gameObject.activeSelf), ["localPosition"] = Format(t.localPosition), ["localEulerAngles"] = Format(t.localEulerAngles),
+                ["localScale"] = Format(t.localScale) });
+            foreach (Component c in t.GetComponents<Component>())
+            {
+                if (c is Transform) continue;
+                var fields = new Dictionary<string, string>();
+                Fields(c, "", fields, 0);
+                all[c] = (path + " " + c.GetType().Name, fields);
+            }
+        }
+        return all;
+    }
+
+    static void Fields(object o, string prefix, Dictionary<string, string> fields, int depth)
+    {
+        Assembly engine = typeof(Component).Assembly;
+        for (Type type = o.GetType(); type != null; type = type.BaseType)
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                bool property = type.Assembly == engine && f.Name.EndsWith(">k__BackingField");
+                if (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField)) || property)) continue;
+                Value(f.GetValue(o), prefix + (property ? f.Name.Substring(1, f.Name.IndexOf('>') - 1) : f.Name), fields, depth);
+            }
+    }
+
+    static void Value(object v, string name, Dictionary<string, string> fields, int depth)
+    {
+        Type type = v?.GetType();
+        if (depth > 4 || type == null || v is UnityEngine.Object || v is string || type.IsPrimitive || type.IsEnum || type.Assembly == typeof(Component).Assembly
+            || v is Array { Rank: > 1 })
+            fields[name] = Format(v);
+        else if (v is System.Collections.IList list)
+        {
+            fields[name + ".size"] = list.Count.ToString();
+            for (int i = 0; i < list.Count; i++) Value(list[i], name + "[" + i + "]", fields, depth + 1);
+        }
+        else if (type.IsDefined(typeof(SerializableAttribute))) Fields(v, name + ".", fields, depth + 1);
+    }
+
+    static string Format(object v)
+    {
+        switch (v)
+        {
+            case null: return "null";
+            case UnityEngine.Object o: return o == null ? "null" : o.name;
+            case string s: return "\"" + s + "\"";
+            case float f: return f.ToString("0.###", CultureInfo.InvariantCulture);
+            case bool b: return b ? "true" : "false";
+            case IFormattable x: return x.ToString(null, CultureInfo.InvariantCulture);
+            default: return v.ToString();
+        }
+    }
+
+    // The inspector's values that the editor's call changed, old -> new, and the objects and components it added or
+    // removed (an added or removed object's components go with it).
+    static string Changes(Dictionary<UnityEngine.Object, (string name, Dictionary<string, string> fields)> before, GameObject root)
+    {
+        var after = Inspect(root);
+        StringBuilder sb = new StringBuilder();
+        foreach (UnityEngine.Object o in before.Keys.Union(after.Keys, ReferenceEqualityComparer.Instance))
+        {
+            GameObject owner = o as GameObject ?? ((Component)o).gameObject;
+            bool was = before.TryGetValue(o, out var old), now = after.TryGetValue(o, out var current);
+            if (!now && (o is GameObject || after.ContainsKey(owner))) sb.Append("\n  ").Append(old.name).Append(": removed");
+            else if (!was && (o is GameObject || before.ContainsKey(owner))) sb.Append("\n  ").Append(current.name).Append(": added");
+            else if (was && now)
+                foreach (string field in old.fields.Keys.Union(current.fields.Keys))
+                {
+                    old.fields.TryGetValue(field, out string from);
+                    current.fields.TryGetValue(field, out string to);
+                    if (from != to) sb.Append("\n  ").Append(current.name).Append('.').Append(field).Append(": ").Append(from ?? "none").Append(" -> ").Append(to ?? "none");
+                }
+        }
+        return sb.ToString();
     }
 
     // The editor logs what its call throws.

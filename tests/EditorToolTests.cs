@@ -28,7 +28,7 @@ public class EditorToolTests
     public void BuildCarEditorScriptSetsUpTheNewCarAndRemovesItself()
     {
         Game.Start();
-        Assert.Equal("ticked Build on NewCarModel", Game.Do("tick NewCarModel Build"));
+        Assert.StartsWith("ticked Build on NewCarModel", Game.Do("tick NewCarModel Build"));
         Game.Do("wait 1");
         GameObject car = Game.Find("NewCar"), model = Game.Find("NewCarModel");
         EVP.VehicleDamage damage = car.GetComponent<EVP.VehicleDamage>();
@@ -111,8 +111,11 @@ public class EditorToolTests
     public void CalculateWayPointDistanceEditorMeasuresEachWaypointOfTheNewRoad()
     {
         Game.Start();
-        Assert.Equal("ran Calculate on NewRoad", Game.Do("menu NewRoad Calculate"));
-        // The sidewalk point is not measured, the parking place gets 100, the curve its length, the last one closes the loop.
+        string ran = Game.Do("menu NewRoad Calculate");
+        Assert.StartsWith("ran Calculate on NewRoad", ran);
+        // The sidewalk point is not measured, the parking place gets 100, the curve its length, the last one closes the loop;
+        // what the call changed is printed as the inspector shows it.
+        Assert.Contains("\n  NewRoad PathFinder.waypointList[3].WaySize: 0 -> 42.426", ran);
         Assert.Equal(new[] { 0f, 100f, 30f, 42.43f, 30f, 30f }, Game.Find("NewRoad").GetComponent<PathFinder>().waypointList.Select(w => (float)Math.Round(w.WaySize, 2)));
     }
 
@@ -133,7 +136,7 @@ public class EditorToolTests
     public void CalculateRaceTimeGivesTheMedalTimesAtRaceSpeeds()
     {
         Game.Start();
-        Assert.Equal("ran CalculateRaceTime on RaceMission", Game.Do("menu RaceMission CalculateRaceTime"));
+        Assert.StartsWith("ran CalculateRaceTime on RaceMission", Game.Do("menu RaceMission CalculateRaceTime"));
         RaceMissionManager.Races race = Game.Find("RaceMission").GetComponent<RaceMissionManager>().races[0];
         // 80 m from the first ring to the last at 115, 95 and 80 km/h.
         Assert.Equal(0.08f / 115f * 3600f, race.RaceTimeGold, 3);
@@ -145,7 +148,7 @@ public class EditorToolTests
     public void GetGroundAndPlaceLaysTheDecalsOnTheGround()
     {
         Game.Start();
-        Assert.Equal("ticked Execute on StreetDecals", Game.Do("tick StreetDecals Execute"));
+        Assert.StartsWith("ticked Execute on StreetDecals", Game.Do("tick StreetDecals Execute"));
         GameObject decals = Game.Find("StreetDecals");
         Assert.False(decals.GetComponent<GetGroundAndPlace>().Execute);
         foreach (Transform decal in decals.transform)
@@ -159,7 +162,7 @@ public class EditorToolTests
     public void ChangeLayerEditorMovesTheDefaultLayerPiecesToTheTerrain()
     {
         Game.Start();
-        Assert.Equal("ran Changer on ImportedBlock", Game.Do("menu ImportedBlock Changer"));
+        Assert.StartsWith("ran Changer on ImportedBlock", Game.Do("menu ImportedBlock Changer"));
         GameObject block = Game.Find("ImportedBlock");
         Assert.Equal(new[] { Layers.Terrain, Layers.Terrain, Layers.Terrain, Layers.Props }, block.GetComponentsInChildren<Transform>().Select(t => (Layers)t.gameObject.layer));
     }
@@ -168,7 +171,7 @@ public class EditorToolTests
     public void ChangeAudioSourceConfigsTurnsOffTheDopplerOfTheActiveSpeakers()
     {
         Game.Start();
-        Assert.Equal("ran ChangeConfigs on Loudspeakers", Game.Do("menu Loudspeakers ChangeConfigs"));
+        Assert.StartsWith("ran ChangeConfigs on Loudspeakers", Game.Do("menu Loudspeakers ChangeConfigs"));
         Assert.Equal(new[] { 0f, 0f, 1f }, Game.Find("Loudspeakers").GetComponentsInChildren<AudioSource>(true).Select(a => a.dopplerLevel));
     }
 
@@ -176,7 +179,7 @@ public class EditorToolTests
     public void ConfigLowModelCarStripsEveryMesh()
     {
         Game.Start();
-        Assert.Equal("ran ConfigCar on LowModelCar", Game.Do("menu LowModelCar ConfigCar"));
+        Assert.StartsWith("ran ConfigCar on LowModelCar", Game.Do("menu LowModelCar ConfigCar"));
         GameObject car = Game.Find("LowModelCar");
         Assert.Empty(car.GetComponentsInChildren<MeshFilter>());
         Assert.Empty(car.GetComponentsInChildren<MeshRenderer>());
