@@ -192,7 +192,7 @@ public static class Commands
             foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
                 bool property = type.Assembly == engine && f.Name.EndsWith(">k__BackingField");
-                if (f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField)) || property)) continue;
+                if (f.IsDefined(typeof(NonSerializedAttribute)) || !(f.IsPublic || f.IsDefined(typeof(SerializeField)) || property)) continue;
                 Value(f.GetValue(o), prefix + (property ? f.Name.Substring(1, f.Name.IndexOf('>') - 1) : f.Name), fields, depth);
             }
     }
