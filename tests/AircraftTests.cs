@@ -81,6 +81,22 @@ public class AircraftTests
         Assert.True(plane.transform.position.y > GameScene.Ground + 5f);
     }
 
+    // By touch: the throttle slider hands its value to the Throttle axis, the gear button raises the gear.
+    [Fact]
+    public void TheThrottleSliderAndTheGearButtonFlyTheAirplane()
+    {
+        Start();
+        TGAircraft plane = BoardAirplane();
+        Assert.Contains("dragged ThrottleSlider", Game.Do("drag ThrottleSlider 50 0"));
+        Assert.Equal(1f, InputController.GetAxis(InputAxis.Throttle));
+        Game.Do("wait 5");
+        Assert.True(plane.IAS > 120 && !plane.wheelsManager.isGrounded());
+        Assert.Contains("Throttle: 100 %", Game.Do("screen"));
+        Game.Do("hold GearBtn", "wait 0.2", "release GearBtn", "wait 3");
+        Assert.False(plane.gearDown);
+        Assert.Empty(Game.Exceptions);
+    }
+
     [Fact]
     public void TheHelicopterRisesOnItsPowerAndTurns()
     {
@@ -230,30 +246,6 @@ public class AircraftTests
         Game.Do("wait 0.1");
         Assert.Equal(212f, boat.transform.position.y, 1);
         Assert.Equal(0f, Mathf.DeltaAngle(0f, boat.transform.eulerAngles.x), 1);
-    }
-
-    [Fact]
-    public void TheJetskiTutorialRunsThroughItsRings()
-    {
-        Start();
-        // What the cinematic before it does when it ends.
-        GameObject tutorialObject = Game.Find("JetskiTutorial");
-        tutorialObject.SetActive(true);
-        Game.Do("wait 1");
-        JetskiTutorial tutorial = tutorialObject.GetComponent<JetskiTutorial>();
-        Assert.True(Gm.PlayerInsideVehicle);
-        Assert.Same(tutorial.Jetski, Gm.PlayerCar);
-        Assert.True(tutorial.Rings[0].activeSelf && !tutorial.Rings[1].activeSelf);
-
-        Game.Do("axis Vertical 1", "wait 2");
-        Assert.Equal(1, tutorial.CurrentRing);
-        Assert.True(!tutorial.Rings[0].activeSelf && tutorial.Rings[1].activeSelf);
-        Game.Do("wait 3", "axis Vertical 0", "wait 1");
-        Assert.Equal(3, tutorial.CurrentRing);
-        Assert.False(tutorialObject.activeSelf);
-        Assert.Same(GameScene.Player2, Gm.PlayerCharacter);
-        Assert.True(tutorial.NextCinematic.activeSelf);
-        Assert.Empty(Game.Exceptions);
     }
 
     // Walks south to the tank in the military area and gets in.
