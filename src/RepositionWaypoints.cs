@@ -142,11 +142,11 @@ public class RepositionWaypoints : MonoBehaviour
             for (int i = 0; i < listaWaysPCoordenadas.Count; i++)
             {
                 string antes = listaWaysPCoordenadas[i].i + " " + listaWaysPCoordenadas[i].j;
-                // Non-negative indices get an extra 1 so the shared cell 0 splits in two. For
-                // example, with offset 3, index -3 maps to 0, -1 maps to 2, and 0 maps to 4, so
-                // cell 3 is never used.
-                listaWaysPCoordenadas[i].i += (int)ajustaPosicaoMatriz.x + (listaWaysPCoordenadas[i].i >= 0 ? 1 : 0);
-                listaWaysPCoordenadas[i].j += (int)ajustaPosicaoMatriz.y + (listaWaysPCoordenadas[i].j >= 0 ? 1 : 0);
+                // Points at non-negative positions get an extra 1 so the shared cell 0 splits in two,
+                // as PedestrianManager splits it. For example, with offset 3, index -1 maps to 2,
+                // index 0 west of the origin to 3, and index 0 east of it to 4.
+                listaWaysPCoordenadas[i].i += (int)ajustaPosicaoMatriz.x + (listaWaysPCoordenadas[i].x >= 0 ? 1 : 0);
+                listaWaysPCoordenadas[i].j += (int)ajustaPosicaoMatriz.y + (listaWaysPCoordenadas[i].z >= 0 ? 1 : 0);
                 listaWaysPCoordenadas[i].name = listaWaysPCoordenadas[i].i + " " + listaWaysPCoordenadas[i].j;
 
                 listaWaysPInstancias[i].name = antes + " -> " + listaWaysPCoordenadas[i].name;
