@@ -31,6 +31,7 @@ public class UIWeaponDisplay : MonoBehaviour {
 	{
 		// With 100 ammo per bar, 500 shows +4 boxes and a full bar.
 		FPSWeaponsController.CurrentAmmoTotal = 500;
+		TGTools.Billing.SetCurrentyAmount(TGInAppsCurrencyName.AIR_SUPPORT, FPSWeaponsController.CurrentAmmoTotal);
 		UpdateTexts ();
 	}
 
