@@ -488,6 +488,7 @@ public class GlobalMissionsManager : MonoBehaviour {
             }
             else
             {
+                MainMissionActive = false;
                 CanvasController.ShowCancelMissionButton();
             }
 
