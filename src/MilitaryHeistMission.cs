@@ -38,10 +38,10 @@ public class MilitaryHeistMission : MonoBehaviour {
 		VehicleAquired = false;
 		ConfigTargets(true);
 		SpawnVehicle();
-        // Both entering and leaving a vehicle run the same check, which compares against the
-        // current vehicle state.
+        // Entering runs the check against the current vehicle state; leaving has its own handler,
+        // as the player still counts as inside the vehicle when OnVehicleExit is raised.
         GTA2GameManager.OnVehicleEnter += CheckTargetAquired;
-        GTA2GameManager.OnVehicleExit += CheckTargetAquired;
+        GTA2GameManager.OnVehicleExit += OnVehicleLeave;
     }
 	void OnDisable()
 	{
@@ -52,7 +52,7 @@ public class MilitaryHeistMission : MonoBehaviour {
 		DespawnVehicle();
         destroyAircraft = null;
         GTA2GameManager.OnVehicleEnter -= CheckTargetAquired;
-        GTA2GameManager.OnVehicleExit -= CheckTargetAquired;
+        GTA2GameManager.OnVehicleExit -= OnVehicleLeave;
     }
 
 	void SpawnVehicle()
@@ -145,6 +145,8 @@ public class MilitaryHeistMission : MonoBehaviour {
 		if(VehicleAquired) {
 			// lose targets
 			VehicleAquired = false;
+			DisableTargets();
+			GlobalMissionsManager.SetObjectivePosition(missionVehicle.transform.position, true);
 		}
 	}
 
