@@ -108,6 +108,7 @@ public class VehicleHeistMission : MonoBehaviour
         s.targetWaypoint = PathFinder.path[Random.Range(0, 366)];
 
         vehicle.transform.position = s.targetWaypoint.position;
+        s.SpawnedPos = s.targetWaypoint.position;
         vehicle.transform.eulerAngles = s.targetWaypoint.rotation;
 
         // Cancels pending invokes and clears the init flag so the pooled car initialises again at
