@@ -44,8 +44,8 @@ public class CalculateWayPointDistanceEditor : MonoBehaviour
 				thisScript.waypointList [i].WaySize = Vector3.Distance (thisScript.waypointList [i].position, thisScript.waypointList [nextWayPoint].position);
 				
 			} else {
-				// Bezier sizes are added onto the existing WaySize, so running the command again
-				// accumulates the total.
+				// A curve's size is the sum of its segments.
+				thisScript.waypointList [i].WaySize = 0;
 				for (int j = 0; j < thisScript.waypointList[i].positionsBezier.Length - 1; j++) {
 					if (j > thisScript.waypointList [i].positionsBezier.Length - 2)
 						break;
