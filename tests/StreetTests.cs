@@ -30,6 +30,17 @@ public class StreetTests
         Assert.Empty(Game.Exceptions);
     }
 
+    // West of the origin, in the cell next to Market Street's, the player still has its pedestrians around: the tool
+    // that wrote the data and the manager that reads it split the cells at the origin alike.
+    [Fact]
+    public void MarketStreetsPedestriansAreAroundAPlayerWestOfIt()
+    {
+        Game.Start();
+        string screen = Game.Do("wait 2", "axis Horizontal -1", "wait 14", "axis Horizontal 0", "wait 1", "screen");
+        Assert.InRange(GTA2GameManager.instance.PlayerCharacter.transform.position.x, -100f, -50f);
+        Assert.Matches(@"pedestrians: [1-9]\d* around", screen);
+    }
+
     // J12: gunfire scares every pedestrian around; they calm down after 10 s and go back to what they did.
     [Fact]
     public void GunfireScaresThePedestriansForTenSeconds()
