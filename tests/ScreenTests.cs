@@ -144,6 +144,20 @@ public class ScreenTests
         Assert.Empty(Game.Exceptions);
     }
 
+    // The refill is the ammo's saved balance (AIR_SUPPORT): the next run starts with it.
+    [Fact]
+    public void RefilledAmmoIsThereOnTheNextRun()
+    {
+        Game.Start(() => { PlayerPrefs.SetFloat("TGCurrency_GC", 700); PlayerPrefs.SetFloat("TGCurrency_AIR_SUPPORT", 0); });
+        Game.Do("wait 1", "press Reload", "wait 0.5", "click PayAmmoButton", "wait 0.5", "click CloseAmmoButton", "wait 0.5");
+        float ammo = PlayerPrefs.GetFloat("TGCurrency_AIR_SUPPORT");
+
+        Game.Start(() => PlayerPrefs.SetFloat("TGCurrency_AIR_SUPPORT", ammo));
+        string screen = Game.Do("wait 1", "screen");
+        Assert.Contains("AmmoBar: fill 1", screen);
+        Assert.Contains("TotalAmmoText: \"+4\"", screen);
+    }
+
     [Fact]
     public void OptionsPauseSetTheDrawDistanceAndControlAndEscapeClosesTheLastPanel()
     {
