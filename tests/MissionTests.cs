@@ -143,6 +143,30 @@ public class MissionTests
         Assert.Empty(Game.Exceptions);
     }
 
+    // Getting out of the heist's tank hides the fuel tanks and points the objective back at the tank; getting back in
+    // shows them again.
+    [Fact]
+    public void LeavingTheHeistsTankHidesTheTargetsUntilThePlayerIsBack()
+    {
+        Game.Start(() => Story(4));
+        Game.Do("wait 2");
+        MilitaryHeistMission heist = Object.FindObjectOfType<MilitaryHeistMission>();
+        GameObject tank = heist.missionVehicle;
+        GameScene.Player.transform.position = tank.transform.position + new Vector3(0f, 0f, 4f);
+        Game.Do("wait 0.5", "press Enter_Vehicle", "wait 1.5");
+        Assert.Contains(heist.targetHealths, t => t.enabled);
+
+        Assert.DoesNotContain("in MilitaryTank", Game.Do("press Enter_Vehicle", "wait 3", "screen"));
+        Assert.All(heist.targetHealths, t => Assert.False(t.enabled || t.gameObject.layer == (int)Layers.Enemies));
+        Assert.True(Vector3.Distance(tank.transform.position, Game.Find("Missions/ObjectivePoint").transform.position) < 0.5f);
+
+        Assert.Contains("in MilitaryTank", Game.Do("press Enter_Vehicle", "wait 1.5", "screen"));
+        Assert.Contains(heist.targetHealths, t => t.enabled && t.gameObject.layer == (int)Layers.Enemies);
+        Assert.Empty(Game.Exceptions);
+        // Out again: the scene's teardown would take the player out of the tank of the running heist.
+        Game.Do("press Enter_Vehicle", "wait 3");
+    }
+
     [Fact]
     public void TheMilitaryHeistFailsWhenItsTankIsDestroyed()
     {
