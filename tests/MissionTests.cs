@@ -75,7 +75,8 @@ public class MissionTests
         Assert.False(witness.GetComponent<HealthHandler>().IsAlive);
         Assert.True(AssassinationMission.TargetEliminated);
         Assert.Contains("NpcText: \"Get to a garage\"", Game.Do("screen"));
-        string done = Game.Do("wait 2", "axis Vertical 1", "wait 5", "axis Vertical 0", "wait 2", "screen");
+        // The player drives off at once, before the police car that the wanted level calls closes in.
+        string done = Game.Do("wait 0.5", "axis Vertical 1", "wait 5", "axis Vertical 0", "wait 2", "screen");
         Assert.Contains("CompletedText: \"Mission Completed\"", done);
         Assert.Equal(2, PlayerPrefs.GetInt("CurrentMainMission"));
     }

@@ -269,7 +269,8 @@ public class VehicleTests
             Assert.True(Flat(stopped, first.transform.position) < 1f);
             Game.Do("wait 0.2");
         }
-        Game.Do("wait 3");
+        // A car that stood still at the red for more than 5 s stands 2 s more once it may go (CheckIfCarIsTraped).
+        Game.Do("wait 5");
         Assert.NotEqual(redLight, first.targetWaypoint);
         Assert.True(Flat(first.transform.position, stopped) > 10f);
         Assert.Empty(Game.Exceptions);
