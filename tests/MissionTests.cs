@@ -77,7 +77,8 @@ public class MissionTests
         Assert.False(witness.GetComponent<HealthHandler>().IsAlive);
         Assert.True(AssassinationMission.TargetEliminated);
         Assert.Contains("NpcText: \"Get to a garage\"", Game.Do("screen"));
-        string done = Game.Do("wait 2", "axis Vertical 1", "wait 5", "axis Vertical 0", "wait 2", "screen");
+        // The player drives off at once, before the police car that the wanted level calls closes in.
+        string done = Game.Do("wait 0.5", "axis Vertical 1", "wait 5", "axis Vertical 0", "wait 2", "screen");
         Assert.Contains("CompletedText: \"Mission Completed\"", done);
         Assert.Equal(2, PlayerPrefs.GetInt("CurrentMainMission"));
     }
@@ -143,6 +144,30 @@ public class MissionTests
         Assert.Contains("CompletedText: \"Mission Completed\"", done);
         Assert.Equal(5, PlayerPrefs.GetInt("CurrentMainMission"));
         Assert.Empty(Game.Exceptions);
+    }
+
+    // Getting out of the heist's tank hides the fuel tanks and points the objective back at the tank; getting back in
+    // shows them again.
+    [Fact]
+    public void LeavingTheHeistsTankHidesTheTargetsUntilThePlayerIsBack()
+    {
+        Game.Start(() => Story(4));
+        Game.Do("wait 2");
+        MilitaryHeistMission heist = Object.FindObjectOfType<MilitaryHeistMission>();
+        GameObject tank = heist.missionVehicle;
+        GameScene.Player.transform.position = tank.transform.position + new Vector3(0f, 0f, 4f);
+        Game.Do("wait 0.5", "press Enter_Vehicle", "wait 1.5");
+        Assert.Contains(heist.targetHealths, t => t.enabled);
+
+        Assert.DoesNotContain("in MilitaryTank", Game.Do("press Enter_Vehicle", "wait 3", "screen"));
+        Assert.All(heist.targetHealths, t => Assert.False(t.enabled || t.gameObject.layer == (int)Layers.Enemies));
+        Assert.True(Vector3.Distance(tank.transform.position, Game.Find("Missions/ObjectivePoint").transform.position) < 0.5f);
+
+        Assert.Contains("in MilitaryTank", Game.Do("press Enter_Vehicle", "wait 1.5", "screen"));
+        Assert.Contains(heist.targetHealths, t => t.enabled && t.gameObject.layer == (int)Layers.Enemies);
+        Assert.Empty(Game.Exceptions);
+        // Out again: the scene's teardown would take the player out of the tank of the running heist.
+        Game.Do("press Enter_Vehicle", "wait 3");
     }
 
     [Fact]
