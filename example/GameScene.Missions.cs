@@ -1,7 +1,7 @@
 // The scene: the missions (J16 to J22). GlobalMissionsManager with its missions (main ones in story order, the race
 // at index 17), the mission screens on the canvas, a telephone, MissionsManager's raid with its enemies and intro,
-// the assassination target, the bank, the military heist (its tank and fuel tanks in the military area), the car
-// heist's sports car, the race, playable cars and garages (GameScene.Vehicles builds them).
+// the assassination target, the bank (and its breakable railing), the military heist (its tank and fuel tanks in the
+// military area), the car heist's sports car, the race, playable cars and garages (GameScene.Vehicles builds them).
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
@@ -12,6 +12,7 @@ public static partial class GameScene
 {
     public static GlobalMissionsManager Missions;
     public static GameObject MissionCar;
+    public static GameObject Fence;
 
     // Where the missions' places are, around the spawn point.
     // Each street runs north (+z) from a parked car near the spawn point: the race's on x = -20, the bank's on x = 20
@@ -94,7 +95,8 @@ public static partial class GameScene
         return mission;
     }
 
-    // The bank: ATMs and a safe whose HealthHandler's death the designer wires to Bank.DestroyATM / DestroySafeBox.
+    // The bank: ATMs and a safe whose HealthHandler's death the designer wires to Bank.DestroyATM / DestroySafeBox and
+    // renewal to Bank.RenewATM, and a breakable railing; the robbed bank renews them all once the player is away.
     static GameObject BankHeist(GameObject root)
     {
         GameObject bankGo = Obj("Bank", null, BankPos, typeof(AudioSource));
@@ -107,6 +109,7 @@ public static partial class GameScene
         bank.MoneyP = Engine.MakePrefab(money);
         for (int i = 0; i < 3; i++) Vault(bank, "ATM" + i, new Vector3(0f, 0f, -15f + 12f * i), false);
         Vault(bank, "Safe", new Vector3(0f, 0f, 21f), true);
+        Fence = BreakableFence(bank, new Vector3(3.5f, 0f, -21f));
         GameObject mission = root.Child("BankHeistMission").Off();
         BankHeistMission heist = mission.AddComponent<BankHeistMission>();
         heist.bank = bank;
@@ -124,9 +127,43 @@ public static partial class GameScene
         health.onDeath = new UnityEngine.Events.UnityEvent();
         health.onRenew = new UnityEngine.Events.UnityEvent();
         health.onDeath.AddPersistentListener(bank, safe ? "DestroySafeBox" : "DestroyATM", go.transform);
+        health.onRenew.AddPersistentListener(bank, "RenewATM", go.transform);
         KnockableObject knock = go.AddComponent<KnockableObject>();
         knock.isDamageable = true;
         knock.damageConfigs = new KnockableObject.KnockdownDamageConfigs { minSqrSpeed = 4f, maxSqrSpeed = 400f, damageCurve = AnimationCurve.Linear(0f, 0.5f, 1f, 1f), damagePerUnit = 200f };
+    }
+
+    // A 3 m railing across the east side of the hall by its entrance, clear of the ATMs' line that a car drives through:
+    // its body (the collider that shots and blows hit) holds the health; when it dies DestroyableTarget lets its posts and
+    // rails fall apart, and puts them back as they were baked here when the bank renews its health.
+    static GameObject BreakableFence(Bank bank, Vector3 local)
+    {
+        GameObject fence = bank.gameObject.Child("Fence", typeof(BoxCollider)).At(local.x, local.y, local.z).Layer(Layers.Terrain);
+        fence.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        BoxCollider body = fence.GetComponent<BoxCollider>();
+        body.size = new Vector3(0.2f, 2f, 3f);
+        body.center = new Vector3(0f, 1f, 0f);
+        fence.AddComponent<HealthHandler>().Set("hasBlood", false).Set("maxHealth", 40f).Set("currentHealth", 40f).Set("maxArmor", 0f).Set("currentArmor", 0f);
+        Transform[] pieces = new Transform[5];
+        for (int i = 0; i < 3; i++) pieces[i] = FencePiece(fence, "Post" + i, new Vector3(0f, 1f, 1.4f * (i - 1)), new Vector3(0.15f, 2f, 0.15f));
+        for (int i = 0; i < 2; i++) pieces[3 + i] = FencePiece(fence, "Rail" + i, new Vector3(0f, 0.5f + 1.1f * i, 0f), new Vector3(0.1f, 0.15f, 2.8f));
+        DestroyableTarget target = fence.AddComponent<DestroyableTarget>();
+        target.destroyedLayer = Layers.PhysicsObjects;
+        target.destroyedMaterial = GTA2GameManager.GMPhysics.PhysicMaterialType.SemiBouncy;
+        target.childs = pieces;
+        target.Set("originalPosition", fence.transform.position).Set("originalRotation", fence.transform.rotation)
+            .Set("aliveLayers", new[] { Layers.Terrain, Layers.Terrain, Layers.Terrain, Layers.Terrain, Layers.Terrain, Layers.Terrain })
+            .Set("childPosts", System.Array.ConvertAll(pieces, t => t.position)).Set("childRots", System.Array.ConvertAll(pieces, t => t.rotation))
+            .Set("colliders", System.Array.ConvertAll(pieces, t => (Collider)t.GetComponent<BoxCollider>()));
+        return fence;
+    }
+
+    static Transform FencePiece(GameObject fence, string name, Vector3 local, Vector3 size)
+    {
+        GameObject piece = fence.Child(name, typeof(BoxCollider)).Layer(Layers.Terrain);
+        piece.transform.localPosition = local;
+        piece.GetComponent<BoxCollider>().size = size;
+        return piece.transform;
     }
 
     // The military heist: the tank that it hands out (VehicleID 1000) at the depot of the military area, and the four fuel

@@ -111,7 +111,7 @@ public static partial class GameScene
     }
 
     // What the screen shows of the streets: the pedestrians around the camera by state and by what they play, the props,
-    // the fence.
+    // the bank's fence.
     static partial void StreetsState(StringBuilder sb)
     {
         if (Pedestrians == null || Pedestrians.poolPedestrianObject == null) return;

@@ -62,20 +62,26 @@ public class StreetTests
 
     static string[] FencePieces() { return GameScene.Fence.GetComponentsInChildren<Transform>().Select(t => t.position.ToString()).ToArray(); }
 
-    // J14: pistol shots break the fence by Market Street apart (its rails fall); renewed, it stands again as it was.
+    // J14: the railing by the bank's entrance, punched in first person, falls apart (its rails fall); the player robs the
+    // bank by driving the parked car through its ATMs and safe (a shot would make him wanted, and a cop's first shot blows
+    // the car up), and once he is out of the hall and 30 m away the bank renews it as it was, and its ATMs.
     [Fact]
-    public void AShotFenceFallsApartAndStandsAgainWhenRenewed()
+    public void TheBanksRailingFallsApartWhenHitAndStandsAgainWhenTheRobbedBankIsLeft()
     {
         Game.Start();
         string[] standing = FencePieces();
-        string screen = Game.Do("wait 1", "press Mouse_ScrollWheel", "wait 1", "axis Horizontal -1", "wait 6", "axis Horizontal 0", "axis Vertical 1", "wait 2",
-            "axis Vertical 0", "press Camera", "press Camera", "axis Fire1 1", "wait 2", "axis Fire1 0", "wait 2", "screen");
+        string screen = Game.Do("wait 1", "axis Vertical 1", "wait 2", "axis Vertical 0", "axis Horizontal 1", "wait 4.4", "axis Horizontal 0", "wait 0.5",
+            "axis Vertical 1", "wait 2.6", "axis Vertical 0", "wait 0.5", "press Camera", "press Camera", "axis Fire1 1", "wait 2.5", "axis Fire1 0", "wait 1", "screen");
         Assert.Contains("fence: broken apart", screen);
         Assert.Contains("Fence health 0/40 dead", screen);
         Assert.NotEqual(standing, FencePieces());
-        GameScene.Fence.GetComponent<HealthHandler>().Renew();
-        Assert.Contains("fence: standing", Game.Do("wait 1", "screen"));
+        screen = Game.Do("press Camera", "axis Vertical -1", "wait 3.3", "axis Vertical 0", "axis Horizontal -1", "wait 0.6", "axis Horizontal 0", "wait 0.5",
+            "press Enter_Vehicle", "wait 5", "axis Vertical 1", "wait 4", "screen");
+        Assert.Contains("fence: broken apart", screen);
+        Assert.Contains("fence: standing", Game.Do("wait 1", "axis Vertical 0", "wait 1", "screen"));
+        Assert.True(TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC) > 8000f);
         Assert.Equal(standing, FencePieces());
+        Assert.All(new[] { "ATM0", "ATM1", "ATM2", "Safe" }, atm => Assert.Equal(Vector3.one, Game.Find(atm).transform.localScale));
         Assert.Empty(Game.Exceptions);
     }
 
