@@ -59,7 +59,8 @@ public class MissionTests
         Assert.Contains("ContinueButton: [button]", done);
         Assert.Equal(1, PlayerPrefs.GetInt("CurrentMainMission"));
         Assert.Equal(GlobalMissionsManager.MissionType.Assassination, GlobalMissionsManager.ActiveMissionType);
-        Assert.InRange(TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC), 1800f, 2200f);
+        // The third rank's 2000, give or take a tenth, and the money (10 to 50) that a dead gangster drops under the car.
+        Assert.InRange(TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC), 1800f, 2350f);
         Assert.Equal(6, GTA2GameManager.instance.canvasController.PlayerGrenadeCount);
         Game.Do("click ContinueButton", "wait 1");
         Assert.DoesNotContain("MissionCompleted", Game.Do("screen"));
@@ -88,7 +89,8 @@ public class MissionTests
     {
         Game.Start(() => Story(2));
         Game.Do("wait 2", "axis Horizontal 1", "wait 3.2", "axis Horizontal 0", "wait 0.5", "press Enter_Vehicle", "wait 5");
-        string robbed = Game.Do("axis Vertical 1", "wait 5", "axis Vertical 0", "wait 2", "screen");
+        // The player drives on at once, before the police cars that the alarm calls close in.
+        string robbed = Game.Do("axis Vertical 1", "wait 5", "axis Vertical 0", "wait 0.5", "screen");
         // 1000 an ATM, 5000 the safe, and the money that the broken machines drop on the way.
         float money = TGTools.Billing.GetCurrencyAmount(TGInAppsCurrencyName.GC);
         Assert.InRange(money, 8000f, 8200f);

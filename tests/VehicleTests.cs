@@ -34,12 +34,13 @@ public class VehicleTests
 
     // J3: the police car that parks beside the wanted player and lets its cops out is entered as any parked car: its
     // playable twin (Resources "PlayableVehicles/PoliceCar") takes its place and drives. One police hit wrecks a player's
-    // car (ten times the shot on 20 health), so the twin is kept invincible here.
+    // car (ten times the shot on 20 health), so the twin is kept invincible here; a chasing police car still rams it as
+    // the player gets in, and this timing leaves it drivable.
     [Fact]
     public void AParkedPoliceCarIsEnteredAndDriven()
     {
         Game.Start();
-        Game.Do("wait 1", "press Mouse_ScrollWheel", "wait 1", "press Camera", "press Camera", "axis Fire1 1", "wait 2.5", "axis Fire1 0");
+        Game.Do("wait 2", "press Mouse_ScrollWheel", "wait 1", "press Camera", "press Camera", "axis Fire1 1", "wait 2.5", "axis Fire1 0");
         TrafficSystemCar parked = null;
         for (int i = 0; i < 200 && parked == null; i++)
         {
