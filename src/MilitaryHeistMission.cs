@@ -129,13 +129,7 @@ public class MilitaryHeistMission : MonoBehaviour {
 				SetTargetToClosest();
 			}
 		} else {
-			if(VehicleAquired) {
-				// vehicle was aquired
-				// disable the targets for the mission
-				DisableTargets();
-				// show the position of the vehicle for the user
-				GlobalMissionsManager.SetObjectivePosition(missionVehicle.transform.position, true);
-			}
+			OnVehicleLeave();
 		}
 		VehicleAquired = vehicleAquired;
 		
@@ -145,7 +139,9 @@ public class MilitaryHeistMission : MonoBehaviour {
 		if(VehicleAquired) {
 			// lose targets
 			VehicleAquired = false;
+			// disable the targets for the mission
 			DisableTargets();
+			// show the position of the vehicle for the user
 			GlobalMissionsManager.SetObjectivePosition(missionVehicle.transform.position, true);
 		}
 	}
