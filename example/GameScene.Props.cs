@@ -1,4 +1,4 @@
-// The scene: the prop prefabs under Resources "Props/<name>" that PropsSpawner streams from "propsdata", what a
+// The scene: the prop prefabs under Resources "Props/<name>" that PropsSpawner streams from "propsdata", and what a
 // hit hydrant loads (Resources "HydrantParticle" and "water").
 using UnityEngine;
 using static Designer;
