@@ -128,18 +128,24 @@ public class MissionTests
         Assert.DoesNotContain("RaceText", failed);
     }
 
-    // J20: the military heist hands out its tank (VehicleID 1000) at the army depot; getting in reveals the fuel tanks and
-    // destroying them all wins. The player is set down beside the tank: the job starts at getting in.
-    [Fact]
-    public void J20_TheHeistsTankRevealsTheTargetsAndDestroyingThemWins()
+    // The military heist running, the player set down beside its tank: its jobs start at getting in.
+    static MilitaryHeistMission BesideTheHeistsTank()
     {
         Game.Start(() => Story(4));
         Game.Do("wait 2");
         MilitaryHeistMission heist = Object.FindObjectOfType<MilitaryHeistMission>();
-        GameObject tank = heist.missionVehicle;
-        Assert.Equal(1000, tank.GetComponent<VehicleID>().ID);
+        GameScene.Player.transform.position = heist.missionVehicle.transform.position + new Vector3(0f, 0f, 4f);
+        return heist;
+    }
+
+    // J20: the military heist hands out its tank (VehicleID 1000) at the army depot; getting in reveals the fuel tanks and
+    // destroying them all wins.
+    [Fact]
+    public void J20_TheHeistsTankRevealsTheTargetsAndDestroyingThemWins()
+    {
+        MilitaryHeistMission heist = BesideTheHeistsTank();
+        Assert.Equal(1000, heist.missionVehicle.GetComponent<VehicleID>().ID);
         Assert.All(heist.targetHealths, t => Assert.False(t.enabled));
-        GameScene.Player.transform.position = tank.transform.position + new Vector3(0f, 0f, 4f);
         Assert.Contains("NpcText: \"Destroy the fuel tanks\"", Game.Do("wait 0.5", "press Enter_Vehicle", "wait 1.5", "screen"));
         Assert.Contains(heist.targetHealths, t => t.enabled && t.gameObject.layer == (int)Layers.Enemies);
         string done = Game.Do("axis Vertical 1", "wait 4", "axis Vertical 0", "wait 1", "press Fire2", "wait 1.5", "axis Fire1 1", "wait 1", "axis Fire1 0", "wait 3", "screen");
@@ -153,11 +159,8 @@ public class MissionTests
     [Fact]
     public void LeavingTheHeistsTankHidesTheTargetsUntilThePlayerIsBack()
     {
-        Game.Start(() => Story(4));
-        Game.Do("wait 2");
-        MilitaryHeistMission heist = Object.FindObjectOfType<MilitaryHeistMission>();
+        MilitaryHeistMission heist = BesideTheHeistsTank();
         GameObject tank = heist.missionVehicle;
-        GameScene.Player.transform.position = tank.transform.position + new Vector3(0f, 0f, 4f);
         Game.Do("wait 0.5", "press Enter_Vehicle", "wait 1.5");
         Assert.Contains(heist.targetHealths, t => t.enabled);
 
