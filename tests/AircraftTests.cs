@@ -97,6 +97,22 @@ public class AircraftTests
         Assert.Empty(Game.Exceptions);
     }
 
+    // The keyboard moves the throttle both ways in one flight and again after getting out and back in: the game writes
+    // the slider from the axis, and only a touch on the slider hands its value to the axis.
+    [Fact]
+    public void TheKeyboardThrottleGoesUpAndDownAndAgainAfterGettingBackIn()
+    {
+        Start();
+        GameObject heli = Buy("helicopter");
+        Game.Do("press Enter_Vehicle", "wait 3");
+        Assert.Contains("Throttle: 50 %", Game.Do("axis Throttle 0.5", "wait 1", "screen"));
+        Assert.Contains("Throttle: 0 %", Game.Do("axis Throttle 0", "wait 1", "screen"));
+        Game.Do("press Enter_Vehicle", "wait 1", "press Enter_Vehicle", "wait 3");
+        Assert.Same(heli, Gm.PlayerCar);
+        Assert.Contains("Throttle: 100 %", Game.Do("axis Throttle 1", "wait 6", "screen"));
+        Assert.True(heli.transform.position.y > GameScene.Ground + 10f);
+    }
+
     [Fact]
     public void TheHelicopterRisesOnItsPowerAndTurns()
     {
