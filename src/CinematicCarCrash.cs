@@ -268,7 +268,10 @@ public class CinematicCarCrash : MonoBehaviour, ISkipManager {
         lamboCinematic.cinematicPunch.InstAsshole();
         // The Third target now follows the player character.
         Targets[2] = GTA2GameManager.instance.PlayerCharacter.transform;
-        GTA2GameManager.instance.ExitVehicle();
+        // The player may have got out of the car already.
+        if (GTA2GameManager.instance.PlayerInsideVehicle) {
+            GTA2GameManager.instance.ExitVehicle();
+        }
         CameraTR.gameObject.SetActive(false);
         lamboCinematic.NextAnim.SetActive(true);
     }

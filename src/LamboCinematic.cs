@@ -213,7 +213,11 @@ public class LamboCinematic : MonoBehaviour
 
         // The camera target for the current state is set to the player before the exit.
         cinematicCar.Targets[(int)cinematicCar.myState] = GTA2GameManager.instance.PlayerCharacter.transform;
-        GTA2GameManager.instance.ExitVehicle();
+        // The player may have got out of the car already.
+        if (GTA2GameManager.instance.PlayerInsideVehicle)
+        {
+            GTA2GameManager.instance.ExitVehicle();
+        }
         yield return new WaitForSeconds(3);
         cinematicCar.CameraTR.gameObject.SetActive(false);
         NextAnim.SetActive(true);

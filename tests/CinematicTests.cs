@@ -74,6 +74,22 @@ public class CinematicTests
         Assert.Empty(Game.Exceptions);
     }
 
+    // J28: a player who gets out of the car during the crash still comes to the punch, by Skip or at the crash's end.
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void GettingOutOfTheCarDuringTheCrashStillLeadsToThePunch(bool skip)
+    {
+        Game.Start(firstRun: true);
+        Game.Do("wait 2", "click SkipCinematicButton", "wait 1", "axis Vertical 1", "wait 5", "axis Vertical 0", "wait 4.75");
+        Game.Do("press Enter_Vehicle", "wait 3");
+        Assert.False(GTA2GameManager.instance.PlayerInsideVehicle);
+        Game.Do("wait 2.25", skip ? "click SkipCinematicButton" : "wait 20", "wait 5");
+        Assert.True(Shown("Punch"));
+        Assert.False(Shown("CrashCam"));
+        Assert.Empty(Game.Exceptions);
+    }
+
     // The fight hides the on-foot controls (ToDisable 1 of the crash) but keeps the player and his health bar on screen.
     [Fact]
     public void TheFightKeepsThePlayerAndHisHealthBarOnScreen()
