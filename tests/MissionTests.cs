@@ -227,6 +227,8 @@ public class MissionTests
         }
         string done = Game.Do("axis Horizontal 0", "axis Vertical 0", "wait 2", "screen");
         Assert.Contains("CompletedText: \"Mission Completed\"", done);
+        // The won heist's target no longer draws the marker: it points at the telephone of the next mission.
+        Assert.Contains("GooglePoint: icon GooglePoint at (-4.0, -12.0)", done);
         Assert.Equal(6, PlayerPrefs.GetInt("CurrentMainMission"));
         Assert.True(GlobalMissionsManager.AllMissionsCompleted);
         Assert.Equal(0, car.GetComponent<VehicleID>().ID);

@@ -126,9 +126,11 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
-        static MonoBehaviour[] Running()
+        // The behaviours at the frame's start, each checked as it is reached: one switched off or destroyed earlier in
+        // the frame gets no further call, as in Unity.
+        static IEnumerable<MonoBehaviour> Running()
         {
-            return s_Behaviours.Where(mb => !mb.m_Destroyed && mb.m_Started && mb.enabled && mb.m_GameObject.activeInHierarchy).ToArray();
+            return s_Behaviours.ToArray().Where(mb => !mb.m_Destroyed && mb.m_Started && mb.enabled && mb.m_GameObject.activeInHierarchy);
         }
 
         static void RunStarts()
