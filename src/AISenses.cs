@@ -48,8 +48,8 @@ public class AISenses : MonoBehaviour
 		/// </summary>
 		public static bool IsBetweenVectors(Vector3 direction, Vector3 left, Vector3 right)
 		{
-			//directions pointing away from the right edge are rejected straight away
-			if (Vector3.Dot(direction, -right) < 0)
+			//directions pointing away from the middle of the cone are rejected straight away
+			if (Vector3.Dot(direction, left + right) > 0)
 			{
 				//the sign of the cross product's y tells on which side of each edge the direction lies
 				float leftSign = Mathf.Sign(Vector3.Cross(direction, left).y);
