@@ -36,9 +36,8 @@ public class AudioManager : MonoBehaviour
             PlayingIndex = 0;
         }
 
-        // When the first branch runs it sets PlayingIndex to 0, so this branch can fire in the
-        // same call and the clip plays on both sources.
-        if (PlayingIndex == 0 && !AudioSource2.isPlaying)
+        // Only one branch runs per call, so the clip plays on a single source.
+        else if (PlayingIndex == 0 && !AudioSource2.isPlaying)
         {
             AudioSource2.clip = Audios[SentType];
             AudioSource2.Play();
