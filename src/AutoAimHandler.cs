@@ -51,6 +51,7 @@ public class AutoAimHandler : MonoBehaviour
     private float LerpValue;
     private bool DoLerp;
     private bool preventCameraChange = false;
+    private Coroutine lockOutRoutine;
 
     private void Awake()
     {
@@ -392,6 +393,8 @@ public class AutoAimHandler : MonoBehaviour
                 // cover.
                 ViewModeManager.ChangeMode(ViewModeManager.ViewModeType.LockAim);
             }
+            if (lockOutRoutine != null)
+                StopCoroutine(lockOutRoutine);
             StartLockIn(1f);
             targetAquired = true;
         }
@@ -482,7 +485,7 @@ public class AutoAimHandler : MonoBehaviour
     delegate void onLockOutEnded();
     private void StartLockOut(float speed, onLockOutEnded onEnded = null)
     {
-        StartCoroutine(LockOutCoroutine(speed, onEnded));
+        lockOutRoutine = StartCoroutine(LockOutCoroutine(speed, onEnded));
     }
 
     IEnumerator LockOutCoroutine(float speed, onLockOutEnded onEnded)
