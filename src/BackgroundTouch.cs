@@ -8,6 +8,8 @@ using UnityEngine.EventSystems;
 public class BackgroundTouch : MonoBehaviour, IPointerDownHandler, IDragHandler, IPointerUpHandler {
     float timeDown;
 
+    int lastDragFrame = -1;
+
     public float sensitivity = 0.01f;
 
     WaitForSeconds delay = new WaitForSeconds(0.1f);
@@ -40,11 +42,23 @@ public class BackgroundTouch : MonoBehaviour, IPointerDownHandler, IDragHandler,
             // Drag delta is scaled by sensitivity; 100 pixels at 0.01 gives an axis value of 1.
             InputController.SetAxis(InputAxis.Mouse_X, data.delta.x * sensitivity, true);
             InputController.SetAxis(InputAxis.Mouse_Y, data.delta.y * sensitivity, true);
+            lastDragFrame = Time.frameCount;
 
             InputController.SetAxis(InputAxis.MousePosition_X, data.position.x, true);
             InputController.SetAxis(InputAxis.MousePosition_Y, data.position.y, true);
 
 
+    }
+
+    // Clears look input on frames without drag movement, so a still finger stops the camera.
+    void Update()
+    {
+        if (lastDragFrame >= 0 && lastDragFrame != Time.frameCount)
+        {
+            InputController.SetAxis(InputAxis.Mouse_X, 0, true);
+            InputController.SetAxis(InputAxis.Mouse_Y, 0, true);
+            lastDragFrame = -1;
+        }
     }
 
 
@@ -53,6 +67,7 @@ public class BackgroundTouch : MonoBehaviour, IPointerDownHandler, IDragHandler,
 
         InputController.SetAxis(InputAxis.Mouse_X, data.delta.x * sensitivity, true);
         InputController.SetAxis(InputAxis.Mouse_Y, data.delta.y * sensitivity, true);
+        lastDragFrame = Time.frameCount;
 
         InputController.SetAxis(InputAxis.MousePosition_X, data.position.x, true);
         InputController.SetAxis(InputAxis.MousePosition_Y, data.position.y, true);
