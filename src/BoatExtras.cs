@@ -51,7 +51,7 @@ public class BoatExtras : MonoBehaviour
                 }
 
                 //Boat Dive
-                if (transform.eulerAngles.x < -15)
+                if (Mathf.DeltaAngle(0f, transform.eulerAngles.x) < -15)
                 {
                     MyBody.angularVelocity /= 15f;
                 }
