@@ -13,14 +13,20 @@ public class CameraShake : MonoBehaviour
     float heightDamping = 0;
     float VelocityDamping = 0;
 
+    void Awake()
+    {
+        originalPos = transform.localPosition;
+    }
+
     public void ActivateCameraShake(float shakeforce , float Durantion = 0.6f)
     {
-        // Captured on each activation; restarting mid-shake records the already offset position as
-        // the new rest point.
-        originalPos = transform.localPosition;
-        // The default 0.6 acts as a sentinel, so passing exactly 0.6 keeps the current
+        // Captured only when no shake is running; restarting mid-shake keeps the existing rest
+        // point.
+        if (!this.enabled)
+            originalPos = transform.localPosition;
+        // The default 0.6 acts as a sentinel, so passing exactly 0.6 keeps a still positive
         // shakeDuration rather than setting it.
-        if (Durantion != 0.6f)
+        if (Durantion != 0.6f || shakeDuration <= 0)
             shakeDuration = Durantion;
         ShakeForce = shakeforce;
         this.enabled = true;
