@@ -819,6 +819,10 @@ public class CanvasController : MonoBehaviour
     }
     else //Grava a posição de parenting caso o player esteja no carro.
     {
+      PlayerLastPosition = GTA2GameManager .instance .PlayerCharacter .transform .position;
+
+      PlayerLastRotation = GTA2GameManager .instance .PlayerCharacter .transform .rotation;
+
       PlayerLastLocalPosition = GTA2GameManager .instance .PlayerCharacter .transform .localPosition;
 
       PlayerLastLocalRotation = GTA2GameManager .instance .PlayerCharacter .transform .localRotation;
