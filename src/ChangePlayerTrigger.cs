@@ -43,6 +43,10 @@ public class ChangePlayerTrigger : MonoBehaviour
 		yield return null;
 		GTA2GameManager.instance.canvasController.ChangePlayerBoard.SetActive(false);
 		GTA2GameManager.instance.ChangeCusorState(true);
+		if (GTA2GameManager.instance.OpenedObjects.Contains(8))
+		{
+			GTA2GameManager.instance.OpenedObjects.Remove(8);
+		}
 	}
 
 	public void ButtonYesPressed()
