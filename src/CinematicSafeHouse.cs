@@ -175,6 +175,7 @@ public class CinematicSafeHouse : MonoBehaviour, ISkipManager
         ViewModeManager.ChangeMode(ViewModeManager.ViewModeType.ThirdPersonView);
         GTA2GameManager.instance.PlayerCharacter.GetComponent<ThirdPersonUserControl>().active = false;
         cinematiccar.TrueMustang.AddComponent<DialogsDuringTravelToSafeHoue>();
+        cinematiccar.TrueMustang.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
 
         LastPoint.SetActive(true);
         gameObject.SetActive(false);
