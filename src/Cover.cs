@@ -95,7 +95,7 @@ public class Cover
             // should hit.
             float dist = 5f;
 
-            if (Physics.Raycast(left, out hit, dist))
+            if (Physics.Raycast(left, out hit, dist) && ParseHitForCover(hit).isValid)
             {
                 CoverInfo c = ParseHitForCover(hit);
 
@@ -114,7 +114,7 @@ public class Cover
                 positionB.transform.SetParent(cover, true);
                 positionB.transform.rotation = Quaternion.LookRotation(hit.normal);
             }
-            if (Physics.Raycast(leftForSideCovP, out hit, dist))
+            if (Physics.Raycast(leftForSideCovP, out hit, dist) && ParseHitForCover(hit).isValid)
             {
                 CoverInfo c = ParseHitForCover(hit);
 
@@ -130,7 +130,7 @@ public class Cover
                 positionB.transform.SetParent(cover, true);
                 positionB.transform.rotation = Quaternion.LookRotation(hit.normal);
             }
-            if (Physics.Raycast(downForSideCovP, out hit, dist))
+            if (Physics.Raycast(downForSideCovP, out hit, dist) && ParseHitForCover(hit).isValid)
             {
                 CoverInfo c = ParseHitForCover(hit);
 
@@ -146,7 +146,7 @@ public class Cover
                 positionB.transform.SetParent(cover, true);
                 positionB.transform.rotation = Quaternion.LookRotation(hit.normal);
             }
-            if (Physics.Raycast(down, out hit, dist))
+            if (Physics.Raycast(down, out hit, dist) && ParseHitForCover(hit).isValid)
             {
                 CoverInfo c = ParseHitForCover(hit);
 
@@ -174,7 +174,7 @@ public class Cover
         foreach (BoxCollider collider in cover.GetComponents<BoxCollider>())
         {
             Vector3 center = cover.TransformPoint(collider.center);
-            Vector3 size = rotation * Vector3.Scale(cover.localScale, cover.TransformVector(collider.size));
+            Vector3 size = rotation * Vector3.Scale(cover.localScale, collider.size);
 
             Ray left = new Ray();
             left.direction = rotation * cover.forward;
@@ -886,7 +886,7 @@ public class Cover
             for (int posIdx = 0; posIdx < covers[coverIdx].positions.Length; posIdx++)
             {
                 var pos = covers[coverIdx].positions[posIdx];
-                if (!pos.taken && pos.value <= bestValue && pos.targetDistance < bestTargetDist && validationMethod(position, pos.position))
+                if (!pos.taken && pos.targetDistance < 5000f && (pos.value < bestValue || (pos.value == bestValue && pos.targetDistance < bestTargetDist)) && validationMethod(position, pos.position))
                 {
                     Debug.DrawLine(pos.position, position, Color.green, 5);
                     bestValue = pos.value;
@@ -921,7 +921,7 @@ public class Cover
             for (int posIdx = 0; posIdx < covers[coverIdx].positions.Length; posIdx++)
             {
                 var pos = covers[coverIdx].positions[posIdx];
-                if (!pos.backupTaken && pos.value <= bestValue && pos.targetDistance < bestTargetDist && validationMethod(position, pos.position))
+                if (!pos.backupTaken && pos.targetDistance < 5000f && (pos.value < bestValue || (pos.value == bestValue && pos.targetDistance < bestTargetDist)) && validationMethod(position, pos.position))
                 {
                     bestValue = pos.value;
                     bestTargetDist = pos.targetDistance;
