@@ -186,6 +186,7 @@ public class CoverSearcher : MonoBehaviour
                 if (currentSurface.AvailableShootingSpots < 1)
                 {
                     NewChangeCover();
+                    return;
                 }
 
                 // Arriving ends navigation: the agent is disabled and UpdateCover takes over.
