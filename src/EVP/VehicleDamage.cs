@@ -501,6 +501,7 @@ namespace EVP
           DropParts[i].AddComponent<Rigidbody>().mass = 0.1f;
           DropParts[i].GetComponent<Rigidbody>().AddForce(5f, 10f, 0);
           DropParts[i].GetComponent<Rigidbody>().drag = 3;
+          ToDestroyWithVehicle[i] = DropParts[i];
           if (DropParts[i].GetComponent<MeshFilter>() != null)
           {
            DropParts[i].AddComponent<MeshCollider>().convex = true;
