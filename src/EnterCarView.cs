@@ -37,7 +37,7 @@ public class EnterCarView : MonoBehaviour, ViewModeManager.IViewMode
     private Transform target;
     public CameraTransformClip[] animations;
     /// <summary>
-    /// Static, so the side applies to every instance. Left negates all three rotation angles, which
+    /// Static, so the side applies to every instance. Left negates the Y and Z rotation angles, which
     /// mirrors the path.
     /// </summary>
     public static Side side = Side.Left;
@@ -84,7 +84,7 @@ public class EnterCarView : MonoBehaviour, ViewModeManager.IViewMode
             Vector3 pos = target.position;
             Vector3 rotations = new Vector3();
 
-            rotations.x = (side == Side.Left ? -1 : 1) * CurrentClip.xRotation * CurrentClip.xRotationCurve.Evaluate(evalTime);
+            rotations.x = CurrentClip.xRotation * CurrentClip.xRotationCurve.Evaluate(evalTime);
             rotations.y = (side == Side.Left ? -1 : 1) * CurrentClip.yRotation * CurrentClip.yRotationCurve.Evaluate(evalTime);
             rotations.z = (side == Side.Left ? -1 : 1) * CurrentClip.zRotation * CurrentClip.zRotationCurve.Evaluate(evalTime);
 
