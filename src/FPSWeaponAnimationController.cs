@@ -40,6 +40,7 @@ public class FPSWeaponAnimationController : MonoBehaviour {
 
         // Muzzle is found by child name; without a child called Muzzle, both Muzzle and
         // ShootParticle stay null.
+        transform = base.transform;
         Muzzle = transform.Find("Muzzle");
         if (Muzzle != null)
         {
