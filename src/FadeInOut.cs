@@ -47,8 +47,8 @@ public class FadeInOut : MonoBehaviour {
 
 
 
-        // The image and this component are both switched on here, and each fade turns them off
-        // again when it finishes.
+        // The image and this component are both switched on here; each fade turns this component off
+        // when it finishes, and a finished fade-out also hides the image.
         myImage.enabled = true;
         this.enabled = true;
     }
@@ -98,7 +98,7 @@ public class FadeInOut : MonoBehaviour {
             }
             else
             {
-                myImage.enabled = false;
+                myImage.color = Black;
                 this.enabled = false;
             }
         }
