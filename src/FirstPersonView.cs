@@ -198,9 +198,9 @@ public class FirstPersonView : MonoBehaviour, ViewModeManager.IViewMode
             ThirdPersonPlayerController.UserControl.m_Character.m_Animator.SetFloat(-2146256263, 0);
         }
 
-        // This dereferences target even though only camera was checked. Only the camera's pitch
+        // This runs only when both camera and target are assigned. Only the camera's pitch
         // and roll are copied, and yaw is zeroed.
-        if(camera != null)
+        if(camera != null && target != null)
             target.rotation = Quaternion.Euler(Vector3.Scale(camera.localEulerAngles, new Vector3(1f, 0f, 1f)));
 
         CanvasController.ShowTargetReticle();
