@@ -856,6 +856,9 @@ public class GTA2GameManager : MonoBehaviour
                 speed = PlayerCar.GetComponent<VehicleController>().speed;
                 IsCar = true;
                 break;
+            case VehicleCategory.Boat:
+                IsCar = false;
+                break;
             case VehicleCategory.Airplane:
                 // Aircraft throttle is zeroed on exit so an empty plane does not keep
                 // accelerating.
@@ -1232,7 +1235,7 @@ public class GTA2GameManager : MonoBehaviour
                         OnEnterVehicle();
                     }
                 }
-                else
+                else if (PlayerCar != null)
                 {
                     ExitVehicle();
                 }
@@ -1544,6 +1547,7 @@ public class GTA2GameManager : MonoBehaviour
                 {
                     canvasController.LeavingAreaWarning.SetActive(false);
                     ShowingWarning = false;
+                    KillTimer = 0;
                 }
             }
 
