@@ -74,6 +74,7 @@ public class GearManager : TGAircraftDependency
 		animAircraft.Play(animationName);
 		
 		GEAR_STATE = GEAR_UP;
+		gearDown = true;
 		
 		TGAircraft.aircraft.wheelsManager.setGearState(false);
 		
