@@ -169,7 +169,7 @@ public class GetClosestPeopleWaypoints : MonoBehaviour
                             {
                                 if (Poolmanager.CarsToUse[j].carMeshRenderer.isVisible)
                                 {
-                                    continue;
+                                    break;
                                 }
 
                                 if (CheckWaypointSize(nearWaypoints[i], Poolmanager.CarsToUse[j].CarSizeZ))
