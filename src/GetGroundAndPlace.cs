@@ -53,6 +53,8 @@ public class GetGroundAndPlace : MonoBehaviour
                     }
                     AvgPoint += allPoints[j].y;
                 }
+                if (allPoints.Count == 0)
+                    continue;
                 // Points the child from the lowest hit toward the highest so it follows the slope.
                 // Yaw is cleared below, so only the tilt stays.
                 transform.GetChild(i).rotation=Quaternion.LookRotation(allPoints[maxPointInt]- allPoints[minPointInt]);
