@@ -22,11 +22,22 @@ public class GetNearestWaypoint : MonoBehaviour
     {
         // The search radius is 25 units around this object.
         int count = Physics.OverlapSphereNonAlloc(transform.position, 25, Collided);
+        float bestSqrDistance = float.MaxValue;
 
         for (int i = 0; i < count; i++)
         {
             potentialTargets[i] = Collided[i].GetComponent<PedestrianController>();
+            if (potentialTargets[i] != null && potentialTargets[i] != MyChar)
+            {
+                float sqrDistance = (potentialTargets[i].transform.position - transform.position).sqrMagnitude;
+                if (sqrDistance < bestSqrDistance)
+                {
+                    bestSqrDistance = sqrDistance;
+                    NearestTarget = potentialTargets[i];
+                }
+            }
         }
-        MyChar.targetWaypoint = NearestTarget.targetWaypoint;
+        if (NearestTarget != null)
+            MyChar.targetWaypoint = NearestTarget.targetWaypoint;
     }
 }
