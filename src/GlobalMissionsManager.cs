@@ -520,6 +520,7 @@ public class GlobalMissionsManager : MonoBehaviour {
         activeMissionIndex = -1;
         // hide objective marker
         ObjectiveMarker.Hide();
+        LastPos = Vector3.zero;
 
         if (requestedMission >= 0)
         {
