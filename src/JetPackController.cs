@@ -127,7 +127,7 @@ public class JetPackController : MonoBehaviour
                 gameObject.AddComponent<onlyDestroyAfterSeconds>().time=15;
 			}
             myTransform.Rotate(-30 * Time.deltaTime, 0, 0, Space.Self);
-            if (myTransform.eulerAngles.x < -70)
+            if (Mathf.DeltaAngle(0, myTransform.eulerAngles.x) < -70)
             {
                 enabled = false;
             }
