@@ -76,8 +76,11 @@ public class LamboCinematic : MonoBehaviour
         
         yield return new WaitForSeconds(4);
 
-        StartCoroutine(DoExplosion());
-        LockedExplosion = true;
+        if (!LockedExplosion)
+        {
+            StartCoroutine(DoExplosion());
+            LockedExplosion = true;
+        }
     }
 
     void OnCollisionEnter(Collision collision)
