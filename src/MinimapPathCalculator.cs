@@ -181,11 +181,11 @@ public class MinimapPathCalculator : MonoBehaviour
                 // Slot 0 is the player, so the path nodes start at slot 1.
                 pointsOnMap[0] = new Vector2(player.x * minimapManager.mapRaw.sizeDelta.x, player.y * minimapManager.mapRaw.sizeDelta.y);
 
-                // The last path node is skipped here because the tail already holds it. The i
-                // bound does not protect slot i + 1, so a path longer than 30 nodes would overrun.
+                // The last path node is skipped here because the tail already holds it. The bound
+                // checks slot i + 1, so nodes beyond the available slots are dropped.
                 for (int i = 0; i < PFPathFinder.arrayOfPath.Count - 1; i++)
                 {
-                    if (i < pointsOnMap.Length)
+                    if (i + 1 < pointsOnMap.Length)
                     {
                         PFWaypoint pfw = (PFWaypoint)PFPathFinder.arrayOfPath[i];
                         Vector2 position = new Vector2(
