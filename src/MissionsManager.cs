@@ -314,12 +314,16 @@ public class MissionsManager : MonoBehaviour
         ThirdPersonPlayerController.Player.GetComponent<CapsuleCollider>().enabled = false;
         ThirdPersonPlayerController.Player.GetComponent<Rigidbody>().isKinematic = true;
 
-        // Without an intro, introEnded and the player's collider/physics are left as they were,
-        // since only OnIntroEnded restores them.
+        // Without an intro, introEnded and the player's collider/physics are restored here at
+        // once; otherwise OnIntroEnded restores them.
         if (ActiveMission.introSequence != null && ActiveMission.introSequence.Length > 0) {
             introEnded = false;
             StartIntro();
             GTA2GameManager.instance.ManageMusicMission(true);
+        } else {
+            introEnded = true;
+            ThirdPersonPlayerController.Player.GetComponent<CapsuleCollider>().enabled = true;
+            ThirdPersonPlayerController.Player.GetComponent<Rigidbody>().isKinematic = false;
         }
 
         for (int i = 0; i < ActiveMission.coverSurfaces.Length; i++) {
