@@ -27,9 +27,10 @@ public class OpenAirport : MonoBehaviour {
 	
     private void OnTriggerEnter(Collider other) {
         if (other.CompareTag("Player")) {
-            // Open and Close can both be true; Open is checked first, so the gate finishes opening
-            // before it closes.
+            // Re-entering cancels a pending close. A leave while opening sets Close too; Open is
+            // checked first, so the gate finishes opening before it closes.
             Open = true;
+            Close = false;
         }
     }
 
