@@ -45,13 +45,13 @@ public class PedestrianController : MonoBehaviour
     public bool isNear
     {
         get { return isnear; }
-        // Setting true again while already near adds a second entry, so the periodic near check
-        // can list the same pedestrian more than once. Remove takes out only one entry per call.
+        // Setting true again while already near keeps the single existing entry, so the periodic
+        // near check lists each pedestrian at most once.
         set
         {
             isnear = value;
             if (!isnear) activeCharacters.Remove(this);
-            else activeCharacters.Add(this);
+            else if (!activeCharacters.Contains(this)) activeCharacters.Add(this);
         }
     }
     public bool IsUsableToSpawnInCar = true;
@@ -183,9 +183,9 @@ public class PedestrianController : MonoBehaviour
                         break;
                     case 1:
                         // A left turn is taken only from the leftmost lane, on a single-lane path,
-                        // or when left is the only exit. Taking it switches the pedestrian to lane
-                        // 1.
-                        if (lane == -Mathf.CeilToInt(targetWaypoint.lanes / 2) || targetWaypoint.lanes == 1 || ((targetWaypoint.next == -1 && targetWaypoint.right == -1 && targetWaypoint.left != -1)))
+                        // or when there is no straight exit. Taking it switches the pedestrian to
+                        // lane 1.
+                        if (lane == -Mathf.CeilToInt(targetWaypoint.lanes / 2) || targetWaypoint.lanes == 1 || (targetWaypoint.next == -1))
                         {
                             end = targetWaypoint.left;
                             if (end != -1)
@@ -195,7 +195,7 @@ public class PedestrianController : MonoBehaviour
                     case 2:
                         // A right turn mirrors the left turn and switches the pedestrian to lane
                         // -1.
-                        if (lane == Mathf.CeilToInt(targetWaypoint.lanes / 2) || targetWaypoint.lanes == 1 || ((targetWaypoint.next == -1 && targetWaypoint.right != -1 && targetWaypoint.left == -1)))
+                        if (lane == Mathf.CeilToInt(targetWaypoint.lanes / 2) || targetWaypoint.lanes == 1 || (targetWaypoint.next == -1))
                         {
                             end = targetWaypoint.right;
                             if (end != -1)
@@ -218,7 +218,7 @@ public class PedestrianController : MonoBehaviour
                 sameConfig = false;
             }
             lastWaypoint = targetWaypoint;
-            targetWaypoint = PathFinder.path[end + 366];
+            targetWaypoint = PathFinder.path[end];
             if (targetWaypoint.next != -1)
             {
                 angleeDif = targetWaypoint.rotation.x - PathFinder.path[targetWaypoint.next].rotation.x;
@@ -678,6 +678,7 @@ public class PedestrianController : MonoBehaviour
     void EndAction()
     {
         if (LastProp == null) return;
+        if (UsingProp != null) { UsingProp.SomeoneUsing = false; UsingProp = null; }
         switch (LastProp.MyInteractableType)
         {
             case GTA2Props.InteractableType.None:
