@@ -187,8 +187,10 @@ public class PedestrianManager : MonoBehaviour {
 			oldPlayerPosI = ijPlayerI;
 			oldPlayerPosJ = ijPlayerJ;
 
-			// Moving to a new cell resets the scare state, so a scare only lasts while the player
-			// stays in one cell.
+			// Moving to a new cell calms any scared pedestrians and resets the scare state, so a
+			// scare only lasts while the player stays in one cell.
+			if(AlreadyScared)
+				PacifyPedestrians();
 			AlreadyScared = false;
 			Pacified = false;
 			ScaredTimer = 0;
