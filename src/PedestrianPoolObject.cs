@@ -198,7 +198,7 @@ public class PedestrianPoolObject : MonoBehaviour
                     // starts within fadeTime of the end so the crossfade finishes as the clip
                     // ends.
                     float percent = actionController.animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
-                    fadeEnded = percent > 1f ? false : true;
+                    fadeEnded = fadeEnded || !actionController.animator.IsInTransition(0);
                     if (fadeEnded && percent >= 1f - fadeTime)
                     {
                         actionController.StartAction(actions[0], 0, fadeTime);

@@ -288,6 +288,9 @@ namespace UnityEngine
             return new AnimatorStateInfo { m_Hash = HashOf(l.state), m_NormalizedTime = l.time / l.state.length, m_Speed = l.state.speed };
         }
 
+        // Cross-fades and transitions here switch state at once, so a layer is never between two states.
+        public bool IsInTransition(int layerIndex) { return false; }
+
         public void Play(int stateNameHash, int layer) { Play(stateNameHash, layer, float.NegativeInfinity); }
 
         // An unknown state changes nothing (Unity warns); NegativeInfinity keeps the time of a state that is already playing.
