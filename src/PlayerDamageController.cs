@@ -100,7 +100,7 @@ public class PlayerDamageController : MonoBehaviour
             CancelInvoke("Burning");
         }
         // The tick that ends the fire still deals damage.
-        if (Health > 0) {
+        if (Health > 0 && !Invincible) {
             OnlyReduceHealth(.35f);
         }
         if (Health <= 0) {
@@ -223,7 +223,7 @@ public class PlayerDamageController : MonoBehaviour
             StartCoroutine(DisableRagdoll());
             CanEnableRagdoll = false;
         }
-        if (Health > 0) {
+        if (Health > 0 && !Invincible) {
             OnlyReduceHealth(DamagePower);
             // Blood particles form a ring buffer of 10: the first ten are created, after which the
             // oldest is reused by index and wraps 9 to 0.
