@@ -64,6 +64,10 @@ public class PlayerSafeHouse : MonoBehaviour
     /// </summary>
     void OpenCloseDoor() {
         if (Triggered) {
+            if (DoorOpened && DoorValue > 0) {
+                DoorValue = 0;
+                DoorOpened = false;
+            }
             if (!DoorOpened) {
                 DoorValue += Time.deltaTime;
                 FronDoorTR.localEulerAngles = Vector3.Lerp(DoorStartRot, DoorEndRot, DoorValue);
@@ -75,6 +79,10 @@ public class PlayerSafeHouse : MonoBehaviour
             }
         }
         else {
+            if (!DoorOpened && DoorValue > 0) {
+                DoorValue = 0;
+                DoorOpened = true;
+            }
             if (DoorOpened) {
                 DoorValue += Time.deltaTime;
                 FronDoorTR.localEulerAngles = Vector3.Lerp(DoorEndRot, DoorStartRot, DoorValue);
