@@ -108,7 +108,7 @@ public class PoliceChopper : MonoBehaviour
                 // the lock.
                 UpdateLocked = true;
             }
-
+            return;
         }
 
         Vector3 target_position = target.position;
