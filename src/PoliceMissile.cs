@@ -52,10 +52,13 @@ public class PoliceMissile : MonoBehaviour
     void OnCollisionEnter()
     {
 
-		// If the pool returns null here, the .transform access throws.
-		explosionTform = PoolingManager.Instantiate (PooledObjectType.Explosion).transform;
+		// The pool may return null here, in which case no explosion is placed.
+		var spawned = PoolingManager.Instantiate (PooledObjectType.Explosion);
 
-		explosionTform.position = transform.position;
+		if (spawned != null) {
+			explosionTform = spawned.transform;
+			explosionTform.position = transform.position;
+		}
 
 		gameObject.SetActive (false);
     }
