@@ -307,15 +307,15 @@ public class PropsSpawner
 			}
 		}
 		
-		//if there's negative grid positions the offset will force all to be zero or positive
-		if (xmin < 0) {
+		//the offset shifts all grid positions so the smallest one becomes zero
+		if (xmin != 0) {
 			xoffset = -xmin;
 			for (int i = 0; i < tempPropInfoArray.Length; i++) {
 				tempPropInfoArray [i].gridX += xoffset;
 			}
 		}
 		
-		if (zmin < 0) {
+		if (zmin != 0) {
 			zoffset = -zmin;
 			for (int i = 0; i < tempPropInfoArray.Length; i++) {
 				tempPropInfoArray [i].gridY += zoffset;
