@@ -87,7 +87,7 @@ public class RepositionWaypoints : MonoBehaviour
                             // A point is linked to the previous one from the same panel only from
                             // segment 3 onward and only when the two ground heights differ by less
                             // than 1.
-                            if (j > 2)
+                            if (j > 2 && last != null)
                             {
                                 // last holds the point dropped before this one, which may be from
                                 // an earlier panel.
