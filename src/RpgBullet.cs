@@ -106,6 +106,7 @@ public class RpgBullet : MonoBehaviour
         // Turned off so one rocket cannot set off several explosions while it is still overlapping
         // other colliders.
         thisColider.enabled = false;
+        CheckNearObjects();
     }
     //Deal damage to things within Explosion Range
     void CheckNearObjects() {
