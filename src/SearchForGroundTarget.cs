@@ -57,6 +57,7 @@ public class SearchForGroundTarget : MonoBehaviour
         // frame.
         if (timer > delay)
         {
+            ListOfTargets.RemoveAll(t => t == null);
             GTA2GameManager.instance.canvasController.AquiredMissileTarget = GetClosestObj(ListOfTargets.ToArray());
         }
 
