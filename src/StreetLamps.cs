@@ -6,7 +6,7 @@ using UnityEngine;
 public class StreetLamps : MonoBehaviour {
 
 	public bool Broken; //variavel publica que define se a lampada esta partida ou nao
-	private GameObject LightBlob;
+	[SerializeField] private GameObject LightBlob;
 
 	public void TurnLightOnOff(bool on){ //função de ligar e deligar a luz da lampada
 		if (Broken) {
