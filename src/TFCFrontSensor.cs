@@ -47,7 +47,6 @@ public class TFCFrontSensor : MonoBehaviour
             }
             if (!other.CompareTag("LaneChange"))
             {
-                int detectedObjName = Animator.StringToHash(transform.name);
                 TrafficSystemCar script = detectedObj.GetComponent<TrafficSystemCar>();
                 if (script != null)
                 {
@@ -62,10 +61,10 @@ public class TFCFrontSensor : MonoBehaviour
                         {
                             bool otherIsResponsible = true;
                             // When the other car already holds a record marked responsible for
-                            // this sensor's name, this car records itself as not responsible.
+                            // this car, this car records itself as not responsible.
                             for (int i = 0; i < script.carCollisions.Count; i++)
                             {
-                                if (script.carCollisions[i].otherName == detectedObjName && script.carCollisions[i].responsible)
+                                if (script.carCollisions[i].otherCar == parent && script.carCollisions[i].responsible)
                                 {
                                     otherIsResponsible = false;
                                     break;
