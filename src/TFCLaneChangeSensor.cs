@@ -14,7 +14,7 @@ public class TFCLaneChangeSensor : MonoBehaviour
         if (parent != null && parent.inicializado && other.CompareTag("Vehicle"))
         {
             Transform detectedObj = other.transform;
-            if (detectedObj.name != parent.name)
+            if (!detectedObj.IsChildOf(parent.transform))
             {
                 parent.pathIsFree = false;
             }
