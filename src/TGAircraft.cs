@@ -487,10 +487,10 @@ public class TGAircraft : MonoBehaviour
     {
         float massa = myBody.mass;
         float mdFuslage = 5;
-        // Drag in hundredths: base 5, for example airborne at 2500 m with gear down, no flaps or
+        // Drag in hundredths: base 5, for example airborne at 2500 m with gear up, no flaps or
         // brakes, gives 5 - 1 = 4, drag 0.04.
         mdFuslage = AirBrakes ? mdFuslage + 3 : mdFuslage;
-        mdFuslage = gearDown ? mdFuslage  : mdFuslage + 1.5f;
+        mdFuslage = gearDown ? mdFuslage + 1.5f : mdFuslage;
         mdFuslage += flapManager.getFlapAngle() / 25;
         mdFuslage = TGAircraftFacade.getThrottle() < 0 ? mdFuslage + 4 : mdFuslage;
         mdFuslage = wheelsManager.isGrounded() ? mdFuslage + 0.5f : mdFuslage;
