@@ -72,7 +72,7 @@ public class TGAutoPilot : MonoBehaviour {
         valueInputNow = (valueInputNow) > 1 ? 1 : valueInputNow;
         if (xt < topbot) {
             TGAircraftFacade.setAileronInput(valueInputNow);
-            newEuler.z = (Mathf.Abs(newEuler.z - maxRollNow) < 2 * speedRoll) ? newEuler.z : ((newEuler.z < -maxRollNow) ? newEuler.z + speedRoll : newEuler.z - speedRoll);
+            newEuler.z = (Mathf.Abs(newEuler.z + maxRollNow) < 2 * speedRoll) ? newEuler.z : ((newEuler.z < -maxRollNow) ? newEuler.z + speedRoll : newEuler.z - speedRoll);
             valueRoll = speedRoll;
         }
         else {
