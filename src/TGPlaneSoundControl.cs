@@ -87,7 +87,7 @@ public class TGPlaneSoundControl : TGAircraftDependency{
 	
 	public void updateAltitudeVoices()
 	{
-		float volDefault = 0.0f;
+		float volDefault = 1.0f;
 		altitude10.volume = volDefault;
 		altitude20.volume = volDefault;
 		altitude30.volume = volDefault;
