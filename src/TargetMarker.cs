@@ -31,9 +31,15 @@ public class TargetMarker : MonoBehaviour {
 			Vector3 viewportPosition = ViewModeManager.MainCamera.WorldToScreenPoint(targetPosition);
 
 			// Setting world position to screen pixels assumes an overlay canvas. Behind the camera
-			// z is negative, so multiplying by its sign mirrors x and y to the opposite side
+			// z is negative, so x and y are mirrored about the screen centre to the opposite side
 			// before clamping.
-			rectTransform.position = viewportPosition * Mathf.Sign (viewportPosition.z);
+			if (viewportPosition.z < 0)
+			{
+				viewportPosition.x = Screen.width - viewportPosition.x;
+				viewportPosition.y = Screen.height - viewportPosition.y;
+				viewportPosition.z = -viewportPosition.z;
+			}
+			rectTransform.position = viewportPosition;
 
 			viewportPosition = rectTransform.localPosition;
 			// Clamps to the parent's half size around its centre. For example, an 800-wide parent
