@@ -99,7 +99,10 @@ public class ThirdPersonPlayerController : MonoBehaviour
                 cameraPressed = true;
 
                 // Combat is toggled only when cycling lands on mode 0.
-                userControl.toggleCombat = ViewModeManager.CycleMode() == 0;
+                int mode = ViewModeManager.CycleMode();
+                _camera = mode;
+                if (userControl != null)
+                    userControl.toggleCombat = mode == 0;
             }
         }
         else
