@@ -702,9 +702,8 @@ public class ThirdPersonUserControl : MonoBehaviour
 
         prevPos = Vector3.zero;
 
-        // Only the first living target in reach that fits a branch is handled; the front punch and
-        // pedestrian branches return straight away, so a single press starts at most one action of
-        // those kinds.
+        // Only the first living target in reach that fits a branch is handled; every branch
+        // returns straight away, so a single press starts at most one action.
         int length = PunchableDetector.Hits.Count;
         for (int i = length - 1; i > -1; i--)
         {
@@ -828,6 +827,8 @@ public class ThirdPersonUserControl : MonoBehaviour
                                 GTA2GameManager.instance.pedestrianManager.ScareActivePedestrians();
 
                                 NotorietyManager.RaiseNotorietyAction(NotorietyManager.NotorietyActions.PunchOnTheFace);
+
+                                return;
                             }
                         }
                     }
