@@ -78,10 +78,10 @@ public class ThirdPersonView : MonoBehaviour, ViewModeManager.IViewMode
 
 			if (avoidObstacles)
 			{
-				// This probe starts at the target and runs along the camera's forward axis, while
-				// the branch below places the camera behind the target; the two branches do not
+				// This probe starts at the target and runs against the camera's forward axis, so
+				// like the branch below it places the camera behind the target; the two branches
 				// mirror each other.
-				newCamPosition = AvoidObstacles(target.position, m_CameraAxis, Vector3.forward, distance);
+				newCamPosition = AvoidObstacles(target.position, m_CameraAxis, Vector3.back, distance);
             }
 			else
 			{
@@ -118,7 +118,7 @@ public class ThirdPersonView : MonoBehaviour, ViewModeManager.IViewMode
         {
 			RaycastHit hit;
 			Ray ray = new Ray(origin, axis * direction);
-			if (Physics.Raycast(ray, out hit, distance))
+			if (Physics.Raycast(ray, out hit, distance, (int)worldLayers, QueryTriggerInteraction.Ignore))
             {
 				return hit.point;
             }
