@@ -170,7 +170,7 @@ public class TrafficSystemCar : MonoBehaviour
         Vector3 triggerPosition = laneChangeSensor.transform.localPosition;
         // The sensor goes to the side of the lane change, 1.3 units off the centre line. The
         // trigger script can clear pathIsFree during the 0.2 second check.
-        triggerPosition.x = Mathf.Sign(lane - newLane)*1.3f;
+        triggerPosition.x = Mathf.Sign(newLane - lane)*1.3f;
         laneChangeSensor.transform.localPosition = triggerPosition;
         laneChangeSensor.SetActive(true);
 
@@ -293,7 +293,7 @@ public class TrafficSystemCar : MonoBehaviour
             bezierIndex = 0;
             // This loop draws next, left or right until it gets an exit that exists. Left and
             // right are only allowed from the outermost lane on that side, on a single-lane road,
-            // or when that side is the only exit. The early return above means at least one exit
+            // or when there is no straight exit. The early return above means at least one exit
             // exists.
             do
             {
@@ -307,7 +307,7 @@ public class TrafficSystemCar : MonoBehaviour
                     case 1:
                         if (lane == (-Mathf.CeilToInt(targetWaypoint.lanes / 2))
                         || targetWaypoint.lanes == 1
-                        || ( (targetWaypoint.next == -1 && targetWaypoint.right == -1 && targetWaypoint.left != -1) ) )
+                        || ( (targetWaypoint.next == -1 && targetWaypoint.left != -1) ) )
                         {
                             PathId = targetWaypoint.left;
                             if (PathId != -1)
@@ -323,7 +323,7 @@ public class TrafficSystemCar : MonoBehaviour
                     case 2:
                         if (lane == Mathf.CeilToInt(targetWaypoint.lanes / 2)
                         || targetWaypoint.lanes == 1
-                        || ( (targetWaypoint.next == -1 && targetWaypoint.right != -1 && targetWaypoint.left == -1) ) )
+                        || ( (targetWaypoint.next == -1 && targetWaypoint.right != -1) ) )
                         {
                             PathId = targetWaypoint.right;
                             if (PathId != -1)
@@ -976,6 +976,10 @@ public class TrafficSystemCar : MonoBehaviour
                         StartCoroutine(StopFreaking());
                     }
                 }
+            }
+            else
+            {
+                Overturned = 0;
             }
             NotMovePos = myTransform.position;
             timerNotMove = 0;
