@@ -27,6 +27,12 @@ public class UIWeaponDisplay : MonoBehaviour {
 		UpdateTexts ();
 	}
 
+	void OnDestroy()
+	{
+		FPSWeaponsController.OnWeaponChanged -= UpdateTexts;
+		FPSWeaponsController.OnWeaponShot -= UpdateTexts;
+	}
+
 	public void ForceUpdate()
 	{
 		// With 100 ammo per bar, 500 shows +4 boxes and a full bar.
