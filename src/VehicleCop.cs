@@ -85,6 +85,7 @@ public class VehicleCop : MonoBehaviour {
         moveDir = Vector3.zero;
         inCover = false;
         enterCover = false;
+        leaveCover = false;
         shotElapsed = 0;
         shotCount = 0;
     }
