@@ -578,9 +578,9 @@ public class VehicleFindScript : MonoBehaviour
 
         IsBurning = true; // Track fire status
         
-        // Every call adds another repeating Burning call, so repeated calls stack ticks and drain
-        // health faster.
-        InvokeRepeating("Burning", 0.0f, 0.5f);
+        // Only one repeating Burning call runs at a time, so repeated calls do not stack ticks.
+        if ( !IsInvoking( "Burning" ) )
+            InvokeRepeating("Burning", 0.0f, 0.5f);
     }
 
 
