@@ -165,7 +165,7 @@ public class VehicleLightManager : MonoBehaviour
         }
 
         // Both flag arrays are sized from the blob light counts. The loops below index the other
-        // lists with the same i, so every list needs at least as many entries as ListBlobLight.
+        // lists with the same i and skip any list that has fewer entries than ListBlobLight.
         LightFrontEnabled = new bool[ListBlobLight.Count];
         LightBackEnabled = new bool[ListBlobLightBack.Count];
 
@@ -191,11 +191,11 @@ public class VehicleLightManager : MonoBehaviour
                 if (!LightFrontEnabled[i])
                 {
                     ListBlobLight[i].localScale = StateVector3;
-                    ListFrontLight[i].localScale = StateVector3;
-                    ListBlobLightBack[i].localScale = StateVector3;
-                    ListBlobLightRear[i].localScale = StateVector3;
+                    if (i < ListFrontLight.Count) ListFrontLight[i].localScale = StateVector3;
+                    if (i < ListBlobLightBack.Count) ListBlobLightBack[i].localScale = StateVector3;
+                    if (i < ListBlobLightRear.Count) ListBlobLightRear[i].localScale = StateVector3;
 
-                    ListBackLightAllwaysOn[i].localScale = StateVector3;
+                    if (i < ListBackLightAllwaysOn.Count) ListBackLightAllwaysOn[i].localScale = StateVector3;
 
                 }
             }
@@ -209,13 +209,13 @@ public class VehicleLightManager : MonoBehaviour
         for (int i = 0; i < LightFrontEnabled.Length; i++)
         {
             LightFrontEnabled[i] = false;
-            LightBackEnabled[i] = false;
+            if (i < LightBackEnabled.Length) LightBackEnabled[i] = false;
 
             ListBlobLight[i].localScale = Vector3.zero;
-            ListFrontLight[i].localScale = Vector3.zero;
+            if (i < ListFrontLight.Count) ListFrontLight[i].localScale = Vector3.zero;
 
-            ListBlobLightBack[i].localScale = Vector3.zero;
-            ListBlobLightRear[i].localScale = Vector3.zero;
+            if (i < ListBlobLightBack.Count) ListBlobLightBack[i].localScale = Vector3.zero;
+            if (i < ListBlobLightRear.Count) ListBlobLightRear[i].localScale = Vector3.zero;
 
             LightsOn = false;
         }
