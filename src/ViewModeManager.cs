@@ -100,6 +100,7 @@ public class ViewModeManager : MonoBehaviour
 
 	public void Reset()
 	{
+		instance = this;
 		//if we don't have an assigned camera we use the main camera
 		if (MainCamera == null || !MainCamera.isActiveAndEnabled)
 			FindCam();
