@@ -28,19 +28,32 @@ public class ZN2PseudoChild : MonoBehaviour
     void Update()
     {
         // Destroy takes effect at the end of the frame, so the rest of Update still runs; parentGo
-        // is then also null and the object is deactivated.
+        // is then also null and the object is hidden.
         if (parent == null)
         {
             Destroy(this.gameObject);
         }
         if (parentGo == null || !parentGo.activeSelf)
         {
-            this.gameObject.SetActive(false);
+            SetHidden(true);
         }
         else
         {
+            SetHidden(false);
             transform.position = parent.position;
             transform.rotation = parent.rotation;
+        }
+    }
+
+    private bool hidden;
+
+    private void SetHidden(bool value)
+    {
+        if (hidden == value) return;
+        hidden = value;
+        foreach (Renderer r in GetComponentsInChildren<Renderer>())
+        {
+            r.enabled = !value;
         }
     }
 }
