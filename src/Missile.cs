@@ -63,9 +63,12 @@ public class Missile : MonoBehaviour
     void OnCollisionEnter(Collision collision)
     {
 		if (!IgnoreCollision) {
-			explosionTform = PoolingManager.Instantiate (PooledObjectType.Explosion).transform;
+			var spawned = PoolingManager.Instantiate (PooledObjectType.Explosion);
 
-			explosionTform.position = transform.position;
+			if (spawned != null) {
+				explosionTform = spawned.transform;
+				explosionTform.position = transform.position;
+			}
 
 			gameObject.SetActive (false);
 		}

@@ -64,6 +64,8 @@ public class PoliceChopper : MonoBehaviour
         for (int i = 0; i < 2; i++)
         {
             Explo = PoolingManager.Instantiate(PooledObjectType.Explosion);
+            if (Explo == null)
+                continue;
             if (i == 0)
                 Explo.transform.position = transform.position;
             else
@@ -102,7 +104,8 @@ public class PoliceChopper : MonoBehaviour
             if (timerDestroy < 0)
             {
                 Explo = PoolingManager.Instantiate(PooledObjectType.Explosion);
-                Explo.transform.position = transform.position;
+                if (Explo != null)
+                    Explo.transform.position = transform.position;
                 animator.enabled = false;
                 // Once locked, Update does nothing at all, including chasing, until OnRenew clears
                 // the lock.
