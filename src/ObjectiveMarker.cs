@@ -27,9 +27,15 @@ public class ObjectiveMarker : MonoBehaviour
     private void Update()
     {
         Vector3 pos     = ViewModeManager.MainCamera.WorldToScreenPoint(targetPosition);
-        // Multiplying by the sign of z mirrors points behind the camera, so the marker does not
-        // appear in front of the player for a target that is behind.
-        rectTransform.position = pos * Mathf.Sign(pos.z);
+        // Points behind the camera (negative z) are mirrored about the screen centre, so the marker
+        // does not appear in front of the player for a target that is behind.
+        if (pos.z < 0)
+        {
+            pos.x = Screen.width - pos.x;
+            pos.y = Screen.height - pos.y;
+            pos.z = -pos.z;
+        }
+        rectTransform.position = pos;
 
         pos = rectTransform.localPosition;
 
