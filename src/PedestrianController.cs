@@ -497,9 +497,9 @@ public class PedestrianController : MonoBehaviour
         pathIsFree = true;
         laneChangeSensor.transform.localPosition = new Vector3(0f, 0f, 0.7f);
         Vector3 triggerPosition = laneChangeSensor.transform.localPosition;
-        // The sign of lane - newLane decides the side. The sensor is placed 1.3 units to that side
+        // The sign of newLane - lane decides the side. The sensor is placed 1.3 units to that side
         // and 0.7 units forward.
-        triggerPosition.x = Mathf.Sign((float)(lane - newLane)) * 1.3f;
+        triggerPosition.x = Mathf.Sign((float)(newLane - lane)) * 1.3f;
         laneChangeSensor.transform.localPosition = triggerPosition;
         laneChangeSensor.SetActive(true);
         yield return new WaitForSeconds(0.2f);
