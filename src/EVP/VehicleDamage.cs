@@ -378,9 +378,9 @@ namespace EVP
           if (!m_vehicle.vehicleLightManager.LightBackEnabled [index])
           {
            m_vehicle.vehicleLightManager.ListBlobLightBack [index].localScale = Vector3.zero;
-           m_vehicle.vehicleLightManager.ListBlobLightRear [index].localScale = Vector3.zero;
-           m_vehicle.vehicleLightManager.ListBackLight [index].localScale = Vector3.zero;
-           m_vehicle.vehicleLightManager.ListRearLight [index].localScale = Vector3.zero;
+           if (index < m_vehicle.vehicleLightManager.ListBlobLightRear.Count) m_vehicle.vehicleLightManager.ListBlobLightRear [index].localScale = Vector3.zero;
+           if (index < m_vehicle.vehicleLightManager.ListBackLight.Count) m_vehicle.vehicleLightManager.ListBackLight [index].localScale = Vector3.zero;
+           if (index < m_vehicle.vehicleLightManager.ListRearLight.Count) m_vehicle.vehicleLightManager.ListRearLight [index].localScale = Vector3.zero;
            m_vehicle.vehicleLightManager.LightBackEnabled [index] = true;
 
           }
