@@ -104,6 +104,16 @@ public class MissionTests
         Assert.Equal(3, PlayerPrefs.GetInt("CurrentMainMission"));
     }
 
+    // J16: a death drops the heist before its first objective; when it starts again, its marker shows again.
+    [Fact]
+    public void TheHeistStartedAgainAfterADeathShowsItsMarker()
+    {
+        Game.Start(() => Story(2));
+        Game.Do("wait 1", "axis Vertical -1", "wait 12", "axis Vertical 0", "wait 10");
+        Assert.Contains("ObjectiveMarker", Game.Do("wait 4", "screen"));
+        Assert.True(GlobalMissionsManager.IsMissionActive);
+    }
+
     [Fact]
     public void J22_TheRaceStartsInACarAndIsWonWithItsTime()
     {

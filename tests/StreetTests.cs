@@ -55,6 +55,18 @@ public class StreetTests
         Assert.DoesNotContain("playing 1 Scared", screen);
     }
 
+    // J12: the scare lasts only while the player stays in the cell; walking into the next one calms them at once.
+    [Fact]
+    public void ScaredPedestriansCalmDownWhenThePlayerWalksIntoTheNextCell()
+    {
+        Game.Start();
+        Game.Do("wait 30", "axis Mouse_ScrollWheel 1", "wait 0.1", "axis Mouse_ScrollWheel 0", "wait 2", "press Camera", "press Camera", "wait 1");
+        Assert.Contains(" Scared", Game.Do("axis Fire1 1", "wait 0.5", "axis Fire1 0", "screen"));
+        string screen = Game.Do("axis Vertical -1", "wait 2", "axis Vertical 0", "wait 1", "screen");
+        Assert.Matches(@"pedestrians: (\d+) around \(\1 Walking\)", screen);
+        Assert.DoesNotContain("Scared", screen);
+    }
+
     // J14: the props of "propsdata" around the camera; the van hits the hydrant by which the player stands: it is knocked over and sprays.
     [Fact]
     public void TheVanKnocksTheHydrantOverAndItSprays()

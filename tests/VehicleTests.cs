@@ -213,6 +213,22 @@ public class VehicleTests
         Assert.Empty(Game.Exceptions);
     }
 
+    // J24: a car bought from the store while driving is placed beside the driven car, and the player with it.
+    [Fact]
+    public void ACarBoughtWhileDrivingIsPlacedBesideTheDrivenCar()
+    {
+        Game.Start(() => PlayerPrefs.SetFloat("TGCurrency_GC", 2100));
+        WalkNorthTo(GameScene.ParkSouth);
+        Game.Do("press Enter_Vehicle", "wait 4");
+        Vector3 driven = Gm.PlayerCar.transform.position;
+        Game.Do("press OpenGunStore", "click GoToVehicleStore", "click musclecar", "wait 1", "click musclecarBuy", "wait 2");
+        Assert.Equal("musclecar(Clone)", GameScene.Hud.LastCarSpawned.name);
+        Assert.InRange(Flat(GameScene.Hud.LastCarSpawned.transform.position, driven), 0f, 5f);
+        Assert.InRange(Flat(Gm.PlayerCharacter.transform.position, driven), 0f, 5f);
+        Assert.InRange(Gm.PlayerCharacter.transform.position.y, 211f, 214f);
+        Assert.Empty(Game.Exceptions);
+    }
+
     [Fact]
     public void CarDamageRules()
     {
@@ -232,6 +248,11 @@ public class VehicleTests
         Game.Do("wait 5");
         Assert.InRange(car.Health, 8f - 11 * 0.08f, 8f - 10 * 0.08f);
         Assert.False(car.isDestroyed);
+        // More hits while it burns take their tenth but light no second fire: ten or eleven ticks of 0.08 in 5 s.
+        for (int i = 0; i < 3; i++) hits.TakeDamage(new DamageSource { power = 1f, HitPoint = go.transform.position + Vector3.forward });
+        float hit = car.Health;
+        Game.Do("wait 5");
+        Assert.InRange(hit - car.Health, 0.75f, 0.9f);
 
         // Without fire, a hit that takes it to nothing destroys it at once.
         GameObject other = Object.Instantiate(Resources.Load<GameObject>("PlayableVehicles/DefaultCar"), GameScene.SpawnPoint.position + new Vector3(-20f, 0f, 0f), Quaternion.identity);
