@@ -56,7 +56,7 @@ public class PoliceBehaviour : MonoBehaviour {
     private Transform transform;
     private Animator animator;
 
-    const int motionParameter = 988155343;
+    const int selectedWeaponHash = 988155343;
     const int obstacleMask = 768;
     const int shotMask = 33611520;
 
@@ -82,7 +82,7 @@ public class PoliceBehaviour : MonoBehaviour {
     }
 
     public void OnEnableScript() {
-        animator.SetInteger(motionParameter, 2);
+        animator.SetInteger(selectedWeaponHash, 2);
         tpc.NeedApplyExtraTurnRotation = true;
         paused = false;
         heldWeapons.GetChild(WeaponIndex).gameObject.SetActive(true);

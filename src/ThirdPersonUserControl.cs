@@ -77,15 +77,15 @@ public class ThirdPersonUserControl : MonoBehaviour
     private bool inAim; // cached combat aim status
 
     // Animator parameter hashes
-    private const int hashInCoverWeight = 2049674502;
-    private const int hashCoverCorner = -21415237;
-    private const int hashForwardAmount = -1303210471;
-    private const int hashTurnAmount = 673977882;
-    private const int hashAiming = 375046118;
+    private const int hashAimCurve = 2049674502;
+    private const int hashCoverSide = -21415237;
+    private const int hashLateral = -1303210471;
+    private const int hashForward = 673977882;
+    private const int hashCoverEmerge = 375046118;
     private const int hashInCover = -185934046;
-    private const int hashMovableCover = -2015693266;
-    private const int hashInCoverInput = -1287227878;
-    private const int hashDeathPhase = 1814364505;
+    private const int hashCrouch = -2015693266;
+    private const int hashInCombat = -1287227878;
+    private const int hashFallSpeed = 1814364505;
 
     // COVER SETTING
     public bool InCoverAnimation = false;   // inform to other objects that playerController is adjusting to take cover position
@@ -277,8 +277,8 @@ public class ThirdPersonUserControl : MonoBehaviour
     {
         if (inCover)
         {
-            float inCoverWieght = m_Character.m_Animator.GetFloat(hashInCoverWeight);
-            float peekFactor = m_Character.m_Animator.GetFloat(hashCoverCorner);
+            float inCoverWieght = m_Character.m_Animator.GetFloat(hashAimCurve);
+            float peekFactor = m_Character.m_Animator.GetFloat(hashCoverSide);
 
             // Layer 1 follows the in-cover weight curve so the upper-body pose blends in as the
             // character leans out.
@@ -764,8 +764,8 @@ public class ThirdPersonUserControl : MonoBehaviour
                                 // parameters stop it walking or turning while it is paused for the
                                 // blow.
                                 targetsActions.animator.Rebind();
-                                targetsActions.animator.SetFloat(hashTurnAmount, 0);
-                                targetsActions.animator.SetFloat(hashForwardAmount, 0);
+                                targetsActions.animator.SetFloat(hashForward, 0);
+                                targetsActions.animator.SetFloat(hashLateral, 0);
                                 targetsActions.Pause();
 
                                 actionRunning = true;
@@ -815,8 +815,8 @@ public class ThirdPersonUserControl : MonoBehaviour
                                 targetsActions.StopAction();
                                 
                                 targetsActions.animator.Rebind();
-                                targetsActions.animator.SetFloat(hashTurnAmount, 0);
-                                targetsActions.animator.SetFloat(hashForwardAmount, 0);
+                                targetsActions.animator.SetFloat(hashForward, 0);
+                                targetsActions.animator.SetFloat(hashLateral, 0);
 
                                 // The victim takes lethal damage through KillVictim at 0.7 of its
                                 // own stealth animation, not on the player's side.
@@ -1105,7 +1105,7 @@ public class ThirdPersonUserControl : MonoBehaviour
             if (inAim)
             {
                 inAim = false;
-                m_Character.m_Animator.SetBool(hashAiming, false);
+                m_Character.m_Animator.SetBool(hashCoverEmerge, false);
                 m_toggleCombat = false;
             }
             else
@@ -1116,7 +1116,7 @@ public class ThirdPersonUserControl : MonoBehaviour
                     return;
                 }
 
-                m_Character.m_Animator.SetBool(hashAiming, true);
+                m_Character.m_Animator.SetBool(hashCoverEmerge, true);
                 m_toggleCombat = true;
                 untoggleCombatElapsed = 0;
                 inAim = true;
@@ -1141,11 +1141,11 @@ public class ThirdPersonUserControl : MonoBehaviour
         {
             // Snaps the corner parameter to plus or minus 1 so the exit animation plays from a
             // full corner pose instead of a partial peek.
-            m_Character.m_Animator.SetFloat(hashCoverCorner, Mathf.Sign(m_Character.m_Animator.GetFloat(hashCoverCorner)));
+            m_Character.m_Animator.SetFloat(hashCoverSide, Mathf.Sign(m_Character.m_Animator.GetFloat(hashCoverSide)));
 
             m_Character.m_Animator.SetBool(hashInCover, false);
-            m_Character.m_Animator.SetBool(hashMovableCover, false);
-            m_Character.m_Animator.SetBool(hashAiming, false);
+            m_Character.m_Animator.SetBool(hashCrouch, false);
+            m_Character.m_Animator.SetBool(hashCoverEmerge, false);
 
             ThirdPersonView.UseInput = true;
 
@@ -1274,7 +1274,7 @@ public class ThirdPersonUserControl : MonoBehaviour
 
                         idealDir = newCurrentCover.forward;
 
-                        m_Character.m_Animator.SetFloat(hashCoverCorner, newCurrentCover.side);
+                        m_Character.m_Animator.SetFloat(hashCoverSide, newCurrentCover.side);
 
                         transform.position = idealPos;
                         transform.rotation = Quaternion.LookRotation(idealDir);
@@ -1284,8 +1284,8 @@ public class ThirdPersonUserControl : MonoBehaviour
                         idealRot = transform.rotation;
 
                         m_Character.m_Animator.SetBool(hashInCover, true);
-                        m_Character.m_Animator.SetBool(hashInCoverInput, true);
-                        m_Character.m_Animator.SetFloat(hashForwardAmount, 0f);
+                        m_Character.m_Animator.SetBool(hashInCombat, true);
+                        m_Character.m_Animator.SetFloat(hashLateral, 0f);
 
                         OnAnimatorEnterCover();
 
@@ -1333,8 +1333,8 @@ public class ThirdPersonUserControl : MonoBehaviour
 
                         idealDir = forward;
 
-                        m_Character.m_Animator.SetBool(hashMovableCover, true);
-                        m_Character.m_Animator.SetFloat(hashCoverCorner, newCurrentCover.side);
+                        m_Character.m_Animator.SetBool(hashCrouch, true);
+                        m_Character.m_Animator.SetFloat(hashCoverSide, newCurrentCover.side);
 
                         transform.position = idealPos;
                         transform.rotation = Quaternion.LookRotation(idealDir);
@@ -1342,7 +1342,7 @@ public class ThirdPersonUserControl : MonoBehaviour
                         idealRot = transform.rotation;
 
                         m_Character.m_Animator.SetBool(hashInCover, true);
-                        m_Character.m_Animator.SetBool(hashInCoverInput, true); 
+                        m_Character.m_Animator.SetBool(hashInCombat, true); 
  
                         OnAnimatorEnterCover();
 
@@ -1436,14 +1436,14 @@ public class ThirdPersonUserControl : MonoBehaviour
 
         LockCamera();
         
-        m_Character.m_Animator.SetFloat(hashCoverCorner, Mathf.Sign(m_Character.m_Animator.GetFloat(hashCoverCorner)));
+        m_Character.m_Animator.SetFloat(hashCoverSide, Mathf.Sign(m_Character.m_Animator.GetFloat(hashCoverSide)));
 
         m_Character.m_Animator.SetBool(hashInCover, false);
-        m_Character.m_Animator.SetBool(hashMovableCover, false);
-        m_Character.m_Animator.SetBool(hashAiming, false);
-        m_Character.m_Animator.SetBool(hashInCoverInput, false);
+        m_Character.m_Animator.SetBool(hashCrouch, false);
+        m_Character.m_Animator.SetBool(hashCoverEmerge, false);
+        m_Character.m_Animator.SetBool(hashInCombat, false);
 
-        m_Character.m_Animator.SetFloat(hashDeathPhase, 0f);
+        m_Character.m_Animator.SetFloat(hashFallSpeed, 0f);
 
         OnAnimatorExitCover();
 
@@ -1470,7 +1470,7 @@ public class ThirdPersonUserControl : MonoBehaviour
     {
         GTA2GameManager.instance.canvasController.GameOverPanel.SetActive(false);
 
-        GetComponent<ThirdPersonCharacter>().m_Animator.SetFloat(hashDeathPhase, 0f);
+        GetComponent<ThirdPersonCharacter>().m_Animator.SetFloat(hashFallSpeed, 0f);
 
         // Velocities are cleared before teleporting so no fall or spin carries over into the spawn
         // point.

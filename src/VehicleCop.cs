@@ -24,12 +24,12 @@ public class VehicleCop : MonoBehaviour {
     private static int crouchingCoverHash = 1875870926;
     private static int combatGroundedHash = -504459621;
     private static int upperBodyLayer = 1;
-    private const int crouchingBlendHash = 2049674502;
-    private const int speedHash = 673977882;
-    private const int directionHash = -1303210471;
-    private const int sideHash = -21415237;
-    private const int isCrouchingHash = -2015693266;
-    private const int isTargetingHash = -185934046;
+    private const int aimCurveHash = 2049674502;
+    private const int forwardHash = 673977882;
+    private const int lateralHash = -1303210471;
+    private const int coverSideHash = -21415237;
+    private const int crouchHash = -2015693266;
+    private const int inCoverHash = -185934046;
     private const int emergeHash = 375046118;
     private Animator animator;
     private PoliceBehaviour policeBehaviour;
@@ -173,7 +173,7 @@ public class VehicleCop : MonoBehaviour {
         animator.SetLayerWeight(upperBodyLayer, Mathf.Lerp(animator.GetLayerWeight(upperBodyLayer), 0, 10f * Time.deltaTime));
     }
     private void UpdateCover() {
-        float normBlend = animator.GetFloat(crouchingBlendHash);
+        float normBlend = animator.GetFloat(aimCurveHash);
         animator.SetLayerWeight(upperBodyLayer, normBlend);
         // The cop leaves cover if the target is hidden, the cover is moving, or the cop has
         // drifted more than 0.5 units on any axis.
@@ -194,7 +194,7 @@ public class VehicleCop : MonoBehaviour {
                 }
             }
         } else {
-            float normBlend = animator.GetFloat(crouchingBlendHash);
+            float normBlend = animator.GetFloat(aimCurveHash);
             Vector3 dir = ThirdPersonPlayerController.PlayerTransform.position - transform.position;
             Vector3 planarDir = dir;
             planarDir.y = 0f;
@@ -239,11 +239,11 @@ public class VehicleCop : MonoBehaviour {
         }
 
         enterCover = true;
-        animator.SetFloat(speedHash, 0f);
-        animator.SetFloat(directionHash, 0f);
-        animator.SetFloat(sideHash, coverPos.side);
-        animator.SetBool(isCrouchingHash, true);
-        animator.SetBool(isTargetingHash, true);
+        animator.SetFloat(forwardHash, 0f);
+        animator.SetFloat(lateralHash, 0f);
+        animator.SetFloat(coverSideHash, coverPos.side);
+        animator.SetBool(crouchHash, true);
+        animator.SetBool(inCoverHash, true);
 
         Vector3 coverDir = coverPos.referenceTransform.forward;
         Vector3 newPos = coverPos.referenceTransform.position;
@@ -255,11 +255,11 @@ public class VehicleCop : MonoBehaviour {
     }
     private void LeaveCover() {
         leaveCover = true;
-        animator.SetFloat(speedHash, 0f);
-        animator.SetFloat(directionHash, 0f);
+        animator.SetFloat(forwardHash, 0f);
+        animator.SetFloat(lateralHash, 0f);
         animator.SetBool(emergeHash, false);
-        animator.SetBool(isCrouchingHash, false);
-        animator.SetBool(isTargetingHash, false);
+        animator.SetBool(crouchHash, false);
+        animator.SetBool(inCoverHash, false);
     }
     private void Shoot(Vector3 dir) {
         Ray ray = new Ray();
