@@ -226,15 +226,14 @@ public class TGDestroyAircraft : MonoBehaviour
         isAirplaneDead = false;
 
         Vector3 newPosition = TGAircraft.aircraftTransform.position;
-        // Despite its name, this holds the Euler angles.
-        Vector3 newCenterOfMass = TGAircraft.aircraftTransform.eulerAngles;
+        Vector3 newEulerAngles = TGAircraft.aircraftTransform.eulerAngles;
 
         newPosition.y = 500;
-        newCenterOfMass.x = 0;
-        newCenterOfMass.z = 0;
+        newEulerAngles.x = 0;
+        newEulerAngles.z = 0;
 
         TGAircraft.aircraftTransform.position = newPosition;
-        TGAircraft.aircraftTransform.eulerAngles = newCenterOfMass;
+        TGAircraft.aircraftTransform.eulerAngles = newEulerAngles;
 
         TGAircraftFacade.aircraftRigidBody.isKinematic = false;
 
