@@ -47,7 +47,7 @@ public class HealthHandler : MonoBehaviour, IDamageable
     private GameObject TargetGameObject;
     private Animator animator;
     public bool IsPolice;
-    private WaitForSeconds wait1 = new WaitForSeconds(0.1f);
+    private WaitForSeconds wait01 = new WaitForSeconds(0.1f);
 
     #endregion
 
@@ -288,7 +288,7 @@ public class HealthHandler : MonoBehaviour, IDamageable
     {
         // Waits one frame and then 0.1 s before checking the animator state.
         yield return null;
-        yield return wait1;
+        yield return wait01;
         int currentAnimation = animator.GetCurrentAnimatorStateInfo(0).shortNameHash;
         if (currentAnimation != 2065038093 )
         {

@@ -14,7 +14,7 @@ public class NewKnockDown : MonoBehaviour {
     private AnimationActionsController animationAction;
     private Vector3 savedPos;
     private bool IsKnocked;
-    readonly WaitForSeconds wait1 = new WaitForSeconds(0.5f);
+    readonly WaitForSeconds wait05 = new WaitForSeconds(0.5f);
     readonly WaitForSeconds wait3 = new WaitForSeconds(3f);
     void Awake() {
         health = GetComponentInChildren<HealthHandler>();
@@ -86,13 +86,13 @@ public class NewKnockDown : MonoBehaviour {
     /// animation, then 0.5 s before AI control resumes.
     /// </summary>
     IEnumerator GetUpCoroutine() {
-        yield return wait1;
+        yield return wait05;
         smoothTr.MoveTo(new Vector3(transform.position.x, savedPos.y, transform.position.z), 0.35f);
         yield return wait3;
         if (health.IsAlive) {
             pedestrianAction.StartAction(PedestrianActionsController.PedestrianActions.GetUpKnockdown, 0, Random.Range(0, 0.4f));
         }
-        yield return wait1;
+        yield return wait05;
         if (health.IsAlive) {
             if (health.IsPolice) {
                 aiState.ChangeState(1);

@@ -115,8 +115,8 @@ public class ThirdPersonUserControl : MonoBehaviour
 
     private const int coverLayerMask = 4096;
 
-    private WaitForSeconds wait2 = new WaitForSeconds(0.5f);
-    private WaitForSeconds wait3 = new WaitForSeconds(4.5f);
+    private WaitForSeconds wait05 = new WaitForSeconds(0.5f);
+    private WaitForSeconds wait4dot5 = new WaitForSeconds(4.5f);
 
     private bool wasFirstPerson; // save player viewmode state  before enter in cover
 
@@ -927,7 +927,7 @@ public class ThirdPersonUserControl : MonoBehaviour
 
                                     // Damage lands 4.5 seconds later, after the victim animation
                                     // has had time to play.
-                                    StartCoroutine(DoDamageOnPedestrian(wait3));
+                                    StartCoroutine(DoDamageOnPedestrian(wait4dot5));
 
                                     actionRunning = true;
 
@@ -1059,7 +1059,7 @@ public class ThirdPersonUserControl : MonoBehaviour
         }
         else
         {
-            StartCoroutine(DoDamageOnPedestrian(wait2));
+            StartCoroutine(DoDamageOnPedestrian(wait05));
         }
     }
 

@@ -719,7 +719,7 @@ public class TrafficSystemCar : MonoBehaviour
     private const float SuspensionDistance = 0.05f;
     private Ray ray = new Ray();
     private Vector3 RayOriginHeight = new Vector3(0, 2f, 0);
-    private WaitForSeconds wait05 = new WaitForSeconds(0.1f);
+    private WaitForSeconds wait01 = new WaitForSeconds(0.1f);
     private WaitForSeconds wait1 = new WaitForSeconds(1);
     private float distanceFromCamera;
     private bool updateWheelsVisual = false;
@@ -861,7 +861,7 @@ public class TrafficSystemCar : MonoBehaviour
 
     IEnumerator CheckBug()
     {
-        yield return wait05;
+        yield return wait01;
         if (!grounded)
         {
             if (Mathf.Abs(transform.position.y - SpawnedPos.y) > 3)
