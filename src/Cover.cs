@@ -1347,13 +1347,13 @@ public class Cover
     /// </summary>
     public bool LineIntersection(Vector2 p1, Vector2 p2, Vector2 p3, Vector2 p4, ref Vector2 intersection)
     {
-        float minlp; // XMin dos segmentos
-        float maxlp; // XMax dos segmentos
-        float minKf; // YMin dos segmentos
-        float maxKf; // YMax dos segmentos
+        float minX; // XMin dos segmentos
+        float maxX; // XMax dos segmentos
+        float minY; // YMin dos segmentos
+        float maxY; // YMax dos segmentos
 
         float delta1x, delta2x, delta1y, delta2y; // Deltas
-        float delta1z, delta2z, delta3z, delta1ou3;
+        float delta13x, delta2z, delta3z, delta13y;
 
         float dz, numerador;
 
@@ -1364,49 +1364,49 @@ public class Cover
         // evita fazer cálculos desnecessários
         if (delta1x > 0.0f)
         {
-            minlp = p1.x;
-            maxlp = p2.x;
+            minX = p1.x;
+            maxX = p2.x;
         }
         else
         {
-            minlp = p2.x;
-            maxlp = p1.x;
+            minX = p2.x;
+            maxX = p1.x;
         }
         if (delta2x > 0.0f)
         {
-            if (maxlp < p4.x || p3.x < minlp)
+            if (maxX < p4.x || p3.x < minX)
                 return false;
         }
-        else if (maxlp < p3.x || p4.x < minlp)
+        else if (maxX < p3.x || p4.x < minX)
             return false;
         delta1y = p2.y - p1.y;
         delta2y = p3.y - p4.y;
         if (delta1y > 0.0f)
         {
-            minKf = p1.y;
-            maxKf = p2.y;
+            minY = p1.y;
+            maxY = p2.y;
         }
         else
         {
-            minKf = p2.y;
-            maxKf = p1.y;
+            minY = p2.y;
+            maxY = p1.y;
         }
         if (delta2y > 0.0f)
         {
-            if (maxKf < p4.y || p3.y < minKf)
+            if (maxY < p4.y || p3.y < minY)
 
                 return false;
         }
-        else if (maxKf < p3.y || p4.y < minKf)
+        else if (maxY < p3.y || p4.y < minY)
             return false;
 
 
         // Se o programa chegar a este ponto, então existe uma forte possibilidade da existência de um
         // ponto de intersecção. Agora tem que se determinar se esse ponto pertence em simultâneo
         // aos dois segmentos de recta
-        delta1z = p1.x - p3.x;
-        delta1ou3 = p1.y - p3.y;
-        delta3z = delta2y * delta1z - delta2x * delta1ou3;
+        delta13x = p1.x - p3.x;
+        delta13y = p1.y - p3.y;
+        delta3z = delta2y * delta13x - delta2x * delta13y;
         // dz is the cross product of the two directions. Its sign decides which way the range
         // tests in the next steps go.
         dz = delta1y * delta2x - delta1x * delta2y;
@@ -1417,7 +1417,7 @@ public class Cover
         }
         else if (delta3z > 0.0f || delta3z < dz)
             return false;
-        delta2z = delta1x * delta1ou3 - delta1y * delta1z;
+        delta2z = delta1x * delta13y - delta1y * delta13x;
         if (dz > 0)
         {
             if (delta2z < 0.0f || delta2z > dz)

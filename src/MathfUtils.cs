@@ -76,11 +76,11 @@ public class MathfUtils {
 	/// <param name="a">The first vector.</param>
 	/// <param name="b">The second vector.</param>
 	public static float AproximateDistance (Vector3 a, Vector3 b) {
-		float man = Mathf.Abs(a.x - b.x);
-		float chev = Mathf.Abs(a.z - b.z);
+		float dx = Mathf.Abs(a.x - b.x);
+		float dz = Mathf.Abs(a.z - b.z);
 		// With dx 3 and dz 4 this gives (3 + 4 + 4) / 2 = 5.5 against a true 5; only x and z are
 		// used, so height is ignored.
-		return ((man + chev + Mathf.Max(man,chev))/2);
+		return ((dx + dz + Mathf.Max(dx,dz))/2);
 	}
 
 	/// <summary>

@@ -44,11 +44,11 @@ public class Shadow : MonoBehaviour
             if (Physics.Raycast(temp, Vector3.down, out hit, 50, groundLayer, QueryTriggerInteraction.Ignore)) {
                 // Points 1 m behind and ahead, projected onto the ground plane, give the shadow's
                 // heading along slopes.
-                Vector3 prark = myTransform.position + (myTransform.rotation * Vector3.back);
-                Vector3 star = myTransform.position + (myTransform.rotation * Vector3.forward);
-                prark = ProjectPointOnPlane(hit.normal, hit.point, prark);
-                star = ProjectPointOnPlane(hit.normal, hit.point, star);
-                shadowTransform.rotation = Quaternion.LookRotation(prark - star, hit.normal);
+                Vector3 behindPoint = myTransform.position + (myTransform.rotation * Vector3.back);
+                Vector3 aheadPoint = myTransform.position + (myTransform.rotation * Vector3.forward);
+                behindPoint = ProjectPointOnPlane(hit.normal, hit.point, behindPoint);
+                aheadPoint = ProjectPointOnPlane(hit.normal, hit.point, aheadPoint);
+                shadowTransform.rotation = Quaternion.LookRotation(behindPoint - aheadPoint, hit.normal);
                 shadowTransform.Rotate(90, 0, 0, Space.Self);
                 SetShadowY(hit.point.y);
             }

@@ -41,9 +41,9 @@ public class ShadowMesh : MonoBehaviour
     public void UpdatePosition(Vector3 position, Vector3 normal)
     {
         // Only the height changes; horizontal position follows the parent.
-        Vector3 vector3 = this.transform.position;
-        vector3.y = position.y;
-        transform.position = vector3;
+        Vector3 newPosition = this.transform.position;
+        newPosition.y = position.y;
+        transform.position = newPosition;
         transform.rotation = Quaternion.LookRotation(Vector3.ProjectOnPlane(Vector3.forward, normal));
     }
 }
