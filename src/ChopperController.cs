@@ -301,8 +301,8 @@ public class ChopperController : MonoBehaviour
                 {
                     // Throttle below 0.1 is treated as 0.1 so hover smoke never vanishes.
                     float factor = motorInput <= 0.1f ? 0.1f : motorInput;
-                    float jj = 20 * factor;
-                    float ji = 40 * factor;
+                    float minEmission = 20 * factor;
+                    float maxEmission = 40 * factor;
                     if (groundSmokeParticle == null) {
                         // Only one smoke instance is created and then reused, moved to each hit
                         // point.
@@ -314,10 +314,10 @@ public class ChopperController : MonoBehaviour
                     }                    
                     // Smoke speed falls with height, e.g. 4 units up gives start speed 8.
                     float j = 20 - Vector3.Distance(positionToRaycast, hit.point);
-                    var jm = groundSmokeParticle.main;
-                    jm.startSize = factor * Random.Range(3, 5);
-                    jm.startSpeed = j / 2;
-                    groundSmokeParticle.SetEmissionRate(Random.Range(jj, ji));
+                    var smokeMain = groundSmokeParticle.main;
+                    smokeMain.startSize = factor * Random.Range(3, 5);
+                    smokeMain.startSpeed = j / 2;
+                    groundSmokeParticle.SetEmissionRate(Random.Range(minEmission, maxEmission));
                     groundSmokeParticle.gameObject.transform.position = hit.point;
                 }
             }

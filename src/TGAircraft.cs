@@ -207,12 +207,12 @@ public class TGAircraft : MonoBehaviour
     /// OnCollisionStay relies on this tag.
     /// </summary>
     void AddColliderTags() {
-        MeshCollider[] _mcs = FindObjectsOfType<MeshCollider>();
+        MeshCollider[] meshColliders = FindObjectsOfType<MeshCollider>();
 
-        for (int i = 0; i < _mcs.Length; i++)
+        for (int i = 0; i < meshColliders.Length; i++)
         {
-            if (_mcs[i].name.IndexOf("COLLIDER") >= 0) {
-                _mcs[i].tag = "AIRPLANECOLLIDER";
+            if (meshColliders[i].name.IndexOf("COLLIDER") >= 0) {
+                meshColliders[i].tag = "AIRPLANECOLLIDER";
             }
         }
     }
@@ -516,8 +516,8 @@ public class TGAircraft : MonoBehaviour
         // Stall: below 120 km/h (under 10000 kg) or 200 km/h with no wheel touching, vertical
         // velocity is replaced by a fall that grows 0.05 per step up to -10 m/s, reached after 200
         // steps.
-        float ibas = massa < 10000 ? 120f : 200;
-        if (TGAircraftFacade.IAS < ibas && !wheelsManager.anyHitsGround())
+        float stallSpeed = massa < 10000 ? 120f : 200;
+        if (TGAircraftFacade.IAS < stallSpeed && !wheelsManager.anyHitsGround())
         {
             velocityY -= 0.05f;
             velocityY = velocityY < -10 ? -10 : velocityY;

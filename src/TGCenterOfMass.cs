@@ -23,7 +23,7 @@ public class TGCenterOfMass : MonoBehaviour {
 	float time = 0;
 	float f;
 	float difZ;
-	float posHTB;
+	float targetPosZ;
 
 
 	void Start () {
@@ -62,10 +62,10 @@ public class TGCenterOfMass : MonoBehaviour {
 			desloc.y = fastSpeedCenter.y;
 
 			// Linear target, e.g. slow Z 1, fast Z -1 and half of maxIAS gives 0.
-			posHTB = slowSpeedCenter.z - (f * difZ);
+			targetPosZ = slowSpeedCenter.z - (f * difZ);
 			// Moves 0.1 per update toward the target and snaps once within 0.2.
-			posZ = (posZ < posHTB) ? posZ + spd : posZ - spd;
-			posZ = (Mathf.Abs(posZ - posHTB) < spd * 2) ? posHTB : posZ;
+			posZ = (posZ < targetPosZ) ? posZ + spd : posZ - spd;
+			posZ = (Mathf.Abs(posZ - targetPosZ) < spd * 2) ? targetPosZ : posZ;
 
 			desloc.z = posZ;
 

@@ -58,10 +58,10 @@ public class WingManager : MonoBehaviour
                 else flap = (flap - 1) <= 0 ? 0 : flap - 1;
 
                 // Normalized target in [0,1]; with qtde 10, flap 3 gives 0.333.
-                float neww = flap * (1f / (qtde - 1));
+                float flapTime = flap * (1f / (qtde - 1));
 
                 CancelInvoke("pararFlap");
-                Invoke("pararFlap", Mathf.Abs(time - neww) * lenght);
+                Invoke("pararFlap", Mathf.Abs(time - flapTime) * lenght);
 
                 // At either end the clip restarts from 0 or 1 rather than the stored time.
                 animAirplane[animationName].normalizedTime = _flap == 0 ? 0 : (_flap == qtde - 1 ? 1 : time);
