@@ -281,25 +281,25 @@ namespace EVP
   private void ProcessImpact()
   {
    
-   Vector3 vector = Vector3.zero;
-   VehicleFindScript enemy = null;
+   Vector3 impactVector = Vector3.zero;
+   VehicleFindScript otherVehicle = null;
    if (m_vehicle.CurrentCollision.GetComponent<VehicleFindScript> () != null)
    {
-    enemy = m_vehicle.CurrentCollision.GetComponent<VehicleFindScript> ();
+    otherVehicle = m_vehicle.CurrentCollision.GetComponent<VehicleFindScript> ();
    }
 
-   bool EnemyIsBoss = false;
-   // The enemy flag is set for any collided object that carries a VehicleFindScript.
-   if (enemy != null)
+   bool carCrash = false;
+   // The carCrash flag is set for any collided object that carries a VehicleFindScript.
+   if (otherVehicle != null)
    {
-    EnemyIsBoss = true;
+    carCrash = true;
    }
   
    // Every contact with an object not tagged "Player" is reported with zero damage, whatever the
    // speed.
    if (!m_vehicle.CurrentCollision.CompareTag ("Player"))
    {
-    vehicleFindScript.VehicleHit (0f,  m_vehicle.newhitpoint, Quaternion.Euler (m_vehicle.CollisionRot),vehicleFindScript.PlayerInsideThisVehicle, EnemyIsBoss);
+    vehicleFindScript.VehicleHit (0f,  m_vehicle.newhitpoint, Quaternion.Euler (m_vehicle.CollisionRot),vehicleFindScript.PlayerInsideThisVehicle, carCrash);
 
    }
 
@@ -307,16 +307,16 @@ namespace EVP
    // vector of length 0.6 and sqrMagnitude 0.36. That is above 0.25, so parts can break.
    if (this.m_vehicle.localImpactVelocity.sqrMagnitude > this.minVelocity * this.minVelocity)
    {
-    vector = (this.m_vehicle.cachedTransform.TransformDirection (this.m_vehicle.localImpactVelocity) * this.multiplier * 0.02f);
+    impactVector = (this.m_vehicle.cachedTransform.TransformDirection (this.m_vehicle.localImpactVelocity) * this.multiplier * 0.02f);
    }
      
-   if (vector.sqrMagnitude > 0.25f)
+   if (impactVector.sqrMagnitude > 0.25f)
    {
     // Only hard impacts against objects not tagged "Player" damage parts, shake the camera or
     // break glass. With the 0.36 example the hit damage passed on is 0.36 * 15 = 5.4.
     if (m_vehicle.isHardImpact && m_vehicle.CurrentCollision.tag != "Player")
     {
-    vehicleFindScript.VehicleHit (vector.sqrMagnitude * 15, m_vehicle.newhitpoint, Quaternion.Euler (m_vehicle.CollisionRot),false, EnemyIsBoss);
+    vehicleFindScript.VehicleHit (impactVector.sqrMagnitude * 15, m_vehicle.newhitpoint, Quaternion.Euler (m_vehicle.CollisionRot),false, carCrash);
     // Parts 0 to 5 are checked in order and the first match jumps to end, so one hit damages at
     // most one of them. A hood that is already dropped lets a high front hit fall through to the
     // front bumper check. After end, parts 6 and 7 are checked the same way, so a single hit can
@@ -465,9 +465,9 @@ namespace EVP
      }
     }
     endOne:
-    if (vector.sqrMagnitude > 0.3f)
+    if (impactVector.sqrMagnitude > 0.3f)
     {
-     GTA2GameManager.instance.cameraShake.ActivateCameraShake (vector.sqrMagnitude/4 , 0.2f);
+     GTA2GameManager.instance.cameraShake.ActivateCameraShake (impactVector.sqrMagnitude/4 , 0.2f);
      // Glass breaks only once per repair cycle. GlassIsDestroyed is cleared in RepairParts.
      if (!GlassIsDestroyed && GlassObjects.Count > 0)
      {
@@ -520,15 +520,15 @@ namespace EVP
    {
     // The wheels you see are replaced by physics clones at the same pose. The originals are hidden
     // and their colliders turned off, so repair can switch them back on.
-    GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.m_vehicle.wheels[i].wheelTransform.gameObject, this.m_vehicle.wheels[i].wheelTransform.position, this.m_vehicle.wheels[i].wheelTransform.rotation);
+    GameObject wheelClone = UnityEngine.Object.Instantiate<GameObject>(this.m_vehicle.wheels[i].wheelTransform.gameObject, this.m_vehicle.wheels[i].wheelTransform.position, this.m_vehicle.wheels[i].wheelTransform.rotation);
     this.m_vehicle.wheels[i].wheelTransform.gameObject.SetActive(false);
     m_vehicle.wheels[i].wheelCollider.enabled = false;
-    gameObject.transform.SetParent(null, true);
-    gameObject.AddComponent<Rigidbody>().mass = 0.1f;
-    gameObject.GetComponent<Rigidbody>().AddForce(UnityEngine.Random.Range(-15f, 15f), 45f, 0f);
-    gameObject.AddComponent<CapsuleCollider>();
-    gameObject.layer = 26;
-    gameObject.AddComponent<onlyDestroyAfterSeconds>().time = 20f;
+    wheelClone.transform.SetParent(null, true);
+    wheelClone.AddComponent<Rigidbody>().mass = 0.1f;
+    wheelClone.GetComponent<Rigidbody>().AddForce(UnityEngine.Random.Range(-15f, 15f), 45f, 0f);
+    wheelClone.AddComponent<CapsuleCollider>();
+    wheelClone.layer = 26;
+    wheelClone.AddComponent<onlyDestroyAfterSeconds>().time = 20f;
    }
    if (!GlassIsDestroyed)
    {
@@ -639,37 +639,37 @@ namespace EVP
   private float DeformMesh(Mesh mesh, Vector3[] originalMesh, Transform localTransform, Vector3 contactPoint, Vector3 contactVelocity)
   {
    Vector3[] vertices = mesh.vertices;
-   float num = damageRadius * damageRadius;
-   float num2 = maxDisplacement * maxDisplacement;
-   Vector3 vector = localTransform.InverseTransformPoint(contactPoint);
-   Vector3 vector2 = localTransform.InverseTransformDirection(contactVelocity);
-   float num3 = 0f;
-   int num4 = 0;
+   float sqrDamageRadius = damageRadius * damageRadius;
+   float sqrMaxDisplacement = maxDisplacement * maxDisplacement;
+   Vector3 localContactPoint = localTransform.InverseTransformPoint(contactPoint);
+   Vector3 localContactVelocity = localTransform.InverseTransformDirection(contactVelocity);
+   float totalPush = 0f;
+   int movedCount = 0;
    for (int i = 0; i < vertices.Length; i++)
    {
-    float sqrMagnitude = (vector - vertices[i]).sqrMagnitude;
-    if (sqrMagnitude < num)
+    float sqrMagnitude = (localContactPoint - vertices[i]).sqrMagnitude;
+    if (sqrMagnitude < sqrDamageRadius)
     {
      // Falloff is 1 at the contact and 0 at damageRadius. With radius 1, a vertex 0.5 away moved
      // by a local velocity of 2 is pushed 1 plus up to maxVertexFracture of jitter. The clamp
      // below then cuts it back to maxDisplacement from the original.
-     Vector3 vector3 = vector2 * (damageRadius - Mathf.Sqrt(sqrMagnitude)) / damageRadius + UnityEngine.Random.onUnitSphere * maxVertexFracture;
+     Vector3 push = localContactVelocity * (damageRadius - Mathf.Sqrt(sqrMagnitude)) / damageRadius + UnityEngine.Random.onUnitSphere * maxVertexFracture;
 
-     vertices[i] += vector3;
-     Vector3 vector4 = vertices[i] - originalMesh[i];
-     if (vector4.sqrMagnitude > num2)
+     vertices[i] += push;
+     Vector3 offset = vertices[i] - originalMesh[i];
+     if (offset.sqrMagnitude > sqrMaxDisplacement)
      {
-      vertices[i] = originalMesh[i] + vector4.normalized * maxDisplacement;
+      vertices[i] = originalMesh[i] + offset.normalized * maxDisplacement;
      }
-     num3 += vector3.magnitude;
-     num4++;
+     totalPush += push.magnitude;
+     movedCount++;
     }
    }
    mesh.vertices = vertices;
    mesh.RecalculateNormals();
    mesh.RecalculateBounds();
    // Returns the mean push length over the vertices moved, or 0 when none were in range.
-   return (num4 <= 0) ? 0f : (num3 / num4);
+   return (movedCount <= 0) ? 0f : (totalPush / movedCount);
   }
 
   private float DeformNode(Transform T, Vector3 originalLocalPos, Quaternion originalLocalRot, Vector3 contactPoint, Vector3 contactVelocity)
@@ -679,38 +679,38 @@ namespace EVP
    if (!CarSteerDamage)
     return 0f;
    float sqrMagnitude = (contactPoint - T.position).sqrMagnitude;
-   float num = (damageRadius - Mathf.Sqrt(sqrMagnitude)) / damageRadius;
-   float num2 = 0f;
+   float falloff = (damageRadius - Mathf.Sqrt(sqrMagnitude)) / damageRadius;
+   float totalPush = 0f;
    if (sqrMagnitude < damageRadius * damageRadius)
    {
-    Vector3 vector = contactVelocity * num + UnityEngine.Random.onUnitSphere * maxVertexFracture;
-    T.position += vector;
-    Vector3 vector2 = T.localPosition - originalLocalPos;
-    if (vector2.sqrMagnitude > maxDisplacement * maxDisplacement)
+    Vector3 push = contactVelocity * falloff + UnityEngine.Random.onUnitSphere * maxVertexFracture;
+    T.position += push;
+    Vector3 offset = T.localPosition - originalLocalPos;
+    if (offset.sqrMagnitude > maxDisplacement * maxDisplacement)
     {
-     T.localPosition = originalLocalPos + vector2.normalized * maxDisplacement;
+     T.localPosition = originalLocalPos + offset.normalized * maxDisplacement;
     }
-    num2 += vector.magnitude;
+    totalPush += push.magnitude;
    }
    if (sqrMagnitude < nodeDamageRadius * nodeDamageRadius)
    {
-    Vector3 vector3 = AnglesToVector(T.localEulerAngles);
+    Vector3 angles = AnglesToVector(T.localEulerAngles);
     // The limits are built around the current angle, so each call turns the node by at most
     // maxNodeRotation degrees per axis.
-    Vector3 vector4 = new Vector3(maxNodeRotation, maxNodeRotation, maxNodeRotation);
-    Vector3 vector5 = vector3 + vector4;
-    Vector3 vector6 = vector3 - vector4;
-    Vector3 vector7 = num * nodeRotationRate * UnityEngine.Random.onUnitSphere;
-    vector3 += vector7;
+    Vector3 maxRotation = new Vector3(maxNodeRotation, maxNodeRotation, maxNodeRotation);
+    Vector3 maxAngles = angles + maxRotation;
+    Vector3 minAngles = angles - maxRotation;
+    Vector3 rotationDelta = falloff * nodeRotationRate * UnityEngine.Random.onUnitSphere;
+    angles += rotationDelta;
     T.localEulerAngles = new Vector3(
-     Mathf.Clamp(vector3.x, vector6.x, vector5.x),
-     Mathf.Clamp(vector3.y, vector6.y, vector5.y),
-     Mathf.Clamp(vector3.z, vector6.z, vector5.z)
+     Mathf.Clamp(angles.x, minAngles.x, maxAngles.x),
+     Mathf.Clamp(angles.y, minAngles.y, maxAngles.y),
+     Mathf.Clamp(angles.z, minAngles.z, maxAngles.z)
     );
     // Dividing by 45 puts rotation on a scale comparable to the displacement term.
-    num2 += vector7.magnitude / 45f;
+    totalPush += rotationDelta.magnitude / 45f;
    }
-   return num2;
+   return totalPush;
   }
 
   private Vector3 AnglesToVector(Vector3 Angles)
