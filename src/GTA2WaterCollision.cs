@@ -21,11 +21,11 @@ public class GTA2WaterCollision : MonoBehaviour {
     private void OnTriggerExit(Collider other) {
         if (other.CompareTag("MainCamera")) {
             EnableAndDisableEffects(false);
-            var OMG = other.gameObject.GetComponent<GTA2WaterModule>();
+            var waterModule = other.gameObject.GetComponent<GTA2WaterModule>();
             // Walks backwards so destroying spawned effects works from the end of the list;
             // entries already destroyed by their timer are null-equal Unity objects.
-            for (int i = OMG.SpanedObjs.Count - 1; i > -1; i--) {
-                Destroy(OMG.SpanedObjs[i]);
+            for (int i = waterModule.SpanedObjs.Count - 1; i > -1; i--) {
+                Destroy(waterModule.SpanedObjs[i]);
             }
             Destroy(other.gameObject.GetComponent<GTA2WaterModule>());
         }

@@ -27,10 +27,10 @@ public class GetGroundAndPlace : MonoBehaviour
                 for (int j = 0; j < mesh.vertices.Length; j++)
                 {
                     ray.origin = transform.GetChild(i).TransformPoint(mesh.vertices[j]);
-                    RaycastHit salem = new RaycastHit();
-                    if (Physics.Raycast(ray,out salem,100f, bucetaMask))
+                    RaycastHit hit = new RaycastHit();
+                    if (Physics.Raycast(ray,out hit,100f, bucetaMask))
                     {
-                        allPoints.Add(salem.point);
+                        allPoints.Add(hit.point);
                     }
                 }
                 float AvgPoint = 0f;

@@ -60,12 +60,12 @@ public class RepositionWaypoints : MonoBehaviour
                         {
                             Transform crawdPerson = GameObject.CreatePrimitive(PrimitiveType.Sphere).transform;
                             crawdPerson.position = stepPos.position;
-                            PedestrianWaypointData json = new PedestrianWaypointData();
+                            PedestrianWaypointData waypointData = new PedestrianWaypointData();
                             // The int cast happens before the division, so cells truncate toward
                             // zero and cell 0 spans both sides of the origin. The offset step
                             // below compensates for this.
-                            json.i = (int)crawdPerson.position.x / PedestrianManager.PEDESTRIAN_MATRIX_FAR;
-                            json.j = (int)crawdPerson.position.z / PedestrianManager.PEDESTRIAN_MATRIX_FAR;
+                            waypointData.i = (int)crawdPerson.position.x / PedestrianManager.PEDESTRIAN_MATRIX_FAR;
+                            waypointData.j = (int)crawdPerson.position.z / PedestrianManager.PEDESTRIAN_MATRIX_FAR;
 
                             RaycastHit hit;
 
@@ -76,13 +76,13 @@ public class RepositionWaypoints : MonoBehaviour
                             {
                                 f = hit.point.y;
                             }
-                            json.x = crawdPerson.position.x;
-                            json.y = f;
-                            json.z = crawdPerson.position.z;
+                            waypointData.x = crawdPerson.position.x;
+                            waypointData.y = f;
+                            waypointData.z = crawdPerson.position.z;
 
-                            json.xNext = 0;
-                            json.yNext = 0;
-                            json.zNext = 0;
+                            waypointData.xNext = 0;
+                            waypointData.yNext = 0;
+                            waypointData.zNext = 0;
 
                             // A point is linked to the previous one from the same panel only from
                             // segment 3 onward and only when the two ground heights differ by less
@@ -98,18 +98,18 @@ public class RepositionWaypoints : MonoBehaviour
                                 {
                                     f = hit.point.y;
                                 }
-                                if (Mathf.Abs(f - json.y) < 1)
+                                if (Mathf.Abs(f - waypointData.y) < 1)
                                 {
-                                    json.xNext = bef.position.x;
-                                    json.yNext = f;
-                                    json.zNext = bef.position.z;
+                                    waypointData.xNext = bef.position.x;
+                                    waypointData.yNext = f;
+                                    waypointData.zNext = bef.position.z;
                                 }
                             }
 
                             last = crawdPerson;
                             crawdPerson.name = "antes";
 
-                            listaWaysPCoordenadas.Add(json);
+                            listaWaysPCoordenadas.Add(waypointData);
                             listaWaysPInstancias.Add(crawdPerson);
                             DestroyImmediate(crawdPerson.GetComponent<SphereCollider>());
 
