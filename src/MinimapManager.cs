@@ -58,11 +58,11 @@ public class MinimapManager : MonoBehaviour {
         }
 
         // Icons already placed under the map are registered before new ones are added.
-        MinimapItemOnMap[] mii = minimapMapRaw.GetComponentsInChildren<MinimapItemOnMap>();
-        for (int i =0; i< mii.Length; i++)
+        MinimapItemOnMap[] itemsOnMap = minimapMapRaw.GetComponentsInChildren<MinimapItemOnMap>();
+        for (int i =0; i< itemsOnMap.Length; i++)
         {
-            mii[i].minimapManager = this;
-            minimapMapRaw.getListItens().Add(mii[i]);
+            itemsOnMap[i].minimapManager = this;
+            minimapMapRaw.getListItens().Add(itemsOnMap[i]);
 
         }
 

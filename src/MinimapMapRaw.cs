@@ -32,19 +32,19 @@ public class MinimapMapRaw : MonoBehaviour {
     public List<MinimapItemOnMap> getItem(MinimapItem.MinimapItemType typeItem)
     {
         // A fresh list is returned on each call, so changing it does not change the stored items.
-        List<MinimapItemOnMap> lsta = new List<MinimapItemOnMap>();
+        List<MinimapItemOnMap> result = new List<MinimapItemOnMap>();
         if (lstItens == null)
         {
             // Before any item is added this returns an empty list instead of null.
-            return lsta;
+            return result;
         }
         for (int i=0; i< lstItens.Count; i++)
         {
             if (lstItens[i].type == typeItem)
             {
-                lsta.Add(lstItens[i]);
+                result.Add(lstItens[i]);
             }
         }
-        return lsta;
+        return result;
     }
 }

@@ -187,10 +187,10 @@ public class MinimapPathCalculator : MonoBehaviour
                 {
                     if (i + 1 < pointsOnMap.Length)
                     {
-                        PFWaypoint pfw = (PFWaypoint)PFPathFinder.arrayOfPath[i];
+                        PFWaypoint waypoint = (PFWaypoint)PFPathFinder.arrayOfPath[i];
                         Vector2 position = new Vector2(
-                            pfw.transform.position.x / minimapHelper.rectBounds.width,
-                            pfw.transform.position.z / minimapHelper.rectBounds.height);
+                            waypoint.transform.position.x / minimapHelper.rectBounds.width,
+                            waypoint.transform.position.z / minimapHelper.rectBounds.height);
 
                         pointsOnMap[i + 1] = new Vector2(
                             position.x * minimapManager.mapRaw.sizeDelta.x,
