@@ -175,7 +175,7 @@ public class CanvasController : MonoBehaviour
   public Image CDGrenadeIMG;
   public Image GrenadeBtn;
   public TextMeshProUGUI GrenadeCounterText;
-  float cd;
+  float grenadeCooldown;
   public int PlayerGrenadeCount;
   public bool StartGrenadeAction;
 
@@ -721,7 +721,7 @@ public class CanvasController : MonoBehaviour
       PlayerGrenadeCount -= 1;
 
       GrenadeCounterText .text = PlayerGrenadeCount .ToString();
-      cd = 0f;
+      grenadeCooldown = 0f;
 
       StartGrenadeAction = true;
       GrenadeBtn .raycastTarget = false;
@@ -741,11 +741,11 @@ public class CanvasController : MonoBehaviour
   {
     if (StartGrenadeAction)
     {
-      cd += Time .deltaTime;
+      grenadeCooldown += Time .deltaTime;
 
-      CDGrenadeIMG .fillAmount = cd;
+      CDGrenadeIMG .fillAmount = grenadeCooldown;
 
-      if (cd > 0.999f)
+      if (grenadeCooldown > 0.999f)
       {
         StartGrenadeAction = false;
 

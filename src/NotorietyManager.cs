@@ -295,11 +295,11 @@ public class NotorietyManager : MonoBehaviour
                 for (int attempts = 0; attempts < 10; attempts++)
                 {
                     int sectorid = UnityEngine.Random.Range(0, TrafficPoolManager.ActiveSectors.Count);
-                    int wpid = UnityEngine.Random.Range(0, TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray.Length);
+                    int waypointIndex = UnityEngine.Random.Range(0, TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray.Length);
                     //if W is a walk waypoint and outside the player visibility range.
-                    if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].wayPointType == WaypointListItem.WayPointType.People)
+                    if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].wayPointType == WaypointListItem.WayPointType.People)
                     {
-                        float mydist = MathfUtils.ChebyshevDistance(PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].position,
+                        float mydist = MathfUtils.ChebyshevDistance(PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].position,
                             ThirdPersonPlayerController.PlayerTransform.position);
                         // Spawns only between 30 and 100 units from the player in Chebyshev
                         // distance, the same 100-unit limit ForceSpawnMethod uses to recycle
@@ -309,7 +309,7 @@ public class NotorietyManager : MonoBehaviour
                             cop = PoolingManager.Instantiate(PooledObjectType.Cop, ForceSpawnMethod);
                             if (cop != null)
                             {
-                                cop.transform.position = PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].position;
+                                cop.transform.position = PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].position;
                                 cop.GetComponent<PoliceBehaviour>().IsForcedSpawned = true;
                                 break;
                             }
@@ -336,18 +336,18 @@ public class NotorietyManager : MonoBehaviour
                 for (int attempts = 0; attempts < 10; attempts++)
                 {
                     int sectorid = UnityEngine.Random.Range(0, TrafficPoolManager.ActiveSectors.Count);
-                    int wpid = UnityEngine.Random.Range(0, TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray.Length);
+                    int waypointIndex = UnityEngine.Random.Range(0, TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray.Length);
                     //if W is a walk waypoint and outside the player visibility range.
-                    if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].wayPointType == WaypointListItem.WayPointType.People)
+                    if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].wayPointType == WaypointListItem.WayPointType.People)
                     {
-                        float mydist = MathfUtils.ChebyshevDistance(PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].position,
+                        float mydist = MathfUtils.ChebyshevDistance(PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].position,
                             ThirdPersonPlayerController.PlayerTransform.position);
                         if (mydist >= 30 && mydist <= 100)
                         {
                             cop = PoolingManager.Instantiate(PooledObjectType.SWAT, ForceSpawnMethod);
                             if (cop != null)
                             {
-                                cop.transform.position = PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].position;
+                                cop.transform.position = PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].position;
                                 cop.GetComponent<PoliceBehaviour>().IsForcedSpawned = true;
                                 break;
                             }
@@ -373,11 +373,11 @@ public class NotorietyManager : MonoBehaviour
                 for (int attempts = 0; attempts < 10; attempts++)
                 {
                     int sectorid = UnityEngine.Random.Range(0, TrafficPoolManager.ActiveSectors.Count);
-                    int wpid = UnityEngine.Random.Range(0, TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray.Length);
-                    if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].wayPointType == WaypointListItem.WayPointType.Car
-                        && !PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].ParkWaypoint)
+                    int waypointIndex = UnityEngine.Random.Range(0, TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray.Length);
+                    if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].wayPointType == WaypointListItem.WayPointType.Car
+                        && !PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].ParkWaypoint)
                     {
-                        float mydist = MathfUtils.ChebyshevDistance(PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].position,
+                        float mydist = MathfUtils.ChebyshevDistance(PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].position,
                             ThirdPersonPlayerController.PlayerTransform.position);
                         if (mydist >= 30 && mydist <= 100)
                         {
@@ -385,21 +385,21 @@ public class NotorietyManager : MonoBehaviour
                             if (cop != null)
                             {
                                 cop.GetComponent<AIPoliceCar>().IsForcedSpawned = true;
-                                var pos = PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].position;
+                                var pos = PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].position;
                                 Vector3 dir;
                                 // The car faces its next linked waypoint, then right, then left,
                                 // and faces the player if the waypoint has no links.
-                                if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].next != -1)
+                                if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].next != -1)
                                 {
-                                    dir = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].next].position;
+                                    dir = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].next].position;
                                 }
-                                else if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].right != -1)
+                                else if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].right != -1)
                                 {
-                                    dir = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].right].position;
+                                    dir = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].right].position;
                                 }
-                                else if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].left != -1)
+                                else if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].left != -1)
                                 {
-                                    dir = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].left].position;
+                                    dir = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].left].position;
                                 }
                                 else
                                 {
@@ -471,11 +471,11 @@ public class NotorietyManager : MonoBehaviour
                 for (int attempts = 0; attempts < 10; attempts++)
                 {
                     int sectorid = UnityEngine.Random.Range(0, TrafficPoolManager.ActiveSectors.Count);
-                    int wpid = UnityEngine.Random.Range(0, TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray.Length);
-                    if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].wayPointType == WaypointListItem.WayPointType.Car
-                        && !PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].ParkWaypoint)
+                    int waypointIndex = UnityEngine.Random.Range(0, TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray.Length);
+                    if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].wayPointType == WaypointListItem.WayPointType.Car
+                        && !PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].ParkWaypoint)
                     {
-                        float mydist = MathfUtils.ChebyshevDistance(PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].position,
+                        float mydist = MathfUtils.ChebyshevDistance(PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].position,
                             ThirdPersonPlayerController.PlayerTransform.position);
                         if (mydist >= 30 && mydist <= 100)
                         {
@@ -483,24 +483,24 @@ public class NotorietyManager : MonoBehaviour
                             if (cop != null)
                             {
                                 cop.GetComponent<PoliceTank>().IsForcedSpawned = true;
-                                var pos = PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].position;
+                                var pos = PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].position;
                                 Vector3 dir;
-                                if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].next != -1)
+                                if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].next != -1)
                                 {
-                                    dir = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].next].position;
+                                    dir = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].next].position;
                                     // The tank's traffic target is set to the same waypoint it
                                     // faces.
-                                    cop.GetComponent<TrafficSystemCar>().targetWaypoint = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].next];
+                                    cop.GetComponent<TrafficSystemCar>().targetWaypoint = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].next];
                                 }
-                                else if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].right != -1)
+                                else if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].right != -1)
                                 {
-                                    dir = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].right].position;
-                                    cop.GetComponent<TrafficSystemCar>().targetWaypoint = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].right];
+                                    dir = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].right].position;
+                                    cop.GetComponent<TrafficSystemCar>().targetWaypoint = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].right];
                                 }
-                                else if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].left != -1)
+                                else if (PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].left != -1)
                                 {
-                                    dir = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].left].position;
-                                    cop.GetComponent<TrafficSystemCar>().targetWaypoint = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[wpid]].left];
+                                    dir = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].left].position;
+                                    cop.GetComponent<TrafficSystemCar>().targetWaypoint = PathFinder.path[PathFinder.path[TrafficPoolManager.ActiveSectors[sectorid].WayPointsAttachedArray[waypointIndex]].left];
                                 }
                                 else
                                 {

@@ -25,7 +25,7 @@ public class PedestrianPoolObject : MonoBehaviour
 
     public GameObject targetGameoObj;
 
-    Vector2 pp, tp;
+    Vector2 position2D, target2D;
 
     public RuntimeAnimatorController PedestrianAnimator;
     public RuntimeAnimatorController CombatAnimator;
@@ -215,8 +215,8 @@ public class PedestrianPoolObject : MonoBehaviour
                     actionController.StartAction(PedestrianActionsController.PedestrianActions.Walk, 0);
                     firstPosition = transform.position;
                     transform.LookAt(targetWalkEnd);
-                    tp.x = targetWalkEnd.x;
-                    tp.y = targetWalkEnd.z;
+                    target2D.x = targetWalkEnd.x;
+                    target2D.y = targetWalkEnd.z;
                     walkingTowardsTarget = true;
                 }
                 if (!stopWalking)
@@ -229,13 +229,13 @@ public class PedestrianPoolObject : MonoBehaviour
                     ctdPerformance++;
                     if (ctdPerformance % 10 == 0)
                     {
-                        pp.x = transform.position.x;
-                        pp.y = transform.position.z;
+                        position2D.x = transform.position.x;
+                        position2D.y = transform.position.z;
                     }
 
                     // Arrival uses a Manhattan distance on x and z below 1. For example, offsets
                     // of 0.4 and 0.5 give 0.9, which counts as arrived.
-                    if (ManhattanDistance(pp, tp) < 1f)
+                    if (ManhattanDistance(position2D, target2D) < 1f)
                     {
                         stopWalking = true;
                         waitAfterWalk = Random.Range(2, 4);
@@ -251,14 +251,14 @@ public class PedestrianPoolObject : MonoBehaviour
                         if (walkingTowardsTarget)
                         {
                             walkingTowardsTarget = false;
-                            tp.x = targetWalkBegin.x;
-                            tp.y = targetWalkBegin.z;
+                            target2D.x = targetWalkBegin.x;
+                            target2D.y = targetWalkBegin.z;
                         }
                         else
                         {
                             walkingTowardsTarget = true;
-                            tp.x = targetWalkEnd.x;
-                            tp.y = targetWalkEnd.z;
+                            target2D.x = targetWalkEnd.x;
+                            target2D.y = targetWalkEnd.z;
                         }
                     }
                 }

@@ -274,11 +274,11 @@ public class TrafficSystem : MonoBehaviour
 		
 		vehicleList = cars.GetComponentsInChildren<TrafficSystemCar>(true);
 
-		foreach (TrafficSystemCar tsc in vehicleList)
+		foreach (TrafficSystemCar car in vehicleList)
 		{
-			tsc.transform.name = "Vehicle" + carNumb;
+			car.transform.name = "Vehicle" + carNumb;
 			carNumb++;
-			inactiveCars.Add(tsc);
+			inactiveCars.Add(car);
 		}
 		// Started by name, so StopAllCoroutines in PausarTrafficSystem also stops it.
 		StartCoroutine ("Reposicionar");

@@ -515,13 +515,13 @@ public class VehicleFindScript : MonoBehaviour
     // Coroutine "Logic" to spawn money randomly
     IEnumerator MoneyDrop(int min, int max, int chance, float ForceMultiplier)
     {
-        // Money drops with a 1 in chance probability, in Rd pieces with min inclusive and max
+        // Money drops with a 1 in chance probability; the piece count has min inclusive and max
         // exclusive. The component turns itself off afterwards.
         if (Random.Range(0, chance) == 0)
         {
             money = effectsM.MoneyPrefab;
-            int Rd = Random.Range(min, max);
-            for (int i = 0; i < Rd; i++)
+            int pieces = Random.Range(min, max);
+            for (int i = 0; i < pieces; i++)
             {
                 var posForce = new Vector3(transform.position.x + Random.Range(-1, 1f), transform.position.y + Random.Range(2f, 3f), transform.position.z + Random.Range(-1, 1f));
                 yield return FixedWaitForSeconds.wait015;
