@@ -306,7 +306,7 @@ public class ChopperController : MonoBehaviour
                     if (groundSmokeParticle == null) {
                         // Only one smoke instance is created and then reused, moved to each hit
                         // point.
-                        GameObject clone = (GameObject)Instantiate(GroundSmoke, hit.point, GroundSmoke.transform.rotation);
+                        GameObject clone = Instantiate(GroundSmoke, hit.point, GroundSmoke.transform.rotation);
                         groundSmokeParticle = clone.GetComponent<ParticleSystem>();                        
                     }
                     if (!groundSmokeParticle.isPlaying) {

@@ -21,7 +21,7 @@ public class EffectsDamageViewer : MonoBehaviour
 	{
 		if (GTA2GameManager.instance.effectsM.SparklePool.Count < 10)
 		{
-			GameObject sparkle = GameObject.Instantiate(GTA2GameManager.instance.effectsM.CarSparkle, ExplosionPos + TranslateOffset, ExplosionRot) as GameObject;
+			GameObject sparkle = GameObject.Instantiate(GTA2GameManager.instance.effectsM.CarSparkle, ExplosionPos + TranslateOffset, ExplosionRot);
 			GTA2GameManager.instance.effectsM.SparklePool.Add(sparkle);
 			// Each sparkle disables itself after 1 second, so it can be reused.
 			sparkle.GetComponent<OnlyDisableAfterSeconds>().DelayDisable(1f);

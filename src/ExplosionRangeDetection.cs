@@ -57,7 +57,7 @@ public class ExplosionRangeDetection : MonoBehaviour
 		// The first 10 explosions are instantiated. After that, pool entries are reused in
 		// round-robin order, indices 0 to 9.
 		if (changeCharacter.FireExplosionPool.Count < 10) {
-			GameObject fireExplosionPrefab = (GameObject)Instantiate (changeCharacter.fireExplosion, ExplosionPos + TranslateOffset, ExplosionRot);
+			GameObject fireExplosionPrefab = Instantiate (changeCharacter.fireExplosion, ExplosionPos + TranslateOffset, ExplosionRot);
 			changeCharacter.FireExplosionPool.Add (fireExplosionPrefab);
 			fireExplosionPrefab.GetComponent<OnlyDisableAfterSeconds> ().DelayDisable (5f);
 			fireExplosionPrefab.GetComponent<AudioSource> ().Play ();

@@ -220,7 +220,7 @@ public class MinimapManager : MonoBehaviour {
             // visible.
             if (lstItens[i].itemType == itemType)
             {
-                GameObject objeto = (GameObject)GameObject.Instantiate(lstItens[i].itemPrefab);
+                GameObject objeto = GameObject.Instantiate(lstItens[i].itemPrefab);
                 // Icons keep their world position while reparented, then their scale is reset to
                 // 1.
                 objeto.transform.SetParent(mapRaw.transform, true);

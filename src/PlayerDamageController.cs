@@ -80,7 +80,7 @@ public class PlayerDamageController : MonoBehaviour
     public void Burn() {
         if (!isBurning) {
             if (newFire == null) {
-                newFire = (GameObject)Instantiate(changeCharacter.peopleFire, FirePoint.position, changeCharacter.peopleFire.transform.rotation);
+                newFire = Instantiate(changeCharacter.peopleFire, FirePoint.position, changeCharacter.peopleFire.transform.rotation);
                 newFire.transform.parent = transform;
             } else {
                 newFire.SetActive(true);
@@ -228,7 +228,7 @@ public class PlayerDamageController : MonoBehaviour
             // Blood particles form a ring buffer of 10: the first ten are created, after which the
             // oldest is reused by index and wraps 9 to 0.
             if (changeCharacter.BloodParticlePool.Count < 10) {
-                GameObject newParticle = (GameObject)Instantiate(changeCharacter.BloodParticle, FirePoint.position, Quaternion.identity);
+                GameObject newParticle = Instantiate(changeCharacter.BloodParticle, FirePoint.position, Quaternion.identity);
                 changeCharacter.BloodParticlePool.Add(newParticle);
                 newParticle.GetComponent<OnlyDisableAfterSeconds>().DelayDisable(2f);
             }

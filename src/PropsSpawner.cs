@@ -184,7 +184,7 @@ public class PropsSpawner
 							spawnedProps [x, y].Add (availableProps [propInfos [x, y] [i].prefabName] [0]);
 							availableProps [propInfos [x, y] [i].prefabName].RemoveAt (0);
 						}	else {
-							ObjectReference objectReference = new ObjectReference (UnityEngine.Object.Instantiate (objectsPrefabsToSpawn [propInfos [x, y] [i].prefabName]) as GameObject, propInfos [x, y] [i].prefabName);
+							ObjectReference objectReference = new ObjectReference (UnityEngine.Object.Instantiate (objectsPrefabsToSpawn [propInfos [x, y] [i].prefabName]), propInfos [x, y] [i].prefabName);
 							spawnedProps [x, y].Add (objectReference);
 							objectReference.ActivateOnInfo (propInfos [x, y] [i]);
 						}
@@ -205,7 +205,7 @@ public class PropsSpawner
 							spawnedProps [x, y].Add (availableProps [propInfos [x, y] [i].prefabName] [0]);
 							availableProps [propInfos [x, y] [i].prefabName].RemoveAt (0);
 						} else {
-							ObjectReference objectReference = new ObjectReference (UnityEngine.Object.Instantiate (objectsPrefabsToSpawn [propInfos [x, y] [i].prefabName]) as GameObject, propInfos [x, y] [i].prefabName);
+							ObjectReference objectReference = new ObjectReference (UnityEngine.Object.Instantiate (objectsPrefabsToSpawn [propInfos [x, y] [i].prefabName]), propInfos [x, y] [i].prefabName);
 							spawnedProps [x, y].Add (objectReference);
 							objectReference.ActivateOnInfo (propInfos [x, y] [i]);
 						}
@@ -228,7 +228,7 @@ public class PropsSpawner
 							spawnedProps [x, y].Add (availableProps [propInfos [x, y] [i].prefabName] [0]);
 							availableProps [propInfos [x, y] [i].prefabName].RemoveAt (0);
 						} else {
-							ObjectReference objectReference = new ObjectReference (UnityEngine.Object.Instantiate (objectsPrefabsToSpawn [propInfos [x, y] [i].prefabName]) as GameObject, propInfos [x, y] [i].prefabName);
+							ObjectReference objectReference = new ObjectReference (UnityEngine.Object.Instantiate (objectsPrefabsToSpawn [propInfos [x, y] [i].prefabName]), propInfos [x, y] [i].prefabName);
 							spawnedProps [x, y].Add (objectReference);
 							objectReference.ActivateOnInfo (propInfos [x, y] [i]);
 						}
@@ -248,7 +248,7 @@ public class PropsSpawner
 							spawnedProps [x, y].Add (availableProps [propInfos [x, y] [i].prefabName] [0]);
 							availableProps [propInfos [x, y] [i].prefabName].RemoveAt (0);
 						} else {
-							ObjectReference objectReference = new ObjectReference (UnityEngine.Object.Instantiate (objectsPrefabsToSpawn [propInfos [x, y] [i].prefabName]) as GameObject, propInfos [x, y] [i].prefabName);
+							ObjectReference objectReference = new ObjectReference (UnityEngine.Object.Instantiate (objectsPrefabsToSpawn [propInfos [x, y] [i].prefabName]), propInfos [x, y] [i].prefabName);
 							spawnedProps [x, y].Add (objectReference);
 							objectReference.ActivateOnInfo (propInfos [x, y] [i]);
 						}
@@ -436,7 +436,7 @@ public class PropsSpawner
 						spawnedProps [x, y].Add (availableProps [propInfos [x, y] [i].prefabName] [0]);
 						availableProps [propInfos [x, y] [i].prefabName].RemoveAt (0);
 					}else {
-						ObjectReference objectReference = new ObjectReference (UnityEngine.Object.Instantiate (objectsPrefabsToSpawn [propInfos [x, y] [i].prefabName]) as GameObject, propInfos [x, y] [i].prefabName);
+						ObjectReference objectReference = new ObjectReference (UnityEngine.Object.Instantiate (objectsPrefabsToSpawn [propInfos [x, y] [i].prefabName]), propInfos [x, y] [i].prefabName);
 						spawnedProps [x, y].Add (objectReference);
 						objectReference.ActivateOnInfo (propInfos [x, y] [i]);
 					}

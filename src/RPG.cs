@@ -107,7 +107,7 @@ public class Rpg : MonoBehaviour
 	{
 		// Up to 5 bullets are created, then reused in round-robin order, indices 0 to 4.
 		if (changeChar.RpgBulletPool.Count < 5) {
-			GameObject BulletPrefab = (GameObject)Instantiate (changeChar.TankBullet, Pos + TranslateOffset, Rot);
+			GameObject BulletPrefab = Instantiate (changeChar.TankBullet, Pos + TranslateOffset, Rot);
 			changeChar.RpgBulletPool.Add (BulletPrefab);
 			BulletPrefab.GetComponent<OnlyDisableAfterSeconds> ().DelayDisable (5f);
 			BulletPrefab.AddComponent<RpgBullet>().GunPower = GunPower;

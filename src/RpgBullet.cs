@@ -59,7 +59,7 @@ public class RpgBullet : MonoBehaviour
         // index wraps 9 -> 0 so the oldest one is reused.
         if (changeCharacter.FireExplosionPool.Count < 10)
         {
-            GameObject newObj = Instantiate(changeCharacter.fireExplosion, ExplosionPos + TranslateOffset, ExplosionRot) as GameObject;
+            GameObject newObj = Instantiate(changeCharacter.fireExplosion, ExplosionPos + TranslateOffset, ExplosionRot);
             changeCharacter.FireExplosionPool.Add(newObj);
             newObj.GetComponent<OnlyDisableAfterSeconds>().DelayDisable(5);
         }

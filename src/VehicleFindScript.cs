@@ -352,7 +352,7 @@ public class VehicleFindScript : MonoBehaviour
         // with an index that wraps from 9 to 0.
         if ( effectsM.SparklePool.Count < 10 )
         {
-            GameObject Sparkle = Instantiate( effectsM.CarSparkle, ExplosionPos + TranslateOffset, ExplosionRot ) as GameObject;
+            GameObject Sparkle = Instantiate( effectsM.CarSparkle, ExplosionPos + TranslateOffset, ExplosionRot );
             effectsM.SparklePool.Add( Sparkle );
             Sparkle.GetComponent<OnlyDisableAfterSeconds>( ).DelayDisable( 1f );
         }
@@ -380,7 +380,7 @@ public class VehicleFindScript : MonoBehaviour
     {
         if ( effectsM.ExplosionPool.Count < 10 )
         {
-            GameObject Explosion = Instantiate( effectsM.CarExplosion, ExplosionPos + TranslateOffset, ExplosionRot ) as GameObject;
+            GameObject Explosion = Instantiate( effectsM.CarExplosion, ExplosionPos + TranslateOffset, ExplosionRot );
             effectsM.ExplosionPool.Add( Explosion );
             Explosion.GetComponent<OnlyDisableAfterSeconds>( ).DelayDisable( 5f );
         }
@@ -419,7 +419,7 @@ public class VehicleFindScript : MonoBehaviour
     {
         if ( effectsM.FireExplosionPool.Count < 10 )
         {
-            GameObject Explosion = Instantiate( effectsM.FireExplosion, ExplosionPos + TranslateOffset, ExplosionRot ) as GameObject;
+            GameObject Explosion = Instantiate( effectsM.FireExplosion, ExplosionPos + TranslateOffset, ExplosionRot );
             effectsM.FireExplosionPool.Add( Explosion );
             // Parenting makes the explosion follow the vehicle. A reused pooled explosion stays
             // under its last parent when setParent is false.
@@ -594,7 +594,7 @@ public class VehicleFindScript : MonoBehaviour
     /// <param name="NeedShapeChange">If the vfx will need probes to change the shapesize</param>
     public void CreateObjectFire( Vector3 Pos, bool NeedParent, Vector3 ShapeSize, float ParticleSize, bool NeedShapeChange )
     {
-        GameObject particle = Instantiate( effectsM.PeopleFire, Pos, effectsM.PeopleFire.transform.rotation ) as GameObject;
+        GameObject particle = Instantiate( effectsM.PeopleFire, Pos, effectsM.PeopleFire.transform.rotation );
         FireParticle = particle.GetComponent<ParticleSystem>( );
         if ( NeedShapeChange )
         {
@@ -616,7 +616,7 @@ public class VehicleFindScript : MonoBehaviour
     {
         if ( effectsM.NewSparklePool.Count < 10 )
         {
-            GameObject newsparkle = Instantiate( effectsM.NewCarSparkle, pos, rot ) as GameObject;
+            GameObject newsparkle = Instantiate( effectsM.NewCarSparkle, pos, rot );
             effectsM.NewSparklePool.Add( newsparkle );
             ParticleSystem part = newsparkle.GetComponent<ParticleSystem>( );
             var emission = part.emission;
@@ -669,7 +669,7 @@ public class VehicleFindScript : MonoBehaviour
     {
         if (effectsM.GlassParticlePool.Count < 10)
         {
-            GameObject p = Instantiate(effectsM.GlassParticle, SpawnPos + TranslateOffset, SpawnRot) as GameObject;
+            GameObject p = Instantiate(effectsM.GlassParticle, SpawnPos + TranslateOffset, SpawnRot);
             effectsM.GlassParticlePool.Add(p);
             p.GetComponent<OnlyDisableAfterSeconds>( ).DelayDisable( 1f );
         }
@@ -694,7 +694,7 @@ public class VehicleFindScript : MonoBehaviour
         yield return FixedWaitForSeconds.wait3;
         if (effectsM.SmokePool.Count < 10)
         {
-            GameObject particle = Instantiate(effectsM.ParticleSmoke, TargetPoint.position, effectsM.ParticleSmoke.transform.rotation) as GameObject;
+            GameObject particle = Instantiate(effectsM.ParticleSmoke, TargetPoint.position, effectsM.ParticleSmoke.transform.rotation);
             effectsM.SmokePool.Add(particle);
             particle.GetComponent<OnlyDisableAfterSeconds>( ).DelayDisable( 20f );
         }
@@ -720,7 +720,7 @@ public class VehicleFindScript : MonoBehaviour
         yield return new WaitForSeconds(time);
         if (effectsM.SmokePool.Count < 10)
         {
-            GameObject particle = Instantiate(effectsM.ParticleSmoke, pos, effectsM.ParticleSmoke.transform.rotation) as GameObject;
+            GameObject particle = Instantiate(effectsM.ParticleSmoke, pos, effectsM.ParticleSmoke.transform.rotation);
             effectsM.SmokePool.Add(particle);
             // As in CreateObjectFire, this Set changes a copy and leaves the particle's shape
             // unchanged.
