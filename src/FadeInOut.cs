@@ -17,7 +17,7 @@ public class FadeInOut : MonoBehaviour {
 
     public void EnableFade(bool FadeInvar, bool FadeOutvar, bool fadeOutAutomatic, float fadeinSpeed, float fadeoutSpeed)
     {
-        if ((Object)myImage == (Object)null)
+        if (myImage == null)
         {
             myImage = this.GetComponent<Image>();
         }

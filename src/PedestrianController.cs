@@ -302,7 +302,7 @@ public class PedestrianController : MonoBehaviour
                         }
                     }
                 }
-                lanePosition = (Mathf.Sign((float)lane) * (targetWaypoint.laneDistance * (Mathf.Abs((float)lane)) - targetWaypoint.laneDistance / 2f));
+                lanePosition = (Mathf.Sign(lane) * (targetWaypoint.laneDistance * (Mathf.Abs((float)lane)) - targetWaypoint.laneDistance / 2f));
             }
 
         }
@@ -327,7 +327,7 @@ public class PedestrianController : MonoBehaviour
                 }
                 // With an odd lane count, lane 0 is the centre line, so the offset is lane times
                 // laneDistance. For example, lane -1 with a distance of 3 gives -3.
-                lanePosition = (Mathf.Sign((float)lane) * targetWaypoint.laneDistance * (Mathf.Abs((float)lane)));
+                lanePosition = (Mathf.Sign(lane) * targetWaypoint.laneDistance * (Mathf.Abs((float)lane)));
             }
         }
 
@@ -448,12 +448,12 @@ public class PedestrianController : MonoBehaviour
                     {
                         if (Mathf.Abs(lane) == Mathf.CeilToInt(targetWaypoint.lanes / 2))
                         {
-                            newLane = lane + (int)Mathf.Sign((float)lane) * -1;
+                            newLane = lane + (int)Mathf.Sign(lane) * -1;
                             // With an even lane count, lane 0 does not exist, so moving inward
                             // from ±1 jumps to ∓1.
                             if (targetWaypoint.lanes % 2 == 0 && newLane == 0)
                             {
-                                newLane = newLane + -(int)Mathf.Sign((float)lane);
+                                newLane = newLane + -(int)Mathf.Sign(lane);
                             }
                         }
                         else
@@ -499,7 +499,7 @@ public class PedestrianController : MonoBehaviour
         Vector3 triggerPosition = laneChangeSensor.transform.localPosition;
         // The sign of newLane - lane decides the side. The sensor is placed 1.3 units to that side
         // and 0.7 units forward.
-        triggerPosition.x = Mathf.Sign((float)(newLane - lane)) * 1.3f;
+        triggerPosition.x = Mathf.Sign(newLane - lane) * 1.3f;
         laneChangeSensor.transform.localPosition = triggerPosition;
         laneChangeSensor.SetActive(true);
         yield return new WaitForSeconds(0.2f);

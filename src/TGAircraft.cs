@@ -338,7 +338,7 @@ public class TGAircraft : MonoBehaviour
                 iasMult = iasMult <= 1 ? 1 : iasMult;
                 // Below 20 m the force is cut to a tenth, and relacaoAltitude scales it from 0 on
                 // the ground to 1 at 30 m; 15 m gives 0.5.
-                float turFor = TGAircraftFacade.altimeterAltitude < 20f ? (float)turbulenceForce / 10 : (float)turbulenceForce;
+                float turFor = TGAircraftFacade.altimeterAltitude < 20f ? turbulenceForce / 10 : turbulenceForce;
                 turFor *= iasMult;
                 float relacaoAltitude =  TGStaticsAndTools.clamp(TGAircraftFacade.altimeterAltitude / 30,0,1);
                 forceTurbulence = new Vector3(impX * turFor, turFor * (turbulenceUp ? 1 : -1), impZ * turFor) * deslocMass * relacaoAltitude;
