@@ -508,9 +508,9 @@ public class CanvasController : MonoBehaviour
 
     // OpenedObjects uses fixed codes for open screens: 1 store, 2 reload, 3 keyboard, 4 options.
     if (OptionsOpened)
-      GTA2GameManager .instance .OpenedObjects .Add(4);
+      GTA2GameManager .instance .OpenedObjects .Add((int)GTA2GameManager .OpenableObjects .OptionsScreen);
     else
-      GTA2GameManager .instance .OpenedObjects .Remove(4);
+      GTA2GameManager .instance .OpenedObjects .Remove((int)GTA2GameManager .OpenableObjects .OptionsScreen);
   }
 
   public void OpenReloadStore ()
@@ -521,11 +521,11 @@ public class CanvasController : MonoBehaviour
 
     if (ReloadOpened)
     {
-      GTA2GameManager .instance .OpenedObjects .Add(2);
+      GTA2GameManager .instance .OpenedObjects .Add((int)GTA2GameManager .OpenableObjects .ReloadScreen);
       GTA2GameManager .instance .ChangeCusorState(false);
     }
     else
-      GTA2GameManager .instance .OpenedObjects .Remove(2);
+      GTA2GameManager .instance .OpenedObjects .Remove((int)GTA2GameManager .OpenableObjects .ReloadScreen);
   }
 
   public void ChangeVehicleColor (Color newcolor)
@@ -633,9 +633,9 @@ public class CanvasController : MonoBehaviour
     GTA2GameManager .instance .ChangeCusorState(!KeyboardScreenIsOpen);
 
     if (KeyboardScreenIsOpen)
-      GTA2GameManager .instance .OpenedObjects .Add(3);
+      GTA2GameManager .instance .OpenedObjects .Add((int)GTA2GameManager .OpenableObjects .KeyboardConfigScreen);
     else
-      GTA2GameManager .instance .OpenedObjects .Remove(3);
+      GTA2GameManager .instance .OpenedObjects .Remove((int)GTA2GameManager .OpenableObjects .KeyboardConfigScreen);
   }
 
   //Comprar os itens no jogo por dinheiro real.
@@ -961,7 +961,7 @@ public class CanvasController : MonoBehaviour
         Time .timeScale = .05f;
 
         //Adiciona o objeto na lista de objetos visíveis no jogo.
-        GTA2GameManager .instance .OpenedObjects .Add(1);
+        GTA2GameManager .instance .OpenedObjects .Add((int)GTA2GameManager .OpenableObjects .Store);
 
         AutoAimHandler .CollidersQuery .Clear();
       }
@@ -997,7 +997,7 @@ public class CanvasController : MonoBehaviour
         //Volta o time scale para o estado normal
         TGTools .PauseGame(false);
         GTA2GameManager .instance .ChangeCusorState(true);
-        GTA2GameManager .instance .OpenedObjects .Remove(1);
+        GTA2GameManager .instance .OpenedObjects .Remove((int)GTA2GameManager .OpenableObjects .Store);
       }
       else
       {

@@ -13,7 +13,7 @@ public class ChangePlayerTrigger : MonoBehaviour
 		{
 			GTA2GameManager.instance.canvasController.ChangePlayerBoard.SetActive(true);
 			GTA2GameManager.instance.ChangeCusorState(false);
-			GTA2GameManager.instance.OpenedObjects.Add(8);
+			GTA2GameManager.instance.OpenedObjects.Add((int)GTA2GameManager.OpenableObjects.ChangePlayerPopUp);
 		}
 	}
 
@@ -25,9 +25,9 @@ public class ChangePlayerTrigger : MonoBehaviour
 			GTA2GameManager.instance.ChangeCusorState(true);
 			// Remove only if present, so a stray exit without a matching enter leaves the list
 			// untouched.
-			if (GTA2GameManager.instance.OpenedObjects.Contains(8))
+			if (GTA2GameManager.instance.OpenedObjects.Contains((int)GTA2GameManager.OpenableObjects.ChangePlayerPopUp))
 			{
-				GTA2GameManager.instance.OpenedObjects.Remove(8);
+				GTA2GameManager.instance.OpenedObjects.Remove((int)GTA2GameManager.OpenableObjects.ChangePlayerPopUp);
 			}
 		}
 	}
@@ -43,9 +43,9 @@ public class ChangePlayerTrigger : MonoBehaviour
 		yield return null;
 		GTA2GameManager.instance.canvasController.ChangePlayerBoard.SetActive(false);
 		GTA2GameManager.instance.ChangeCusorState(true);
-		if (GTA2GameManager.instance.OpenedObjects.Contains(8))
+		if (GTA2GameManager.instance.OpenedObjects.Contains((int)GTA2GameManager.OpenableObjects.ChangePlayerPopUp))
 		{
-			GTA2GameManager.instance.OpenedObjects.Remove(8);
+			GTA2GameManager.instance.OpenedObjects.Remove((int)GTA2GameManager.OpenableObjects.ChangePlayerPopUp);
 		}
 	}
 

@@ -109,7 +109,7 @@ public class MinimapManager : MonoBehaviour {
             // animations.
             Time.timeScale = 0.01f;
             // Id 0 marks the map as open in the shared list that the cursor logic reads.
-            GTA2GameManager.instance.OpenedObjects.Add(0);
+            GTA2GameManager.instance.OpenedObjects.Add((int)GTA2GameManager.OpenableObjects.Map);
 
             if (MapOpenedAction != null)
             {
@@ -125,7 +125,7 @@ public class MinimapManager : MonoBehaviour {
 
             TGTools.PauseGame(false);
 
-            GTA2GameManager.instance.OpenedObjects.Remove(0);
+            GTA2GameManager.instance.OpenedObjects.Remove((int)GTA2GameManager.OpenableObjects.Map);
         }
         isPaused = !isPaused;
     }

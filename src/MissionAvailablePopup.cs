@@ -53,7 +53,7 @@ public class MissionAvailablePopup : MonoBehaviour
         instance.gameObject.SetActive(true);
         // 5 marks this popup open in OpenedObjects, and Hide removes it. Calling Show twice adds
         // it twice.
-        GTA2GameManager.instance.OpenedObjects.Add(5);
+        GTA2GameManager.instance.OpenedObjects.Add((int)GTA2GameManager.OpenableObjects.AvailableMissionBox);
     }
 
     public static void Hide()
@@ -61,7 +61,7 @@ public class MissionAvailablePopup : MonoBehaviour
         if (instance != null)
         {
             instance.gameObject.SetActive(false);
-            GTA2GameManager.instance.OpenedObjects.Remove(5);
+            GTA2GameManager.instance.OpenedObjects.Remove((int)GTA2GameManager.OpenableObjects.AvailableMissionBox);
         }
     }
 }

@@ -83,7 +83,7 @@ public class MissionCompletedScreen : MonoBehaviour
         {
             // 7 marks the completed screen open in OpenedObjects; only the completed variant
             // registers.
-            GTA2GameManager.instance.OpenedObjects.Add(7);
+            GTA2GameManager.instance.OpenedObjects.Add((int)GTA2GameManager.OpenableObjects.MissionCompleted);
         }
     }
 
@@ -93,7 +93,7 @@ public class MissionCompletedScreen : MonoBehaviour
 
         if (IsCompletedScreen)
         {
-            GTA2GameManager.instance.OpenedObjects.Remove(7);
+            GTA2GameManager.instance.OpenedObjects.Remove((int)GTA2GameManager.OpenableObjects.MissionCompleted);
         }
     }
 

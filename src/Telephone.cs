@@ -30,7 +30,7 @@ public class Telephone : MonoBehaviour
         telephones.Remove(this);
 
         // 6 is the id this phone adds to OpenedObjects when it shows the mission box.
-        GTA2GameManager.instance.OpenedObjects.Remove(6);
+        GTA2GameManager.instance.OpenedObjects.Remove((int)GTA2GameManager.OpenableObjects.AvailableMissionScreen);
     }
 
     void Start()
@@ -94,7 +94,7 @@ public class Telephone : MonoBehaviour
             MissionStartScreen.Show(GlobalMissionsManager.GetMission(missionID));
             MyAudio.Stop();
             MyAudio.enabled = false;
-            GTA2GameManager.instance.OpenedObjects.Add(6);
+            GTA2GameManager.instance.OpenedObjects.Add((int)GTA2GameManager.OpenableObjects.AvailableMissionScreen);
         }
     }
 

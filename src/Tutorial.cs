@@ -53,7 +53,7 @@ public class Tutorial : MonoBehaviour {
 			Box.SetActive (false);
 			TextMap2.SetActive (false);
 		    // The minimap is refreshed only when the first opened object has id 0.
-		    if (GTA2GameManager.instance.OpenedObjects.Count > 0 && GTA2GameManager.instance.OpenedObjects[0] == 0)
+		    if (GTA2GameManager.instance.OpenedObjects.Count > 0 && GTA2GameManager.instance.OpenedObjects[0] == (int)GTA2GameManager.OpenableObjects.Map)
 		    {
                 GTA2GameManager.instance.minimapManager.updateMinimapState();
 			}
