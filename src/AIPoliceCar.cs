@@ -75,7 +75,7 @@ public class AIPoliceCar : MonoBehaviour
         {
             // State 1 for every moving active police car; parked cars keep their current state.
             if (PoliceCarStMachines[i].isActiveAndEnabled && PoliceCarStMachines[i].GetComponent<TrafficSystemCar>().Parked == false)
-                PoliceCarStMachines[i].ChangeState(1);
+                PoliceCarStMachines[i].ChangeState((int)PoliceCarStates.Aggressive);
         }
     }
 
@@ -104,7 +104,7 @@ public class AIPoliceCar : MonoBehaviour
                 if (coverSurface.positions[i].isTargetVisible)
                 {
                     Vector3 dir = (coverSurface.positions[i].referenceTransform.position - LeftDoor.position).normalized;
-                    Cop1.GetComponent<AIStateMachine>().ChangeState(5);
+                    Cop1.GetComponent<AIStateMachine>().ChangeState((int)PoliceBehaviourStates.VehicleCop);
                     Cop1.GetComponent<VehicleCop>().coverSurf = coverSurface;
                     Cop1.GetComponent<VehicleCop>().posIndex = i;
                     coverP1 = i;
@@ -126,7 +126,7 @@ public class AIPoliceCar : MonoBehaviour
                 if (coverSurface.positions[i].isTargetVisible && i != coverP1)
                 {
                     Vector3 dir = (coverSurface.positions[i].referenceTransform.position - RightDoor.position).normalized;
-                    Cop2.GetComponent<AIStateMachine>().ChangeState(5);
+                    Cop2.GetComponent<AIStateMachine>().ChangeState((int)PoliceBehaviourStates.VehicleCop);
                     Cop2.GetComponent<VehicleCop>().coverSurf = coverSurface;
                     Cop2.GetComponent<VehicleCop>().posIndex = i;
                     break;
@@ -248,7 +248,7 @@ public class AIPoliceCar : MonoBehaviour
                 rigidbody.velocity = Vector3.zero;
                 rigidbody.drag = 10;
                 coverSurface.isMoving = false;
-                aiStates.ChangeState(4);
+                aiStates.ChangeState((int)PoliceCarStates.Parked);
             }
             return;
         }
@@ -307,7 +307,7 @@ public class AIPoliceCar : MonoBehaviour
                     rigidbody.velocity = Vector3.zero;
                     rigidbody.drag = 10;
                     coverSurface.isMoving = false;
-                    aiStates.ChangeState(4);
+                    aiStates.ChangeState((int)PoliceCarStates.Parked);
                 }
 
             }
@@ -410,7 +410,7 @@ public class AIPoliceCar : MonoBehaviour
                             rigidbody.velocity = Vector3.zero;
                             rigidbody.drag = 10;
                             coverSurface.isMoving = false;
-                            aiStates.ChangeState(4);
+                            aiStates.ChangeState((int)PoliceCarStates.Parked);
                         }
                         else
                         {
@@ -447,7 +447,7 @@ public class AIPoliceCar : MonoBehaviour
         {
             onChase = false;
             rigidbody.drag = 10f;
-            aiStates.ChangeState(2);
+            aiStates.ChangeState((int)PoliceCarStates.Dead);
             enabled = false;
 
             return false;
@@ -501,7 +501,7 @@ public class AIPoliceCar : MonoBehaviour
     private IEnumerator SelfDestruct(WaitForSeconds delay)
     {
         yield return delay;
-        aiStates.ChangeState(2);
+        aiStates.ChangeState((int)PoliceCarStates.Dead);
 
     }
 }

@@ -18,11 +18,11 @@ public class AIStateAssistant : MonoBehaviour
     {
 		if (VantagePointAssigned)
 		{
-			stateController.ChangeState(4);
+			stateController.ChangeState((int)AIStateMachineStates.Sniping);
 		}
 		else
 		{
-			stateController.ChangeState(1);
+			stateController.ChangeState((int)AIStateMachineStates.Aggressive);
 		}
     }
 }

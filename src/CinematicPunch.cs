@@ -64,7 +64,7 @@ public class CinematicPunch : MonoBehaviour
         Asshole = PoolingManager.Instantiate(PooledObjectType.Enemy);
 
         // State 5 of the enemy's AIStateMachine is set here before the enemy is positioned.
-        Asshole.GetComponent<AIStateMachine>().ChangeState(5);
+        Asshole.GetComponent<AIStateMachine>().ChangeState((int)AIStateMachineStates.None);
 
         Asshole.transform.position = assholepoint.position;
         Asshole.transform.rotation = assholepoint.rotation;

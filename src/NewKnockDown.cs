@@ -68,16 +68,16 @@ public class NewKnockDown : MonoBehaviour {
     void GetUp() {
         if (health.IsAlive) {
             if (health.IsPolice) { 
-                aiState.ChangeState(4);
+                aiState.ChangeState((int)PoliceBehaviourStates.None);
             } else {
-                aiState.ChangeState(4);
+                aiState.ChangeState((int)PedestrianAIStates.None);
             }
             StartCoroutine(GetUpCoroutine());
         } else {
             if (health.IsPolice) {
-                aiState.ChangeState(2);
+                aiState.ChangeState((int)PoliceBehaviourStates.Dead);
             } else {
-                aiState.ChangeState(2);
+                aiState.ChangeState((int)PedestrianAIStates.Dead);
             }
         }
     }
@@ -95,7 +95,7 @@ public class NewKnockDown : MonoBehaviour {
         yield return wait05;
         if (health.IsAlive) {
             if (health.IsPolice) {
-                aiState.ChangeState(1);
+                aiState.ChangeState((int)PoliceBehaviourStates.Angered);
             } else {
                 aiState.UndoState();
             }

@@ -1208,7 +1208,7 @@ public class TrafficSystemCar : MonoBehaviour
         RobbedGuy = Instantiate(GTA2GameManager.instance.pedestrianManager.prefabInstances[(int)myDriver], SpawnPos, Quaternion.identity);
         StealedpedestrianAction = RobbedGuy.GetComponent<PedestrianActionsController>();
         StealedpedestrianAction.ChangeColor(DriverRandomizedColor);
-        StealedpedestrianAction.aiStateMachine.ChangeState(3);
+        StealedpedestrianAction.aiStateMachine.ChangeState((int)PedestrianAIStates.Scared);
         StealedpedestrianAction.StartAction(PedestrianActionsController.PedestrianActions.Scared, Random.Range(0,0.5f), 0.1f);
         RobbedGuy.AddComponent<onlyDestroyAfterSeconds>().time = 15;
         StartCoroutine(DelayPlayCry());

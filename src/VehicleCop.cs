@@ -79,7 +79,7 @@ public class VehicleCop : MonoBehaviour {
         // Gives roughly a one-in-three chance of switching straight to state 1 instead of taking
         // cover.
         if(Random.Range(0, 3) == 0) {
-            aistate.ChangeState(1);
+            aistate.ChangeState((int)PoliceBehaviourStates.Angered);
         }
         initialized = true;
         moveDir = Vector3.zero;
@@ -104,7 +104,7 @@ public class VehicleCop : MonoBehaviour {
                 if (!IsTraped) {
                     TimerTraped += Time.deltaTime;
                     if (TimerTraped > maxTimeTraped) {
-                        aistate.ChangeState(1);
+                        aistate.ChangeState((int)PoliceBehaviourStates.Angered);
                         IsTraped = true;
                     }
                 }
@@ -114,7 +114,7 @@ public class VehicleCop : MonoBehaviour {
                 if (!IsTraped) {
                     TimerTraped += Time.deltaTime;
                     if (TimerTraped > maxTimeTraped) {
-                        aistate.ChangeState(1);
+                        aistate.ChangeState((int)PoliceBehaviourStates.Angered);
                         IsTraped = true;
                     }
                 }
@@ -226,7 +226,7 @@ public class VehicleCop : MonoBehaviour {
             leaveCover = false;
         }
         animator.SetLayerWeight(1, Mathf.Lerp(animator.GetLayerWeight(1), 1, 10f * Time.deltaTime));
-        aistate.ChangeState(1);
+        aistate.ChangeState((int)PoliceBehaviourStates.Angered);
     }
 
     private void EnterCover() {
