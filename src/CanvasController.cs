@@ -909,7 +909,7 @@ public class CanvasController : MonoBehaviour
         Debug .Log("LastCarIsNull");
 
       //Faz a câmera voltar para a terceira pessoa.
-      ViewModeManager .instance .lastMode = 1;
+      ViewModeManager .instance .lastMode = (int)ViewModeManager .ViewModeType .ThirdPersonView;
       //Faz aparecer o mapa do jogado.
       GTA2GameManager .instance .SetPlayerActive(true);
     }

@@ -207,7 +207,7 @@ public class CinematicCam : MonoBehaviour
     {
         // This switches the view mode before setup so the cinematic camera becomes active. It uses
         // the registered instance, so one must exist in the scene.
-        ViewModeManager.ChangeMode(4);
+        ViewModeManager.ChangeMode(ViewModeManager.ViewModeType.Inactive);
         instance.initializeCinematic(clip);
     }
 
