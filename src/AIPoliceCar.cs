@@ -35,7 +35,7 @@ public class AIPoliceCar : MonoBehaviour
     //Ground detection
     private Vector3 groundNormal;
     private bool isGrounded;
-    private LayerMask GroundLayer = 1 << 8;
+    private LayerMask GroundLayer = (int)LayerMasks.Ground;
     private bool onChase;
 
     [Header("Reference Transforms")]

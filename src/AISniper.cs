@@ -61,7 +61,7 @@ public class AISniper : MonoBehaviour
                 RaycastHit rayHit;
                 // The shot reaches 50 units and damages only what it hits first under the layer
                 // mask; it always makes noise even when it misses.
-                if (Physics.Raycast(damageRay, out rayHit, 50, 33611520))
+                if (Physics.Raycast(damageRay, out rayHit, 50, (int)LayerMasks.EnemyShot))
                 {
                     damageable = rayHit.transform.GetComponent(typeof(IDamageable)) as IDamageable;
                     if (damageable != null)

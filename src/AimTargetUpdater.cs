@@ -11,7 +11,7 @@ public class AimTargetUpdater : MonoBehaviour
 
     private void Awake()
     {
-        layerMask = (1 << 25) | (1 << 15) | (1 << 14) | (1 << 10) | (1 << 9);
+        layerMask = (int)LayerMasks.HealthNPCs;
     }
     private void OnTriggerEnter(Collider other)
     {

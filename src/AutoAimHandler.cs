@@ -186,7 +186,7 @@ public class AutoAimHandler : MonoBehaviour
                                 ray.direction = targetDirection;
                                 Debug.DrawLine(ray.origin, ray.origin + ray.direction * 70f, Color.red, 10f);
                                 RaycastHit hit;
-                                if (Physics.Raycast(ray, out hit, 70f, (1 << 25) | (1 << 15) | (1 << 14) | (1 << 12) | (1 << 10) | (1 << 9) | (1 << 8)))
+                                if (Physics.Raycast(ray, out hit, 70f, (int)LayerMasks.PlayerShot))
                                 {
                                     // The hit only counts if the struck transform is close to the
                                     // candidate, which rejects candidates hidden behind another
@@ -249,7 +249,7 @@ public class AutoAimHandler : MonoBehaviour
             //Raycast forward
             Ray safetyRay = lockonRay;
             safetyRay.origin = Vector3.Lerp(ThirdPersonPlayerController.PlayerTransform.position, lockonRay.origin, 0.5f);
-            doesHit = Physics.SphereCast(lockonRay, 5f, 70f, 1 << 23);
+            doesHit = Physics.SphereCast(lockonRay, 5f, 70f, (int)LayerMasks.TempOnly);
 
             targetHealth.gameObject.layer = previousLayer;
 

@@ -1006,7 +1006,7 @@ public class Cover
         Ray ray = new Ray(origin, direction);
         RaycastHit rayRet;
         // Only layer 12 is tested, up to 500.
-        int layermask = 1 << 12;
+        int layermask = (int)LayerMasks.Covers;
 
         if (Physics.Raycast(ray, out rayRet, 500, layermask))
         {

@@ -389,7 +389,7 @@ public class EnemyController : MonoBehaviour
             Debug.DrawLine(ray.origin, ray.origin + (ray.direction * 50), Color.black, 2f);
             // The layer mask makes other layers transparent to the shot; the first collider on
             // these layers blocks it even if it has no HealthHandler.
-            if (Physics.Raycast(ray, out RaycastHit hitInfo, 50f, 1 << 8 | 1 << 9 | 1 << 10 | 1 << 11 | 1 << 12 | 1 << 14 | 1 << 15 | 1 << 25))
+            if (Physics.Raycast(ray, out RaycastHit hitInfo, 50f, (int)LayerMasks.EnemyShot))
             {
                 HealthHandler target = hitInfo.collider.GetComponent<HealthHandler>();
                 if (target != null)
@@ -495,7 +495,7 @@ public class EnemyController : MonoBehaviour
         ray.origin = transform.position + Vector3.up * 0.1f;
         ray.direction = targetDirection;
         if (Physics.Raycast(ray, out RaycastHit hitInfo,
-            Mathf.Min(targetDistance - 0.1f, maxCheckDistance), 1 << 8 | 1 << 12 | 1 << 16))
+            Mathf.Min(targetDistance - 0.1f, maxCheckDistance), (int)LayerMasks.CityNProps))
         {
             Vector3 normal = hitInfo.normal;
 
@@ -511,7 +511,7 @@ public class EnemyController : MonoBehaviour
                 targetDirection = Quaternion.AngleAxis(90f * side, Vector3.up) * normal;
 
             ray.direction = targetDirection;
-            if (Physics.Raycast(ray, out hitInfo, maxCheckDistance, 1 << 8 | 1 << 12 | 1 << 16))
+            if (Physics.Raycast(ray, out hitInfo, maxCheckDistance, (int)LayerMasks.CityNProps))
             {
                 normal = hitInfo.normal;
 

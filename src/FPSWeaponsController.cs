@@ -394,7 +394,7 @@ public class FPSWeaponsController : MonoBehaviour{
                     Ray ray = ViewModeManager.MainCamera.ScreenPointToRay(AimReticle.GetPosition());
                     InstatiateParticle();
                     RaycastHit hit;
-                    if (Physics.Raycast(ray, out hit, weaponAttributes[SelectedWeapon].range, 33609472))
+                    if (Physics.Raycast(ray, out hit, weaponAttributes[SelectedWeapon].range, (int)LayerMasks.PlayerShot))
                     {
                         IDamageable damageable = hit.collider.GetComponent(typeof(IDamageable)) as IDamageable;
                         {
@@ -461,7 +461,7 @@ public class FPSWeaponsController : MonoBehaviour{
                     Ray ray = ViewModeManager.MainCamera.ScreenPointToRay(AimReticle.GetPosition());
                     InstatiateParticle();
                     RaycastHit hit;
-                    if (Physics.Raycast(ray, out hit, weaponAttributes[SelectedWeapon].range, 33609472))
+                    if (Physics.Raycast(ray, out hit, weaponAttributes[SelectedWeapon].range, (int)LayerMasks.PlayerShot))
                     {
                         IDamageable damageable = hit.collider.GetComponent(typeof(IDamageable)) as IDamageable;
                         {

@@ -549,7 +549,7 @@ public class GTA2GameManager : MonoBehaviour
         // layer mask 272.
         Ray ray = new Ray() { direction = -car.transform.up, origin = car.transform.position + car.transform.up };
 
-        if(UnityEngine.Physics.Raycast(ray, out hit, 2f, 272))
+        if(UnityEngine.Physics.Raycast(ray, out hit, 2f, (int)LayerMasks.VehicleGroundAndWater))
         {
             // Upright means the ground normal is within about 25° of the car's up (dot > 0.9) and
             // the ground is not a wall or ceiling. A miss, such as a car in the air or on its

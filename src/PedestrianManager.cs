@@ -375,7 +375,7 @@ public class PedestrianManager : MonoBehaviour {
 		RaycastHit hit;
 		// Layer mask 256 limits the ground probe to layer 8; the ray starts 1 unit up and reaches
 		// 2, so ground within 1 unit below is snapped to.
-		if (Physics.Raycast(poolTransforms[indiceOnPool].position + Vector3.up, -poolTransforms[indiceOnPool].up, out hit, 2, 256))
+		if (Physics.Raycast(poolTransforms[indiceOnPool].position + Vector3.up, -poolTransforms[indiceOnPool].up, out hit, 2, (int)LayerMasks.Ground))
 		{
 			poolTransforms[indiceOnPool].position = hit.point;
 		}
@@ -403,7 +403,7 @@ public class PedestrianManager : MonoBehaviour {
 			poolTransforms[newIndex].localPosition = desloc;
 			poolTransforms[newIndex].localRotation = Quaternion.identity;
 
-			if (Physics.Raycast(poolTransforms[newIndex].position + Vector3.up, -poolTransforms[newIndex].up, out hit, 2, 256))
+			if (Physics.Raycast(poolTransforms[newIndex].position + Vector3.up, -poolTransforms[newIndex].up, out hit, 2, (int)LayerMasks.Ground))
 			{
 				poolTransforms[newIndex].position = hit.point;
 			}
@@ -434,7 +434,7 @@ public class PedestrianManager : MonoBehaviour {
 
 			poolTransforms[newIndex].SetParent(poolTransforms[indiceOnPool].parent, true);
 
-			if (Physics.Raycast(poolTransforms[newIndex].position + Vector3.up, -poolTransforms[newIndex].up, out hit, 2, 256))
+			if (Physics.Raycast(poolTransforms[newIndex].position + Vector3.up, -poolTransforms[newIndex].up, out hit, 2, (int)LayerMasks.Ground))
 			{
 				poolTransforms[newIndex].position = hit.point;
 			}

@@ -58,7 +58,7 @@ public class PoliceBehaviour : MonoBehaviour {
 
     const int selectedWeaponHash = 988155343;
     const int obstacleMask = 768;
-    const int shotMask = 33611520;
+    const int shotMask = (int)LayerMasks.EnemyShot;
 
     private Vector3 dir;
     private float shotElapsed;

@@ -186,7 +186,7 @@ public class PoliceTank : MonoBehaviour
 
         // The ray starts 1 unit up and reaches 1.1, so it detects layer-8 ground within about 0.1
         // units below the pivot.
-        if (Physics.Raycast(transform.position + Vector3.up, -transform.up, out hit, 1.1f, 1 << 8))
+        if (Physics.Raycast(transform.position + Vector3.up, -transform.up, out hit, 1.1f, (int)LayerMasks.Ground))
         {
             isGrounded = true;
             groundNormal = hit.normal;

@@ -72,7 +72,7 @@ public class RepositionWaypoints : MonoBehaviour
                             float f = 0;
                             // 256 is the mask for layer 8 alone; a point with no ground hit gets
                             // height 0.
-                            if (Physics.Raycast(crawdPerson.position + Vector3.up, -Vector3.up, out hit, 100, 256))
+                            if (Physics.Raycast(crawdPerson.position + Vector3.up, -Vector3.up, out hit, 100, (int)LayerMasks.Ground))
                             {
                                 f = hit.point.y;
                             }
@@ -94,7 +94,7 @@ public class RepositionWaypoints : MonoBehaviour
                                 Transform bef = last;
 
                                 f = 0;
-                                if (Physics.Raycast(bef.position + Vector3.up, -Vector3.up, out hit, 100, 256))
+                                if (Physics.Raycast(bef.position + Vector3.up, -Vector3.up, out hit, 100, (int)LayerMasks.Ground))
                                 {
                                     f = hit.point.y;
                                 }
@@ -258,7 +258,7 @@ public class RepositionWaypoints : MonoBehaviour
                 Vector3 posAux = branch.position;
                 posAux.y += 1;
                 RaycastHit hit;
-                if (Physics.Raycast(posAux, -Vector3.up, out hit, 100, 256))
+                if (Physics.Raycast(posAux, -Vector3.up, out hit, 100, (int)LayerMasks.Ground))
                 {
                     branch.position = hit.point;
                     branch.position += Vector3.up * yFromFloor;

@@ -25,7 +25,7 @@ public class ShadowManager : MonoBehaviour
     private bool updatePosition = false;
     private Vector3[] firstShadowPivotScale;
     private RaycastHit hit;
-    private LayerMask collisionLayers = (1 << 8) | (1 << 12);
+    private LayerMask collisionLayers = (int)LayerMasks.City;
 
     /// <summary>
     /// Setup waits a second and to the end of a frame so the aircraft and its creator references

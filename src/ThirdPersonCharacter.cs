@@ -80,7 +80,7 @@ public class ThirdPersonCharacter : MonoBehaviour
     
     public bool active = true;
 
-    const int groundLayerMask = (1 << 8) | (1 << 9) | (1 << 12) | (1 << 15) | (1 << 16);
+    const int groundLayerMask = (int)LayerMasks.PlayGround;
     
     //Initialize all
     public void Initialize()

@@ -113,7 +113,7 @@ public class ThirdPersonUserControl : MonoBehaviour
 
     private const float fairCoverDistance = 4f;
 
-    private const int coverLayerMask = 4096;
+    private const int coverLayerMask = (int)LayerMasks.Covers;
 
     private WaitForSeconds wait05 = new WaitForSeconds(0.5f);
     private WaitForSeconds wait4dot5 = new WaitForSeconds(4.5f);

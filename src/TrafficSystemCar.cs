@@ -787,7 +787,7 @@ public class TrafficSystemCar : MonoBehaviour
             myAudio = GetComponent<AudioSource>();
             // The layer mask is only set on the first initialisation, together with the audio
             // lookup.
-            collisionLayers = 256;
+            collisionLayers = (int)LayerMasks.Ground;
         }
 
         if (!Parked)

@@ -273,7 +273,7 @@ public class VehicleCop : MonoBehaviour {
             return;
         }
         RaycastHit hit;
-        if (Physics.Raycast(ray, out hit, 50f, (1 << 25 | 1 << 15 | 1 << 14 | 1 << 12 | 1 << 11 | 1 << 10 | 1 << 9 | 1 << 8))) {
+        if (Physics.Raycast(ray, out hit, 50f, (int)LayerMasks.EnemyShot)) {
 
             // Only colliders on layer 11 with a HealthHandler take damage; hits on other layers in
             // the mask only block the shot.
@@ -301,7 +301,7 @@ public class VehicleCop : MonoBehaviour {
             return;
         }
         RaycastHit hit;
-        if (Physics.Raycast(ray, out hit, 50f, (1 << 25 | 1 << 15 | 1 << 14 | 1 << 12 | 1 << 11 | 1 << 10 | 1 << 9 | 1 << 8))) {
+        if (Physics.Raycast(ray, out hit, 50f, (int)LayerMasks.EnemyShot)) {
 
             if (hit.collider.gameObject.layer == 11) {
                 HealthHandler health = hit.collider.GetComponent<HealthHandler>();
