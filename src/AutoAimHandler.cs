@@ -243,7 +243,7 @@ public class AutoAimHandler : MonoBehaviour
         if (MathfUtils.ChebyshevDistance(lockonRay.origin, targetHealth.transform.position) > 10f)
         {
             int previousLayer = targetHealth.gameObject.layer;
-            targetHealth.gameObject.layer = 23;
+            targetHealth.gameObject.layer = (int)Layers.TempLayer;
             bool doesHit = false;
 
             //Raycast forward

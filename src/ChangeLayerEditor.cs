@@ -12,9 +12,9 @@ public class ChangeLayerEditor : MonoBehaviour
         Transform[] childrens = this.GetComponentsInChildren<Transform>();
         for (int i = 0; i < childrens.Length; i++)
         {
-            if (childrens[i].gameObject.layer == 0)
+            if (childrens[i].gameObject.layer == (int)Layers.Default)
             {
-                childrens[i].gameObject.layer = 8;
+                childrens[i].gameObject.layer = (int)Layers.Terrain;
             }
         }
     }

@@ -626,7 +626,7 @@ public class FPSWeaponsController : MonoBehaviour{
             {
                 _go = PoolingManager.Instantiate(PooledObjectType.ShootTrail);
                 if (_go == null) return;
-                _go.layer = 17;
+                _go.layer = (int)Layers.Bullets;
                 _go.transform.position = ThirdPersonWeaponsController.Weapons[selectedWeapon].Muzzle.position;
                 _go.transform.rotation = Quaternion.LookRotation(AutoAimHandler.TargetHealth.centerOfMass.position - (ThirdPersonWeaponsController.Weapons[selectedWeapon].Muzzle.position));
 

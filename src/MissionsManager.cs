@@ -143,7 +143,7 @@ public class MissionsManager : MonoBehaviour
     {
         for (int i = 0; i < missions.Length; i++) {
             // Start points are put on layer 27 so the trigger sphere can be filtered by layer.
-            missions[i].startingPosition.gameObject.layer = 27;
+            missions[i].startingPosition.gameObject.layer = (int)Layers.PlayerOnly;
 
             // Adds components each time it runs, so running it twice leaves duplicate colliders
             // and starters on the same object.

@@ -412,7 +412,7 @@ public class NotorietyManager : MonoBehaviour
                                 // otherwise it goes back to the pool.
                                 if (Physics.Raycast(pos + Vector3.up * 5, Vector3.down, out hit, 6, 768))
                                 {
-                                    if (hit.transform.gameObject.layer == 8)
+                                    if (hit.transform.gameObject.layer == (int)Layers.Terrain)
                                     {
                                         cop.transform.position = pos;
                                         cop.transform.rotation = Quaternion.LookRotation(dir - pos, Vector3.up);

@@ -1081,7 +1081,7 @@ public class TrafficSystemCar : MonoBehaviour
             {
                 // Each wheel gets a collider, a rigidbody and an outward push of 15 in
                 // VelocityChange mode, and is unparented. OnRenew undoes all of this.
-                wheelMeshes[i].gameObject.layer = 26;                
+                wheelMeshes[i].gameObject.layer = (int)Layers.CityOnly;                
                 wheelMeshes[i].position += Vector3.up;
                 wheelColliders[i] = wheelMeshes[i].gameObject.AddComponent<SphereCollider>();
                 wheelColliders[i].radius = 0.3f;
@@ -1130,7 +1130,7 @@ public class TrafficSystemCar : MonoBehaviour
             //Store gameObjects
             for (int i = 0; i < wheelMeshes.Length; i++)
             {
-                wheelMeshes[i].gameObject.layer = 9;
+                wheelMeshes[i].gameObject.layer = (int)Layers.Vehicles;
                 wheelRigidbodies[i].isKinematic = true;
                 if (wheelRigidbodies[i] != null)
                 {

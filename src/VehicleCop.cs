@@ -277,7 +277,7 @@ public class VehicleCop : MonoBehaviour {
 
             // Only colliders on layer 11 with a HealthHandler take damage; hits on other layers in
             // the mask only block the shot.
-            if (hit.collider.gameObject.layer == 11) {
+            if (hit.collider.gameObject.layer == (int)Layers.Player) {
                 HealthHandler health = hit.collider.GetComponent<HealthHandler>();
                 if (health != null) {
 
@@ -303,7 +303,7 @@ public class VehicleCop : MonoBehaviour {
         RaycastHit hit;
         if (Physics.Raycast(ray, out hit, 50f, (int)LayerMasks.EnemyShot)) {
 
-            if (hit.collider.gameObject.layer == 11) {
+            if (hit.collider.gameObject.layer == (int)Layers.Player) {
                 HealthHandler health = hit.collider.GetComponent<HealthHandler>();
                 if (health != null) {
                     DamageSource dmg = new DamageSource { source = transform, power = policeBehaviour.ShotPower, HitPoint = hit.point };

@@ -272,7 +272,7 @@ namespace EVP
     {
      DropParts[index].AddComponent<BoxCollider>();
     }
-    DropParts[index].layer = 26;
+    DropParts[index].layer = (int)Layers.CityOnly;
     PartsDroped[index] = true;
    }
   }
@@ -510,7 +510,7 @@ namespace EVP
           {
            DropParts[i].AddComponent<BoxCollider>();
           }
-          DropParts[i].layer = 26;
+          DropParts[i].layer = (int)Layers.CityOnly;
           PartsDroped[i] = true;
          }
         }
@@ -527,7 +527,7 @@ namespace EVP
     wheelClone.AddComponent<Rigidbody>().mass = 0.1f;
     wheelClone.GetComponent<Rigidbody>().AddForce(UnityEngine.Random.Range(-15f, 15f), 45f, 0f);
     wheelClone.AddComponent<CapsuleCollider>();
-    wheelClone.layer = 26;
+    wheelClone.layer = (int)Layers.CityOnly;
     wheelClone.AddComponent<onlyDestroyAfterSeconds>().time = 20f;
    }
    if (!GlassIsDestroyed)
@@ -583,7 +583,7 @@ namespace EVP
        UnityEngine.Object.Destroy(DropParts[i].GetComponent<BoxCollider>());
       }
   
-      DropParts[i].layer = 9;
+      DropParts[i].layer = (int)Layers.Vehicles;
       }
     }
 
