@@ -24,8 +24,8 @@ public class AISniper : MonoBehaviour
 	void OnEnable()
 	{
 		shotElapsed = 0;
-        GetComponent<Animator>().SetBool(-1287227878, true);
-		GetComponent<Animator>().SetInteger(988155343, 2); // Guard: the armed stance that PoliceBehaviour sets on the same parameter
+        GetComponent<Animator>().SetBool((int)ThirdPersonCombatAnimatorControllerParameter.InCombat, true);
+		GetComponent<Animator>().SetInteger((int)ThirdPersonCombatAnimatorControllerParameter.SelectedWeapon, 2); // Guard: the armed stance that PoliceBehaviour sets on the same parameter
 	}
 
 	void Update()

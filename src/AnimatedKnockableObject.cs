@@ -32,7 +32,7 @@ public class AnimatedKnockableObject : MonoBehaviour {
     {
 		// The run-over action is always forced here, whatever value is set in the action field.
 		GetComponent<AnimationActionsController>().ForceAction(AnimationActionsController.Actions.RunOverFront, false);
-        animator.SetBool(1602690925, false);
+        animator.SetBool((int)ThirdPersonCombatAnimatorControllerParameter.OnGround, false);
         tpchar.enabled = false;
         // Higher drag slows the body while the character controller is off and the knock plays.
         GetComponent<Rigidbody>().drag = 2.0f;
@@ -46,7 +46,7 @@ public class AnimatedKnockableObject : MonoBehaviour {
         // restored.
         if (health.IsAlive)
         {
-            animator.SetTrigger(-466064172);
+            animator.SetTrigger((int)ThirdPersonCombatAnimatorControllerParameter.GetUp);
         }
 
         tpchar.enabled = true;
@@ -55,7 +55,7 @@ public class AnimatedKnockableObject : MonoBehaviour {
 
     public void SetIsGrounded(bool grounded)
     {
-        animator.SetBool(1602690925, grounded);
+        animator.SetBool((int)ThirdPersonCombatAnimatorControllerParameter.OnGround, grounded);
     }
 
     /// <summary>
@@ -64,6 +64,6 @@ public class AnimatedKnockableObject : MonoBehaviour {
     IEnumerator ResetAction()
     {
         yield return new WaitForSeconds(0.5f);
-        animator.SetInteger(1080068516, 0);
+        animator.SetInteger((int)ThirdPersonCombatAnimatorControllerParameter.Action, 0);
     }
 }

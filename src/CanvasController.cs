@@ -856,7 +856,7 @@ public class CanvasController : MonoBehaviour
       GTA2GameManager .instance .PlayerCharacter .transform .rotation = PlayerLastRotation;
       GTA2GameManager .instance .PlayerCharacter .GetComponent<Rigidbody>() .velocity = Vector3 .zero;
 
-      ThirdPersonPlayerController .ThirdPersonAnimator .SetFloat(673977882, 0);
+      ThirdPersonPlayerController .ThirdPersonAnimator .SetFloat((int)ThirdPersonCombatAnimatorControllerParameter .Forward, 0);
     }
     else
     if (GTA2GameManager .instance .PlayerInsideVehicle && !UseVehiclePressed)

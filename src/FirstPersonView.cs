@@ -195,7 +195,7 @@ public class FirstPersonView : MonoBehaviour, ViewModeManager.IViewMode
         if (ThirdPersonPlayerController.UserControl != null && ThirdPersonPlayerController.UserControl.m_Character != null)
         {
             ThirdPersonPlayerController.UserControl.m_Character.NeedApplyExtraTurnRotation = false;
-            ThirdPersonPlayerController.UserControl.m_Character.m_Animator.SetFloat(-2146256263, 0);
+            ThirdPersonPlayerController.UserControl.m_Character.m_Animator.SetFloat((int)ThirdPersonCombatAnimatorControllerParameter.Turn, 0);
         }
 
         // This runs only when both camera and target are assigned. Only the camera's pitch

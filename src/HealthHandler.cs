@@ -250,7 +250,7 @@ public class HealthHandler : MonoBehaviour, IDamageable
                     int currentAnimation = PedestrianActions.animator.GetCurrentAnimatorStateInfo(0).shortNameHash;
                     // Death animations are skipped when the animator is already in one of these
                     // states, so a second death animation is not started.
-                    if (currentAnimation != 2065038093 && currentAnimation != 203841851)
+                    if (currentAnimation != (int)PedestrianActionsController.PedestrianActions.UppercutVictim && currentAnimation != (int)PedestrianActionsController.PedestrianActions.StealthKillVictim)
                     {
                         if (Random.Range(0f, 1f) >= 0.5f)
                         {
@@ -290,7 +290,7 @@ public class HealthHandler : MonoBehaviour, IDamageable
         yield return null;
         yield return wait01;
         int currentAnimation = animator.GetCurrentAnimatorStateInfo(0).shortNameHash;
-        if (currentAnimation != 2065038093 )
+        if (currentAnimation != (int)PedestrianActionsController.PedestrianActions.UppercutVictim )
         {
             if (Random.Range(0f, 1f) >= 0.5f)
             {

@@ -41,7 +41,7 @@ public class PlayerSwimZone : MonoBehaviour
             other = c.gameObject;
 
             other.GetComponent<ThirdPersonUserControl>().isSwimming = true;
-            other.GetComponent<ThirdPersonUserControl>().m_Character.m_Animator.SetFloat(1814364505, 0f);
+            other.GetComponent<ThirdPersonUserControl>().m_Character.m_Animator.SetFloat((int)ThirdPersonCombatAnimatorControllerParameter.FallSpeed, 0f);
             other.GetComponent<AnimationActionsController>().StartAction(AnimationActionsController.Actions.Swim, false);
     }
 
