@@ -103,7 +103,6 @@ public class AIPoliceCar : MonoBehaviour
             {
                 if (coverSurface.positions[i].isTargetVisible)
                 {
-                    Vector3 dir = (coverSurface.positions[i].referenceTransform.position - LeftDoor.position).normalized;
                     Cop1.GetComponent<AIStateMachine>().ChangeState((int)PoliceBehaviourStates.VehicleCop);
                     Cop1.GetComponent<VehicleCop>().coverSurf = coverSurface;
                     Cop1.GetComponent<VehicleCop>().posIndex = i;
@@ -125,7 +124,6 @@ public class AIPoliceCar : MonoBehaviour
                 // Skips the spot already given to the left-door cop so the two do not share cover.
                 if (coverSurface.positions[i].isTargetVisible && i != coverP1)
                 {
-                    Vector3 dir = (coverSurface.positions[i].referenceTransform.position - RightDoor.position).normalized;
                     Cop2.GetComponent<AIStateMachine>().ChangeState((int)PoliceBehaviourStates.VehicleCop);
                     Cop2.GetComponent<VehicleCop>().coverSurf = coverSurface;
                     Cop2.GetComponent<VehicleCop>().posIndex = i;

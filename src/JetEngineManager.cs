@@ -62,7 +62,6 @@ public class JetEngineManager : TGAircraftDependency
 		speed += (speed < speedHasToBe ? 0.05f : -0.05f); 
 
 		var em_main = emiter.main;
-		ParticleSystem.MinMaxCurve emsize = em_main.startSize;
 		ParticleSystem.MinMaxCurve emspeed = em_main.startSpeed;
 
 

@@ -115,15 +115,10 @@ public class TGAircraftFacade : MonoBehaviour {
     }
 
     public void initFacade() {
-        // Keeps the current rigidbody reference across the reassignments below, so the body set
-        // elsewhere survives re-init.
-        Rigidbody tempoRigid = aircraftRigidBody;
-
         aircraftTransform = TGAircraft.aircraftTransform;
 
         aircraftType = TGAircraft.aircraft.aircraftInfo.aircraftType;
         typeAircraft = aircraftType;
-        aircraftRigidBody = tempoRigid;
 
         missionStartingAirport = "ASDFGH";
         missionEndingAirport  = "ASDFGH";
