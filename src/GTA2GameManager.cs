@@ -1248,9 +1248,7 @@ public class GTA2GameManager : MonoBehaviour
     private float GetSide(Vector3 position, Ray ray)
     {
         Vector3 anotherVector = ray.origin - position;
-        float side = Mathf.Sign(Vector3.Cross(ray.direction, anotherVector).y);
-
-        return side;
+        return Mathf.Sign(Vector3.Cross(ray.direction, anotherVector).y);
     }
 
     private void DoChangeRadioCheck()

@@ -360,9 +360,7 @@ public class PedestrianController : MonoBehaviour
     /// </summary>
     Vector3 GetRightVector(Vector3 v1, Vector3 v2)
     {
-        Vector3 callback = Vector3.zero;
-        callback = -Vector3.Cross((v2 - v1).normalized, Vector3.up);
-        return callback;
+        return -Vector3.Cross((v2 - v1).normalized, Vector3.up);
     }
 
     public Transform PlayerTransform;

@@ -91,18 +91,16 @@ public class RepositionWaypoints : MonoBehaviour
                             {
                                 // last holds the point dropped before this one, which may be from
                                 // an earlier panel.
-                                Transform bef = last;
-
                                 f = 0;
-                                if (Physics.Raycast(bef.position + Vector3.up, -Vector3.up, out hit, 100, (int)LayerMasks.Ground))
+                                if (Physics.Raycast(last.position + Vector3.up, -Vector3.up, out hit, 100, (int)LayerMasks.Ground))
                                 {
                                     f = hit.point.y;
                                 }
                                 if (Mathf.Abs(f - waypointData.y) < 1)
                                 {
-                                    waypointData.xNext = bef.position.x;
+                                    waypointData.xNext = last.position.x;
                                     waypointData.yNext = f;
-                                    waypointData.zNext = bef.position.z;
+                                    waypointData.zNext = last.position.z;
                                 }
                             }
 

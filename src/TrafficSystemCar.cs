@@ -510,9 +510,7 @@ public class TrafficSystemCar : MonoBehaviour
     // Given 2 points, calculates the right side vector
     Vector3 GetRightVector(Vector3 v1, Vector3 v2)
     {
-        Vector3 v3 = Vector3.zero;
-        v3 = -Vector3.Cross((v2 - v1).normalized, Vector3.up);
-        return v3;
+        return -Vector3.Cross((v2 - v1).normalized, Vector3.up);
     }
 
     void MoveCar()
