@@ -428,7 +428,7 @@ public class CanvasController : MonoBehaviour
   /// </summary>
   IEnumerator UpdateRespectCoroutine (float value)
   {
-    float newValue = 0;
+    float newValue;
 
     RespectBox .SetActive(true);
 

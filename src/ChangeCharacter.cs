@@ -996,7 +996,7 @@ public class ChangeCharacter : MonoBehaviour
     }
     public void CreateGunTrail(Transform gunPoint, float particleOffset, float bulletSpeed, Vector3 targetPosition)
     {
-        float duration = 2; //time of gun trail to disappear
+        float duration; //time of gun trail to disappear
         // The trail's lifetime is the time the bullet takes to reach the target, e.g. 50 units at
         // speed 100 lasts 0.5 s.
         duration = Vector3.Distance(gunPoint.position + gunPoint.forward * particleOffset, targetPosition) / bulletSpeed;//automatically calculate the trail end distance

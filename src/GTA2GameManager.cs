@@ -403,7 +403,7 @@ public class GTA2GameManager : MonoBehaviour
 
         if (nearestCar.NearestCars.Count > 0)
         {
-            Transform nearestCarTransform = null;
+            Transform nearestCarTransform;
 
             nearestCarTransform = GetClosestObj(nearestCar.NearestCars, ThirdPersonPlayerController.PlayerTransform);
 

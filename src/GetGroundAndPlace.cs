@@ -27,7 +27,7 @@ public class GetGroundAndPlace : MonoBehaviour
                 for (int j = 0; j < mesh.vertices.Length; j++)
                 {
                     ray.origin = transform.GetChild(i).TransformPoint(mesh.vertices[j]);
-                    RaycastHit hit = new RaycastHit();
+                    RaycastHit hit;
                     if (Physics.Raycast(ray,out hit,100f, bucetaMask))
                     {
                         allPoints.Add(hit.point);
