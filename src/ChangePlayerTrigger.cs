@@ -21,14 +21,20 @@ public class ChangePlayerTrigger : MonoBehaviour
 	{
 		if (other.CompareTag("Player"))
 		{
-			GTA2GameManager.instance.canvasController.ChangePlayerBoard.SetActive(false);
-			GTA2GameManager.instance.ChangeCusorState(true);
-			// Remove only if present, so a stray exit without a matching enter leaves the list
-			// untouched.
-			if (GTA2GameManager.instance.OpenedObjects.Contains((int)GTA2GameManager.OpenableObjects.ChangePlayerPopUp))
-			{
-				GTA2GameManager.instance.OpenedObjects.Remove((int)GTA2GameManager.OpenableObjects.ChangePlayerPopUp);
-			}
+			CloseBoard();
+		}
+	}
+
+	// Hides the board, gives the cursor back and takes the board's entry out of OpenedObjects.
+	void CloseBoard()
+	{
+		GTA2GameManager.instance.canvasController.ChangePlayerBoard.SetActive(false);
+		GTA2GameManager.instance.ChangeCusorState(true);
+		// Remove only if present, so a stray exit without a matching enter leaves the list
+		// untouched.
+		if (GTA2GameManager.instance.OpenedObjects.Contains((int)GTA2GameManager.OpenableObjects.ChangePlayerPopUp))
+		{
+			GTA2GameManager.instance.OpenedObjects.Remove((int)GTA2GameManager.OpenableObjects.ChangePlayerPopUp);
 		}
 	}
 
@@ -41,12 +47,7 @@ public class ChangePlayerTrigger : MonoBehaviour
 		// Waits one frame after the player change before hiding the board and restoring the cursor
 		// state.
 		yield return null;
-		GTA2GameManager.instance.canvasController.ChangePlayerBoard.SetActive(false);
-		GTA2GameManager.instance.ChangeCusorState(true);
-		if (GTA2GameManager.instance.OpenedObjects.Contains((int)GTA2GameManager.OpenableObjects.ChangePlayerPopUp))
-		{
-			GTA2GameManager.instance.OpenedObjects.Remove((int)GTA2GameManager.OpenableObjects.ChangePlayerPopUp);
-		}
+		CloseBoard();
 	}
 
 	public void ButtonYesPressed()
