@@ -41,13 +41,19 @@ public class StreetTests
         Assert.Matches(@"pedestrians: [1-9]\d* around", screen);
     }
 
+    // Starts the game, waits for the pedestrians, takes the gun in first person and fires a burst; the screen after it.
+    static string GunfireAmongThePedestrians()
+    {
+        Game.Start();
+        Game.Do("wait 30", "axis Mouse_ScrollWheel 1", "wait 0.1", "axis Mouse_ScrollWheel 0", "wait 2", "press Camera", "press Camera", "wait 1");
+        return Game.Do("axis Fire1 1", "wait 0.5", "axis Fire1 0", "screen");
+    }
+
     // J12: gunfire scares every pedestrian around; they calm down after 10 s and go back to what they did.
     [Fact]
     public void GunfireScaresThePedestriansForTenSeconds()
     {
-        Game.Start();
-        Game.Do("wait 30", "axis Mouse_ScrollWheel 1", "wait 0.1", "axis Mouse_ScrollWheel 0", "wait 2", "press Camera", "press Camera", "wait 1");
-        string screen = Game.Do("axis Fire1 1", "wait 0.5", "axis Fire1 0", "screen");
+        string screen = GunfireAmongThePedestrians();
         Assert.Matches(@"pedestrians: (\d+) around \(\1 Scared\), playing \1 Scared", screen);
         Assert.Contains(" Scared", Game.Do("wait 9", "screen"));
         screen = Game.Do("wait 1", "screen");
@@ -59,9 +65,7 @@ public class StreetTests
     [Fact]
     public void ScaredPedestriansCalmDownWhenThePlayerWalksIntoTheNextCell()
     {
-        Game.Start();
-        Game.Do("wait 30", "axis Mouse_ScrollWheel 1", "wait 0.1", "axis Mouse_ScrollWheel 0", "wait 2", "press Camera", "press Camera", "wait 1");
-        Assert.Contains(" Scared", Game.Do("axis Fire1 1", "wait 0.5", "axis Fire1 0", "screen"));
+        Assert.Contains(" Scared", GunfireAmongThePedestrians());
         string screen = Game.Do("axis Vertical -1", "wait 2", "axis Vertical 0", "wait 1", "screen");
         Assert.Matches(@"pedestrians: (\d+) around \(\1 Walking\)", screen);
         Assert.DoesNotContain("Scared", screen);
