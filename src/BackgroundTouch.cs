@@ -102,10 +102,9 @@ public class BackgroundTouch : MonoBehaviour, IPointerDownHandler, IDragHandler,
              // Fire is held for the cached 0.1 second delay, then released.
              StartCoroutine(RemoveTargetLock(delay));
         }
-        else if (ViewModeManager.ActiveMode != (int)ViewModeManager.ViewModeType.Inactive)
+        else
         {
-            // Any other release ends firing, except in text-only view mode where neither branch
-            // runs.
+            // Any other release ends firing, in every view mode.
             InputController.SetAxis(InputAxis.Fire1, 0);
             ThirdPersonUserControl.PreventTargetLock = false;
 

@@ -417,18 +417,6 @@ public class FPSWeaponsController : MonoBehaviour{
                 }
                 else
                 {
-                   
-                    // The auto-aim path scares pedestrians and raises notoriety a second time, on
-                    // top of the calls above.
-                    GTA2GameManager.instance.pedestrianManager.ScareActivePedestrians();
-                    if (GlobalMissionsManager.IsMissionActive && GlobalMissionsManager.ActiveMissionType == GlobalMissionsManager.MissionType.Assassination && MissionsManager.IsMissionStarted)
-                    {
-                        NotorietyManager.RaiseNotorietyAction(NotorietyManager.NotorietyActions.MissionShot);
-                    }
-                    else
-                    {
-                        NotorietyManager.RaiseNotorietyAction(NotorietyManager.NotorietyActions.Shot);
-                    }
                     DamageSource _damage = new DamageSource()
                     {
                         type = DamageType.Normal,
@@ -483,15 +471,6 @@ public class FPSWeaponsController : MonoBehaviour{
                 }
                 else
                 {
-                    GTA2GameManager.instance.pedestrianManager.ScareActivePedestrians();
-                    if (GlobalMissionsManager.IsMissionActive && GlobalMissionsManager.ActiveMissionType == GlobalMissionsManager.MissionType.Assassination && MissionsManager.IsMissionStarted)
-                    {
-                        NotorietyManager.RaiseNotorietyAction(NotorietyManager.NotorietyActions.MissionShot);
-                    }
-                    else
-                    {
-                        NotorietyManager.RaiseNotorietyAction(NotorietyManager.NotorietyActions.Shot);
-                    }
                     // Flame damage on a locked target uses Manhattan distance, e.g. an offset of
                     // (3,0,4) counts as 7, not 5, when compared with range.
                     if (MathfUtils.ManhattanDistance(ThirdPersonPlayerController.PlayerTransform.position,AutoAimHandler.Target.position)<= weaponAttributes[SelectedWeapon].range)

@@ -72,7 +72,7 @@ public class GroundFlame : MonoBehaviour
     private void OnTriggerExit(Collider other)
     {
         //if we leave
-        if (other.CompareTag("Player") || other.CompareTag("Person") || other.CompareTag("Vehicle"))
+        if (other.CompareTag("Player") || other.CompareTag("Person") || other.transform.root.CompareTag("Vehicle"))
         {
             //remove
             tmpHealth.Remove(other.GetComponent<HealthHandler>());

@@ -25,8 +25,8 @@ public class JoystickManche : MonoBehaviour {
 		if(TGTools.isMobilePlatform())
 		{
 			if(GTA2GameManager.instance.UsingAccelerometer){
-				AccelerometerWithScreenRotation();
 				AccelerometerInputs();
+				AccelerometerWithScreenRotation();
 			} else {
 				KeyboardAndJoystickInputs();
 			}

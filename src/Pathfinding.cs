@@ -103,6 +103,8 @@ public class PFPathFinder : MonoBehaviour {
     }
 
     void FindShortestPath(PFWaypoint startPosition, PFWaypoint endPosition) {
+        if(endPosition == null)
+            endPosition = nextWaypoint;
         pathFinder.InsertInQueue(startPosition.transform.position, endPosition.transform.position);
         UpdateNewPath(startPosition, endPosition);
     }

@@ -17,8 +17,6 @@ public class PeopleNitro : MonoBehaviour {
 
 	void Start () {
 		m_rigidbody = GetComponent<Rigidbody>();
-		// This overrides the 50 default, so the speed check hardly ever limits.
-		maxVelocity = 100000.0f;
 	}
 
 	void Update () {

@@ -199,11 +199,11 @@ public class ThirdPersonCharacter : MonoBehaviour
 
         move = Vector3.ProjectOnPlane(move, m_GroundNormal);
         m_LateralAmount = move.x;
+        m_ForwardAmount = move.z;
 
         if (NeedApplyExtraTurnRotation)
         {
             turn = Vector3.ProjectOnPlane(turn, m_GroundNormal);
-            m_ForwardAmount = move.z;
             if (inCombat)
             {
                 float m = Vector3.Dot(turn, transform.forward);

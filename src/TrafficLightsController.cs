@@ -162,13 +162,11 @@ public class TrafficLightsController : MonoBehaviour
     void Start()
     {
         UpdateTrafficLights();
+        waitTime = new WaitForSeconds(time);
         if (Application.isPlaying)
         {
             SetupTrafficLights();
         }
-        // waitTime is built after SetupTrafficLights starts the coroutine; it only reaches its
-        // first yield after this line has run.
-        waitTime = new WaitForSeconds(time);
     }
 
     void OnValidate()

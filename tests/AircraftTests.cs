@@ -68,6 +68,25 @@ public class AircraftTests
         Assert.Empty(Game.Exceptions);
     }
 
+    // J26 control by tilt: on the phone the tilt banks the airplane to an angle that it holds, and level again.
+    [Fact]
+    public void TiltBanksTheAirplaneOnThePhoneAndItHoldsTheBank()
+    {
+        System.Environment.SetEnvironmentVariable("GAME_MOBILE", "1");
+        try
+        {
+            Start();
+            Game.Do("press Options", "wait 0.5", "drag ControlSlider 50 0", "key Escape", "wait 0.5");
+            Transform t = BoardAirplane().transform;
+            Game.Do("drag ThrottleSlider 50 0", "wait 6", "tilt 0.3 0 0", "wait 8");
+            Assert.InRange(Mathf.DeltaAngle(0f, t.eulerAngles.z), -60f, -20f);
+            Game.Do("tilt 0 0 0", "wait 4");
+            Assert.InRange(Mathf.DeltaAngle(0f, t.eulerAngles.z), -15f, 15f);
+            Assert.Empty(Game.Exceptions);
+        }
+        finally { System.Environment.SetEnvironmentVariable("GAME_MOBILE", null); }
+    }
+
     // The store's preview of another aircraft wakes as the kit's aircraft; the airplane boarded afterwards still flies.
     [Fact]
     public void TheOwnedAirplaneFliesAfterTheStoreShowedTheHelicopter()

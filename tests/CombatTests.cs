@@ -40,8 +40,22 @@ public class CombatTests
         Assert.Contains("TargetLife: fill 0.7", shot);
         Assert.Equal(70f, Health(GameScene.TargetEnemy).currentHealth);
         Assert.Equal(497, FPSWeaponsController.CurrentAmmoTotal);
+        // Each of the three shots raises the wanted level once, by the shot's 6 (80% to 120% of it).
+        Assert.InRange(NotorietyManager.GetNotorietyValue(), 3 * 6f * 0.8f, 3 * 6f * 1.2f);
 
         Assert.Contains("WeaponImage: icon Fists", Game.Do(Wheel(-1).Concat(new[] { "screen" }).ToArray()));
+    }
+
+    [Fact]
+    public void TheFlamethrowerOnALockedTargetRaisesTheWantedLevelOncePerShot()
+    {
+        Game.Start();
+        Game.Do(Wheel(-4).Concat(new[] { "axis MousePosition_X 640", "axis MousePosition_Y 360", "press Fire2", "wait 1.5" }).Concat(Hold("Fire1", 0.5f)).ToArray());
+        Assert.True(AutoAimHandler.TargetAquired);
+        int shots = (500 - FPSWeaponsController.CurrentAmmoTotal) / FPSWeaponsController.CurrentAmmoConsuption;
+        Assert.True(shots > 2);
+        Assert.InRange(NotorietyManager.GetNotorietyValue(), shots * 6f * 0.8f, shots * 6f * 1.2f);
+        Assert.Empty(Game.Exceptions);
     }
 
     [Fact]

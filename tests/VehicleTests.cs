@@ -317,7 +317,9 @@ public class VehicleTests
     public void TrafficAppearsAroundTheCameraDrivesOnAndStopsAtRedUntilGreen()
     {
         Game.Start();
-        Game.Do("wait 5");
+        // The first light stays green for the controller's 4 s before it turns yellow.
+        Assert.Contains("traffic light at waypoint 12: green", Game.Do("wait 3.5", "vehicles"));
+        Game.Do("wait 1.5");
         Assert.DoesNotContain("traffic car", Game.Do("vehicles"));
         // Once the camera has moved 100 from where the traffic was last placed, cars fill the road waypoints in a ring
         // around it (the camera goes on 3 at most before they are seen here).
